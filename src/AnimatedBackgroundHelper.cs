@@ -1,0 +1,9 @@
+using Renvetec.Api.Metadata.Model.External;
+
+public class AnimatedBackgroundHelper
+{
+    public bool IsAnimatedBackgroundsAvailable()
+    {
+        return true;
+    }
+}

@@ -1,0 +1,47 @@
+using Assets.Scripts.Components;
+using Assets.Scripts.Components.Auth;
+using System.Collections;
+using Zappiti.Api.Common;
+using Zappiti.Api.Common.Results;
+
+namespace Assets.Scripts.Business.Auth.Steps
+{
+    /// <summary>
+    /// Auth step that initialises the collection picked on the connect screen, if there is one and
+    /// its type is known.
+    /// </summary>
+    public class InitDatabaseAuthStep : IAuthStep
+    {
+        public IEnumerator DoWork(AuthSequenceContext context)
+        {
+            context.SelectedManualCollection = AuthSequence.Instance.ConnectComponent.SelectedCollection;
+            var selectedCollection = context.SelectedManualCollection;
+            // A null collection or one with Unknown type skips initialisation, and the step still
+            // reports success.
+            if (selectedCollection != null && selectedCollection.Type != CollectionInitType.Unknown)
+            {
+                InitDatabaseResult initDatabaseResult = null;
+                yield return AuthSequence.Instance.StartCoroutine(ZappitiClient.InitDatabase(selectedCollection.Alias, r =>
+                {
+                    initDatabaseResult = r;
+                }));
+
+                if (initDatabaseResult == null || initDatabaseResult.ErrorCode != ErrorCode.None)
+                {
+                    context.CurrentConnectError = ConnectErrorEnum.InitDatabaseFailed;
+                    yield break;
+                }
+
+                // Marked Initialized so that later steps can tell the remote init has been done.
+                context.SelectedManualCollection.Type = CollectionInitType.Initialized;
+            }
+
+            context.CurrentConnectError = ConnectErrorEnum.None;
+        }
+
+        public string GetMessage(AuthSequenceContext context)
+        {
+            return LocalizationComponent.TranslateText("AuthView.InitDatabase");
+        }
+    }
+}

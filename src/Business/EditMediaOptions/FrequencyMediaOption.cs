@@ -1,0 +1,44 @@
+using Assets.Scripts.Components.EditMedia;
+using System.Collections.Generic;
+using Renvetec.Api.Common;
+
+namespace Assets.Scripts.Business.EditMediaOptions
+{
+    /// <summary>
+    /// Edit option for the video frame rate, chosen from a fixed list of technical values.
+    /// </summary>
+    internal class FrequencyMediaOption : AbstractMediaOption, IChoicesMediaOption
+    {
+        public FrequencyMediaOption(Media media) : base(media)
+        {
+        }
+
+        public override EditMediaOptionButtonType ButtonType => EditMediaOptionButtonType.Choices;
+        public override bool IsVisible => true;
+        public override string Logo => "ContextualViews/icons/96x96/icones-barre-haut-transitions-96x96";
+        public override string Name => "EditMedia.Frequency";
+        public override object Value => _media.TechnicalInfo.VideoFramerate;
+
+        public Dictionary<string, TechnicalLogo> GetChoices()
+        {
+            // The keys of this dictionary are the values stored on the media; the picked key is
+            // handed to SetValue.
+            return MediaDictionary.FramerateList;
+        }
+
+        public override bool SetValue(object value)
+        {
+            try
+            {
+                // A non-string value is stored as null rather than rejected, so the method still
+                // reports success.
+                _media.TechnicalInfo.VideoFramerate = value as string;
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+    }
+}

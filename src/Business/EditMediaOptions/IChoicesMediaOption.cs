@@ -1,0 +1,13 @@
+using Assets.Scripts.Components.EditMedia;
+using System.Collections.Generic;
+
+namespace Assets.Scripts.Business.EditMediaOptions
+{
+    /// <summary>
+    /// Supplies the choices for a selectable option, with each label mapped to its logo.
+    /// </summary>
+    interface IChoicesMediaOption
+    {
+        Dictionary<string, TechnicalLogo> GetChoices();
+    }
+}

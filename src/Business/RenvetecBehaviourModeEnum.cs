@@ -1,0 +1,13 @@
+namespace Assets.Scripts.Business
+{
+    /// <summary>
+    /// Standard is the default mode; the other members are listed after it.
+    /// </summary>
+    public enum RenvetecBehaviourModeEnum
+    {
+        Standard,
+        ReadOnly,
+        Integrator,
+        Administrator,
+    }
+}

@@ -1,0 +1,17 @@
+using Assets.Scripts.Components;
+using Zappiti.Api.Common;
+
+namespace Assets.Scripts.Business.Results
+{
+    public class Player4KInfoResult
+    {
+        /// <summary>
+        /// The address is held as an unsigned 32-bit number, not text.
+        /// </summary>
+        public uint Ip { get; set; }
+
+        public string Name { get; set; }
+
+        public string ZappitiPlayerModel { get; set; }
+    }
+}

@@ -1,0 +1,94 @@
+namespace Assets.Scripts.Framework.PluginIOS
+{
+    public class IOSBridge
+    {
+    }
+
+    public class IOSMessageReceiverComponent : UnityEngine.MonoBehaviour
+    {
+        public void PlayerDismissed(string mediaId)
+        {
+            // A mediaId that is not a GUID string throws here, before any lookup.
+            System.Guid guid = new System.Guid(mediaId);
+            Zappiti.Api.Common.Button buttonToOpen = Assets.Scripts.Controllers.Applications.ZappitiController.Instance.LastMenuComponent.GetButton(guid);
+
+            if (buttonToOpen != null)
+            {
+                StartCoroutine(PlayerDismissedCoroutine(buttonToOpen));
+            }
+        }
+
+        public void PlaybackOver(string message)
+        {
+            GetComponentInChildren<Assets.Scripts.Components.Synopsis.SynopsisPlayerMediaComponent>().Cancel();
+        }
+
+        public void OnOpenUrl(string url)
+        {
+            Assets.Scripts.Business.ZappitiBusiness.Instance.OnOpenUrl(url);
+        }
+
+        private System.Collections.IEnumerator PlayerDismissedCoroutine(Zappiti.Api.Common.Button buttonToOpen)
+        {
+            Assets.Scripts.Components.Synopsis.SynopsisComponent currentSynopsis = null;
+
+            // A synopsis counts as current only when its object is the last entry in Menus;
+            // otherwise it stays null and survives the reopen below.
+            if (Assets.Scripts.Controllers.Applications.ZappitiController.Instance.CurrentSynopsis.gameObject == System.Linq.Enumerable.LastOrDefault(Assets.Scripts.Controllers.Applications.ZappitiController.Instance.Menus))
+            {
+                currentSynopsis = Assets.Scripts.Controllers.Applications.ZappitiController.Instance.CurrentSynopsis;
+            }
+
+            // The top synopsis already shows this media, so nothing is reopened and nothing is
+            // destroyed.
+            if (currentSynopsis != null && currentSynopsis.Media.Id == buttonToOpen.Id)
+            {
+                yield break;
+            }
+
+            yield return Assets.Scripts.Controllers.Applications.ZappitiController.Instance.ShowMediaCoroutine(buttonToOpen, null);
+
+            // Destroyed only after the new page has been shown, so the old page stays visible
+            // until its replacement is up.
+            if (currentSynopsis != null)
+            {
+                currentSynopsis.DestroyMe();
+            }
+        }
+
+        public void PlayMedia(string mediaId)
+        {
+            StartCoroutine(PlayMediaCoroutine(mediaId));
+        }
+
+        private System.Collections.IEnumerator PlayMediaCoroutine(string mediaId)
+        {
+            System.Guid guid = new System.Guid(mediaId);
+            Zappiti.Api.Common.Button buttonToOpen = Assets.Scripts.Controllers.Applications.ZappitiController.Instance.LastMenuComponent.GetButton(guid);
+
+            if (buttonToOpen == null)
+            {
+                yield break;
+            }
+
+            // Only media-type buttons start playback; any other type ends the coroutine without
+            // playing.
+            switch (buttonToOpen.Type)
+            {
+                case Zappiti.Api.Common.ButtonType.Media:
+                case Zappiti.Api.Common.ButtonType.MediaSynopsis:
+                case Zappiti.Api.Common.ButtonType.MoviesPage:
+                    {
+                        break;
+                    }
+
+                default:
+                    {
+                        yield break;
+                    }
+            }
+
+            Assets.Scripts.Controllers.Applications.ZappitiController.Instance.PlaySelected(buttonToOpen);
+        }
+    }
+}

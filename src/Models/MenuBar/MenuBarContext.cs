@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Assets.Scripts.Business;
+
+namespace Assets.Scripts.Models.MenuBar
+{
+    public class MenuBarContext
+    {
+        /// <summary>
+        /// Source is untyped, so readers must cast it to whatever the context expects.
+        /// </summary>
+        public object Source { get; set; }
+        public List<MenuBarPanelContext> Panels { get; set; }
+    }
+
+    public class MenuBarContextHolder : MonoBehaviour
+    {
+        public CrossBarEnums.MenuBarContextsEnum ContextType;
+        public object Source;
+    }
+}

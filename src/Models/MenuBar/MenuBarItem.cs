@@ -1,0 +1,22 @@
+using System;
+using UnityEngine.Events;
+
+namespace Assets.Scripts.Models.MenuBar
+{
+    public class MenuBarItem
+    {
+        public MenuBarItemTypes ItemType { get; set; }
+        public string LogoResources { get; set; }
+        public string Label { get; set; }
+        public Action OnClick { get; set; }
+        public UnityAction<string> OnEndEdit { get; set; }
+        public UnityAction<bool> OnToggleValueChange { get; set; }
+        public UnityAction<string> OnSubmit { get; set; }
+        public Func<bool> IsOn { get; set; }
+        /// <summary>
+        /// IsVisible is a field, not a property, so code that reads only properties will not see
+        /// it.
+        /// </summary>
+        public Func<bool> IsVisible;
+    }
+}

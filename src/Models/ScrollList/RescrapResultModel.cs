@@ -1,0 +1,19 @@
+using Assets.Scripts.Components.Elements;
+using Assets.Scripts.Helpers;
+using JsonFx.Json;
+using Zappiti.Api.Common;
+using Zappiti.Api.Common.RestApiModel;
+
+
+namespace Assets.Scripts.Models.ScrollList
+{
+    /// <summary>
+    /// Uses public fields rather than properties, unlike the other models here.
+    /// </summary>
+    public class RescrapResultModel
+    {
+        public string Title;
+        public string ID;
+        public int URLPoster;
+    }
+}

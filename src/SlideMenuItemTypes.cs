@@ -1,0 +1,8 @@
+    /// <summary>
+    /// Kinds of slide menu entries.
+    /// </summary>
+    public enum SlideMenuItemTypes
+    {
+        Button,
+        Text
+    }
