@@ -1,0 +1,1 @@
+namespace Renvetec.Api.Common { }
