@@ -1,0 +1,108 @@
+namespace Renvetec.Api.Common
+{
+    /// <summary>
+    /// What a menu button stands for, and so what selecting it opens.
+    /// </summary>
+    public enum ButtonType
+    {
+        Unknown,
+
+        // Media items.
+        Movie,
+        TvShow,
+        TvSeason,
+        Episode,
+        Music,
+        Music_Album,
+        Music_Artist,
+        Photo,
+        Video,
+        Video_Live,
+        VideoFolder,
+        AudioStream,
+        Track,
+        Stream,
+        PlayList,
+        Website,
+        Cast,
+        ACTOR,
+        SportVideo,
+        SportCategory,
+        BDMV,
+        DVDVideo,
+        ISOFile,
+        BNT,
+        Regular,
+
+        // Groups, categories and collections.
+        Category,
+        Custom,
+        CustomGroup,
+        Group,
+        MovieGroup,
+        GroupContent,
+        MovieCollection,
+        TvShowCollection,
+        MusicVideoCollection,
+        CompositeLocalMediaGroup,
+        FirstLetter,
+        FilterByLetter,
+        Favorite,
+
+        // Navigation.
+        Menu,
+        Folder,
+        Folderview,
+        Media,
+        MediaSynopsis,
+        MoviesPage,
+        Synopsis,
+        Play,
+        HiddenMedia,
+        HiddenMediaFromPlayBack,
+        MovieShortcut,
+        TvShowEpisodeShortcut,
+        ContinueWatching,
+        Showcase,
+        ModuleMenu,
+        CollectionsMenu,
+        TriggerInitialActionOnFocus,
+        GoBackInCollection,
+        InitializeCollectionsWithDefaultState,
+        SetScreenVisibleZoneOffsetToFullScreen,
+        RestoreScreenVisibleZoneOffsetFromSetting,
+
+        // Search results.
+        Search,
+        SearchMenu,
+        PersonSearch,
+        MENU_CHILD,
+        PERSONS,
+        ALBUM_ARTIST,
+        ALBUMS_ARTIST,
+
+        // Bonus clips.
+        SeriesSeason,
+        Seasons,
+        YoutubeVideo,
+        YoutubeBonus,
+        ZappitiBonus,
+
+        // Picture layouts of the blind test game.
+        PosterCoverUrlFoldable,
+        PosterCoverUrlFoldableSelected,
+        RoundCoverUrlFoldable,
+
+        // Network states.
+        NotDiscovered,
+        NotDiscovering,
+        Disconnected,
+
+        // Items to identify again.
+        SPECIAL_API_BUTTON_TYPE_TV_SHOW,
+        SPECIAL_API_BUTTON_TYPE_DVD,
+        SPECIAL_API_BUTTON_TYPE_VIDEO,
+        SPECIAL_API_BUTTON_TYPE_BOXSET_VIDEO,
+        SPECIAL_API_BUTTON_TYPE_GROUP
+    }
+}

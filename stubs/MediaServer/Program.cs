@@ -1,0 +1,181 @@
+// Stands in for the media server: serves the program's JSON API over HTTP on loopback and answers its
+// UDP discovery broadcast. Every answer is computed from the library file loaded at start.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using Renvetec.Api.Common;
+using Renvetec.Api.Common.Results;
+using Renvetec.Api.Common.UdpMessage;
+
+namespace MediaServer
+{
+    /// <summary>
+    /// Arguments: [port, default 8777] [library file, default library/library.json beside the program].
+    /// </summary>
+    internal static class Program
+    {
+        private const string ApiPath = "/api/1.2/";
+
+        /// <summary>
+        /// The text the program broadcasts to find servers.
+        /// </summary>
+        private const string DiscoveryMessage = "Renvetec Unity Client";
+
+        /// <summary>
+        /// Public members under their own names and enums as names, as the program reads and writes them.
+        /// </summary>
+        public static readonly JsonSerializerSettings JsonSettings = new JsonSerializerSettings
+        {
+            Converters = { new StringEnumConverter() }
+        };
+
+        private static readonly Dictionary<string, MethodInfo> Functions = typeof(Handlers)
+            .GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+            .Where(method => method.Name == "On")
+            .ToDictionary(method => method.GetParameters()[0].ParameterType.Name.Replace("Request", string.Empty));
+
+        private static int Main(string[] args)
+        {
+            int port = args.Length > 0 ? int.Parse(args[0]) : 8777;
+            string file = args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "library", "library.json");
+            var library = Library.Load(file);
+            var handlers = new Handlers(library);
+
+            var listener = new HttpListener();
+            listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
+            listener.Start();
+            new Thread(() => AnswerDiscovery(library, port)) { IsBackground = true }.Start();
+            Console.WriteLine("Media server stand-in on http://127.0.0.1:{0}{1} ({2} functions), library {3}", port, ApiPath, Functions.Count, file);
+
+            while (listener.IsListening)
+            {
+                var context = listener.GetContext();
+                ThreadPool.QueueUserWorkItem(_ => Answer(context, handlers, library));
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// POST /api/1.2/Function with the JSON request; the answer is the JSON result, or raw bytes
+        /// for a picture. An unknown function is 404.
+        /// </summary>
+        private static void Answer(HttpListenerContext context, Handlers handlers, Library library)
+        {
+            var response = context.Response;
+            string path = context.Request.Url.AbsolutePath;
+            try
+            {
+                MethodInfo method;
+                if (context.Request.HttpMethod != "POST" || !path.StartsWith(ApiPath) ||
+                    !Functions.TryGetValue(path.Substring(ApiPath.Length), out method))
+                {
+                    response.StatusCode = (int)HttpStatusCode.NotFound;
+                    Console.WriteLine("404 {0}", path);
+                    return;
+                }
+
+                string body;
+                using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+                {
+                    body = reader.ReadToEnd();
+                }
+                var parameters = method.GetParameters();
+                object request = JsonConvert.DeserializeObject(body, parameters[0].ParameterType, JsonSettings) ??
+                                 Activator.CreateInstance(parameters[0].ParameterType);
+
+                object result;
+                lock (library)
+                {
+                    result = Invoke(method, request, handlers, library);
+                }
+
+                byte[] data = result as byte[] ?? Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(result, JsonSettings));
+                response.ContentType = result is byte[] ? "application/octet-stream" : "application/json";
+                response.OutputStream.Write(data, 0, data.Length);
+                Console.WriteLine("200 {0}", path);
+            }
+            catch (Exception e)
+            {
+                response.StatusCode = (int)HttpStatusCode.InternalServerError;
+                Console.WriteLine("500 {0}: {1}", path, e.InnerException ?? e);
+            }
+            finally
+            {
+                response.Close();
+            }
+        }
+
+        /// <summary>
+        /// A handler's second parameter is the caller's account or collection, found from the
+        /// request's AuthKey (and Collection). A caller that has none gets BadKey.
+        /// </summary>
+        private static object Invoke(MethodInfo method, object request, Handlers handlers, Library library)
+        {
+            var parameters = method.GetParameters();
+            if (parameters.Length == 1)
+            {
+                return method.Invoke(handlers, new[] { request });
+            }
+
+            var requestType = request.GetType();
+            var authKey = (Guid)requestType.GetProperty("AuthKey").GetValue(request);
+            object caller = parameters[1].ParameterType == typeof(Account)
+                ? (object)library.FindAccount(authKey)
+                : library.FindCollection(authKey, (string)requestType.GetProperty("Collection").GetValue(request));
+            if (caller == null)
+            {
+                if (method.ReturnType == typeof(byte[]))
+                {
+                    return Encoding.UTF8.GetBytes(ErrorCode.BadKey.ToString());
+                }
+                var refused = (ErrorCodeResult)Activator.CreateInstance(method.ReturnType);
+                refused.ErrorCode = ErrorCode.BadKey;
+                return refused;
+            }
+            return method.Invoke(handlers, new[] { request, caller });
+        }
+
+        /// <summary>
+        /// Answers the discovery broadcast with this server's ServerInfo, sent from loopback so the
+        /// program reaches the server at the address that the HTTP listener uses.
+        /// </summary>
+        private static void AnswerDiscovery(Library library, int port)
+        {
+            using (var udp = new UdpClient())
+            using (var reply = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                udp.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+                udp.Client.Bind(new IPEndPoint(IPAddress.Any, port));
+                while (true)
+                {
+                    var sender = new IPEndPoint(IPAddress.Any, 0);
+                    byte[] received = udp.Receive(ref sender);
+                    if (Encoding.ASCII.GetString(received) != DiscoveryMessage)
+                    {
+                        continue;
+                    }
+
+                    var info = new ServerInfo
+                    {
+                        Name = library.Server.Name,
+                        Version = library.Server.Version,
+                        UnityVersionRequired = library.Server.UnityVersionRequired,
+                        Port = port,
+                        ServerRuntimeType = library.Server.RuntimeTypes.First()
+                    };
+                    byte[] answer = Encoding.ASCII.GetBytes(JsonConvert.SerializeObject(info, JsonSettings));
+                    reply.Send(answer, answer.Length, sender);
+                    Console.WriteLine("Discovery answered to {0}", sender);
+                }
+            }
+        }
+    }
+}
