@@ -1,0 +1,395 @@
+// Stands in for the Unity engine: assets loaded from the resources folder, prefabs read from a plain text form.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class ResourceRequest : AsyncOperation
+    {
+        public Object asset { get; internal set; }
+    }
+
+    /// <summary>
+    /// Loads from UNITY_RESOURCES_PATH, else the first src/Resources found upward from the current directory.
+    /// A path names a file without its extension: .prefab (a GameObject template, see PrefabReader),
+    /// .png/.jpg/.jpeg (a Texture2D or Sprite), any other file (a TextAsset). A missing sprite or texture
+    /// is a blank placeholder. Loaded assets are cached, as the engine does.
+    /// </summary>
+    public static class Resources
+    {
+        private static readonly string[] ImageExtensions = { ".png", ".jpg", ".jpeg" };
+        private static readonly Dictionary<string, Object> Cache = new Dictionary<string, Object>();
+        private static string root;
+
+        internal static string Root
+        {
+            get
+            {
+                if (root == null)
+                {
+                    root = Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH");
+                    for (DirectoryInfo dir = new DirectoryInfo(Directory.GetCurrentDirectory()); string.IsNullOrEmpty(root) && dir != null; dir = dir.Parent)
+                    {
+                        string candidate = Path.Combine(dir.FullName, "src", "Resources");
+                        if (Directory.Exists(candidate))
+                        {
+                            root = candidate;
+                        }
+                    }
+
+                    root = root ?? Path.Combine(Directory.GetCurrentDirectory(), "src", "Resources");
+                }
+
+                return root;
+            }
+        }
+
+        public static Object Load(string path) => Load(path, typeof(Object));
+
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            string key = systemTypeInstance.FullName + "|" + path;
+            if (Cache.TryGetValue(key, out Object cached) && cached)
+            {
+                return cached;
+            }
+
+            string file = FindFiles(path, false).FirstOrDefault(f => Fits(f, systemTypeInstance));
+            Object asset = file != null ? LoadFile(file, systemTypeInstance) : Placeholder(path, systemTypeInstance);
+            if (asset != null)
+            {
+                Cache[key] = asset;
+            }
+
+            return asset;
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            return FindFiles(path, true).Where(f => Fits(f, typeof(T))).Select(f => Load(Relative(f), typeof(T))).OfType<T>().ToArray();
+        }
+
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest { asset = Load<T>(path) };
+
+        public static void UnloadAsset(Object assetToUnload)
+        {
+            foreach (string key in Cache.Where(p => p.Value == assetToUnload).Select(p => p.Key).ToList())
+            {
+                Cache.Remove(key);
+            }
+        }
+
+        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
+
+        private static bool IsImage(string file) => ImageExtensions.Contains(Path.GetExtension(file).ToLowerInvariant());
+
+        private static bool IsPrefab(string file) => Path.GetExtension(file).ToLowerInvariant() == ".prefab";
+
+        private static bool Fits(string file, Type type)
+        {
+            if (type == typeof(Object))
+            {
+                return true;
+            }
+
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                return IsPrefab(file);
+            }
+
+            if (type == typeof(Sprite) || typeof(Texture).IsAssignableFrom(type))
+            {
+                return IsImage(file);
+            }
+
+            return type == typeof(TextAsset) && !IsPrefab(file) && !IsImage(file);
+        }
+
+        /// <summary>The files named by a path (without extension), or every file under it when it is a folder and all is asked.</summary>
+        private static IEnumerable<string> FindFiles(string path, bool all)
+        {
+            string full = Path.Combine(Root, path.Replace('\\', '/').Trim('/'));
+            IEnumerable<string> files = Enumerable.Empty<string>();
+            string dir = Path.GetDirectoryName(full);
+            if (Directory.Exists(dir))
+            {
+                string name = Path.GetFileName(full);
+                files = Directory.GetFiles(dir)
+                    .Where(f => string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase))
+                    .OrderBy(f => IsPrefab(f) ? 0 : IsImage(f) ? 1 : 2);
+            }
+
+            if (all && Directory.Exists(full))
+            {
+                files = files.Concat(Directory.GetFiles(full, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal));
+            }
+
+            return files.Where(f => Path.GetExtension(f).ToLowerInvariant() != ".meta");
+        }
+
+        private static string Relative(string file)
+        {
+            string relative = Path.GetRelativePath(Root, file).Replace('\\', '/');
+            return relative.Substring(0, relative.Length - Path.GetExtension(relative).Length);
+        }
+
+        private static Object LoadFile(string file, Type type)
+        {
+            string name = Path.GetFileNameWithoutExtension(file);
+            if (IsPrefab(file))
+            {
+                GameObject prefab = PrefabReader.Read(file, name);
+                return typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : prefab;
+            }
+
+            if (IsImage(file))
+            {
+                Texture2D texture = new Texture2D(4, 4) { name = name };
+                texture.LoadImage(File.ReadAllBytes(file));
+                return type == typeof(Sprite) ? Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f)) : texture;
+            }
+
+            return new TextAsset(File.ReadAllText(file)) { name = name };
+        }
+
+        private static Object Placeholder(string path, Type type)
+        {
+            string name = Path.GetFileName(path.TrimEnd('/'));
+            if (type == typeof(Sprite))
+            {
+                return Sprite.Create(new Texture2D(4, 4) { name = name }, new Rect(0f, 0f, 4f, 4f), new Vector2(0.5f, 0.5f));
+            }
+
+            return type == typeof(Texture2D) || type == typeof(Texture) ? new Texture2D(4, 4) { name = name } : null;
+        }
+    }
+
+    /// <summary>
+    /// Reads a prefab text file into an inactive template outside the scene. Lines:
+    /// <c>component Full.Type.Name</c> adds a component to the current object,
+    /// <c>child Name</c> opens a child whose lines are indented deeper,
+    /// <c>inactive</c> makes the current object start inactive,
+    /// <c>set Type.member value</c> sets a field or property of that component: a child path (or ".") for a
+    /// reference, else a number, bool, enum or string value. Then every serialized reference left unset
+    /// (a public or [SerializeField] field of a component or GameObject type) gets a child named after the
+    /// field carrying that type (an existing child of that name is used); the components that wiring adds
+    /// are wired in turn, two levels deep. Null serialized arrays, lists and [Serializable] objects are made. Blank lines and lines starting with # are skipped.
+    /// </summary>
+    internal static class PrefabReader
+    {
+        private const int WiringDepth = 2;
+        private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        internal static GameObject Read(string file, string name)
+        {
+            GameObject root = NewObject(name, null);
+            List<Tuple<GameObject, string>> sets = new List<Tuple<GameObject, string>>();
+            Stack<Tuple<int, GameObject>> open = new Stack<Tuple<int, GameObject>>();
+            open.Push(Tuple.Create(-1, root));
+            foreach (string raw in File.ReadAllLines(file))
+            {
+                string line = raw.Trim();
+                if (line.Length == 0 || line.StartsWith("#"))
+                {
+                    continue;
+                }
+
+                int indent = raw.Length - raw.TrimStart().Length;
+                while (open.Count > 1 && open.Peek().Item1 >= indent)
+                {
+                    open.Pop();
+                }
+
+                GameObject current = open.Peek().Item2;
+                string word = line.Split(' ')[0];
+                string rest = line.Substring(word.Length).Trim();
+                switch (word)
+                {
+                    case "component":
+                        Type type = FindType(rest) ?? throw new InvalidDataException(file + ": unknown component type " + rest);
+                        Engine.AddComponent(current, type);
+                        break;
+                    case "child":
+                        open.Push(Tuple.Create(indent, NewObject(rest, current.transform)));
+                        break;
+                    case "inactive":
+                        current.m_ActiveSelf = false;
+                        break;
+                    case "set":
+                        sets.Add(Tuple.Create(current, rest));
+                        break;
+                    default:
+                        throw new InvalidDataException(file + ": unknown line " + line);
+                }
+            }
+
+            foreach (Tuple<GameObject, string> set in sets)
+            {
+                Set(set.Item1, set.Item2, file);
+            }
+
+            foreach (Component component in root.GetComponentsInChildren<Component>(true).ToList())
+            {
+                Wire(component, 0);
+            }
+
+            return root;
+        }
+
+        private static GameObject NewObject(string name, Transform parent)
+        {
+            GameObject go = new GameObject(name, parent == null);
+            Engine.ReplaceTransform(go, new RectTransform { anchorMin = Vector2.zero, anchorMax = Vector2.one, sizeDelta = Vector2.zero });
+            if (parent != null)
+            {
+                go.transform.m_Parent = parent;
+                parent.m_Children.Add(go.transform);
+            }
+
+            return go;
+        }
+
+        private static readonly Dictionary<string, Type> Types = new Dictionary<string, Type>();
+
+        internal static Type FindType(string name)
+        {
+            if (!Types.TryGetValue(name, out Type found))
+            {
+                Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
+                found = assemblies.Select(a => a.GetType(name)).FirstOrDefault(t => t != null)
+                    ?? assemblies.SelectMany(SafeTypes).FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
+                Types[name] = found;
+            }
+
+            return found;
+        }
+
+        private static IEnumerable<Type> SafeTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null);
+            }
+        }
+
+        private static void Set(GameObject go, string line, string file)
+        {
+            int space = line.IndexOf(' ');
+            string target = space < 0 ? line : line.Substring(0, space);
+            string text = space < 0 ? string.Empty : line.Substring(space + 1);
+            int dot = target.LastIndexOf('.');
+            string typeName = target.Substring(0, dot);
+            string memberName = target.Substring(dot + 1);
+            Component component = go.m_Components.FirstOrDefault(c => c.GetType().FullName == typeName || c.GetType().Name == typeName)
+                ?? throw new InvalidDataException(file + ": no component " + typeName + " on " + go.name);
+            FieldInfo field = null;
+            PropertyInfo property = null;
+            for (Type t = component.GetType(); t != null && field == null && property == null; t = t.BaseType)
+            {
+                field = t.GetField(memberName, Members | BindingFlags.DeclaredOnly);
+                property = field == null ? t.GetProperty(memberName, Members | BindingFlags.DeclaredOnly) : null;
+            }
+
+            Type memberType = field?.FieldType ?? property?.PropertyType ?? throw new InvalidDataException(file + ": no member " + target);
+            object value;
+            if (memberType == typeof(GameObject) || typeof(Component).IsAssignableFrom(memberType))
+            {
+                Transform found = text == "." ? go.transform : go.transform.Find(text);
+                if (found == null)
+                {
+                    throw new InvalidDataException(file + ": no child " + text + " under " + go.name);
+                }
+
+                value = memberType == typeof(GameObject) ? found.gameObject : (object)found.gameObject.GetComponent(memberType);
+            }
+            else if (memberType.IsEnum)
+            {
+                value = Enum.Parse(memberType, text);
+            }
+            else
+            {
+                value = Convert.ChangeType(text.Replace("\\n", "\n"), memberType, System.Globalization.CultureInfo.InvariantCulture);
+            }
+
+            if (field != null)
+            {
+                field.SetValue(component, value);
+            }
+            else
+            {
+                property.SetValue(component, value);
+            }
+        }
+
+        /// <summary>Gives each unset serialized reference of the component a child of that name and type, as the editor's wiring would.</summary>
+        private static void Wire(Component component, int depth)
+        {
+            if (component is Transform)
+            {
+                return;
+            }
+
+            for (Type t = component.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+            {
+                foreach (FieldInfo field in t.GetFields(Members | BindingFlags.DeclaredOnly))
+                {
+                    if (field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute), false) || (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true)))
+                    {
+                        continue;
+                    }
+
+                    Type type = field.FieldType;
+                    object value = field.GetValue(component);
+                    bool reference = type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters);
+                    if (value == null && !reference && !typeof(Object).IsAssignableFrom(type) && type != typeof(string) && type.IsClass && Engine.IsSerializable(type))
+                    {
+                        bool hasConstructor = type.IsArray || type.GetConstructor(Members, null, Type.EmptyTypes, null) != null;
+                        if (hasConstructor)
+                        {
+                            field.SetValue(component, type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type, true));
+                        }
+
+                        continue;
+                    }
+
+                    if (!reference || (value is Object existing && existing))
+                    {
+                        continue;
+                    }
+
+                    Transform child = component.transform.Find(field.Name) ?? NewObject(field.Name, component.transform).transform;
+                    if (type == typeof(GameObject))
+                    {
+                        field.SetValue(component, child.gameObject);
+                        continue;
+                    }
+
+                    Component wired = child.gameObject.GetComponent(type);
+                    if (wired == null)
+                    {
+                        wired = Engine.AddComponent(child.gameObject, type);
+                        field.SetValue(component, wired);
+                        if (depth + 1 < WiringDepth)
+                        {
+                            Wire(wired, depth + 1);
+                        }
+                    }
+                    else
+                    {
+                        field.SetValue(component, wired);
+                    }
+                }
+            }
+        }
+    }
+}
