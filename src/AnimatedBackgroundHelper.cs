@@ -1,4 +1,3 @@
-using Renvetec.Api.Metadata.Model.External;
 
 public class AnimatedBackgroundHelper
 {

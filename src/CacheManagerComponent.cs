@@ -1,10 +1,6 @@
 using Assets.Scripts.Business;
 using Assets.Scripts.Components.EditMedia;
 using Assets.Scripts.Framework;
-using Assets.Scripts.Inputs;
-using Assets.Scripts.Managers;
-using Assets.Scripts.Media.Metadata;
-using Assets.Scripts.Scenes;
 using Assets.Scripts.UI;
 using System.Collections;
 using System.IO;

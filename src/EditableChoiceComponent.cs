@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Managers.Events;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

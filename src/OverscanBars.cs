@@ -44,7 +44,7 @@ public class OverscanBars : MonoBehaviour {
 
     private void ApplyOverscan()
     {
-        OverscanConfig overscan = RenvetecBusiness.Instance.Configuration.OverscanConfig;
+        OverscanConfig overscan = ZappitiBusiness.Instance.Configuration.OverscanConfig;
         // Without a config the bars keep their current size.
         if (overscan == null)
         {

@@ -129,7 +129,7 @@ namespace Assets.Scripts
         /// When the prefab, the instance or the component of type T is missing, only an error is
         /// logged and onResult is never called. A null onResult still creates the instance.
         /// </summary>
-        public IEnumerator InstanciateAssetBundleView<T>(string identity, GameObject destinationParent, Action<T> onResult)
+        public IEnumerator InstanciateAssetBundleView<T>(string identity, GameObject destinationParent, Action<T> onResult = null)
         {
             GameObject prefab = null;
             // Nested so the load finishes before instantiation. The prefab may still be null here.

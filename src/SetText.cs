@@ -14,7 +14,7 @@ public class SetText : MonoBehaviour
     private void Start()
     {
         Text text = GetComponent<Text>();
-        if (RenvetecBusiness.Instance.Configuration.LastCultureUsed == "fr-FR")
+        if (ZappitiBusiness.Instance.Configuration.LastCultureUsed == "fr-FR")
         {
             text.text = frenchMessage;
         }

@@ -9,11 +9,6 @@ public enum GradientDir
     DiagonalRightToLeft
 }
 
-public enum AnchorType
-{
-    Left, Right, Bottom, Top
-}
-
 public enum TweenMethod
 {
     Manual, From, To

@@ -65,7 +65,7 @@ public class SlidePanelComponent : SlidePanel
                             component.Parent = this;
                             // Sort buttons use the plain button prefab but receive the shared sort
                             // component's popup before Init.
-                            component.Popup = RenvetecController.Instance.SortComponent.Popup;
+                            component.Popup = ZappitiController.Instance.SortComponent.Popup;
                             component.Init();
                             _elementsInPanel.Add(component);
                         }

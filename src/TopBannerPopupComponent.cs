@@ -9,6 +9,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Renvetec.Api.Common;
+using Assets.Scripts.Components.LoadMedia;
+using Button = UnityEngine.UI.Button;
 
 /// <summary>
 /// Popup that lists banner categories in a left column and their header types in a grid, previews
@@ -476,7 +478,7 @@ public class TopBannerPopupComponent : MonoBehaviour
         Debug.LogError("Loading image : " + logo.DisplayName + ", Sprite name : " + logo.SpriteName);
 
         {
-            Sprite loadedLogo = RenvetecBusiness.Instance.GetSpriteFromResource("component/Themes/Headers/" + logo.SpriteName);
+            Sprite loadedLogo = ZappitiBusiness.Instance.GetSpriteFromResource("component/Themes/Headers/" + logo.SpriteName);
             _previewImage.sprite = loadedLogo;
         }
 

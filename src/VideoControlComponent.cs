@@ -3,12 +3,10 @@ using Assets.Scripts.Business;
 using Assets.Scripts.Components;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Framework;
-using Assets.Scripts.Scenes;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
-using Debug = Assets.Scripts.Framework.Debug;
 
 /// <summary>
 /// Overlay that drives a VideoPlayerComponent: shows title, seek position, remaining time and a
@@ -77,8 +75,8 @@ public class VideoControlComponent : MonoBehaviour
     {
         // The coroutine handle is kept so OnDestroy can stop it; the RenvetecController children
         // are hidden while the overlay exists and shown again on destroy.
-        _fakeButtonPressCoroutine = StartCoroutine(RenvetecController.Instance.SimulateActivityEvery30Sec());
-        RenvetecController.Instance?.SetActiveRenvetecControllerChildren(false);
+        _fakeButtonPressCoroutine = StartCoroutine(ZappitiController.Instance.SimulateActivityEvery30Sec());
+        ZappitiController.Instance?.SetActiveZappitiControllerChildren(false);
 
         // Starts visible with the auto-hide timer running from now, so the controls fade after
         // AutoCloseControlsAfterSeconds if nothing happens.
@@ -95,7 +93,7 @@ public class VideoControlComponent : MonoBehaviour
     private void OnDestroy()
     {
         StopCoroutine(_fakeButtonPressCoroutine);
-        RenvetecController.Instance?.SetActiveRenvetecControllerChildren(true);
+        ZappitiController.Instance?.SetActiveZappitiControllerChildren(true);
     }
 
     /// <summary>

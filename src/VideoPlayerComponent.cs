@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Video;
 using UnityEngine.UI;
 using static UnityEngine.Video.VideoPlayer;
-using Debug = Assets.Scripts.Framework.Debug;
 
 /// <summary>
 /// Wraps a VideoPlayer that streams from a URL into a RenderTexture shown by an Image, and exposes

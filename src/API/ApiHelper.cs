@@ -50,7 +50,7 @@ namespace Assets.Scripts.API
 		/// </summary>
 		private static string GetPictureUrl(string hash, Renvetec.Api.Common.PictureType pictureType, Renvetec.Api.Common.MediaType mediaType)
 		{            
-			if (RenvetecBusiness.Instance.ThemeSettings == null)
+			if (ZappitiBusiness.Instance.ThemeSettings == null)
             {
                 return null;
             }
@@ -62,12 +62,12 @@ namespace Assets.Scripts.API
 				case Renvetec.Api.Common.MediaType.Movie:
 				case Renvetec.Api.Common.MediaType.Custom:
 					{
-						synopsisSettigs = RenvetecBusiness.Instance.ThemeSettings.MovieSynopsisSettings;
+						synopsisSettigs = ZappitiBusiness.Instance.ThemeSettings.MovieSynopsisSettings;
 						break;
 					}
 				case Renvetec.Api.Common.MediaType.TVEpisode:
 					{
-						synopsisSettigs = RenvetecBusiness.Instance.ThemeSettings.TVEpisodeSynopsisSettings;
+						synopsisSettigs = ZappitiBusiness.Instance.ThemeSettings.TVEpisodeSynopsisSettings;
 						break;
 					}
 				default:
@@ -250,10 +250,10 @@ namespace Assets.Scripts.API
 				case Renvetec.Api.Common.ButtonType.TvShow:
 					return ButtonType.TVShow;
 
-				case Renvetec.Api.Common.ButtonType.TvShowSeason:
+				case Renvetec.Api.Common.ButtonType.TvSeason:
 					return ButtonType.TVShowSeason;
 					
-				case Renvetec.Api.Common.ButtonType.TvShowEpisode:
+				case Renvetec.Api.Common.ButtonType.Episode:
 					return ButtonType.TVShowEpisode;
 
 				case Renvetec.Api.Common.ButtonType.CustomGroup:

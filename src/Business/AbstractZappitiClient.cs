@@ -10,7 +10,6 @@ using Assets.Scripts.Framework;
 using Assets.Scripts.Helpers;
 using JsonFx.Json;
 
-using Debug = UnityEngine.Debug;
 
 namespace Assets.Scripts.Business
 {

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Components;
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
 
-using Debug = UnityEngine.Debug;
 
 namespace Assets.Scripts.Business
 {
@@ -66,7 +65,7 @@ namespace Assets.Scripts.Business
 
         public int Port { get; set; }
 
-        public UdpMessage.ServerRuntimeType ServerRuntimeType { get; set; }
+        public Renvetec.Api.Common.UdpMessage.ServerRuntimeType ServerRuntimeType { get; set; }
 
         public Guid DeviceId { get; set; }
 
@@ -135,7 +134,7 @@ namespace Assets.Scripts.Business
 
         public Dictionary<string, string> SubtitleLanguagesComparer { get; set; }
 
-        public ZappitiBehaviourModeEnum ZappitiBehaviourMode { get; set; }
+        public RenvetecBehaviourModeEnum ZappitiBehaviourMode { get; set; }
 
         public string IgnoreVersion { get; set; }
 

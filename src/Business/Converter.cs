@@ -5,6 +5,7 @@ using Assets.Scripts.Components.Synopsis;
 using Assets.Scripts.Components.RenvetecExplorer;
 using UnityEngine;
 using Renvetec.Api.Common;
+using Assets.Scripts.Components.LoadMedia;
 
 namespace Assets.Scripts.Business
 {
@@ -414,7 +415,7 @@ namespace Assets.Scripts.Business
                     return explorerTheme.IconBack;
 
                 case RenvetecExplorerButtonTypes.RenvetecPlayer4K:
-                    return explorerTheme.IconRenvetecPlayer;
+                    return explorerTheme.IconZappitiPlayer;
 
                 case RenvetecExplorerButtonTypes.Usb:
                     return explorerTheme.IconUsb;
@@ -446,7 +447,7 @@ namespace Assets.Scripts.Business
                     return explorerTheme.ThumbnailNetworkFolder;
 
                 case RenvetecExplorerButtonTypes.RenvetecPlayer4K:
-                    return explorerTheme.ThumbnailRenvetecPlayer;
+                    return explorerTheme.ThumbnailZappitiPlayer;
 
                 case RenvetecExplorerButtonTypes.Usb:
                     return explorerTheme.ThumbnailUsb;

@@ -13,7 +13,7 @@ namespace Assets.Scripts.Business
 
         public FileHelper()
         {
-            _folders = RenvetecBusiness.Instance.Settings.Folders;
+            _folders = ZappitiBusiness.Instance.Settings.Folders;
         }
 
         public Folder GetFolderFor(string mediaPath)

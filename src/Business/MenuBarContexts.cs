@@ -583,7 +583,7 @@ namespace Assets.Scripts.Business
             // showcase menu has a module in focus, the Modules panel gets focus whatever the
             // context. This reads the two singletons, so both must exist before any video menu is
             // built. The setting is compared as a string against the enum name.
-            if (RenvetecBusiness.Instance.Settings.MainMenuVariation == MainMenuVariation.Showcase.ToString()
+            if (ZappitiBusiness.Instance.Settings.MainMenuVariation == MainMenuVariation.Showcase.ToString()
                 && ShowcaseMenuComponent.Instance.IsFocusOnModule())
             {
                 return MenuBarPanelEnum.Modules;

@@ -9,5 +9,15 @@ namespace Assets.Scripts.Business
         ReadOnly,
         Integrator,
         Administrator,
+        ReadOnlyMoviesOnly,
+        HttpBehaviour,
+        OfflineZappiti,
+        OfflineZappitiLibrary,
+        OnlineZappitiLibrary,
+        ZappitiFree,
+        ZappitiOnline,
+        KodiOnline,
+        Hotel,
+        Solution,
     }
 }

@@ -1,13 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.BusinessEntities;
 using Assets.Scripts.Framework;
 using Renvetec.Api.Common;
 using Renvetec.Api.Common.Requests;
 using Renvetec.Api.Common.Results;
 using UnityEngine;
-using AuthenticationType = Renvetec.Api.Common.AuthenticationType;
 using BuyMarketItemRequest = Renvetec.Api.Common.Requests.BuyMarketItemRequest;
 using Assets.Scripts.Helpers.DeviceHelpers;
 
@@ -17,7 +15,7 @@ namespace Assets.Scripts.Business
     /// Static-only client: each method builds one request, stamps it with ApiKey and hands it to
     /// Get against the cloud endpoint, returning the coroutine for the caller to run.
     /// </summary>
-    class RenvetecCloudClient : AbstractRenvetecClient
+    class RenvetecCloudClient : AbstractZappitiClient
     {
         /// <summary>
         /// Private constructor so the class is never instantiated; every member is static.
@@ -33,7 +31,7 @@ namespace Assets.Scripts.Business
         private static string CloudApi
         {
             get { 
-                return string.Format(AbstractRenvetecClient.ApiCloudFormat, RenvetecBusiness.CloudServerUrl, 443); }
+                return string.Format(AbstractZappitiClient.ApiCloudFormat, ZappitiBusiness.CloudServerUrl, 443); }
         }
 
         /// <summary>
@@ -44,7 +42,7 @@ namespace Assets.Scripts.Business
         /// </summary>
         private static bool IsInternetActive<T>(Action<T> onResult) where T : class
         {
-            if (RenvetecBusiness.IsInternetActive)
+            if (ZappitiBusiness.IsInternetActive)
             {
                 return true;
             }
@@ -166,7 +164,7 @@ namespace Assets.Scripts.Business
             return Get<TokensResult, TokensRequest>(CloudApi, new TokensRequest
             {
                 ApiKey = ApiKey,
-                AuthKey = RenvetecBusiness.AuthKey
+                AuthKey = ZappitiBusiness.AuthKey
             }, getTokensResult);
         }
 
@@ -175,7 +173,7 @@ namespace Assets.Scripts.Business
             return Get<ErrorCodeResult, ReleaseTokenRequest>(CloudApi, new ReleaseTokenRequest
             {
                 ApiKey = ApiKey,
-                AuthKey = RenvetecBusiness.AuthKey,
+                AuthKey = ZappitiBusiness.AuthKey,
                 Token = token
             }, errorCodeAction);
         }
@@ -190,7 +188,7 @@ namespace Assets.Scripts.Business
                 new CollectionsFromCloudRequest()
                 {
                     ApiKey = ApiKey,
-                    AuthKey = RenvetecBusiness.AuthKey
+                    AuthKey = ZappitiBusiness.AuthKey
 
                 }, onCompleted);
         }
@@ -222,7 +220,7 @@ namespace Assets.Scripts.Business
                 new SetVersionChannelRequest()
                 {
                     ApiKey = ApiKey,
-                    AuthKey = RenvetecBusiness.AuthKey,
+                    AuthKey = ZappitiBusiness.AuthKey,
                     Application = application,
                     Channel = channel
                 }, onCompleted);
@@ -237,7 +235,7 @@ namespace Assets.Scripts.Business
             return Get<VersionChannelResult, VersionChannelRequest>(CloudApi, new VersionChannelRequest()
             {
                 ApiKey = ApiKey,
-                AuthKey = RenvetecBusiness.AuthKey,
+                AuthKey = ZappitiBusiness.AuthKey,
                 Application = application
             }, onCompleted);
         }
@@ -255,8 +253,8 @@ namespace Assets.Scripts.Business
                 new DownloadTranslateRequest()
                 {
                     ApiKey = ApiKey,
-                    AuthKey = RenvetecBusiness.AuthKey,
-                    Language = RenvetecBusiness.Instance.Configuration.LastCultureUsed
+                    AuthKey = ZappitiBusiness.AuthKey,
+                    Language = ZappitiBusiness.Instance.Configuration.LastCultureUsed
                 }, onCompleted);
         }
 
@@ -366,7 +364,7 @@ namespace Assets.Scripts.Business
                 new ContactSupportRequest()
                 {
                     ApiKey = ApiKey,
-                    AuthKey = RenvetecBusiness.AuthKey,
+                    AuthKey = ZappitiBusiness.AuthKey,
                     ApplicationName = Application.productName,
                     ApplicationVersion = UnityVersion.Version,
                     OSVersion = deviceHelper.OsVersion
@@ -409,7 +407,7 @@ namespace Assets.Scripts.Business
                 new ValidationCodeRequest()
                 {
                     ApiKey = ApiKey,
-                    AuthKey = RenvetecBusiness.AuthKey,
+                    AuthKey = ZappitiBusiness.AuthKey,
                     Email = email,
                     Code = code
                 },
@@ -422,10 +420,10 @@ namespace Assets.Scripts.Business
         /// </summary>
         public static IEnumerator GetServerAttributionTask(string address, Action<ServerAttributionResult> onResult)
         {
-            return Get<ServerAttributionResult, ServerAttributionRequest>(string.Format(AbstractRenvetecClient.ApiCloudFormat, address, 443), new ServerAttributionRequest()
+            return Get<ServerAttributionResult, ServerAttributionRequest>(string.Format(AbstractZappitiClient.ApiCloudFormat, address, 443), new ServerAttributionRequest()
             {
                 ApiKey = ApiKey,
-                AuthKey = RenvetecBusiness.AuthKey,
+                AuthKey = ZappitiBusiness.AuthKey,
                 MacAddress = null
             }, onResult);
         }
@@ -439,7 +437,7 @@ namespace Assets.Scripts.Business
                 new ChangeMailRequest()
                 {
                     ApiKey = ApiKey,
-                    AuthKey = RenvetecBusiness.AuthKey,
+                    AuthKey = ZappitiBusiness.AuthKey,
                     NewMail = newMail,
                 }, OnResult);
         }
@@ -453,7 +451,7 @@ namespace Assets.Scripts.Business
                 new CancelMailChangeRequest()
                 {
                     ApiKey = ApiKey,
-                    UserID = RenvetecBusiness.AuthKey
+                    UserID = ZappitiBusiness.AuthKey
                 }, OnResult);
         }
 

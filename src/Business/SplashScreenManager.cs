@@ -14,7 +14,7 @@ namespace Assets.Scripts.Business
         /// </summary>
         public static IEnumerator GetRandomUrl(CultureInfo culture, Action<string> onCompleted)
         {
-            if (!RenvetecBusiness.Instance.IsInternetActive) {
+            if (!ZappitiBusiness.Instance.IsInternetActive) {
                 if (onCompleted != null)
                     onCompleted(null);
                 yield break;

@@ -7,7 +7,8 @@ namespace Assets.Scripts.Business
     {
         NoInternet,
         CloudDown,
-        ServerDownOrSleeping
+        ServerDownOrSleeping,
+        WebSite
     }
 
 }

@@ -15,13 +15,12 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Business.Results;
-using Assets.Scripts.Business.VideoMediaInfo;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Components.Settings;
-using Assets.Scripts.Components.ZappitiExplorer;
+using Assets.Scripts.Components.RenvetecExplorer;
 using Assets.Scripts.Controllers.ToolTips;
 using Assets.Scripts.Framework;
 using Assets.Scripts.Helpers;
@@ -29,26 +28,21 @@ using Assets.Scripts.Helpers.DeviceHelpers;
 using Assets.Scripts.Helpers.PathHelpers;
 using Assets.Scripts.Helpers.Security;
 using Assets.Scripts.Models;
-using Assets.Scripts.Native;
 using Assets.Scripts.Theme;
 using JsonFx.Json;
-using libvideo;
 using UnityEngine;
 using UnityEngine.Events;
-using Zappiti.Api.Common;
-using Zappiti.Api.Common.Licence;
-using Zappiti.Api.Common.Requests;
-using Zappiti.Api.Common.Results;
-using Zappiti.Api.Common.UdpMessage;
-using Zappiti.Security.Licence;
-using Debug = UnityEngine.Debug;
+using Renvetec.Api.Common;
+using Renvetec.Api.Common.Licence;
+using Renvetec.Api.Common.Requests;
+using Renvetec.Api.Common.Results;
+using Renvetec.Api.Common.UdpMessage;
+using Renvetec.Security.Licence;
 using Path = System.IO.Path;
-using Assets.Scripts.Components.BrowseFiles;
-using Zappiti.Api.Common.Results.FfmpegResults;
 
 using ArabicSupport;
-using AssetBundles;
-using ZappitiSoundtrackHelper;
+using RenvetecSoundtrackHelper;
+using Group = Renvetec.Api.Common.Group;
 #endregion
 
 namespace Assets.Scripts.Business
@@ -147,7 +141,7 @@ namespace Assets.Scripts.Business
 
         public bool IsZappitiCloud { get { return Configuration.ServerRuntimeType == ServerRuntimeType.Cloud; } }
 
-        public bool IsZappitiNas { get { return Configuration.ServerRuntimeType == ServerRuntimeType.NasFirmware; } }
+        public bool IsZappitiNas { get { return Configuration.ServerRuntimeType == ServerRuntimeType.Renvetec_NAS; } }
 
         public bool IsLoggedIn { get; set; }
 
@@ -184,8 +178,8 @@ namespace Assets.Scripts.Business
             }
         }
 
-        private ZappitiBehaviourModeEnum? _currentBehaviour;
-        public ZappitiBehaviourModeEnum CurrentBehaviour
+        private RenvetecBehaviourModeEnum? _currentBehaviour;
+        public RenvetecBehaviourModeEnum CurrentBehaviour
         {
             get
             {
@@ -206,7 +200,7 @@ namespace Assets.Scripts.Business
 
         public string Collection { get { return Configuration.LastCollectionUsed; } }
 
-        public Settings Settings { get; set; }
+        public Renvetec.Api.Common.Settings Settings { get; set; }
 
         public ThemeSettings ThemeSettings { get; set; }
 
@@ -678,7 +672,7 @@ namespace Assets.Scripts.Business
 
                 return new FoldersResult
                 {
-                    ErrorCode = ErrorCode.NoError,
+                    ErrorCode = ErrorCode.Success,
                     Folders = foldersNames.Select(k => FolderInfo.Create(Path.GetFileName(k), k, FolderInfoType.NoMount, BrowseStorageMethod.Direct)).ToArray()
                 };
             }
@@ -730,7 +724,7 @@ namespace Assets.Scripts.Business
 
                 return new FilesResult
                 {
-                    ErrorCode = ErrorCode.NoError,
+                    ErrorCode = ErrorCode.Success,
                     Files = foldersNames.ToArray(),
                     FilesWithPath = filesWithPath.ToArray()
                 };
@@ -923,7 +917,7 @@ namespace Assets.Scripts.Business
                     try
                     {
                         var s = File.ReadAllText(zappitiInfoFilePath);
-                        var zappitiInfo = JsonReader.Deserialize<ZappitiInfo>(s);
+                        var zappitiInfo = JsonReader.Deserialize<RenvetecInfo>(s);
                         if (zappitiInfo.StorageId != Guid.Empty)
                         {
                             return zappitiInfo.StorageId;
@@ -937,7 +931,7 @@ namespace Assets.Scripts.Business
 
                 if (createIfNotExist)
                 {
-                    var zappitiInfo = new ZappitiInfo { StorageId = Guid.NewGuid() };
+                    var zappitiInfo = new RenvetecInfo { StorageId = Guid.NewGuid() };
                     var jsonString = JsonWriter.Serialize(zappitiInfo);
                     File.WriteAllText(zappitiInfoFilePath, jsonString);
                     return zappitiInfo.StorageId;
@@ -1030,7 +1024,7 @@ namespace Assets.Scripts.Business
 
         public bool IsAdminUser
         {
-            get { return CurrentBehaviour == ZappitiBehaviourModeEnum.Administrator; }
+            get { return CurrentBehaviour == RenvetecBehaviourModeEnum.Administrator; }
         }
 
         public bool IsFullThemeEditor
@@ -1443,7 +1437,7 @@ namespace Assets.Scripts.Business
                 case FolderType.Video:
                     return MediaType.Custom;
                 case FolderType.TvShows:
-                    return MediaType.TvShow;
+                    return MediaType.TVEpisode;
                 default:
                     throw new ArgumentOutOfRangeException("folderType");
             }
@@ -1513,7 +1507,7 @@ namespace Assets.Scripts.Business
 
         public bool CategoriesRestriction()
         {
-            if (Configuration.IsOffline || CurrentBehaviour == ZappitiBehaviourModeEnum.ReadOnly || CurrentBehaviour == ZappitiBehaviourModeEnum.Integrator || IsParentalControlActive)
+            if (Configuration.IsOffline || CurrentBehaviour == RenvetecBehaviourModeEnum.ReadOnly || CurrentBehaviour == RenvetecBehaviourModeEnum.Integrator || IsParentalControlActive)
                 return false;
 
             return true;
@@ -1635,7 +1629,7 @@ namespace Assets.Scripts.Business
             SaveConfiguration();
         }
 
-        public void ChangeCurrentMode(ZappitiBehaviourModeEnum newBehaviourMode)
+        public void ChangeCurrentMode(RenvetecBehaviourModeEnum newBehaviourMode)
         {
             Configuration.ZappitiBehaviourMode = newBehaviourMode;
             NotifierHelper.Show(string.Format(LocalizationComponent.TranslateText("Messages.ModeUpdated"), newBehaviourMode), NotificationType.Information);
@@ -1753,7 +1747,7 @@ namespace Assets.Scripts.Business
         {
             if (isActive)
             {
-                CurrentBehaviour = ZappitiBehaviourModeEnum.ReadOnly;
+                CurrentBehaviour = RenvetecBehaviourModeEnum.ReadOnly;
                 if (!_isParentalControlActive)
                     NotifierHelper.Show("ParentalControl.ParentalControlEnabled", NotificationType.Information);
             }
@@ -1821,7 +1815,7 @@ namespace Assets.Scripts.Business
             }
 
             System.IO.File.WriteAllBytes(path, resultTool.bytes);
-            ZappitiSoundtrackHelper.ZappitiSoundtrackHelper.UnixMakeFileExecutable(path);
+            RenvetecSoundtrackHelper.RenvetecSoundtrackHelper.UnixMakeFileExecutable(path);
         }
 
         public static IEnumerator InstallFFMpegTools(Action<string, float> OnToolDownloadProgress, Action<string> OnError)
@@ -1943,11 +1937,11 @@ namespace Assets.Scripts.Business
         public static IEnumerator VerifyAccounts()
         {
             VerifyAccountListResult verifyAccountListResult = null;
-            yield return ZappitiCloudClient.VerifyAccounts(Instance.Configuration.KnowedUsers, result => {
+            yield return RenvetecCloudClient.VerifyAccounts(Instance.Configuration.KnowedUsers, result => {
                 verifyAccountListResult = result;
             });
 
-            if (verifyAccountListResult == null || verifyAccountListResult.ErrorCode != ErrorCode.NoError)
+            if (verifyAccountListResult == null || verifyAccountListResult.ErrorCode != ErrorCode.Success)
             {
                 yield break;
             }

@@ -7,13 +7,13 @@ using Assets.Scripts.Framework;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Helpers.DeviceHelpers;
 using UnityEngine;
-using Zappiti.Api.Common;
-using Zappiti.Api.Common.Containers;
-using Zappiti.Api.Common.Requests;
-using Zappiti.Api.Common.Results;
+using Renvetec.Api.Common;
+using Renvetec.Api.Common.Containers;
+using Renvetec.Api.Common.Requests;
+using Renvetec.Api.Common.Results;
 using File = System.IO.File;
 using Path = System.IO.Path;
-using TaskType = Zappiti.Api.Common.TaskType;
+using TaskType = Renvetec.Api.Common.TaskType;
 
 namespace Assets.Scripts.Business
 {
@@ -300,7 +300,7 @@ namespace Assets.Scripts.Business
         /// ZappitiBusiness.PutInCacheAll setting. The by-name and by-letter overloads below use the
         /// defaults of Get instead.
         /// </summary>
-        public static IEnumerator GetMenu(Guid menuId, MenuType type,bool isParentalControlActive, Action<MenuResult> onMenu)
+        public static IEnumerator GetMenu(Guid menuId, MenuType type,bool isParentalControlActive, Action<MenuResult> onMenu = null)
         {
             var getter = Get<MenuResult, MenuRequest>(Api, new MenuRequest
             {
@@ -836,7 +836,7 @@ namespace Assets.Scripts.Business
             return getter;
         }
 
-        public static IEnumerator GetTrailers(Zappiti.Api.Common.Button button, Action<TrailersResult> downloaded)
+        public static IEnumerator GetTrailers(Renvetec.Api.Common.Button button, Action<TrailersResult> downloaded)
         {
             var getter = Get<TrailersResult, TrailersRequest>(Api, new TrailersRequest
                 {
@@ -941,7 +941,7 @@ namespace Assets.Scripts.Business
         /// <summary>
         /// Only the ApiKey is sent, without the AuthKey.
         /// </summary>
-        public static IEnumerator ShareFolder(Zappiti.Api.Common.Folder folder, Action<ShareFolderResult> onGetFoldersCompleted)
+        public static IEnumerator ShareFolder(Renvetec.Api.Common.Folder folder, Action<ShareFolderResult> onGetFoldersCompleted)
         {
             var getter = Get<ShareFolderResult, ShareFolderRequest>(Api, new ShareFolderRequest
             {
@@ -974,9 +974,9 @@ namespace Assets.Scripts.Business
         /// Uses the request's own Authkey spelling and sends the full collection info rather than
         /// an alias.
         /// </summary>
-        public static IEnumerator StartCollectionRequest(Zappiti.Api.Common.Results.CollectionInfo collection, Action<ErrorCodeResult> onDownloadFromCloud)
+        public static IEnumerator StartCollectionRequest(Renvetec.Api.Common.Results.CollectionInfo collection, Action<ErrorCodeResult> onDownloadFromCloud)
         {
-            var getter = Get<ErrorCodeResult, Zappiti.Api.Common.StartCollectionFromCloudRequest>(Api, new Zappiti.Api.Common.StartCollectionFromCloudRequest
+            var getter = Get<ErrorCodeResult, Renvetec.Api.Common.StartCollectionFromCloudRequest>(Api, new Renvetec.Api.Common.StartCollectionFromCloudRequest
                 {
                     Authkey = ZappitiBusiness.AuthKey,
                     Collection = collection
@@ -1046,7 +1046,7 @@ namespace Assets.Scripts.Business
             return getter;
         }
 
-        public static IEnumerator SaveEditMedia(Zappiti.Api.Common.Media media, Action<ErrorCodeResult> onMedia)
+        public static IEnumerator SaveEditMedia(Renvetec.Api.Common.Media media, Action<ErrorCodeResult> onMedia)
         {
             var getter = Get<ErrorCodeResult, EditRequest>(Api, new EditRequest
             {
@@ -1101,7 +1101,7 @@ namespace Assets.Scripts.Business
         /// <summary>
         /// Explorer, music and Garvera modules are always requested as disabled by this client.
         /// </summary>
-        public static IEnumerator GetModules(Zappiti.Api.Common.Requests.ModuleRequestSubSet moduleRequestSubSet, Action<ModulesResult> result)
+        public static IEnumerator GetModules(Renvetec.Api.Common.Requests.ModuleRequestSubSet moduleRequestSubSet, Action<ModulesResult> result)
         {
             var getter = Get<ModulesResult, ModulesRequest>(Api, new ModulesRequest
                 {
@@ -1303,7 +1303,7 @@ namespace Assets.Scripts.Business
         /// <summary>
         /// Gets a 20-second timeout, so unreachable shares fail quickly.
         /// </summary>
-        public static IEnumerator TestCredentialRequest(Zappiti.Api.Common.Results.FolderInfo folder, string username, string password, Action<TestCredentialResult> onResult)
+        public static IEnumerator TestCredentialRequest(Renvetec.Api.Common.Results.FolderInfo folder, string username, string password, Action<TestCredentialResult> onResult)
         {
             var getter = Get<TestCredentialResult, TestCredentialRequest>(Api, new TestCredentialRequest
                 {
@@ -1476,7 +1476,7 @@ namespace Assets.Scripts.Business
             return getter;
         }
 
-        public static IEnumerator MoveCategories(Zappiti.Api.Common.MoveCategory[] categoryList, Action<MoveCategoryResult> onResult)
+        public static IEnumerator MoveCategories(Renvetec.Api.Common.MoveCategory[] categoryList, Action<MoveCategoryResult> onResult)
         {
             var getter = Get<MoveCategoryResult, MoveCategoryRequest>(Api, new MoveCategoryRequest
                 {

@@ -1,15 +1,11 @@
 using Assets.Scripts.Business;
-using Assets.Scripts.Business.ZappitiStats;
-using Assets.Scripts.Business.ZappitiStats.Components;
-using Assets.Scripts.Components.Explorer.ZappitiModulesComponents.Selection;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Helpers.UpdateHelpers;
 using Assets.Scripts.Models.MenuBar;
-using Assets.Scripts.Undock;
 using UnityEngine;
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
 
 namespace Assets.Scripts.Components
 {
@@ -182,21 +178,21 @@ namespace Assets.Scripts.Components
         {
             Close();
             var button = Context.Source as Button;
-            if (button != null) ZappitiController.Instance.ChangeSeenState(button, SeenState.SEEN);
+            if (button != null) ZappitiController.Instance.ChangeSeenState(button, SeenState.Seen);
         }
 
         public void OnGoingSelected()
         {
             Close();
             var button = Context.Source as Button;
-            if (button != null) ZappitiController.Instance.ChangeSeenState(button, SeenState.ONGOING);
+            if (button != null) ZappitiController.Instance.ChangeSeenState(button, SeenState.Ongoing);
         }
 
         public void UnseenSelected()
         {
             Close();
             var button = Context.Source as Button;
-            if (button != null) ZappitiController.Instance.ChangeSeenState(button, SeenState.UNSEEN);
+            if (button != null) ZappitiController.Instance.ChangeSeenState(button, SeenState.Unseen);
         }
 
         public void AllowForChildrenValueChanged(bool isAllowed)
@@ -245,17 +241,17 @@ namespace Assets.Scripts.Components
         /// </summary>
         public bool IsSeenOn()
         {
-            return ZappitiController.Instance.Filters[SeenState.SEEN.ToString()];
+            return ZappitiController.Instance.Filters[SeenState.Seen.ToString()];
         }
 
         public bool IsUnSeenOn()
         {
-            return ZappitiController.Instance.Filters[SeenState.UNSEEN.ToString()];
+            return ZappitiController.Instance.Filters[SeenState.Unseen.ToString()];
         }
 
         public bool IsOnGoingOn()
         {
-            return ZappitiController.Instance.Filters[SeenState.ONGOING.ToString()];
+            return ZappitiController.Instance.Filters[SeenState.Ongoing.ToString()];
         }
 
 
@@ -387,7 +383,7 @@ namespace Assets.Scripts.Components
         {
             if (ZappitiController.Instance != null)
             {
-                ZappitiController.Instance.OnFilterChanged(SeenState.SEEN.ToString(), isOn);
+                ZappitiController.Instance.OnFilterChanged(SeenState.Seen.ToString(), isOn);
             }
         }
 
@@ -395,7 +391,7 @@ namespace Assets.Scripts.Components
         {
             if (ZappitiController.Instance != null)
             {
-                ZappitiController.Instance.OnFilterChanged(SeenState.UNSEEN.ToString(), isOn);
+                ZappitiController.Instance.OnFilterChanged(SeenState.Unseen.ToString(), isOn);
             }
         }
 
@@ -403,7 +399,7 @@ namespace Assets.Scripts.Components
         {
             if (ZappitiController.Instance != null)
             {
-                ZappitiController.Instance.OnFilterChanged(SeenState.ONGOING.ToString(), isOn);
+                ZappitiController.Instance.OnFilterChanged(SeenState.Ongoing.ToString(), isOn);
             }
         }
 

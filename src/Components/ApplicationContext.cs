@@ -15,7 +15,7 @@ namespace Assets.Scripts.Components
 
         private void Start()
         {
-            Target = NorveTixlication.ZappitiMediaCenter;
+            Target = NorveTixlication.RenvetecMediaCenter;
             _inited = true;
         }
 

@@ -97,9 +97,9 @@ namespace Assets.Scripts.Components
             // nothing more.
             switch (ZappitiBusiness.Instance.CurrentBehaviour)
             {
-                case ZappitiBehaviourModeEnum.ZappitiFree:
-                case ZappitiBehaviourModeEnum.ZappitiOnline:
-                case ZappitiBehaviourModeEnum.KodiOnline:
+                case RenvetecBehaviourModeEnum.ZappitiFree:
+                case RenvetecBehaviourModeEnum.ZappitiOnline:
+                case RenvetecBehaviourModeEnum.KodiOnline:
                     // Scans only when online, when scan-at-launch is on, and when at least one
                     // folder is configured. The scan starts after a delay of 5.
                     if (ZappitiBusiness.Instance.Configuration.IsOffline == false && ZappitiBusiness.Instance.Settings.ScanAtLauch && ZappitiBusiness.Instance.Settings.Folders.Any())

@@ -5,7 +5,6 @@ using System.Linq;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.Auth;
 using Assets.Scripts.Business.Auth.Steps;
-using Assets.Scripts.Business.Models;
 using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Components.Auth;
 using Assets.Scripts.Components.NavigationHelpers;
@@ -86,10 +85,10 @@ namespace Assets.Scripts.Components
             // to load it is still null here.
             Hide();
 
-            yield return RenvetecBusiness.Instance.CheckForInternetConnection();
+            yield return ZappitiBusiness.Instance.CheckForInternetConnection();
             // Without internet the reduced server-based list is used; Connect may still override
             // the choice from the configuration.
-            Connect(RenvetecBusiness.Instance.IsInternetActive ? ConnectionType.Auto : ConnectionType.OfflineWithServer);
+            Connect(ZappitiBusiness.Instance.IsInternetActive ? ConnectionType.Auto : ConnectionType.OfflineWithServer);
         }
 
         #endregion
@@ -234,8 +233,8 @@ namespace Assets.Scripts.Components
         {
             // The forced server choice is cleared and saved before showing the view, so the next
             // launch does not force it again.
-            RenvetecBusiness.Instance.Configuration.ForceSelectServer = false;
-            RenvetecBusiness.Instance.SaveConfiguration();
+            ZappitiBusiness.Instance.Configuration.ForceSelectServer = false;
+            ZappitiBusiness.Instance.SaveConfiguration();
             ShowManualConnectView();
             ConnectComponent.InitCoroutine();
         }
@@ -248,11 +247,11 @@ namespace Assets.Scripts.Components
         {
             // Manual is forced when the configuration is incomplete or a server choice is
             // requested, but IsOffline is checked afterwards and wins over both.
-            if (!RenvetecBusiness.Instance.IsConfigurationCompleted() || RenvetecBusiness.Instance.Configuration.ForceSelectServer)
+            if (!ZappitiBusiness.Instance.IsConfigurationCompleted() || ZappitiBusiness.Instance.Configuration.ForceSelectServer)
             {
                 connectionType = ConnectionType.Manual;
             }
-            if (RenvetecBusiness.Instance.Configuration.IsOffline)
+            if (ZappitiBusiness.Instance.Configuration.IsOffline)
             {
                 connectionType = ConnectionType.Offline;
             }
@@ -308,7 +307,7 @@ namespace Assets.Scripts.Components
             
             // The sprite is requested at 1622 by 783; the image keeps its aspect so other sizes
             // are letterboxed.
-            yield return RenvetecBusiness.Instance.GetSprite(hash, PictureTypeEnum.Splash, 1622, 783, true, result =>
+            yield return ZappitiBusiness.Instance.GetSprite(hash, PictureTypeEnum.Splash, 1622, 783, true, result =>
             {
                 _tipImage.sprite = result;
                 _tipImage.preserveAspect = true;
@@ -367,11 +366,11 @@ namespace Assets.Scripts.Components
         {
             // Reset first so a retry after a failure makes EndSequenceWhenReady wait again for the
             // new run.
-            RenvetecBusiness.Instance.IsLoggedIn = false;
+            ZappitiBusiness.Instance.IsLoggedIn = false;
             ShowAutoConnectView();
             
             AuthSequenceContext context = new AuthSequenceContext();
-            context.Configuration = RenvetecBusiness.Instance.Configuration;
+            context.Configuration = ZappitiBusiness.Instance.Configuration;
 
             // Steps whose message is null are not counted here, but the loop below advances only
             // on a non-empty message, so a step returning an empty string counts toward the
@@ -395,7 +394,7 @@ namespace Assets.Scripts.Components
 
                 // Any result other than Succeed ends this run; CheckError may start a new sequence
                 // or the manual view, so nothing after the loop runs for a failed attempt.
-                if (context.CurrentConnectError != ConnectErrorEnum.Succeed)
+                if (context.CurrentConnectError != ConnectErrorEnum.None)
                 {
                     CheckError(context.CurrentConnectError);
                     yield break;
@@ -404,7 +403,7 @@ namespace Assets.Scripts.Components
 
             // Only reached when every step succeeded; EndSequenceWhenReady waits on this flag
             // before fading out.
-            RenvetecBusiness.Instance.IsLoggedIn = true;
+            ZappitiBusiness.Instance.IsLoggedIn = true;
         }
         
         #endregion
@@ -415,7 +414,7 @@ namespace Assets.Scripts.Components
         {
             // Waits for a fully successful sequence; a failed or cancelled one keeps this
             // coroutine waiting.
-            yield return new WaitUntil(() => RenvetecBusiness.Instance.IsLoggedIn);
+            yield return new WaitUntil(() => ZappitiBusiness.Instance.IsLoggedIn);
             _animator.SetTrigger("FadeOut");
             // Two real seconds are left for the fade-out before the object is destroyed.
             yield return new WaitForSecondsRealtime(2);
@@ -428,7 +427,7 @@ namespace Assets.Scripts.Components
 
         private void OnCancel()
         {
-            RenvetecBehaviourModeEnum currentBehaviourModeEnum = RenvetecBusiness.Instance.CurrentBehaviour;
+            RenvetecBehaviourModeEnum currentBehaviourModeEnum = ZappitiBusiness.Instance.CurrentBehaviour;
             // Only Standard and Administrator can leave the automatic sequence; other modes ignore
             // cancel.
             if (currentBehaviourModeEnum == RenvetecBehaviourModeEnum.Standard ||
@@ -470,7 +469,7 @@ namespace Assets.Scripts.Components
         /// </summary>
         public void CheckError(ConnectErrorEnum errorHandler)
         {
-            RenvetecBehaviourModeEnum currentBehaviourModeEnum = RenvetecBusiness.Instance.CurrentBehaviour;
+            RenvetecBehaviourModeEnum currentBehaviourModeEnum = ZappitiBusiness.Instance.CurrentBehaviour;
             switch (errorHandler)
             {
                 case ConnectErrorEnum.ConfigurationIncomplete:
@@ -592,7 +591,7 @@ namespace Assets.Scripts.Components
             kcee.onKc = new UnityEvent();
             kcee.onKc.AddListener(() =>
             {
-                RenvetecBusiness.Instance.ChangeCurrentMode(RenvetecBehaviourModeEnum.Standard);
+                ZappitiBusiness.Instance.ChangeCurrentMode(RenvetecBehaviourModeEnum.Standard);
                 confirmPop.DestroyThis();
                 ManualConnect();
             });

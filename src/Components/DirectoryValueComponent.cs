@@ -87,13 +87,13 @@ namespace Assets.Scripts.Components
                         try {
                             // The credential is looked up by this GameObject's name, so the row
                             // must be named after its credential.
-                            Credential credential = RenvetecBusiness.Instance.Configuration.GetCredential(name);
+                            Credential credential = ZappitiBusiness.Instance.Configuration.GetCredential(name);
                             if (credential != null) {
                                 credential.IsHostNameManual = false;
                                 credential.SharedFolder = null;
                             }
 
-                            RenvetecBusiness.Instance.SaveConfiguration();
+                            ZappitiBusiness.Instance.SaveConfiguration();
                             // Rebuilds the device list after saving, then removes this row; any
                             // exception is only logged and the row stays.
                             StartCoroutine(Parent.InitDeviceList());

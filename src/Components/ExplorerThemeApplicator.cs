@@ -10,8 +10,8 @@ namespace Assets.Scripts.Components
     
         private void Start()
         {
-            RenvetecExplorerComponent.Instance.OnRefreshTheme += ApplyTheme;
-            ApplyTheme(RenvetecExplorerComponent.Instance.ExplorerTheme);
+            ZappitiExplorerComponent.Instance.OnRefreshTheme += ApplyTheme;
+            ApplyTheme(ZappitiExplorerComponent.Instance.ExplorerTheme);
         }
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace Assets.Scripts.Components
         /// </summary>
         private void OnDestroy()
         {
-            RenvetecExplorerComponent.Instance.OnRefreshTheme -= ApplyTheme;
+            ZappitiExplorerComponent.Instance.OnRefreshTheme -= ApplyTheme;
         }
     }
 }

@@ -27,20 +27,20 @@ namespace Assets.Scripts.Components
         }
         public void SeenValueChanged()
         {
-            if (RenvetecController.Instance != null)
-                RenvetecController.Instance.OnFilterChanged(SeenState.Seen.ToString(), SeenToggle.isOn);
+            if (ZappitiController.Instance != null)
+                ZappitiController.Instance.OnFilterChanged(SeenState.Seen.ToString(), SeenToggle.isOn);
         }
 
         public void UnseenValueChanged()
         {
-            if (RenvetecController.Instance != null)
-                RenvetecController.Instance.OnFilterChanged(SeenState.Unseen.ToString(), UnseenToggle.isOn);
+            if (ZappitiController.Instance != null)
+                ZappitiController.Instance.OnFilterChanged(SeenState.Unseen.ToString(), UnseenToggle.isOn);
         }
 
         public void OngoingValueChanged()
         {
-            if (RenvetecController.Instance != null)
-                RenvetecController.Instance.OnFilterChanged(SeenState.Ongoing.ToString(), OngoingToggle.isOn);
+            if (ZappitiController.Instance != null)
+                ZappitiController.Instance.OnFilterChanged(SeenState.Ongoing.ToString(), OngoingToggle.isOn);
         }
         #endregion
 

@@ -55,7 +55,7 @@ namespace Assets.Scripts.Components
 
         private IEnumerator ComputeCall()
         {
-            yield return StartCoroutine(RenvetecBusiness.Instance.GetHash(_pathToCompute,
+            yield return StartCoroutine(ZappitiBusiness.Instance.GetHash(_pathToCompute,
                                                                          s =>
                                                                          {
                                                                              Result = s;

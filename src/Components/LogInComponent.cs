@@ -27,12 +27,12 @@ namespace Assets.Scripts.Components
 
             // Every keystroke is copied into the business singleton so the typed values survive
             // this popup being destroyed and rebuilt.
-            Email.onValueChanged.AddListener(a => { RenvetecBusiness.Instance.LastTypedEmail = Email.text; });
+            Email.onValueChanged.AddListener(a => { ZappitiBusiness.Instance.LastTypedEmail = Email.text; });
 
-            Password.onValueChanged.AddListener(a => { RenvetecBusiness.Instance.LastTypedPassword = Password.text; });
+            Password.onValueChanged.AddListener(a => { ZappitiBusiness.Instance.LastTypedPassword = Password.text; });
 
-            Email.text = RenvetecBusiness.Instance.LastTypedEmail;
-            Password.text = RenvetecBusiness.Instance.LastTypedPassword;
+            Email.text = ZappitiBusiness.Instance.LastTypedEmail;
+            Password.text = ZappitiBusiness.Instance.LastTypedPassword;
         }
 
         /// <summary>
@@ -42,16 +42,16 @@ namespace Assets.Scripts.Components
         {
             switch(errorCode)
             {
-                case ErrorCode.Ok:
+                case ErrorCode.Success:
                     DisplayErrorMessage(null);
                     break;
-                case ErrorCode.InvalidParam:
+                case ErrorCode.InvalidParameters:
                     DisplayErrorMessage("LogInPopup.MissingParameter");
                     break;
                 case ErrorCode.BadKey:
                     DisplayErrorMessage("LogInPopup.BadApiKey");
                     break;
-                case ErrorCode.InvalidLogin:
+                case ErrorCode.BadCredentials:
                     DisplayErrorMessage("LogInPopup.BadCredentials");
                     break;
                 default:
@@ -169,8 +169,8 @@ namespace Assets.Scripts.Components
             if(value)
             {
                 GetComponent<ViewComponent>().FocusIn();
-                Email.text = RenvetecBusiness.Instance.LastTypedEmail;
-                Password.text = RenvetecBusiness.Instance.LastTypedPassword;
+                Email.text = ZappitiBusiness.Instance.LastTypedEmail;
+                Password.text = ZappitiBusiness.Instance.LastTypedPassword;
             }
         }
 

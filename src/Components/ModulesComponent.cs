@@ -79,9 +79,9 @@ namespace Assets.Scripts.Components
             _modules = null;
 
             ModulesResult modules = null;
-            yield return StartCoroutine(RenvetecClient.GetModules(ModuleRequestSubSet.MainMenu, result => { modules = result; }));
+            yield return StartCoroutine(ZappitiClient.GetModules(ModuleRequestSubSet.MainMenu, result => { modules = result; }));
 
-            if(modules == null || modules.ErrorCode != ErrorCode.Ok || modules.Modules == null)
+            if(modules == null || modules.ErrorCode != ErrorCode.Success || modules.Modules == null)
             {
                 var message = "null";
                 if(modules != null)
@@ -111,7 +111,7 @@ namespace Assets.Scripts.Components
 				modulesList.Add(new ModulesElement
                 { 
                     Module = module,
-                    Image = RenvetecBusiness.Instance.GetSpriteFromResource(module.Icon.Replace("MainMenu", "Modules"))
+                    Image = ZappitiBusiness.Instance.GetSpriteFromResource(module.Icon.Replace("MainMenu", "Modules"))
                 });
             }
 

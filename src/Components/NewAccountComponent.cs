@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Renvetec.Api.Common;
+using Button = UnityEngine.UI.Button;
 
 namespace Assets.Scripts.Components
 {
@@ -52,18 +53,18 @@ namespace Assets.Scripts.Components
             // they survive leaving this view and are restored in Start.
             Email.onValueChanged.AddListener(a =>
             {
-                Business.RenvetecBusiness.Instance.LastTypedEmail = Email.text;
+                Business.ZappitiBusiness.Instance.LastTypedEmail = Email.text;
             });
 
             Password.onValueChanged.AddListener(a =>
             {
-                Business.RenvetecBusiness.Instance.LastTypedPassword = Password.text;
+                Business.ZappitiBusiness.Instance.LastTypedPassword = Password.text;
             });
 
             // Runs after the listeners are added, so restoring the text also writes the same
             // values back to the shared instance.
-            Email.text = Business.RenvetecBusiness.Instance.LastTypedEmail;
-            Password.text = Business.RenvetecBusiness.Instance.LastTypedPassword;
+            Email.text = Business.ZappitiBusiness.Instance.LastTypedEmail;
+            Password.text = Business.ZappitiBusiness.Instance.LastTypedPassword;
         }
 
         /// <summary>

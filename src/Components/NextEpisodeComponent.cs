@@ -33,7 +33,7 @@ namespace Assets.Scripts.Components
 
         private void Start()
         {
-            TimeLimit = RenvetecBusiness.Instance.Settings.TimeBetweenEpisodes;
+            TimeLimit = ZappitiBusiness.Instance.Settings.TimeBetweenEpisodes;
             _countdownCanceled = false;
             _finished = false;
             _started = false;
@@ -203,11 +203,11 @@ namespace Assets.Scripts.Components
 
         private void LoadNextEpisode()
         {
-            if (RenvetecController.Instance.CurrentSynopsis != null)
+            if (ZappitiController.Instance.CurrentSynopsis != null)
             {
                 // With a synopsis open, the next one is shown and played; otherwise the media is
                 // played directly, and a null media does nothing.
-                RenvetecController.Instance.ShowNextSynopsisAndPlay(_nextMedia, true, "FromRight");
+                ZappitiController.Instance.ShowNextSynopsisAndPlay(_nextMedia, true, "FromRight");
             }
             else
             {
@@ -216,7 +216,7 @@ namespace Assets.Scripts.Components
                     return;
                 }
                 var mediaToPlay = _nextMedia;
-                RenvetecController.Instance.PlaySelected(mediaToPlay);
+                ZappitiController.Instance.PlaySelected(mediaToPlay);
             }
             GetComponent<NavigationHelpers.ViewComponent>().FocusOut();
         }
@@ -237,12 +237,12 @@ namespace Assets.Scripts.Components
 
         public IEnumerator LoadPoster(string poster)
         {
-            var synopsisData = RenvetecBusiness.Instance.ThemeSettings.TVEpisodeSynopsisSettings;
+            var synopsisData = ZappitiBusiness.Instance.ThemeSettings.TVEpisodeSynopsisSettings;
 
             Sprite spriteResult = null;
             // The poster is requested at the theme's poster size; a null result leaves the poster
             // image without a sprite.
-            yield return StartCoroutine(RenvetecBusiness.Instance.GetSprite(poster, Business.Pictures.PictureTypeEnum.Poster, synopsisData.PosterWidth, synopsisData.PosterHeight, result => { spriteResult = result; }, true));
+            yield return StartCoroutine(ZappitiBusiness.Instance.GetSprite(poster, Business.Pictures.PictureTypeEnum.Poster, synopsisData.PosterWidth, synopsisData.PosterHeight, result => { spriteResult = result; }, true));
 
             Poster.sprite = spriteResult;
         }

@@ -144,7 +144,7 @@ namespace Assets.Scripts.Components
             // list.
             NotificationsCenterContainer.Clear();
             NotificationsCenterContainer.Init(NotificationsCenterElementPrefab, this);
-            var collectionDate = RenvetecBusiness.Instance.Configuration.GetCollectionDate(RenvetecBusiness.Instance.Collection);
+            var collectionDate = ZappitiBusiness.Instance.Configuration.GetCollectionDate(ZappitiBusiness.Instance.Collection);
 			var orderNotifs = new List<NotificationEntity>();
             if (collectionDate.Notifications != null && collectionDate.Notifications.Count > 0)
             {
@@ -200,7 +200,7 @@ namespace Assets.Scripts.Components
         {
 			NotifierHelper.ClearAllNotifications();
 			// Saved before the reload so the cleared state is kept.
-			RenvetecBusiness.Instance.SaveConfiguration();
+			ZappitiBusiness.Instance.SaveConfiguration();
 			UpdateNotifications();
 		}
 

@@ -28,7 +28,7 @@ namespace Assets.Scripts.Components
 
         private void ApplyOverscan()
         {
-            OverscanConfig overscanConfig = RenvetecBusiness.Instance.Configuration.OverscanConfig;
+            OverscanConfig overscanConfig = ZappitiBusiness.Instance.Configuration.OverscanConfig;
             if (overscanConfig == null)
             {
                 return;

@@ -52,7 +52,7 @@ namespace Assets.Scripts.Components
 
         private void GetOverscanValuesFromSave()
         {
-            OverscanConfig overscanConfig = RenvetecBusiness.Instance.Configuration.OverscanConfig;
+            OverscanConfig overscanConfig = ZappitiBusiness.Instance.Configuration.OverscanConfig;
             if(overscanConfig != null)
             {
                 // A copy is edited so unsaved changes never touch the stored configuration until
@@ -298,7 +298,7 @@ namespace Assets.Scripts.Components
 
         public void SaveOverscanConfiguration()
         {
-            RenvetecBusiness.Instance.Configuration.OverscanConfig = new OverscanConfig()
+            ZappitiBusiness.Instance.Configuration.OverscanConfig = new OverscanConfig()
             {
                 Top = _currentOverscan.Top,
                 Left = _currentOverscan.Left,
@@ -308,7 +308,7 @@ namespace Assets.Scripts.Components
             // The stored config is replaced before the refresh so listeners read the new values,
             // then it is persisted.
             RootController.Instance.TriggerRefreshOverscan();
-            RenvetecBusiness.Instance.SaveConfiguration();
+            ZappitiBusiness.Instance.SaveConfiguration();
         }
 
         private void SaveOverscanConfigurationAndClose()

@@ -7,7 +7,8 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
+using Button = UnityEngine.UI.Button;
 
 namespace Assets.Scripts.Components
 {

@@ -7,7 +7,6 @@ using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Components.Backstage;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.Menu.Buttons;
-using Assets.Scripts.Components.Menu.Helpers;
 using Assets.Scripts.Components.PageDisplayer;
 using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Components.Stage;
@@ -19,10 +18,11 @@ using Assets.Scripts.Models;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Zappiti.Api.Common;
-using Zappiti.Api.Common.Results;
-using Button = Zappiti.Api.Common.Button;
+using Renvetec.Api.Common;
+using Renvetec.Api.Common.Results;
+using Button = Renvetec.Api.Common.Button;
 using NotificationType = Assets.Scripts.Business.NotificationType;
+using ImageHelpers = Assets.Scripts.Helpers.ImageHelpers;
 
 namespace Assets.Scripts.Components
 {
@@ -450,7 +450,7 @@ namespace Assets.Scripts.Components
                 //Or from SortUpdate
                 var selectedItemIndex = CurrentOrdering.FindIndex(k => (k.Type == ButtonType.Play
                     || k.Type == ButtonType.Folder)
-                    && (k.SeenState != SeenState.Full));
+                    && (k.SeenState != SeenState.Seen));
                 // Starts on the first playable or folder item not fully seen; if there is none,
                 // starts at the top.
                 if (selectedItemIndex < 0)
@@ -829,7 +829,7 @@ namespace Assets.Scripts.Components
             }
             for (int i = 0; i < pageToDisplay.ActorButtons.Count; i++)
             {
-                pageToDisplay.ActorButtons[i].SetActive(i < buttonsInThisPage, playTransition: false);
+                pageToDisplay.ActorButtons[i].SetActive(i < buttonsInThisPage);
             }
 
             pageToDisplay.Stage.SetDirty(true);

@@ -1,5 +1,4 @@
 using Assets.Scripts.Business;
-using Assets.Scripts.Business.NotificationCenter;
 using Assets.Scripts.Helpers;
 using System.Collections;
 using UnityEngine;
@@ -22,9 +21,9 @@ namespace Assets.Scripts.Components
         {
             Email.onValidateInput = InputFieldExtension.ValidateNoNewLine;
             // Every edit is stored, so the sign-in form and this form show the same address.
-            Email.onValueChanged.AddListener((a) => { RenvetecBusiness.Instance.LastTypedEmail = Email.text; });
+            Email.onValueChanged.AddListener((a) => { ZappitiBusiness.Instance.LastTypedEmail = Email.text; });
             // Set after the listener is added, so this assignment also writes the value back.
-            Email.text = RenvetecBusiness.Instance.LastTypedEmail;
+            Email.text = ZappitiBusiness.Instance.LastTypedEmail;
         }
 
         public void ResetPassword()

@@ -140,7 +140,7 @@ namespace Assets.Scripts.Components
             foreach (var item in ScrollMenuParent.gameObject.GetComponentsInChildren<StageComponent>())
             {
                 // Old stages are destroyed one by one before new ones are created.
-                yield return StartCoroutine(RenvetecController.Instance.StageDirector.DestroyStage(item));
+                yield return StartCoroutine(ZappitiController.Instance.StageDirector.DestroyStage(item));
             }
 
             ModelButtons.Clear();
@@ -150,7 +150,7 @@ namespace Assets.Scripts.Components
 
             for (int s = 0; s < Stages.Length; s++)
             {
-                Stages[s] = GUIHelper.Instanciate<StageComponent>(ScrollMenuParent.StagePrefab, RenvetecController.Instance.StageDirector.StageContainer);
+                Stages[s] = GUIHelper.Instanciate<StageComponent>(ScrollMenuParent.StagePrefab, ZappitiController.Instance.StageDirector.StageContainer);
                 Stages[s].Init(MenuSettings, null);
                 Stages[s].name = "Stage_" + s;
 
@@ -183,7 +183,7 @@ namespace Assets.Scripts.Components
                 ModelButtons.AddRange(modelButtons);
                 modelButtons.Clear();
             }
-            RenvetecController.Instance.StageDirector.SetCurrentActiveStages(GetStages());
+            ZappitiController.Instance.StageDirector.SetCurrentActiveStages(GetStages());
             // Re-arms the poster download pass for the new rows.
             _isStopped = false;
         }

@@ -35,8 +35,8 @@ namespace Assets.Scripts.Components
     {
       // _menuSettings stays null when no theme settings are loaded, or when no entry has the
       // SearchResult code. LoadSearchMenu reads it.
-      if (RenvetecBusiness.Instance.ThemeSettings != null)
-        _menuSettings = RenvetecBusiness.Instance.ThemeSettings.MenuSettings.SingleOrDefault(k => k.MenuCode == MenuCode.SearchResult);
+      if (ZappitiBusiness.Instance.ThemeSettings != null)
+        _menuSettings = ZappitiBusiness.Instance.ThemeSettings.MenuSettings.SingleOrDefault(k => k.MenuCode == MenuCode.SearchResult);
     }
 
     public void Reload()
@@ -44,7 +44,7 @@ namespace Assets.Scripts.Components
       // The coroutine runs synchronously up to its first yield, so any previous search menu is
       // already closed when the last menu fades out.
       StartCoroutine(ReloadCoroutine());
-      RenvetecController.Instance.FadeOutLastMenu();
+      ZappitiController.Instance.FadeOutLastMenu();
     }
 
 
@@ -66,7 +66,7 @@ namespace Assets.Scripts.Components
         // Display loading popup
         LoadingOverlayComponent overlay = null;
 
-        yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView("ContextualViews/PopupWindows/LoadingOverlay", RenvetecController.Instance.CanvasContextual, (LoadingOverlayComponent result) =>
+        yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView("ContextualViews/PopupWindows/LoadingOverlay", ZappitiController.Instance.CanvasContextual, (LoadingOverlayComponent result) =>
         {
           overlay = result;
         }));
@@ -106,13 +106,13 @@ namespace Assets.Scripts.Components
 
       SearchResult searchResult = null;
 
-      yield return StartCoroutine(RenvetecClient.Search(searchValue, type, (SearchResult result) =>
+      yield return StartCoroutine(ZappitiClient.Search(searchValue, type, (SearchResult result) =>
       {
         searchResult = result;
       }));
 
       // A failed, erroneous or empty response adds nothing for this category. It is not reported.
-      if (searchResult == null || searchResult.ErrorCode != ErrorCode.OK || searchResult.Items == null || !searchResult.Items.Any())
+      if (searchResult == null || searchResult.ErrorCode != ErrorCode.Success || searchResult.Items == null || !searchResult.Items.Any())
         yield break;
 
       foreach (SearchObject so in searchResult.Items)
@@ -171,12 +171,12 @@ namespace Assets.Scripts.Components
             if (i == 0)
             {
               MediaResult iconsMedia = null;
-              yield return StartCoroutine(RenvetecClient.GetMedia(iconsButton.Id, (MediaResult result) =>
+              yield return StartCoroutine(ZappitiClient.GetMedia(iconsButton.Id, (MediaResult result) =>
               {
                 iconsMedia = result;
               }));
 
-              if (iconsMedia != null && iconsMedia.ErrorCode == ErrorCode.OK)
+              if (iconsMedia != null && iconsMedia.ErrorCode == ErrorCode.Success)
                 currIcon = iconsMedia.MediaInfo.Poster;
             }
           }
@@ -245,7 +245,7 @@ namespace Assets.Scripts.Components
     {
       // The layout type "Page" selects the paged prefab. Any other value selects the scrolling
       // one.
-      var newMenu = GUIHelper.Instanciate(GUIHelper.GetThemedPrefab(_menuSettings.MenuLayoutType == "Page" ? "Menu" : "ScrollMenu"), RenvetecController.Instance.MenusContainer).GetComponent<MenuComponent>();
+      var newMenu = GUIHelper.Instanciate(GUIHelper.GetThemedPrefab(_menuSettings.MenuLayoutType == "Page" ? "Menu" : "ScrollMenu"), ZappitiController.Instance.MenusContainer).GetComponent<MenuComponent>();
       newMenu.gameObject.name = "SearchResults__" + Guid.NewGuid();
 
       _menu = new Renvetec.Api.Common.Menu
@@ -257,14 +257,14 @@ namespace Assets.Scripts.Components
 
       newMenu.Menu = _menu;
       // Read before Add, so MenuIndex equals the menu's position in Menus.
-      newMenu.MenuIndex = RenvetecController.Instance.Menus.Count;
-      RenvetecController.Instance.Menus.Add(newMenu);
-      RenvetecController.Instance.InitSort(newMenu.gameObject.name, newMenu);
+      newMenu.MenuIndex = ZappitiController.Instance.Menus.Count;
+      ZappitiController.Instance.Menus.Add(newMenu);
+      ZappitiController.Instance.InitSort(newMenu.gameObject.name, newMenu);
     }
 
     private void LoadRootMenu(Guid guid, Button[] buttons, MenuCode code)
     {
-      var newMenu = GUIHelper.Instanciate(GUIHelper.GetThemedPrefab("SearchRoot"), RenvetecController.Instance.MenusContainer).GetComponent<MenuComponent>();
+      var newMenu = GUIHelper.Instanciate(GUIHelper.GetThemedPrefab("SearchRoot"), ZappitiController.Instance.MenusContainer).GetComponent<MenuComponent>();
       newMenu.gameObject.name = "SearchResults__" + Guid.NewGuid();
 
       _menu = new Renvetec.Api.Common.Menu
@@ -275,9 +275,9 @@ namespace Assets.Scripts.Components
       };
 
       newMenu.Menu = _menu;
-      newMenu.MenuIndex = RenvetecController.Instance.Menus.Count;
-      RenvetecController.Instance.Menus.Add(newMenu);
-      RenvetecController.Instance.InitSort(newMenu.gameObject.name, newMenu);
+      newMenu.MenuIndex = ZappitiController.Instance.Menus.Count;
+      ZappitiController.Instance.Menus.Add(newMenu);
+      ZappitiController.Instance.InitSort(newMenu.gameObject.name, newMenu);
     }
 
     private void AddToSearchResult(string key, SearchObject searchObj, SearchType type)
@@ -436,7 +436,7 @@ namespace Assets.Scripts.Components
 
     private void CloseCurrentSearch()
     {
-      RenvetecController.Instance.KillAnySearchMenu();
+      ZappitiController.Instance.KillAnySearchMenu();
     }
   }
 }

@@ -253,10 +253,10 @@ namespace Assets.Scripts.Components
             GetComponent<UnityEngine.UI.Button>().navigation = new UnityEngine.UI.Navigation()
             {
                 mode = UnityEngine.UI.Navigation.Mode.Explicit,
-                selectOnDown = RenvetecController.Instance.Select(position + colcount),
-                selectOnLeft = RenvetecController.Instance.Select(position - 1),
-                selectOnRight = RenvetecController.Instance.Select(position + 1),
-                selectOnUp = RenvetecController.Instance.Select(position - colcount)
+                selectOnDown = ZappitiController.Instance.Select(position + colcount),
+                selectOnLeft = ZappitiController.Instance.Select(position - 1),
+                selectOnRight = ZappitiController.Instance.Select(position + 1),
+                selectOnUp = ZappitiController.Instance.Select(position - colcount)
             }; 
         }
 
@@ -264,7 +264,7 @@ namespace Assets.Scripts.Components
         {
             this.Animator.SetBool("Selected", true);
             _selected = this;
-            RenvetecController.Instance.FadeOutLastMenu();
+            ZappitiController.Instance.FadeOutLastMenu();
         }
 
         
@@ -285,7 +285,7 @@ namespace Assets.Scripts.Components
                 // The callback fills s; it stays null if no sprite came back, leaving the
                 // placeholder in place.
                 yield return StartCoroutine(
-                    RenvetecBusiness.Instance.GetSprite(
+                    ZappitiBusiness.Instance.GetSprite(
                         Button.Icon,
                         PictureTypeEnum.Poster,
                         Width,
@@ -477,7 +477,7 @@ namespace Assets.Scripts.Components
         public IEnumerator OnSelectCouroutine()
         {
             RootController.Instance.HideContextualPopup();
-            yield return StartCoroutine(RenvetecController.Instance.ShowMediaCoroutine(Button, null));
+            yield return StartCoroutine(ZappitiController.Instance.ShowMediaCoroutine(Button, null));
         }
 
         public void OnFadeOutCompleted()

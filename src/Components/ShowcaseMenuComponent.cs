@@ -3,12 +3,10 @@ using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.Menu.Buttons;
 using Assets.Scripts.Components.ScrollList;
-using Assets.Scripts.Components.Services;
 using Assets.Scripts.Components.Stage;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
-using Assets.Scripts.Models.Generic;
 using Assets.Scripts.Models.MenuBar;
 using Assets.Scripts.Models.ScrollList;
 using Assets.Scripts.UI;
@@ -95,7 +93,7 @@ namespace Assets.Scripts.Components
 
         public static bool IsShowcaseActive()
         {
-            return (Instance != null && RenvetecBusiness.Instance.Settings.MainMenuVariation == MainMenuVariation.Showcase.ToString());
+            return (Instance != null && ZappitiBusiness.Instance.Settings.MainMenuVariation == MainMenuVariation.Showcase.ToString());
         }
 
         public void DisableSelectedModule(ModuleButton source)
@@ -317,7 +315,7 @@ namespace Assets.Scripts.Components
         /// </summary>
         public void DeleteFromNextModule()
         {
-            RenvetecController.Instance.DeleteFromNextModule(View.SelectedElement.GetComponent<ScrollListElementShowcaseModule>().Model.Media);
+            ZappitiController.Instance.DeleteFromNextModule(View.SelectedElement.GetComponent<ScrollListElementShowcaseModule>().Model.Media);
         }
 
         public override void SetActive(bool value)
@@ -417,14 +415,14 @@ namespace Assets.Scripts.Components
         public void ShowMedia(Button media)
         {
             this.Hide();
-            RenvetecController.Instance.ShowMedia(media);
+            ZappitiController.Instance.ShowMedia(media);
         }
 
         public void ShowMenu(Guid menuId, MenuType menuType)
         {
             this.Hide();
-            IEnumerator coroutine = RenvetecController.Instance.LoadMenuById(menuId, menuType);
-            StartCoroutine(RenvetecController.Instance.DoShowMediaCoroutine(coroutine));
+            IEnumerator coroutine = ZappitiController.Instance.LoadMenuById(menuId, menuType);
+            StartCoroutine(ZappitiController.Instance.DoShowMediaCoroutine(coroutine));
         }
 
         /// <summary>
@@ -477,11 +475,11 @@ namespace Assets.Scripts.Components
         private IEnumerator DisableSelectedModuleCoroutine(Guid targetId)
         {
             SetModuleResult result = null;
-            yield return StartCoroutine(RenvetecClient.SetModule(targetId, disable: true, delegate (SetModuleResult t)
+            yield return StartCoroutine(ZappitiClient.SetModule(targetId, disabled: true, delegate (SetModuleResult t)
             {
                 result = t;
             }));
-            if (result == null || result.ErrorCode != ErrorCode.ErrorNone)
+            if (result == null || result.ErrorCode != ErrorCode.Success)
             {
                 string message = "NULL";
                 if (result != null)
@@ -497,11 +495,11 @@ namespace Assets.Scripts.Components
         private IEnumerator EnableModuleCoroutine(Guid targetId)
         {
             SetModuleResult result = null;
-            yield return StartCoroutine(RenvetecClient.SetModule(targetId, disable: false, delegate (SetModuleResult t)
+            yield return StartCoroutine(ZappitiClient.SetModule(targetId, disabled: false, delegate (SetModuleResult t)
             {
                 result = t;
             }));
-            if (result == null || result.ErrorCode != ErrorCode.ErrorNone)
+            if (result == null || result.ErrorCode != ErrorCode.Success)
             {
                 string message = "NULL";
                 if (result != null)
@@ -555,11 +553,11 @@ namespace Assets.Scripts.Components
         private IEnumerator ResetModulesCoroutine()
         {
             ResetModulesResult resetModuleResult = null;
-            yield return StartCoroutine(RenvetecClient.ResetModules(delegate (ResetModulesResult t)
+            yield return StartCoroutine(ZappitiClient.ResetModules(delegate (ResetModulesResult t)
             {
                 resetModuleResult = t;
             }));
-            if (resetModuleResult != null && resetModuleResult.ErrorCode == ErrorCode.ErrorNone)
+            if (resetModuleResult != null && resetModuleResult.ErrorCode == ErrorCode.Success)
             {
                 Reload();
                 yield break;
@@ -641,11 +639,11 @@ namespace Assets.Scripts.Components
         {
             ShowcaseModuleReference.Clear();
             SetModuleAsShowcaseResult result = null;
-            yield return StartCoroutine(RenvetecClient.SetModuleAsShowcase(source.Id, delegate (SetModuleAsShowcaseResult t)
+            yield return StartCoroutine(ZappitiClient.SetModuleAsShowcase(source.Id, delegate (SetModuleAsShowcaseResult t)
             {
                 result = t;
             }));
-            if (result == null || result.ErrorCode != ErrorCode.ErrorNone)
+            if (result == null || result.ErrorCode != ErrorCode.Success)
             {
                 yield break;
             }
@@ -668,8 +666,8 @@ namespace Assets.Scripts.Components
             {
                 ShowcaseModuleReference.Selector.Hide();
             }
-            RenvetecController.Instance.OverlayManager.SetImage(null);
-            RenvetecController.Instance.BackgroundManager.SetImage(BackgroundTexture.name, BackgroundTexture);
+            ZappitiController.Instance.OverlayManager.SetImage(null, null);
+            ZappitiController.Instance.BackgroundManager.SetImage(BackgroundTexture.name, BackgroundTexture);
             GetComponent<CanvasGroup>().interactable = true;
             Anim anim = gameObject.AddComponent<Anim>();
             anim.Duration = 0.5f;
@@ -696,11 +694,11 @@ namespace Assets.Scripts.Components
         private IEnumerator ShowListModulesCanBeInShowcaseCoroutine()
         {
             ModulesResult modulesResult = null;
-            yield return StartCoroutine(RenvetecClient.GetModules(ModuleRequestSubSet.All, delegate (ModulesResult t)
+            yield return StartCoroutine(ZappitiClient.GetModules(ModuleRequestSubSet.All, delegate (ModulesResult t)
             {
                 modulesResult = t;
             }));
-            if (modulesResult == null || modulesResult.ErrorCode != ErrorCode.ErrorNone)
+            if (modulesResult == null || modulesResult.ErrorCode != ErrorCode.Success)
             {
                 string message = "NULL";
                 if (modulesResult != null)
@@ -731,11 +729,11 @@ namespace Assets.Scripts.Components
         private IEnumerator ShowDisabledModulesAvailableCoroutine()
         {
             ModulesResult modulesResult = null;
-            yield return StartCoroutine(RenvetecClient.GetModules(ModuleRequestSubSet.Disabled, delegate (ModulesResult t)
+            yield return StartCoroutine(ZappitiClient.GetModules(ModuleRequestSubSet.Disabled, delegate (ModulesResult t)
             {
                 modulesResult = t;
             }));
-            if (modulesResult == null || modulesResult.ErrorCode != ErrorCode.ErrorNone)
+            if (modulesResult == null || modulesResult.ErrorCode != ErrorCode.Success)
             {
                 string message = "NULL";
                 if (modulesResult != null)
@@ -780,7 +778,7 @@ namespace Assets.Scripts.Components
             View.OnPlay.AddListener(OnPlayPress);
             GenerateEmptyMenu();
             Show();
-            RenvetecController.Instance.OnNotificationReceived += ManageNotificationReceived;
+            ZappitiController.Instance.OnNotificationReceived += ManageNotificationReceived;
         }
 
         /// <summary>
@@ -810,7 +808,7 @@ namespace Assets.Scripts.Components
             {
                 return;
             }
-            RenvetecController.Instance.PlaySelected(component.Model.Media);
+            ZappitiController.Instance.PlaySelected(component.Model.Media);
         }
 
         /// <summary>
@@ -1069,11 +1067,11 @@ namespace Assets.Scripts.Components
         private IEnumerator SetNewPositionsModulesCoroutine(Dictionary<Guid, int> positions)
         {
             ModulesPositionsResult positionResult = null;
-            yield return StartCoroutine(RenvetecClient.UpdateModulesPositions(positions, delegate (ModulesPositionsResult t)
+            yield return StartCoroutine(ZappitiClient.UpdateModulesPositions(positions, delegate (ModulesPositionsResult t)
             {
                 positionResult = t;
             }));
-            if (positionResult == null || positionResult.ErrorCode != ErrorCode.ErrorNone)
+            if (positionResult == null || positionResult.ErrorCode != ErrorCode.Success)
             {
                 NotifierHelper.Show("Module.MoveFailed", NotificationType.Error);
             }

@@ -67,7 +67,7 @@ namespace Assets.Scripts.Components
             }
         }
 
-        public Menu Menu
+        public Renvetec.Api.Common.Menu Menu
         {
             get
             {
@@ -77,7 +77,7 @@ namespace Assets.Scripts.Components
 
         public float AnimDurationRefreshContent = 0.4f;
         private Anim _scrollAnim;
-        private Menu _menu;
+        private Renvetec.Api.Common.Menu _menu;
 
         private IEnumerator Start()
         {
@@ -130,18 +130,18 @@ namespace Assets.Scripts.Components
         public IEnumerator RetrieveShowcaseModule()
         {
             // On any early exit below, the state is not set back to Ready and stays LoadingMenu.
-            RenvetecController.Instance.ControllerState = ControllerState.LoadingMenu;
+            ZappitiController.Instance.ControllerState = ControllerState.LoadingMenu;
 
             ModuleShowcaseResult moduleShowcaseResult = null;
 
-            yield return StartCoroutine(RenvetecClient.GetShowcaseModule(
+            yield return StartCoroutine(ZappitiClient.GetShowcaseModule(
                 (result) =>
                 {               
                     moduleShowcaseResult = result;
                 }
             ));
 
-            if (moduleShowcaseResult == null || moduleShowcaseResult.ErrorCode != ErrorCode.NoError)
+            if (moduleShowcaseResult == null || moduleShowcaseResult.ErrorCode != ErrorCode.Success)
             {
                 Debug.LogError("Something went wrong when retrieving showcase module : " + (moduleShowcaseResult == null ? "null" : moduleShowcaseResult.ErrorCode.ToString()));
                 yield break;
@@ -167,14 +167,14 @@ namespace Assets.Scripts.Components
 
             yield return StartCoroutine(GetMenuCoroutine(moduleShowcaseResult.ModuleShowcase.Id, menuType));
 
-            RenvetecController.Instance.ControllerState = ControllerState.Ready;
+            ZappitiController.Instance.ControllerState = ControllerState.Ready;
         }
 
         public IEnumerator GetMenuCoroutine(Guid targetId, MenuType menuType)
         {
             MenuResult menu = null;
 
-            yield return StartCoroutine(RenvetecClient.GetMenu(targetId, menuType, RenvetecBusiness.Instance.IsParentalControlActive, (result) =>
+            yield return StartCoroutine(ZappitiClient.GetMenu(targetId, menuType, ZappitiBusiness.Instance.IsParentalControlActive, (result) =>
             {
                 menu = result;
             }));
@@ -187,7 +187,7 @@ namespace Assets.Scripts.Components
                 Debug.LogError("Error while retrieving menu. Result not received.");
                 yield break;
             }
-            else if (menu.ErrorCode != ErrorCode.NoError)
+            else if (menu.ErrorCode != ErrorCode.Success)
             {
                 ShowContentIsEmpty();
                 Debug.LogError("Error while retrieving menu. " + menu.ErrorCode);

@@ -38,7 +38,7 @@ namespace Assets.Scripts.Components
             _status = SelectorStatus.Hidden;
             RecalculateAspectRatio();
 
-            ThemeDefinitionLoader theme = new ThemeDefinitionLoader(RenvetecBusiness.Instance.Settings.Theme);
+            ThemeDefinitionLoader theme = new ThemeDefinitionLoader(ZappitiBusiness.Instance.Settings.Theme);
 
             _selectorImage.pixelsPerUnitMultiplier = theme.GetShowcaseSelectorPixelPerUnitMultiplier();
         }

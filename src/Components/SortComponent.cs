@@ -25,7 +25,7 @@ namespace Assets.Scripts.Components
         {
 
             // The selected key is read from the popup rather than taken from the event argument.
-            RenvetecController.Instance.OnSortMethodChanged(Popup.SelectedKey);
+            ZappitiController.Instance.OnSortMethodChanged(Popup.SelectedKey);
         }
     }
 }

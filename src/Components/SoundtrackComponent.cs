@@ -9,10 +9,7 @@ using System.Xml.Linq;
 using UnityEngine.Video;
 using System.Xml.Serialization;
 using System.Collections;
-using UnityEngine.Networking;
 using System.Collections.Generic;
-using UnityEngine.SocialPlatforms;
-using Renvetec.Api.Common.Contracts;
 
 namespace Assets.Scripts.Components
 {
@@ -99,7 +96,7 @@ namespace Assets.Scripts.Components
         {
             // Any soundtrack already playing elsewhere is stopped so it does not overlap the
             // preview.
-            Controllers.Applications.RenvetecController.Instance.SoundtrackHelper.AskForStopAndResetSoundtrack();
+            Controllers.Applications.ZappitiController.Instance.SoundtrackHelper.AskForStopAndResetSoundtrack();
 
             // Moving an excerpt bound stops playback so the preview never runs outside the new
             // range.
@@ -204,7 +201,7 @@ namespace Assets.Scripts.Components
         {
             var toolPath = Business.BusinessPath.SoundtrackToolsDirectory;
 
-            yield return Business.RenvetecBusiness.InstallFFMpegTools((name, progress) =>
+            yield return Business.ZappitiBusiness.InstallFFMpegTools((name, progress) =>
             {
                 // The progress callback shows the tool name, a step label and the rounded-up
                 // percentage.
@@ -627,7 +624,7 @@ namespace Assets.Scripts.Components
             var soundtrackFileBytes = File.ReadAllBytes(filePath); // Uncompressed
 
             // The audio is sent as Base64 text along with the item id, type and user comment.
-            yield return StartCoroutine(Business.RenvetecClient.AddSoundtrackToItem(_buttonSource.Id, _buttonSource.Type, Convert.ToBase64String(soundtrackFileBytes), Comment.text, (res) =>
+            yield return StartCoroutine(Business.ZappitiClient.AddSoundtrackToItem(_buttonSource.Id, _buttonSource.Type, Convert.ToBase64String(soundtrackFileBytes), Comment.text, (res) =>
             {
                 result = res;
             }));
@@ -644,14 +641,14 @@ namespace Assets.Scripts.Components
                 }
 
                 // Saving the new soundtrack in cache
-                Controllers.Applications.RenvetecController.Instance.SoundtrackHelper.SaveSoundtrackInCache(result.SoundtrackId, soundtrackFileBytes);
+                Controllers.Applications.ZappitiController.Instance.SoundtrackHelper.SaveSoundtrackInCache(result.SoundtrackId, soundtrackFileBytes);
 
                 Renvetec.Api.Common.Media resultMedia = null;
 
-                var synopsisToRefresh = Controllers.Applications.RenvetecController.Instance.CurrentSynopsis;
+                var synopsisToRefresh = Controllers.Applications.ZappitiController.Instance.CurrentSynopsis;
                 if (synopsisToRefresh != null)
                 {
-                    yield return StartCoroutine(Business.RenvetecClient.GetMedia(_buttonSource.Id, (res) =>
+                    yield return StartCoroutine(Business.ZappitiClient.GetMedia(_buttonSource.Id, (res) =>
                     {
                         resultMedia = res.MediaInfo;
                     }));
@@ -660,7 +657,7 @@ namespace Assets.Scripts.Components
                     synopsisToRefresh.Refresh(resultMedia);
                 }
 
-                Controllers.Applications.RenvetecController.Instance.ApplyButtonRefresh(result.ButtonsToRefresh);
+                Controllers.Applications.ZappitiController.Instance.ApplyButtonRefresh(result.ButtonsToRefresh);
 
                 if (ShowcaseMenuComponent.IsShowcaseActive())
                 {
@@ -670,7 +667,7 @@ namespace Assets.Scripts.Components
                 this.GetComponent<NavigationHelpers.ViewComponent>().FocusOut();
 
                 // Relaunch soundtrack right away
-                Controllers.Applications.RenvetecController.Instance.SoundtrackHelper.FindIdAndLaunchSoundtrack();
+                Controllers.Applications.ZappitiController.Instance.SoundtrackHelper.FindIdAndLaunchSoundtrack();
 
             }
             else

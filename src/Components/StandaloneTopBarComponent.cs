@@ -70,9 +70,9 @@ namespace Assets.Scripts.Components
 
             // Offline mode forces ReadOnly behaviour before the first UpdateElements, so the
             // writing buttons never appear offline.
-            if (RenvetecBusiness.Instance.Configuration.IsOffline)
+            if (ZappitiBusiness.Instance.Configuration.IsOffline)
             {
-                RenvetecBusiness.Instance.CurrentBehaviour = RenvetecBehaviourModeEnum.ReadOnly;
+                ZappitiBusiness.Instance.CurrentBehaviour = RenvetecBehaviourModeEnum.ReadOnly;
             }
 
             UpdateElements();
@@ -83,10 +83,10 @@ namespace Assets.Scripts.Components
             // Runs first, so it sees the "IsVisible" value set during the previous frame.
             UpdateChildModeButtonState();
 
-            if (Controllers.Applications.RenvetecController.Instance.LastMenuComponent != null)
+            if (Controllers.Applications.ZappitiController.Instance.LastMenuComponent != null)
             {
-                Filter.gameObject.SetActive(Controllers.Applications.RenvetecController.Instance.LastMenuComponent.CanFilter);
-                Sort.SetActive(Controllers.Applications.RenvetecController.Instance.LastMenuComponent.CanOrder);
+                Filter.gameObject.SetActive(Controllers.Applications.ZappitiController.Instance.LastMenuComponent.CanFilter);
+                Sort.SetActive(Controllers.Applications.ZappitiController.Instance.LastMenuComponent.CanOrder);
             }
 
             // Non-menu views always hide the bar. The early return also skips the size update
@@ -139,8 +139,8 @@ namespace Assets.Scripts.Components
         /// </summary>
         private void UpdateElements()
         {
-            var isOffline = RenvetecBusiness.Instance.Configuration.IsOffline;
-            switch (RenvetecBusiness.Instance.CurrentBehaviour)
+            var isOffline = ZappitiBusiness.Instance.Configuration.IsOffline;
+            switch (ZappitiBusiness.Instance.CurrentBehaviour)
             {
                 case RenvetecBehaviourModeEnum.ReadOnly:
                     SettingsButton.SetActive(false);
@@ -185,8 +185,8 @@ namespace Assets.Scripts.Components
 
             // At most one of the two parental-control buttons is visible. Neither shows until
             // parental control has been configured.
-            DisableParentalControlUpdateButton.SetActive(RenvetecBusiness.Instance.IsParentalControlConfigured && RenvetecBusiness.Instance.IsParentalControlActive);
-            EnableParentalControlButton.SetActive(RenvetecBusiness.Instance.IsParentalControlConfigured && !RenvetecBusiness.Instance.IsParentalControlActive);
+            DisableParentalControlUpdateButton.SetActive(ZappitiBusiness.Instance.IsParentalControlConfigured && ZappitiBusiness.Instance.IsParentalControlActive);
+            EnableParentalControlButton.SetActive(ZappitiBusiness.Instance.IsParentalControlConfigured && !ZappitiBusiness.Instance.IsParentalControlActive);
         }
 
         public void SwitchFullscreenWindowed()
@@ -196,43 +196,43 @@ namespace Assets.Scripts.Components
 
         public void GoToPreviousMenu()
         {
-            RenvetecController.Instance.GoToPreviousMenu();
+            ZappitiController.Instance.GoToPreviousMenu();
         }
 
         public void GoToHomeMenu()
         {
-            Controllers.Applications.RenvetecController.Instance.GoToHomeMenu();
+            Controllers.Applications.ZappitiController.Instance.GoToHomeMenu();
         }
 
         public void ShowNotificationsCenter()
         {
-            RenvetecController.Instance.ShowNotificationsCenter();
+            ZappitiController.Instance.ShowNotificationsCenter();
         }
 
         public void ShowSettings()
         {
-            RenvetecController.Instance.ShowSettings();
+            ZappitiController.Instance.ShowSettings();
         }
 
         public void OfflineBackup()
         {
-            RenvetecController.Instance.ShowOfflineDialog();
+            ZappitiController.Instance.ShowOfflineDialog();
         }
 
         public void ShowNasStats()
         {
-            RenvetecBusiness.Instance.ShowRenvetecNasStats();
+            ZappitiBusiness.Instance.ShowZappitiNasStats();
         }
 
 
         public void ShowCollectionStats()
         {
-            RenvetecController.Instance.ShowCollectionStat();
+            ZappitiController.Instance.ShowCollectionStat();
         }
 
         public void ShowCacheManager()
         {
-            RenvetecController.Instance.ShowCacheManager();
+            ZappitiController.Instance.ShowCacheManager();
         }
 
         public void ShowContactSupport()
@@ -242,22 +242,22 @@ namespace Assets.Scripts.Components
 
         public void SendCollectionCsv()
         {
-            RenvetecController.Instance.SendCollectionCsv();
+            ZappitiController.Instance.SendCollectionCsv();
         }
 
         public void StartScas()
         {
-            RenvetecController.Instance.Scan(false, false, false);
+            ZappitiController.Instance.Scan(false, false, false);
         }
 
         public void EnableParentalControl()
         {
-            RenvetecController.Instance.SwitchChildrenMode(true);
+            ZappitiController.Instance.SwitchChildrenMode(true);
         }
 
         public void DisableParentalControl()
         {
-            RenvetecController.Instance.SwitchChildrenMode(false);
+            ZappitiController.Instance.SwitchChildrenMode(false);
         }
 
         /// <summary>
@@ -280,27 +280,27 @@ namespace Assets.Scripts.Components
 
         public void OnSearch()
         {
-            Controllers.Applications.RenvetecController.Instance.SearchCoroutine(Search.value);
+            Controllers.Applications.ZappitiController.Instance.SearchCoroutine(Search.value);
         }
 
         public void ShowSortOptions()
         {
-            Controllers.Applications.RenvetecController.Instance.ShowSortPopup();
+            Controllers.Applications.ZappitiController.Instance.ShowSortPopup();
         }
 
         public void ShowAbout()
         {
-            Controllers.Applications.RenvetecController.Instance.ShowAbout();
+            Controllers.Applications.ZappitiController.Instance.ShowAbout();
         }
 
         public void Disconnect()
         {
-            Controllers.Applications.RenvetecController.Instance.GoToLogin();
+            Controllers.Applications.ZappitiController.Instance.GoToLogin();
         }
 
         public void SwapCollection()
         {
-            Controllers.Applications.RenvetecController.Instance.SwapCollection();
+            Controllers.Applications.ZappitiController.Instance.SwapCollection();
         }
 
         public void UpdateZmc()

@@ -15,7 +15,7 @@ namespace Assets.Scripts.Components
         
         void Start()
         {
-            RenvetecController.Instance.SortComponent.Popup.SelectedValueTarget = ValueText;
+            ZappitiController.Instance.SortComponent.Popup.SelectedValueTarget = ValueText;
         }
     }
 }

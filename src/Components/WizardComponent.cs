@@ -77,7 +77,7 @@ namespace Assets.Scripts.Components
         /// </summary>
         public IEnumerator Show(params WizardEnum[] wizardEnums)
         {
-            var configuration = RenvetecBusiness.Instance.Configuration;
+            var configuration = ZappitiBusiness.Instance.Configuration;
             var fadeDuration = 0.3f;
             var canvasGroup = GetComponent<CanvasGroup>();
 
@@ -149,7 +149,7 @@ namespace Assets.Scripts.Components
                 }
 
                 // "fr-FR" selects the French image. Every other culture gets the English one.
-                yield return StartCoroutine(RenvetecBusiness.Instance.GetSpriteFromBundle(configuration.LastCultureUsed == "fr-FR" ? _frSprite : _enSprite, sprite =>
+                yield return StartCoroutine(ZappitiBusiness.Instance.GetSpriteFromBundle(configuration.LastCultureUsed == "fr-FR" ? _frSprite : _enSprite, sprite =>
                 {
                     Image.sprite = sprite;
                 }));

@@ -179,7 +179,7 @@ public class NavigationController : MonoBehaviour
                     if (CurrentActiveView.GetComponent<MenuComponent>() != null ||
                         CurrentActiveView.GetComponent<SynopsisComponent>() != null)
                     {
-                        RenvetecController.Instance.GoToPreviousMenu();
+                        ZappitiController.Instance.GoToPreviousMenu();
                     }
                 }
             }

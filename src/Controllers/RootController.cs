@@ -7,37 +7,23 @@ using System.Text;
 using Assets.Scripts;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.Pictures;
-using Assets.Scripts.Business.TvChannels;
 using Assets.Scripts.Components;
-using Assets.Scripts.Components.Audio;
-using Assets.Scripts.Components.ContextualViews;
-using Assets.Scripts.Components.Covers;
-using Assets.Scripts.Components.Inputs;
-using Assets.Scripts.Components.Local;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.Menu.Buttons;
-using Assets.Scripts.Components.Misc;
 using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Components.ScreenSaver;
-using Assets.Scripts.Components.StatusMessage;
 using Assets.Scripts.Components.Synopsis;
-using Assets.Scripts.Components.Tabs;
 using Assets.Scripts.Components.Update;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Controllers.ToolTips;
 using Assets.Scripts.Framework;
 using Assets.Scripts.Helpers;
-using Assets.Scripts.Helpers.ApplicationHelpers;
-using Assets.Scripts.Helpers.DebugHelpers;
 using Assets.Scripts.Helpers.DeviceHelpers;
-using Assets.Scripts.Helpers.Extensions;
 using Assets.Scripts.Helpers.MacHelpers;
 using Assets.Scripts.Helpers.ScreenHelpers;
 using Assets.Scripts.Helpers.UpdateHelpers;
 using Assets.Scripts.Models.Popups;
 using Assets.Scripts.UI;
-using Assets.Scripts.Views;
-using Assets.Scripts.Views.CoverWall;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -133,7 +119,7 @@ namespace Assets.Scripts.Controllers
       // default.
       get
       {
-        if (RenvetecBusiness.Instance.Configuration.UseTradeshowScreenSaver)
+        if (ZappitiBusiness.Instance.Configuration.UseTradeshowScreenSaver)
           return RootController.TradeShowSleepTrigger;
         else
           return this._sleeptrigger;
@@ -288,13 +274,13 @@ namespace Assets.Scripts.Controllers
      
       // With no saved culture the app starts in en-US. CheckFirstStart then asks the user to pick
       // a language.
-      if (String.IsNullOrEmpty(RenvetecBusiness.Instance.Configuration.LastCultureUsed))
+      if (String.IsNullOrEmpty(ZappitiBusiness.Instance.Configuration.LastCultureUsed))
       {
         LanguageContext.Instance.Culture = CultureInfo.CreateSpecificCulture("en-US");
       }
       else
       {
-        LanguageContext.Instance.Culture = CultureInfo.CreateSpecificCulture(RenvetecBusiness.Instance.Configuration.LastCultureUsed);
+        LanguageContext.Instance.Culture = CultureInfo.CreateSpecificCulture(ZappitiBusiness.Instance.Configuration.LastCultureUsed);
       }
 
       this.SetLoginBackgroundVisible(true);
@@ -313,7 +299,7 @@ namespace Assets.Scripts.Controllers
 
       // The alert and service checks run only when the internet check has already reported a
       // connection. The first poll may still be running at this point.
-      if (RenvetecBusiness.Instance.IsInternetActive)
+      if (ZappitiBusiness.Instance.IsInternetActive)
       {
         yield return CheckGlobalAlertMessage();
         yield return TestRenvetecService();
@@ -361,7 +347,7 @@ namespace Assets.Scripts.Controllers
       if (!Int32.TryParse(alertRaw, out alert)) yield break;
       // An alert is shown only when its index is higher than the last one stored, so each alert
       // index is shown at most once.
-      if (alert <= RenvetecBusiness.Instance.Configuration.LastGlobalAlertIndex) yield break;
+      if (alert <= ZappitiBusiness.Instance.Configuration.LastGlobalAlertIndex) yield break;
 
       GlobalAlertComponent warninComp = null;
       yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<GlobalAlertComponent>("ContextualViews/PopupWindows/GlobalAlertView", CanvasGrid.gameObject, (result) => warninComp = result));
@@ -460,7 +446,7 @@ namespace Assets.Scripts.Controllers
 
     private void InstanciateManagers()
     {
-      this.gameObject.AddComponent<RenvetecPictureDownloadManager>();
+      this.gameObject.AddComponent<ZappitiPictureDownloadManager>();
     }
 
     private bool TestDevice()
@@ -472,12 +458,12 @@ namespace Assets.Scripts.Controllers
 
     private IEnumerator CheckFirstStart()
     {
-      if (String.IsNullOrEmpty(RenvetecBusiness.Instance.Configuration.LastCultureUsed))
+      if (String.IsNullOrEmpty(ZappitiBusiness.Instance.Configuration.LastCultureUsed))
       {
         yield return StartCoroutine(ShowLanguageSelect(false));
       }
 
-      var config = RenvetecBusiness.Instance.Configuration;
+      var config = ZappitiBusiness.Instance.Configuration;
       if (config != null && !String.IsNullOrEmpty(config.LastCultureUsed))
       {
         LanguageLoader.SetCultureInfo(CultureInfo.CreateSpecificCulture(config.LastCultureUsed));
@@ -495,7 +481,7 @@ namespace Assets.Scripts.Controllers
       }
 
       popup.Fill(listDico, "Language");
-      popup.SetSelectedKey(RenvetecBusiness.Instance.Configuration.LastCultureUsed);
+      popup.SetSelectedKey(ZappitiBusiness.Instance.Configuration.LastCultureUsed);
       popup.OnCancel = null;
       // The language popup comes back until the user confirms a choice. Cancelling the
       // confirmation reopens the list.
@@ -513,9 +499,9 @@ namespace Assets.Scripts.Controllers
     {
       // The chosen culture is applied at once so the confirmation can be shown in it. It is saved
       // only when Yes is chosen, yet the in-memory value stays changed even after No.
-      RenvetecBusiness.Instance.Configuration.LastCultureUsed = newKey;
+      ZappitiBusiness.Instance.Configuration.LastCultureUsed = newKey;
 
-      LanguageLoader.SetCultureInfo(CultureInfo.CreateSpecificCulture(RenvetecBusiness.Instance.Configuration.LastCultureUsed));
+      LanguageLoader.SetCultureInfo(CultureInfo.CreateSpecificCulture(ZappitiBusiness.Instance.Configuration.LastCultureUsed));
 
       SimpleFlexibleQuestionPopupComponent confirmPop = null;
       yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<SimpleFlexibleQuestionPopupComponent>("ContextualViews/PopupWindows/SimpleFlexibleQuestionPopup", Canvas.gameObject, (result) => confirmPop = result));
@@ -546,9 +532,9 @@ namespace Assets.Scripts.Controllers
             DefaultSelected = false,
             OnSelected = () =>
             {
-              RenvetecBusiness.Instance.Configuration.LastCultureUsed = newKey;
-              RenvetecBusiness.Instance.SaveConfiguration();
-              LanguageLoader.SetCultureInfo(CultureInfo.CreateSpecificCulture(RenvetecBusiness.Instance.Configuration.LastCultureUsed));
+              ZappitiBusiness.Instance.Configuration.LastCultureUsed = newKey;
+              ZappitiBusiness.Instance.SaveConfiguration();
+              LanguageLoader.SetCultureInfo(CultureInfo.CreateSpecificCulture(ZappitiBusiness.Instance.Configuration.LastCultureUsed));
               if (onCompleted != null) onCompleted();
               
             }
@@ -575,19 +561,19 @@ namespace Assets.Scripts.Controllers
 
     public IEnumerator TestRenvetecService()
     {
-      _ = RenvetecBusiness.Instance.CurrentBehaviour;
+      _ = ZappitiBusiness.Instance.CurrentBehaviour;
       yield break;
     }
 
     public IEnumerator SimulateUserActivityOnPlayer()
     {
-      if (string.IsNullOrEmpty(RenvetecRemoteControlClient.Target))
+      if (string.IsNullOrEmpty(ZappitiRemoteControlClient.Target))
       {
-        RenvetecRemoteControlClient.Target = "127.0.0.1";
+        ZappitiRemoteControlClient.Target = "127.0.0.1";
       }
 
       // The key press goes to the local device when no target has been set.
-      yield return StartCoroutine(RenvetecRemoteControlClient.Press("KEYCODE_UNKNOWN", 3));
+      yield return StartCoroutine(ZappitiRemoteControlClient.Press("KEYCODE_UNKNOWN", 3));
     }
 
     private void Awake()
@@ -793,7 +779,7 @@ namespace Assets.Scripts.Controllers
       // turns true after the first check ends.
       while (true)
       {
-        yield return StartCoroutine(RenvetecBusiness.Instance.CheckForInternetConnection());
+        yield return StartCoroutine(ZappitiBusiness.Instance.CheckForInternetConnection());
 
         _firstPing = true;
 
@@ -844,7 +830,7 @@ namespace Assets.Scripts.Controllers
       }
       else
       {
-        popupContextual.ButtonSource = RenvetecController.Instance.LastMenuComponent;
+        popupContextual.ButtonSource = ZappitiController.Instance.LastMenuComponent;
       }
     }
 
@@ -942,7 +928,7 @@ namespace Assets.Scripts.Controllers
 
     public void InstanciateRenvetecMediaCenterController()
     {
-      RenvetecBusiness.Reset();
+      ZappitiBusiness.Reset();
       ButtonComponent.LastFocused = null;
       ButtonComponent.Selected = null;
 
@@ -954,14 +940,14 @@ namespace Assets.Scripts.Controllers
         GameObject.Destroy(CurrentApplication.gameObject);
       }
 
-      CurrentApplication = GUIHelper.Instanciate(Prefabs.Instance.RenvetecMediaCenterController, gameObject).GetComponent<RenvetecController>();
+      CurrentApplication = GUIHelper.Instanciate(Prefabs.Instance.ZappitiMediaCenterController, gameObject).GetComponent<ZappitiController>();
       CurrentApplication.OnExit = Application.Quit;
 
       this.SetLoginBackgroundVisible(true);
       RefreshMouseState();
     }
 
-    internal void InstanciateUpdateController(VersionInfo version, UpdateHelper updateHelper)
+    internal void InstanciateUpdateController(VersionInfo version, UpdateHelper updateHelper = null)
     {
       // Stopping all coroutines also stops internet polling, queued coroutines and any screen
       // saver loading on this component.
@@ -1123,7 +1109,7 @@ namespace Assets.Scripts.Controllers
 
     private void ShowSleepingScreen()
     {
-      if (RenvetecBusiness.Instance.Configuration.UseTradeshowScreenSaver)
+      if (ZappitiBusiness.Instance.Configuration.UseTradeshowScreenSaver)
       {
         this.ShowPromoSleepingScreen();
         return;
@@ -1192,7 +1178,7 @@ namespace Assets.Scripts.Controllers
 
     private void ClearDownloadCache()
     {
-      StartCoroutine(RenvetecBusiness.Instance.ClearDownloadCacheCoroutine());
+      StartCoroutine(ZappitiBusiness.Instance.ClearDownloadCacheCoroutine());
     }
 
     /// <summary>

@@ -5,7 +5,7 @@ using Assets.Scripts.Business;
 using Assets.Scripts.Components;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Helpers.PathHelpers;
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
 using Object = UnityEngine.Object;
 
 namespace Assets.Scripts.Framework
@@ -106,7 +106,7 @@ namespace Assets.Scripts.Framework
             // The failure branch has already reported, so success is reported only when nothing
             // failed.
             if (!failed && onResult != null)
-                onResult(ErrorCode.None, newDatabasePath);
+                onResult(ErrorCode.Success, newDatabasePath);
         }
 
         /// <summary>

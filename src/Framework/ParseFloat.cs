@@ -4,7 +4,7 @@ namespace Assets.Scripts.Framework
 {
     public static class ParseFloat
     {
-        public static float Compute(string toParse)
+        public static float Compute(this string toParse)
         {
             // Invariant culture makes "1.5" parse the same in any locale, and NumberStyles.Any
             // also accepts "1,234.5" as 1234.5. Invalid or null input throws.

@@ -15,16 +15,16 @@ namespace Assets.Scripts.Helpers
             var cloudServerAttributionHelper = new CloudServerAttributionHelper();
 
             //Share this version to cloud servers
-            Business.RenvetecBusiness.GetCurrentCloudVersion();
+            Business.ZappitiBusiness.GetCurrentCloudVersion();
 
-            if (Business.RenvetecBusiness.Instance.Configuration.ServerRuntimeType == ServerRuntimeType.Cloud)
+            if (Business.ZappitiBusiness.Instance.Configuration.ServerRuntimeType == ServerRuntimeType.Cloud)
             {
                 //Fastest and easy attribution if url do not contain a uuid (not assigned to test)
                 int majorVersion = 0;
 
                 try
                 {
-                    var matches = Regex.Matches(Business.RenvetecBusiness.Instance.Configuration.Ip, "\\d-(\\d+)");
+                    var matches = Regex.Matches(Business.ZappitiBusiness.Instance.Configuration.Ip, "\\d-(\\d+)");
 
                     foreach (Match match in matches)
                     {
@@ -43,20 +43,20 @@ namespace Assets.Scripts.Helpers
 
                 if (majorVersion == new System.Version(Business.UnityVersion.Version).Major)
                 {
-                    yield return Controllers.RootController.Instance.StartCoroutine(TryCloudServerUrl(Business.RenvetecBusiness.Instance.Configuration.Ip, res => { result = res; }));
+                    yield return Controllers.RootController.Instance.StartCoroutine(TryCloudServerUrl(Business.ZappitiBusiness.Instance.Configuration.Ip, res => { result = res; }));
                 }
             }
 
             if (result != null)
             {
-                Business.RenvetecBusiness.SetServerUrl(result.ServerAddress);
+                Business.ZappitiBusiness.SetServerUrl(result.ServerAddress);
             }
             else
             {
                 // Search the fastest url
                 yield return TestAllServersUrl(
-                    cloudServerAttributionHelper.GetCloudServersUrlList(Business.RenvetecBusiness.GetCurrentCloudVersion()),
-                    res =>{ Business.RenvetecBusiness.SetServerUrl(res?.ServerAddress); }
+                    cloudServerAttributionHelper.GetCloudServersUrlList(Business.ZappitiBusiness.GetCurrentCloudVersion()),
+                    res =>{ Business.ZappitiBusiness.SetServerUrl(res?.ServerAddress); }
                 );
             }
         }

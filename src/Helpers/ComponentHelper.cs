@@ -5,7 +5,7 @@ namespace Assets.Scripts.Helpers
 {
     public class ComponentHelper
     {
-        public static bool CheckReferences(GameObject gameObject, object[] toVerify)
+        public static bool CheckReferences(GameObject gameObject, params object[] toVerify)
         {
             const string msg =
                 "Le GameObject {0} contient un script qui manque des propriétés assignables";

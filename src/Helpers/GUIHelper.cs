@@ -41,7 +41,7 @@ namespace Assets.Scripts.Helpers
             string path = String.Empty;
             try
             {
-                path = string.Format("Themes/{0}/Prefabs/{1}", Business.RenvetecBusiness.Instance.ThemeSettings.AssetsPackageName, prefab);
+                path = string.Format("Themes/{0}/Prefabs/{1}", Business.ZappitiBusiness.Instance.ThemeSettings.AssetsPackageName, prefab);
                 var go = Resources.Load<GameObject>(path);
                 if (go == null)
                 {
@@ -61,7 +61,7 @@ namespace Assets.Scripts.Helpers
             string path = String.Empty;
             try
             {
-                path = string.Format("Themes/{0}/ThemeSettings/{1}", Business.RenvetecBusiness.Instance.Settings.Theme, textAsset);
+                path = string.Format("Themes/{0}/ThemeSettings/{1}", Business.ZappitiBusiness.Instance.Settings.Theme, textAsset);
                 var obj = Resources.Load<TextAsset>(path);
                 if (obj == null)
                 {
@@ -82,7 +82,7 @@ namespace Assets.Scripts.Helpers
             string path = String.Empty;
             try
             {
-                path = string.Format("Themes/{0}/ThemeSettings", Business.RenvetecBusiness.Instance.Settings.Theme);
+                path = string.Format("Themes/{0}/ThemeSettings", Business.ZappitiBusiness.Instance.Settings.Theme);
                 var obj = Resources.LoadAll<TextAsset>(path);
                 if (obj == null)
                 {

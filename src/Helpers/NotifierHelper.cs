@@ -26,7 +26,7 @@ namespace Assets.Scripts.Helpers
         public static void Show(NotificationEntity notification)
         {
             AddNotification(notification);
-            RenvetecBusiness.Instance.SaveConfiguration();
+            ZappitiBusiness.Instance.SaveConfiguration();
             NotificationZoneComponent.Instance.Show(notification.Message, notification.Duration, notification.Type);
         }
 
@@ -59,10 +59,10 @@ namespace Assets.Scripts.Helpers
         {
             // With no collection open, nothing is stored, but Show still displays the
             // notification.
-            if (RenvetecBusiness.Instance.Collection == null)
+            if (ZappitiBusiness.Instance.Collection == null)
                 return;
 
-            var collectionDate = RenvetecBusiness.Instance.Configuration.GetCollectionDate(RenvetecBusiness.Instance.Collection);
+            var collectionDate = ZappitiBusiness.Instance.Configuration.GetCollectionDate(ZappitiBusiness.Instance.Collection);
 
             if (collectionDate.Notifications == null)
                 collectionDate.Notifications = new System.Collections.Generic.List<NotificationEntity>();
@@ -83,7 +83,7 @@ namespace Assets.Scripts.Helpers
 
         public static void ClearAllNotifications()
         {
-            var collectionDate = RenvetecBusiness.Instance.Configuration.GetCollectionDate(RenvetecBusiness.Instance.Collection);
+            var collectionDate = ZappitiBusiness.Instance.Configuration.GetCollectionDate(ZappitiBusiness.Instance.Collection);
 
             if (collectionDate.Notifications == null)
                 return;

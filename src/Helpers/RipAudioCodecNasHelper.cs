@@ -45,7 +45,7 @@ namespace Assets.Scripts.Helpers
         }
         public bool IsCurrentlyConnectedToRenvetecNasServer()
         {
-            return RenvetecBusiness.Instance.Configuration.ServerRuntimeType == ServerRuntimeType.Renvetec_NAS;
+            return ZappitiBusiness.Instance.Configuration.ServerRuntimeType == ServerRuntimeType.Renvetec_NAS;
         }
 
         public RipAudioCodecNasHelper()
@@ -85,10 +85,10 @@ namespace Assets.Scripts.Helpers
 
                         // Queries are made one server after another, so the total wait grows with
                         // the number of servers.
-                        yield return RootController.Instance.StartCoroutine(RenvetecClient.GetCodecRipAudio(res => result = res, new List<string> {"MP3", "ALAC", "FLAC"}, serveur.Ip, serveur.Port));
+                        yield return RootController.Instance.StartCoroutine(ZappitiClient.GetCodecRipAudio(res => result = res, new List<string> {"MP3", "ALAC", "FLAC"}, serveur.Ip, serveur.Port));
                         if (result != null)
                         {
-                            if (result.ErrorCode == ErrorCode.NONE)
+                            if (result.ErrorCode == ErrorCode.Success)
                             {
                                 Serveurs.Add(serveur);
                                 // Codec flags come only from the first successful server. They are

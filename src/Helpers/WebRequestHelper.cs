@@ -29,7 +29,7 @@ namespace Assets.Scripts.Helpers
 			return Encoding.UTF8.GetString(res);
 		}
 
-		public byte[] GetData(string url, string userAgent, byte[] data = null, int timeout = 30000, string contentType = null, Dictionary<HttpRequestHeader, string> httpRequestHeader = null)
+		public byte[] GetData(string url, string userAgent = null, byte[] data = null, int timeout = 30000, string contentType = null, Dictionary<HttpRequestHeader, string> httpRequestHeader = null)
 		{
 			if (url == null)
 				return null;

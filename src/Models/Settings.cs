@@ -1,4 +1,3 @@
-using Assets.Scripts.Business.Enums;
 
 namespace Assets.Scripts.Models
 {

@@ -1,4 +1,3 @@
-using Assets.Scripts.Services.XMLEntities;
 using System.Collections.Generic;
 
 namespace Assets.Scripts.Theme

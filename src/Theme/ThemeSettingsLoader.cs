@@ -125,7 +125,7 @@ namespace Assets.Scripts.Theme
 
             // Each variation pattern is formatted with the detected theme, and the input must
             // equal one result exactly; any mismatch resets the stored theme.
-            var allThemeVariants = RenvetecBusiness.Instance.GetAllThemeVariations()
+            var allThemeVariants = ZappitiBusiness.Instance.GetAllThemeVariations()
                                                .Select(k => string.Format(k, currentTheme))
                                                .ToArray();
 
@@ -141,9 +141,9 @@ namespace Assets.Scripts.Theme
         {
             // Falling back also overwrites and saves the user's configuration, so an invalid
             // choice is not retried on the next load.
-            RenvetecBusiness.Instance.Settings.Theme = "Default";
-            RenvetecBusiness.Instance.Configuration.ThemeVariation = "Default_2x6";
-            RenvetecBusiness.Instance.SaveConfiguration();
+            ZappitiBusiness.Instance.Settings.Theme = "Default";
+            ZappitiBusiness.Instance.Configuration.ThemeVariation = "Default_2x6";
+            ZappitiBusiness.Instance.SaveConfiguration();
 
             return "Default_2x6";
         }

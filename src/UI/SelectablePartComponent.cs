@@ -1,10 +1,7 @@
 using Assets.Scripts.Components;
-using Assets.Scripts.Components.Signing;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Components.NavigationHelpers;
-using Assets.Scripts.Constants;
-using Assets.Scripts.Handlers;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,5 +1,4 @@
 using Assets.Scripts.Components.Synopsis;
-using Assets.Scripts.Models.Entities.Content;
 using Assets.Scripts.UI;
 using UnityEngine;
 using UnityEngine.UI;

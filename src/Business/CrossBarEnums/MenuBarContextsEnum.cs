@@ -31,6 +31,9 @@ namespace Assets.Scripts.Business.CrossBarEnums
         MireVideo,
         BlindTestPicture,
         FirstLetterMenu,
-        Garvera
+        Garvera,
+        AudioCatalog,
+        LanguageButton,
+        Soundtrack
     }
 }

@@ -1,10 +1,10 @@
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.EditMedia;
-using Assets.Scripts.Controllers.Navigation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Renvetec.Api.Common;
+using Assets.Scripts.Components.LoadMedia;
 
 namespace Assets.Scripts.Business.EditMediaOptions
 {

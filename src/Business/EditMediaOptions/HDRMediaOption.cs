@@ -1,6 +1,7 @@
 using Assets.Scripts.Components.EditMedia;
 using System.Collections.Generic;
 using Renvetec.Api.Common;
+using Assets.Scripts.Components.LoadMedia;
 
 namespace Assets.Scripts.Business.EditMediaOptions
 {

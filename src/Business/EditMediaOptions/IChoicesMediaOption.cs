@@ -1,5 +1,6 @@
 using Assets.Scripts.Components.EditMedia;
 using System.Collections.Generic;
+using Assets.Scripts.Components.LoadMedia;
 
 namespace Assets.Scripts.Business.EditMediaOptions
 {

@@ -3,7 +3,7 @@ using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Models.MenuBar;
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
 
 namespace Assets.Scripts.Business.MenuBarOptions
 {
@@ -22,7 +22,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
 			return delegate
 			{
 				var behaviorMode = ZappitiBusiness.Instance.CurrentBehaviour;
-				if (behaviorMode == ZappitiBehaviourModeEnum.ReadOnly)
+				if (behaviorMode == RenvetecBehaviourModeEnum.ReadOnly)
 					return false;
 
 				if (ZappitiBusiness.Instance.Configuration.IsOffline)

@@ -34,7 +34,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
 					return false;
 
 			    var behaviorMode = ZappitiBusiness.Instance.CurrentBehaviour;
-			    if (behaviorMode == ZappitiBehaviourModeEnum.ReadOnly)
+			    if (behaviorMode == RenvetecBehaviourModeEnum.ReadOnly)
 				    return false;
 
 			    // Only item and synopsis contexts listed here show the toggle.

@@ -6,7 +6,7 @@ using Assets.Scripts.Models.MenuBar;
 namespace Assets.Scripts.Business.MenuBarOptions
 {
     /// <summary>
-    /// Shown when online and not in ReadOnly mode. ReadOnly2 still shows it.
+    /// Shown when online and not in ReadOnly mode. ReadOnlyMoviesOnly still shows it.
     /// </summary>
     class CacheManagerOption : IMenuBarOption
     {
@@ -23,7 +23,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
 					return false;
 
 			    var behaviorMode = ZappitiBusiness.Instance.CurrentBehaviour;
-			    if (behaviorMode == ZappitiBehaviourModeEnum.ReadOnly)
+			    if (behaviorMode == RenvetecBehaviourModeEnum.ReadOnly)
 				    return false;
 
 			    return true;

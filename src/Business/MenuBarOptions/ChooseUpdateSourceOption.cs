@@ -24,7 +24,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
 					return false;
 
 				var behaviorMode = ZappitiBusiness.Instance.CurrentBehaviour;
-				if (behaviorMode == ZappitiBehaviourModeEnum.ReadOnly || behaviorMode == ZappitiBehaviourModeEnum.ReadOnly2)
+				if (behaviorMode == RenvetecBehaviourModeEnum.ReadOnly || behaviorMode == RenvetecBehaviourModeEnum.ReadOnlyMoviesOnly)
 					return false;
 
 				return true;

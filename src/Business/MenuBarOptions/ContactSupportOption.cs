@@ -6,7 +6,7 @@ using Assets.Scripts.Models.MenuBar;
 namespace Assets.Scripts.Business.MenuBarOptions
 {
     /// <summary>
-    /// Hidden offline and in ReadOnly mode. ReadOnly2 still allows contacting support.
+    /// Hidden offline and in ReadOnly mode. ReadOnlyMoviesOnly still allows contacting support.
     /// </summary>
     class ContactSupportOption : IMenuBarOption
     {
@@ -24,7 +24,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
 					return false;
 
 			    var behaviorMode = ZappitiBusiness.Instance.CurrentBehaviour;
-			    if (behaviorMode == ZappitiBehaviourModeEnum.ReadOnly)
+			    if (behaviorMode == RenvetecBehaviourModeEnum.ReadOnly)
 				    return false;
 
 			    return true;

@@ -25,7 +25,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
 					return false;
 
 				var behaviorMode = ZappitiBusiness.Instance.CurrentBehaviour;
-				if (behaviorMode == ZappitiBehaviourModeEnum.ReadOnly)
+				if (behaviorMode == RenvetecBehaviourModeEnum.ReadOnly)
 					return false;
 
 				return true;

@@ -23,7 +23,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
 					return false;
 
 			    var behaviorMode = ZappitiBusiness.Instance.CurrentBehaviour;
-			    if (behaviorMode == ZappitiBehaviourModeEnum.ReadOnly || behaviorMode == ZappitiBehaviourModeEnum.ReadOnly2)
+			    if (behaviorMode == RenvetecBehaviourModeEnum.ReadOnly || behaviorMode == RenvetecBehaviourModeEnum.ReadOnlyMoviesOnly)
 				    return false;
 
 			    // Only a movie shown inside a group can be removed from it.

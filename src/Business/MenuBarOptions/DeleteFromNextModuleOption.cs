@@ -31,17 +31,17 @@ namespace Assets.Scripts.Business.MenuBarOptions
             // behaviour mode, focus and settings rather than those at construction time.
             return () =>
             {
-                RenvetecBehaviourModeEnum behaviourMode = RenvetecBusiness.Instance.CurrentBehaviour;
+                RenvetecBehaviourModeEnum behaviourMode = ZappitiBusiness.Instance.CurrentBehaviour;
 
                 if (behaviourMode == RenvetecBehaviourModeEnum.ReadOnly)
                     return false;
 
-                if (RenvetecBusiness.Instance.Configuration.IsOffline || RenvetecBusiness.Instance.Settings.MainMenuVariation != MainMenuVariation.Next.ToString())
+                if (ZappitiBusiness.Instance.Configuration.IsOffline || ZappitiBusiness.Instance.Settings.MainMenuVariation != MainMenuVariation.Next.ToString())
                     return false;
 
                 // A Next menu as the last menu is enough; otherwise the showcase must both hold a
                 // Next module and have focus.
-                if (RenvetecController.Instance.LastMenuComponent != null && RenvetecController.Instance.LastMenuComponent.IsNextMenu())
+                if (ZappitiController.Instance.LastMenuComponent != null && ZappitiController.Instance.LastMenuComponent.IsNextMenu())
                     return true;
 
                 if (ShowcaseMenuComponent.Instance.IsCurrentShowcaseNextModule() && ShowcaseMenuComponent.Instance.IsFocusOnShowcase())

@@ -26,10 +26,10 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return () =>
             {
-                if (RenvetecBusiness.Instance.Configuration.IsOffline)
+                if (ZappitiBusiness.Instance.Configuration.IsOffline)
                     return false;
 
-                RenvetecBehaviourModeEnum behaviourMode = RenvetecBusiness.Instance.CurrentBehaviour;
+                RenvetecBehaviourModeEnum behaviourMode = ZappitiBusiness.Instance.CurrentBehaviour;
                 // ReadOnlyMoviesOnly also hides deletion, so that mode can never remove media.
                 if (behaviourMode == RenvetecBehaviourModeEnum.ReadOnly || behaviourMode == RenvetecBehaviourModeEnum.ReadOnlyMoviesOnly)
                     return false;

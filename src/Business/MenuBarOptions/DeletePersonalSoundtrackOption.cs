@@ -30,10 +30,10 @@ namespace Assets.Scripts.Business.MenuBarOptions
                 // are read.
                 if (RootController.Instance.MenuBar.Context.Source is Button)
                 {
-                    if (RenvetecBusiness.Instance.Configuration.IsOffline)
+                    if (ZappitiBusiness.Instance.Configuration.IsOffline)
                         return false;
 
-                    RenvetecBehaviourModeEnum behaviourMode = RenvetecBusiness.Instance.CurrentBehaviour;
+                    RenvetecBehaviourModeEnum behaviourMode = ZappitiBusiness.Instance.CurrentBehaviour;
                     if (behaviourMode == RenvetecBehaviourModeEnum.ReadOnly)
                         return false;
 

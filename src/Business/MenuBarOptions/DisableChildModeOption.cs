@@ -28,12 +28,12 @@ namespace Assets.Scripts.Business.MenuBarOptions
             {
                 // Without configured parental control neither child mode entry appears, whatever
                 // the active flag says.
-                if (RenvetecBusiness.Instance.IsParentalControlConfigured == false)
+                if (ZappitiBusiness.Instance.IsParentalControlConfigured == false)
                     return false;
 
                 // Shown only while child mode is active; context, online state and behaviour mode
                 // are ignored.
-                if (RenvetecBusiness.Instance.IsParentalControlActive == false)
+                if (ZappitiBusiness.Instance.IsParentalControlActive == false)
                     return false;
 
                 return true;

@@ -30,16 +30,16 @@ namespace Assets.Scripts.Business.MenuBarOptions
             {
                 // ReadOnly is checked before offline state; order does not change the result since
                 // every failing check returns false.
-                RenvetecBehaviourModeEnum behaviourMode = RenvetecBusiness.Instance.CurrentBehaviour;
+                RenvetecBehaviourModeEnum behaviourMode = ZappitiBusiness.Instance.CurrentBehaviour;
                 if (behaviourMode == RenvetecBehaviourModeEnum.ReadOnly)
                     return false;
 
-                if (RenvetecBusiness.Instance.Configuration.IsOffline)
+                if (ZappitiBusiness.Instance.Configuration.IsOffline)
                     return false;
 
                 // The setting is compared as text against the enum name, so a stored value with
                 // different spelling or case hides the entry.
-                if (RenvetecBusiness.Instance.Settings.MainMenuVariation != MainMenuVariation.Next.ToString())
+                if (ZappitiBusiness.Instance.Settings.MainMenuVariation != MainMenuVariation.Next.ToString())
                     return false;
 
                 // Requires a selected module that is not legacy and focus on the module itself.

@@ -25,7 +25,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return () =>
             {
-                RenvetecBehaviourModeEnum behaviourMode = RenvetecBusiness.Instance.CurrentBehaviour;
+                RenvetecBehaviourModeEnum behaviourMode = ZappitiBusiness.Instance.CurrentBehaviour;
                 // Integrator is the only behaviour mode that hides sign-out; read-only modes still
                 // allow it.
                 if (behaviourMode == RenvetecBehaviourModeEnum.Integrator)

@@ -25,10 +25,10 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return () =>
             {
-                if (RenvetecBusiness.Instance.Configuration.IsOffline)
+                if (ZappitiBusiness.Instance.Configuration.IsOffline)
                     return false;
 
-                RenvetecBehaviourModeEnum behaviourMode = RenvetecBusiness.Instance.CurrentBehaviour;
+                RenvetecBehaviourModeEnum behaviourMode = ZappitiBusiness.Instance.CurrentBehaviour;
                 // Only full ReadOnly hides editing; ReadOnlyMoviesOnly keeps it.
                 if (behaviourMode == RenvetecBehaviourModeEnum.ReadOnly)
                     return false;

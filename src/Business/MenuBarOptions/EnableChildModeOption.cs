@@ -25,12 +25,12 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return () =>
             {
-                if (RenvetecBusiness.Instance.IsParentalControlConfigured == false)
+                if (ZappitiBusiness.Instance.IsParentalControlConfigured == false)
                     return false;
 
                 // Hidden while child mode is already active, so enable and disable never show
                 // together.
-                if (RenvetecBusiness.Instance.IsParentalControlActive)
+                if (ZappitiBusiness.Instance.IsParentalControlActive)
                     return false;
 
                 return true;

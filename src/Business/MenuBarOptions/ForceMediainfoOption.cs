@@ -21,7 +21,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
                 {
                     // The menu bar is closed before the retrieval starts.
                     RootController.Instance.MenuBar.Close();
-                    RenvetecController.Instance.CurrentSynopsis.ForceRetrieveMediaInfo();
+                    ZappitiController.Instance.CurrentSynopsis.ForceRetrieveMediaInfo();
                 },
                 IsVisible = IsVisible(context, type)
             };

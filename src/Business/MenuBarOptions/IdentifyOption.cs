@@ -25,11 +25,11 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return () =>
             {
-                if (RenvetecBusiness.Instance.Configuration.IsOffline)
+                if (ZappitiBusiness.Instance.Configuration.IsOffline)
                     return false;
 
                 // Only full ReadOnly hides it; context and type are ignored.
-                RenvetecBehaviourModeEnum behaviourMode = RenvetecBusiness.Instance.CurrentBehaviour;
+                RenvetecBehaviourModeEnum behaviourMode = ZappitiBusiness.Instance.CurrentBehaviour;
                 if (behaviourMode == RenvetecBehaviourModeEnum.ReadOnly)
                     return false;
 

@@ -31,15 +31,15 @@ namespace Assets.Scripts.Business.MenuBarOptions
 			// state and focus rather than values at item creation.
 			return delegate
 			{
-				if (RenvetecBusiness.Instance.CurrentBehaviour == RenvetecBehaviourModeEnum.ReadOnly)
+				if (ZappitiBusiness.Instance.CurrentBehaviour == RenvetecBehaviourModeEnum.ReadOnly)
 				{
 					return false;
 				}
-				if (RenvetecBusiness.Instance.Configuration.IsOffline)
+				if (ZappitiBusiness.Instance.Configuration.IsOffline)
 				{
 					return false;
 				}
-				if (RenvetecBusiness.Instance.Settings.MainMenuVariation != MainMenuVariation.MainMenuOldStyle.ToString())
+				if (ZappitiBusiness.Instance.Settings.MainMenuVariation != MainMenuVariation.MainMenuOldStyle.ToString())
 				{
 					return false;
 				}

@@ -27,11 +27,11 @@ namespace Assets.Scripts.Business.MenuBarOptions
 			return delegate
 			{
 				// Offline is checked before the behaviour mode; either one alone hides the item.
-				if (RenvetecBusiness.Instance.Configuration.IsOffline)
+				if (ZappitiBusiness.Instance.Configuration.IsOffline)
 				{
 					return false;
 				}
-				switch (RenvetecBusiness.Instance.CurrentBehaviour)
+				switch (ZappitiBusiness.Instance.CurrentBehaviour)
 				{
 				case RenvetecBehaviourModeEnum.HttpBehaviour:
 				case RenvetecBehaviourModeEnum.ReadOnly:

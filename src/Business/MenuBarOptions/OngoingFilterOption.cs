@@ -28,7 +28,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
 		{
 			// Null-checked first because LastMenuComponent may be absent; shown only when the
 			// focused menu component allows filtering.
-			return () => (!(RenvetecController.Instance.LastMenuComponent != null)) ? false : (RenvetecController.Instance.LastMenuComponent.CanFilter ? true : false);
+			return () => (!(ZappitiController.Instance.LastMenuComponent != null)) ? false : (ZappitiController.Instance.LastMenuComponent.CanFilter ? true : false);
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Controllers.MenuBar;
 using Assets.Scripts.Models.MenuBar;
 using System;
 
@@ -15,7 +14,7 @@ namespace Assets.Scripts.Business.MenuBarOptions {
                 ItemType = MenuBarItemTypes.Button,
                 Label = "Renvetec Market",
                 LogoResources = "ContextualViews/icons/96x96/icones-barre-haut-renvetec-market-96x96",
-                OnClick = RootController.Instance.MenuBar.GoToRenvetecMarket,
+                OnClick = RootController.Instance.MenuBar.GoToZappitiMarket,
                 IsVisible= IsVisible(context, type)
             };
         }

@@ -1,6 +1,5 @@
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Controllers.MenuBar;
 using Assets.Scripts.Models.MenuBar;
 using System;
 
@@ -25,7 +24,7 @@ namespace Assets.Scripts.Business.MenuBarOptions {
             return () =>
             {
                 // The offline state is the only condition that hides it.
-                if (RenvetecBusiness.Instance.Configuration.IsOffline)
+                if (ZappitiBusiness.Instance.Configuration.IsOffline)
                 {
                     return false;
                 }

@@ -26,11 +26,11 @@ namespace Assets.Scripts.Business.MenuBarOptions
 		{
 			return delegate
 			{
-				if (RenvetecBusiness.Instance.Configuration.IsOffline)
+				if (ZappitiBusiness.Instance.Configuration.IsOffline)
 				{
 					return false;
 				}
-				if (RenvetecBusiness.Instance.CurrentBehaviour == RenvetecBehaviourModeEnum.ReadOnly)
+				if (ZappitiBusiness.Instance.CurrentBehaviour == RenvetecBehaviourModeEnum.ReadOnly)
 				{
 					return false;
 				}

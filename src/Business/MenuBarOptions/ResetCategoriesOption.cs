@@ -26,11 +26,11 @@ namespace Assets.Scripts.Business.MenuBarOptions
 		{
 			return delegate
 			{
-				if (RenvetecBusiness.Instance.Configuration.IsOffline)
+				if (ZappitiBusiness.Instance.Configuration.IsOffline)
 				{
 					return false;
 				}
-				switch (RenvetecBusiness.Instance.CurrentBehaviour)
+				switch (ZappitiBusiness.Instance.CurrentBehaviour)
 				{
 				case RenvetecBehaviourModeEnum.HttpBehaviour:
 				case RenvetecBehaviourModeEnum.ReadOnly:

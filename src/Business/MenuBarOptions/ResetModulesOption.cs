@@ -31,18 +31,18 @@ namespace Assets.Scripts.Business.MenuBarOptions
 			{
 				// HttpBehaviour and ReadOnly return here; other modes fall through to the
 				// remaining checks.
-				switch (RenvetecBusiness.Instance.CurrentBehaviour)
+				switch (ZappitiBusiness.Instance.CurrentBehaviour)
 				{
 				case RenvetecBehaviourModeEnum.HttpBehaviour:
 				case RenvetecBehaviourModeEnum.ReadOnly:
 					return false;
 				}
-				if (RenvetecBusiness.Instance.Configuration.IsOffline)
+				if (ZappitiBusiness.Instance.Configuration.IsOffline)
 				{
 					return false;
 				}
 				// Compared as a string because the setting stores the enum name.
-				if (RenvetecBusiness.Instance.Settings.MainMenuVariation != MainMenuVariation.MainMenuOldStyle.ToString())
+				if (ZappitiBusiness.Instance.Settings.MainMenuVariation != MainMenuVariation.MainMenuOldStyle.ToString())
 				{
 					return false;
 				}

@@ -26,12 +26,12 @@ namespace Assets.Scripts.Business.MenuBarOptions
 		{
 			return delegate
 			{
-				if (RenvetecBusiness.Instance.Configuration.IsOffline)
+				if (ZappitiBusiness.Instance.Configuration.IsOffline)
 				{
 					return false;
 				}
 				// Hidden in HTTP and read-only behaviour; any other mode shows it.
-				switch (RenvetecBusiness.Instance.CurrentBehaviour)
+				switch (ZappitiBusiness.Instance.CurrentBehaviour)
 				{
 				case RenvetecBehaviourModeEnum.HttpBehaviour:
 				case RenvetecBehaviourModeEnum.ReadOnly:

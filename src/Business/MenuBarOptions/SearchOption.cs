@@ -31,7 +31,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
 			return delegate
 			{
 				// Search is hidden only when offline; read-only and HTTP modes keep it.
-				if (RenvetecBusiness.Instance.Configuration.IsOffline)
+				if (ZappitiBusiness.Instance.Configuration.IsOffline)
 				{
 					return false;
 				}

@@ -27,7 +27,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
 		public Func<bool> IsVisible(MenuBarContextsEnum context, MenuBarItemsEnum type)
 		{
 			// Same rule as the ongoing filter: needs a focused menu component that can filter.
-			return () => (!(RenvetecController.Instance.LastMenuComponent != null)) ? false : (RenvetecController.Instance.LastMenuComponent.CanFilter ? true : false);
+			return () => (!(ZappitiController.Instance.LastMenuComponent != null)) ? false : (ZappitiController.Instance.LastMenuComponent.CanFilter ? true : false);
 		}
 	}
 }

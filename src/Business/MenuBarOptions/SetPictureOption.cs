@@ -1,6 +1,5 @@
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Controllers.MenuBar;
 using Assets.Scripts.Models.MenuBar;
 using System;
 
@@ -28,12 +27,12 @@ namespace Assets.Scripts.Business.MenuBarOptions {
             return () =>
             {
                 // Offline mode hides the button before the mode or context is checked.
-                if (RenvetecBusiness.Instance.Configuration.IsOffline)
+                if (ZappitiBusiness.Instance.Configuration.IsOffline)
                 {
                     return false;
                 }
 
-                var mode = RenvetecBusiness.Instance.CurrentBehaviour;
+                var mode = ZappitiBusiness.Instance.CurrentBehaviour;
                 if (mode == RenvetecBehaviourModeEnum.ReadOnly || mode == RenvetecBehaviourModeEnum.Integrator)
                 {
                     return false;

@@ -1,6 +1,5 @@
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Controllers.MenuBar;
 using Assets.Scripts.Models.MenuBar;
 using System;
 
@@ -25,14 +24,14 @@ namespace Assets.Scripts.Business.MenuBarOptions {
         {
             return () =>
              {
-                 if (RenvetecBusiness.Instance.Configuration.IsOffline)
+                 if (ZappitiBusiness.Instance.Configuration.IsOffline)
                  {
                      return false;
                  }
 
                  // Both ReadOnly and Integrator modes hide settings; every other mode shows them
                  // in every context.
-                 var mode = RenvetecBusiness.Instance.CurrentBehaviour;
+                 var mode = ZappitiBusiness.Instance.CurrentBehaviour;
                  if (mode == RenvetecBehaviourModeEnum.ReadOnly || mode == RenvetecBehaviourModeEnum.Integrator)
                  {
                      return false;

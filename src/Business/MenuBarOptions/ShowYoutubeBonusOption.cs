@@ -1,6 +1,5 @@
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Controllers.MenuBar;
 using Assets.Scripts.Models.MenuBar;
 using System;
 
@@ -25,14 +24,14 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return () =>
             {
-                if (RenvetecBusiness.Instance.Configuration.IsOffline)
+                if (ZappitiBusiness.Instance.Configuration.IsOffline)
                 {
                     return false;
                 }
 
                 // Unlike the picture options, Integrator mode still shows this button; only
                 // ReadOnly hides it.
-                RenvetecBehaviourModeEnum mode = RenvetecBusiness.Instance.CurrentBehaviour;
+                RenvetecBehaviourModeEnum mode = ZappitiBusiness.Instance.CurrentBehaviour;
                 if (mode == RenvetecBehaviourModeEnum.ReadOnly)
                 {
                     return false;

@@ -1,5 +1,4 @@
 using Assets.Scripts.Business.CrossBarEnums;
-using Assets.Scripts.Controllers.MenuBar;
 using Assets.Scripts.Models.MenuBar;
 using System;
 

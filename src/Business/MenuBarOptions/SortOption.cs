@@ -1,7 +1,6 @@
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
-using Assets.Scripts.Controllers.MenuBar;
 using Assets.Scripts.Models.MenuBar;
 using System;
 using UnityEngine;
@@ -28,7 +27,7 @@ namespace Assets.Scripts.Business.MenuBarOptions {
             {
                 // The null check comes first, so the button stays hidden before any menu component
                 // has been opened.
-                return RenvetecController.Instance.LastMenuComponent != null && RenvetecController.Instance.LastMenuComponent.CanOrder;
+                return ZappitiController.Instance.LastMenuComponent != null && ZappitiController.Instance.LastMenuComponent.CanOrder;
             };
         }
     }

@@ -1,5 +1,4 @@
 using Assets.Scripts.Business.CrossBarEnums;
-using Assets.Scripts.Controllers.MenuBar;
 using Assets.Scripts.Models.MenuBar;
 using System;
 using Assets.Scripts.Controllers;
@@ -28,12 +27,12 @@ namespace Assets.Scripts.Business.MenuBarOptions
             // change collection.
             return () =>
             {
-                if (RenvetecBusiness.Instance.Configuration.IsOffline)
+                if (ZappitiBusiness.Instance.Configuration.IsOffline)
                 {
                     return false;
                 }
 
-                var mode = RenvetecBusiness.Instance.CurrentBehaviour;
+                var mode = ZappitiBusiness.Instance.CurrentBehaviour;
                 // Integrator is the only mode that hides the button.
                 if (mode == RenvetecBehaviourModeEnum.Integrator)
                 {

@@ -1,6 +1,5 @@
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Controllers.MenuBar;
 using Assets.Scripts.Models.MenuBar;
 using System;
 
@@ -26,7 +25,7 @@ namespace Assets.Scripts.Business.MenuBarOptions {
         {
             return () =>
             {
-                if (RenvetecBusiness.Instance.Configuration.IsOffline)
+                if (ZappitiBusiness.Instance.Configuration.IsOffline)
                 {
                     return false;
                 }
@@ -40,7 +39,7 @@ namespace Assets.Scripts.Business.MenuBarOptions {
                 }
 
                 // The mode is checked after availability, and only ReadOnly hides the toggle.
-                var mode = RenvetecBusiness.Instance.CurrentBehaviour;
+                var mode = ZappitiBusiness.Instance.CurrentBehaviour;
                 if (mode == RenvetecBehaviourModeEnum.ReadOnly)
                 {
                     return false;

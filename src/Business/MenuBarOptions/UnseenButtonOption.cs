@@ -1,6 +1,5 @@
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Controllers.MenuBar;
 using Assets.Scripts.Models.MenuBar;
 using System;
 
@@ -26,14 +25,14 @@ namespace Assets.Scripts.Business.MenuBarOptions
         {
             return () =>
             {
-                if (RenvetecBusiness.Instance.Configuration.IsOffline)
+                if (ZappitiBusiness.Instance.Configuration.IsOffline)
                 {
                     return false;
                 }
 
                 // Integrator mode keeps this button, unlike the picture option that has the same
                 // context list.
-                var mode = RenvetecBusiness.Instance.CurrentBehaviour;
+                var mode = ZappitiBusiness.Instance.CurrentBehaviour;
                 if (mode == RenvetecBehaviourModeEnum.ReadOnly)
                 {
                     return false;

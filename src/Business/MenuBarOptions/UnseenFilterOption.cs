@@ -1,7 +1,6 @@
 using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
-using Assets.Scripts.Controllers.MenuBar;
 using Assets.Scripts.Models.MenuBar;
 using System;
 
@@ -28,7 +27,7 @@ namespace Assets.Scripts.Business.MenuBarOptions {
             {
                 // Shown only when the last menu component exists and allows filtering; it has no
                 // offline or mode check.
-                return RenvetecController.Instance.LastMenuComponent != null && RenvetecController.Instance.LastMenuComponent.CanFilter;
+                return ZappitiController.Instance.LastMenuComponent != null && ZappitiController.Instance.LastMenuComponent.CanFilter;
             };
         }
     }

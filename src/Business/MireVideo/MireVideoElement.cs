@@ -1,5 +1,5 @@
 using System;
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
 
 namespace Assets.Scripts.Business.MireVideo
 {

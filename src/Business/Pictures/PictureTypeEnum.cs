@@ -8,6 +8,7 @@ namespace Assets.Scripts.Business.Pictures
 		Poster,
 		Background,
 		Splash,
-		DownloadedPicture
+		DownloadedPicture,
+		Logo
 	}
 }

@@ -1,4 +1,4 @@
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
 
 namespace Assets.Scripts.Business.Results
 {

@@ -1,5 +1,5 @@
 using Assets.Scripts.Components;
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
 
 namespace Assets.Scripts.Business.Results
 {
@@ -27,7 +27,7 @@ namespace Assets.Scripts.Business.Results
             }
         }
 
-        public UdpMessage.ServerRuntimeType ServerRuntimeType { get; set; }
+        public Renvetec.Api.Common.UdpMessage.ServerRuntimeType ServerRuntimeType { get; set; }
         public string ServerVersion { get; set; }
         public string UnityVersionRequired { get; set; }
 

@@ -1,5 +1,5 @@
 using Assets.Scripts.Components;
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
 
 namespace Assets.Scripts.Business.Results
 {

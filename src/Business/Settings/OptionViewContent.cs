@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Business.Update;
 using Assets.Scripts.Components.Elements;
 using Assets.Scripts.Components.Settings;
-using Assets.Scripts.Helpers.State;
 
 namespace Assets.Scripts.Business.Settings
 {

@@ -88,7 +88,7 @@ namespace Assets.Scripts.Components.About
             
             adminKceeHelper.onKc = new UnityEvent();
             adminKceeHelper.onKc.AddListener(
-                () => RenvetecBusiness.Instance.ChangeCurrentMode(RenvetecBehaviourModeEnum.Administrator));
+                () => ZappitiBusiness.Instance.ChangeCurrentMode(RenvetecBehaviourModeEnum.Administrator));
 
             // Tradeshow Mode
             var tradeshowKceeHelper = gameObject.AddComponent<KceeHelper>();
@@ -99,7 +99,7 @@ namespace Assets.Scripts.Components.About
             tradeshowKceeHelper.onKc = new UnityEvent();
             tradeshowKceeHelper.onKc.AddListener(() =>
             {
-                RenvetecBusiness.Instance.SwitchTradeshowMode();
+                ZappitiBusiness.Instance.SwitchTradeshowMode();
             });
             
             // Nyan Cat

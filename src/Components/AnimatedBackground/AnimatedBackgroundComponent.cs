@@ -49,8 +49,8 @@ namespace Assets.Scripts.Components.AnimatedBackground
         {
             // Missing theme data, image, main menu entry or sprite leaves the image as set up in
             // the scene.
-            if (RenvetecBusiness.Instance.ThemeSettings == null||
-                RenvetecBusiness.Instance.ThemeSettings.MenuSettings == null)
+            if (ZappitiBusiness.Instance.ThemeSettings == null||
+                ZappitiBusiness.Instance.ThemeSettings.MenuSettings == null)
             {
                 yield break;
             }
@@ -61,7 +61,7 @@ namespace Assets.Scripts.Components.AnimatedBackground
             }
             
             var menuMain =
-                RenvetecBusiness.Instance.ThemeSettings.MenuSettings.SingleOrDefault(k => k.MenuCode == MenuCode.Main);
+                ZappitiBusiness.Instance.ThemeSettings.MenuSettings.SingleOrDefault(k => k.MenuCode == MenuCode.Main);
             
             if (menuMain == null || string.IsNullOrEmpty(menuMain.Background))
             {
@@ -72,11 +72,11 @@ namespace Assets.Scripts.Components.AnimatedBackground
 
             // Tries the buffer first, then the loader. A sprite from either source is stored in
             // the buffer under the 1920x1080 size.
-            var sprite = RenvetecController.Instance.GetSpriteFromBuffer(background, 1920, 1080);
+            var sprite = ZappitiController.Instance.GetSpriteFromBuffer(background, 1920, 1080);
 
             if (sprite == null)
             {
-                yield return StartCoroutine(RenvetecBusiness.Instance.GetSprite(background, PictureTypeEnum.Background,
+                yield return StartCoroutine(ZappitiBusiness.Instance.GetSprite(background, PictureTypeEnum.Background,
                     1920,
                     1080, result => sprite = result));
             }
@@ -86,7 +86,7 @@ namespace Assets.Scripts.Components.AnimatedBackground
                 yield break;
             }
             
-            RenvetecController.Instance.AddSpriteToBuffer(background, sprite, 1920, 1080);
+            ZappitiController.Instance.AddSpriteToBuffer(background, sprite, 1920, 1080);
 
             Image.sprite = sprite;
             // Ratio taken from the texture size, e.g. 1920 / 1080 gives about 1.78.
@@ -145,7 +145,7 @@ namespace Assets.Scripts.Components.AnimatedBackground
         {
             if (background == "component/Themes/Background/background")
             {
-                if (RenvetecBusiness.Instance.Settings.MainMenuVariation == MainMenuVariation.Variation1.ToString())
+                if (ZappitiBusiness.Instance.Settings.MainMenuVariation == MainMenuVariation.New.ToString())
                 {
                     return $"{background}New";
                 }

@@ -2,7 +2,7 @@ namespace Assets.Scripts.Components.Auth
 {
     using Assets.Scripts.Business;
 
-    using Zappiti.Api.Common.Results;
+    using Renvetec.Api.Common.Results;
 
     /// <summary>
     /// The collection.

@@ -7,6 +7,7 @@ namespace Assets.Scripts.Components.Auth
     {
         Initialized,
         ToInit,
-        ToInitFromV3
+        ToInitFromV3,
+        Unknown
     }
 }

@@ -17,9 +17,9 @@ namespace Assets.Scripts.Components.Auth
     using UnityEngine;
     using UnityEngine.Events;
 
-    using Zappiti.Api.Common;
-    using Zappiti.Api.Common.Requests;
-    using Zappiti.Api.Common.Results;
+    using Renvetec.Api.Common;
+    using Renvetec.Api.Common.Requests;
+    using Renvetec.Api.Common.Results;
 
     using UserResult = Assets.Scripts.Business.Results.UserResult;
 
@@ -264,13 +264,13 @@ namespace Assets.Scripts.Components.Auth
             }
 
             AuthResult auth = null;
-            yield return this.StartCoroutine(ZappitiCloudClient.Auth(email, password, result => auth = result));
+            yield return this.StartCoroutine(RenvetecCloudClient.Auth(email, password, result => auth = result));
 
             // A null result means the cloud call gave no answer, shown as an unknown error rather
             // than as a failed login.
             if (auth == null)
             {
-                this.ShowLogInPopup(ErrorCode.UnknownError);
+                this.ShowLogInPopup(ErrorCode.Failed);
                 yield break;
             }
 
@@ -363,8 +363,8 @@ namespace Assets.Scripts.Components.Auth
         private IEnumerator SendValidationCodeCoroutine(string email, string password, string code)
         {
             // Starts as UnknownError so a callback that never fires falls into the failure branch.
-            var result = new ValidationCodeResult { ErrorCode = ErrorCode.UnknownError };
-            yield return this.StartCoroutine(ZappitiCloudClient.ValidationCode(email, code, k => result = k));
+            var result = new ValidationCodeResult { ErrorCode = ErrorCode.Failed };
+            yield return this.StartCoroutine(RenvetecCloudClient.ValidationCode(email, code, k => result = k));
 
             if (null != result && result.ErrorCode == ErrorCode.Success)
             {

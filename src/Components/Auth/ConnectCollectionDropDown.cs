@@ -87,7 +87,7 @@ namespace Assets.Scripts.Components.Auth
                     Header = "Connect.RenameCollection",
                     Icon = "ContextualViews/icons/96x96/icones-barre-haut-rename-96x96",
                     IsChoicesVisible = true,
-                    OnSelectChoiceAction = RenvetecController.Instance.AuthSequence.ConnectComponent.ShowRenameCollectionPopup
+                    OnSelectChoiceAction = ZappitiController.Instance.AuthSequence.ConnectComponent.ShowRenameCollectionPopup
                 },
                 new MultiActionTab()
                 {
@@ -109,7 +109,7 @@ namespace Assets.Scripts.Components.Auth
                             Caption = "Connect.ImportFromCloud",
                             Icon = "ContextualViews/icons/24x24/icones-barre-haut-x-a-identifier-24x24",
                             OnClickAction = ConnectComponent.CollectionDropDown.ImportFromCloud,
-                            IsVisible = () => ConnectComponent.SelectedServer.ServerRuntimeType != BusinessServerType.Local
+                            IsVisible = () => ConnectComponent.SelectedServer.ServerRuntimeType != Renvetec.Api.Common.UdpMessage.ServerRuntimeType.Local
                         }
 
                     }
@@ -161,7 +161,7 @@ namespace Assets.Scripts.Components.Auth
                 {
                     // The delete goes through the connect component, which is expected to run
                     // DeleteCollectionCoroutine.
-                    RenvetecController.Instance.AuthSequence.ConnectComponent.DeleteCollection(collection);
+                    ZappitiController.Instance.AuthSequence.ConnectComponent.DeleteCollection(collection);
                 },
                 AnswerValue = "Connect.DeleteCollectionConfirmSure"
             });
@@ -208,7 +208,7 @@ namespace Assets.Scripts.Components.Auth
             // Reset before the call so a callback that never fires leaves null and takes the
             // failure branch below.
             _lastAuth = null;
-            yield return StartCoroutine(RenvetecClient.Auth(this.ConnectComponent.SelectedUser.Email, this.ConnectComponent.SelectedUser.AuthKey,
+            yield return StartCoroutine(ZappitiClient.Auth(this.ConnectComponent.SelectedUser.Email, this.ConnectComponent.SelectedUser.AuthKey,
                             (result) => _lastAuth = result));
 
             // If the auth failed or the products is null or empty, cancel
@@ -255,7 +255,7 @@ namespace Assets.Scripts.Components.Auth
             // Auto-select the default collection
             defaultName = _collections.Select(k => new { k, collection = k.Value })
                                       .Where(a => a.collection != null)
-                                      .Where(a => a.collection.Id == RenvetecBusiness.Instance.Configuration.LastCollectionUsed)
+                                      .Where(a => a.collection.Id == ZappitiBusiness.Instance.Configuration.LastCollectionUsed)
                                       .Select(a => a.k.Key).FirstOrDefault();
 
             // Falls back to the first entry when the remembered collection is gone, so a selection
@@ -278,12 +278,12 @@ namespace Assets.Scripts.Components.Auth
 
             // Persisted only after a successful auth, so a failed login never overwrites the
             // stored key, email or last collection.
-            RenvetecBusiness.Instance.Configuration.AuthKey = _lastAuth.Key.ToString();
-            RenvetecBusiness.Instance.Configuration.Email = this.ConnectComponent.SelectedUser.Email;
+            ZappitiBusiness.Instance.Configuration.AuthKey = _lastAuth.Key.ToString();
+            ZappitiBusiness.Instance.Configuration.Email = this.ConnectComponent.SelectedUser.Email;
             // Stores the dictionary key that was selected, while the lookup above compares against
             // Collection.Id; both match only when the key equals the Id.
-            RenvetecBusiness.Instance.Configuration.LastCollectionUsed = defaultName;
-            RenvetecBusiness.Instance.SaveConfiguration();
+            ZappitiBusiness.Instance.Configuration.LastCollectionUsed = defaultName;
+            ZappitiBusiness.Instance.SaveConfiguration();
 
             // Enable the popup
             this.ConnectComponent.CanvasGroup.interactable = true;
@@ -306,13 +306,13 @@ namespace Assets.Scripts.Components.Auth
                 yield break;
             }
 
-            // Only Normal collections exist on the server; ToInit and fromV3 entries are renamed
-            // locally without a request.
-            if (target.Type == CollectionInitType.Normal)
+            // Only Initialized collections exist on the server; ToInit and ToInitFromV3 entries are
+            // renamed locally without a request.
+            if (target.Type == CollectionInitType.Initialized)
             {
                 ErrorCodeResult errorCode = null;
 
-                yield return StartCoroutine(RenvetecClient.RenameCollection(targetCollection, newCollectionName,
+                yield return StartCoroutine(ZappitiClient.RenameCollection(targetCollection, newCollectionName,
                                    (result) => errorCode = result));
 
                 if (errorCode != null && errorCode.ErrorCode == ErrorCode.Success)
@@ -344,17 +344,17 @@ namespace Assets.Scripts.Components.Auth
 
             // Server-side collections are removed remotely and then the list is rebuilt from a
             // fresh auth; local-only entries are just dropped from the popup and dictionary.
-            if (targetCollection.Type == CollectionInitType.Normal)
+            if (targetCollection.Type == CollectionInitType.Initialized)
             {
                 ErrorCodeResult errorCode = null;
 
-                yield return StartCoroutine(RenvetecClient.RemoveCollection(coll, (result) => errorCode = result));
+                yield return StartCoroutine(ZappitiClient.RemoveCollection(coll, (result) => errorCode = result));
 
                 try
                 {
                     // Removes the whole local user folder for the current auth key, not only this
                     // collection's data.
-                    string userPath = BusinessPath.GetUserPath(RenvetecBusiness.Instance.AuthKey);
+                    string userPath = BusinessPath.GetUserPath(ZappitiBusiness.Instance.AuthKey);
 
                     if (Directory.Exists(userPath))
                     {
@@ -422,7 +422,7 @@ namespace Assets.Scripts.Components.Auth
             {
                 Alias = newCollectionName,
                 Id = Guid.NewGuid().ToString(),
-                Type = isMigratedV3 ? CollectionInitType.fromV3 : CollectionInitType.ToInit
+                Type = isMigratedV3 ? CollectionInitType.ToInitFromV3 : CollectionInitType.ToInit
             };
 
             // Added to both the dictionary and the popup with the same Id key so later rename and
@@ -459,7 +459,7 @@ namespace Assets.Scripts.Components.Auth
             yield return StartCoroutine(
                 Prefabs.Instance.InstanciateAssetBundleView<PopupInputFieldComponent>(
                     "ContextualViews/PopupWindows/PopupInputFieldView",
-                    RenvetecController.Instance.Canvas, (result) =>
+                    ZappitiController.Instance.Canvas, (result) =>
                     {
                         collectionChoiceComponent = result;
                     }));
@@ -502,7 +502,7 @@ namespace Assets.Scripts.Components.Auth
             yield return StartCoroutine(
                 Prefabs.Instance.InstanciateAssetBundleView<LoadingOverlayComponent>(
                     "ContextualViews/PopupWindows/LoadingOverlay",
-                    RenvetecController.Instance.Canvas, (result) =>
+                    ZappitiController.Instance.Canvas, (result) =>
                     {
                         overlay = result;
                     }));
@@ -555,7 +555,7 @@ namespace Assets.Scripts.Components.Auth
             yield return StartCoroutine(
                 Prefabs.Instance.InstanciateAssetBundleView<LoadingOverlayComponent>(
                     "ContextualViews/PopupWindows/LoadingOverlay",
-                    RenvetecController.Instance.Canvas, (result) =>
+                    ZappitiController.Instance.Canvas, (result) =>
                     {
                         overlay = result;
                     }));
@@ -566,7 +566,7 @@ namespace Assets.Scripts.Components.Auth
             }
 
             // Start request and destroy the overlay
-            yield return StartCoroutine(RenvetecClient.StartCollectionRequest(colinfo,
+            yield return StartCoroutine(ZappitiClient.StartCollectionRequest(colinfo,
                             (result) => error = result));
             // The overlay is removed before the task list is shown so the two never overlap.
             overlay.Destroy();
@@ -576,7 +576,7 @@ namespace Assets.Scripts.Components.Auth
 
             yield return
                 StartCoroutine(
-                    RenvetecController.Instance.ShowTaskListCoroutine(collection,
+                    ZappitiController.Instance.ShowTaskListCoroutine(collection,
                         (component) =>
                         {
                             taskNotificator = component;

@@ -106,7 +106,7 @@ namespace Assets.Scripts.Components.Auth
         private void CheckExit()
         {
             // In Integrator mode the back-twice exit is disabled entirely.
-            if (ZappitiBusiness.Instance.CurrentBehaviour == ZappitiBehaviourModeEnum.Integrator)
+            if (ZappitiBusiness.Instance.CurrentBehaviour == RenvetecBehaviourModeEnum.Integrator)
                 return;
 
             // The 4-second window counts down by frame time. When it runs out, the pending first
@@ -400,7 +400,7 @@ namespace Assets.Scripts.Components.Auth
         {
             // Standard mode and the online flags are set on the configuration before
             // Parent.Connect, and they are persisted after it.
-            ZappitiBusiness.Instance.Configuration.ZappitiBehaviourMode = ZappitiBehaviourModeEnum.Standard;
+            ZappitiBusiness.Instance.Configuration.ZappitiBehaviourMode = RenvetecBehaviourModeEnum.Standard;
             // The shared last-focused dropdown is cleared, so no stale focus target survives the
             // screen change.
             ConnectAbstractDropBox.LastFocused = null;
@@ -415,7 +415,7 @@ namespace Assets.Scripts.Components.Auth
         {
             // Read-only mode goes through the OfflineWithServer connection type while IsOffline
             // stays false.
-            ZappitiBusiness.Instance.Configuration.ZappitiBehaviourMode = ZappitiBehaviourModeEnum.ReadOnly;
+            ZappitiBusiness.Instance.Configuration.ZappitiBehaviourMode = RenvetecBehaviourModeEnum.ReadOnly;
             ConnectAbstractDropBox.LastFocused = null;
             ZappitiBusiness.Instance.Configuration.IsOffline = false;
             ZappitiBusiness.Instance.Configuration.ForceSelectServer = false;

@@ -110,19 +110,19 @@ namespace Assets.Scripts.Components.Auth
             
             var servers = new Dictionary<string, IpInfoResult>();
             
-            if (RenvetecBusiness.Instance.IsInternetActive)
+            if (ZappitiBusiness.Instance.IsInternetActive)
             {
                 var cloud = new IpInfoResult
                 {
                     Name = "Renvetec Cloud",
-                    Ip = RenvetecBusiness.CloudServerUrl,
+                    Ip = ZappitiBusiness.CloudServerUrl,
                     Port = 443,
                     ServerRuntimeType = Renvetec.Api.Common.UdpMessage.ServerRuntimeType.Cloud
                 };
 
                 // Waits for the liveness check so the version fields can be filled. The entry is
                 // added after the check whatever its result.
-                yield return StartCoroutine(RenvetecClient.IsAlive(cloud.Ip, cloud.Port, isAliveCompleted =>
+                yield return StartCoroutine(ZappitiClient.IsAlive(cloud.Ip, cloud.Port, isAliveCompleted =>
                 {
                     cloud.ServerVersion = isAliveCompleted.ServerVersion;
                     cloud.UnityVersionRequired = isAliveCompleted.UnityVersionRequired;
@@ -153,7 +153,7 @@ namespace Assets.Scripts.Components.Auth
 
             lock (_lock)
             {
-                addr = RenvetecBusiness.Instance.Configuration.Ip;
+                addr = ZappitiBusiness.Instance.Configuration.Ip;
                 serverFoundInServers = false;
                 
                 // These entries are keyed by Url here, not by the ToString() key used in
@@ -169,20 +169,20 @@ namespace Assets.Scripts.Components.Auth
 
                 // add last server Connected on the list when it is not the Renvetec cloud
                 if (!serverFoundInServers
-                    && RenvetecBusiness.Instance.Configuration.ServerName != "Renvetec Cloud" &&
-                    RenvetecBusiness.Instance.Configuration.ServerName != null)
+                    && ZappitiBusiness.Instance.Configuration.ServerName != "Renvetec Cloud" &&
+                    ZappitiBusiness.Instance.Configuration.ServerName != null)
                 {
                     // The last server is probed on the broadcast port 8777 because only its
                     // address, name and runtime type are read from the configuration.
                     var lastServer = new IpInfoResult
                     {
-                        Name = RenvetecBusiness.Instance.Configuration.ServerName,
+                        Name = ZappitiBusiness.Instance.Configuration.ServerName,
                         Ip = addr,
                         Port = 8777,
-                        ServerRuntimeType = RenvetecBusiness.Instance.Configuration.ServerRuntimeType
+                        ServerRuntimeType = ZappitiBusiness.Instance.Configuration.ServerRuntimeType
                     };
 
-                    yield return StartCoroutine(RenvetecClient.IsAlive(lastServer.Ip, lastServer.Port, isAliveCompleted =>
+                    yield return StartCoroutine(ZappitiClient.IsAlive(lastServer.Ip, lastServer.Port, isAliveCompleted =>
                     {
                         lastServer.ServerVersion = isAliveCompleted.ServerVersion;
                         lastServer.UnityVersionRequired = isAliveCompleted.UnityVersionRequired;
@@ -210,7 +210,7 @@ namespace Assets.Scripts.Components.Auth
 
             string chosenServer = null;
 
-            if (RenvetecBusiness.Instance.IsInternetActive)
+            if (ZappitiBusiness.Instance.IsInternetActive)
                 chosenServer = GetLastServerUsed(servers);
             
             if (chosenServer == null)
@@ -239,15 +239,15 @@ namespace Assets.Scripts.Components.Auth
         private string GetLastServerUsed(Dictionary<string, IpInfoResult> servers)
         {
             // get last server used if exists
-            return servers.Where(k => k.Value.Ip == RenvetecBusiness.Instance.Configuration.Ip
+            return servers.Where(k => k.Value.Ip == ZappitiBusiness.Instance.Configuration.Ip
                                       && k.Value.ServerRuntimeType ==
-                                      RenvetecBusiness.Instance.Configuration.ServerRuntimeType).Select(k => k.Key)
+                                      ZappitiBusiness.Instance.Configuration.ServerRuntimeType).Select(k => k.Key)
                 .FirstOrDefault();
         }
 
         private string GetRenvetecNasServer(Dictionary<string, IpInfoResult> servers) // get Renvetec Nas if exists
         {
-            return servers.Where(k => k.Value.ServerRuntimeType == Renvetec.Api.Common.UdpMessage.ServerRuntimeType.NAS).Select(k => k.Key).FirstOrDefault();
+            return servers.Where(k => k.Value.ServerRuntimeType == Renvetec.Api.Common.UdpMessage.ServerRuntimeType.Renvetec_NAS).Select(k => k.Key).FirstOrDefault();
         }
         
         private string GetNasServer(Dictionary<string, IpInfoResult> servers) //get Movie Flix or Movian Nas if exists
@@ -288,7 +288,7 @@ namespace Assets.Scripts.Components.Auth
         private IEnumerator GetLastIpPortFromCloud()
         {
             IpInfoResult ipInfoCloud = null;
-            yield return StartCoroutine(RenvetecBusiness.Instance.IpInfo(result => ipInfoCloud = result));
+            yield return StartCoroutine(ZappitiBusiness.Instance.IpInfo(result => ipInfoCloud = result));
             
             // A reply without a Name is ignored, since the name is the dictionary key here.
             if (ipInfoCloud != null && ipInfoCloud.Name != null)

@@ -2,12 +2,10 @@ using System.Collections;
 using System.Linq;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.Pictures;
-using Assets.Scripts.Controllers.Sections;
 using Assets.Scripts.Framework;
 using Assets.Scripts.Models;
 using Assets.Scripts.Controllers.Applications;
-using Zappiti.Api.Common;
-using Zappiti.Api.Common.Assets.Scripts.Helpers;
+using Renvetec.Api.Common;
 
 namespace Assets.Scripts.Components.ClientTasks {
 

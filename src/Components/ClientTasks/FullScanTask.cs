@@ -2,10 +2,8 @@ using System.Collections;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Framework;
-using Assets.Scripts.Item;
 using Assets.Scripts.Models;
 using Assets.Scripts.Controllers.Applications;
-using Zappiti.Api.Common.Assets.Scripts.Framework.Item;
 
 namespace Assets.Scripts.Components.ClientTasks {
 

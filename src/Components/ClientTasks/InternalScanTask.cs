@@ -69,7 +69,7 @@ namespace Assets.Scripts.Components.ClientTasks
 
 		public void Cancel()
 		{
-		    RenvetecBusiness.Instance.InternalScan = false;
+		    ZappitiBusiness.Instance.InternalScan = false;
 			base.Cancel();
 		}
 
@@ -84,7 +84,7 @@ namespace Assets.Scripts.Components.ClientTasks
 		private IEnumerator IsAlreadyServerTask(Action<bool> onResult)
 		{
 			TaskListResult taskListResult = null;
-			yield return StartCoroutine(RenvetecClient.GetTaskList(k => taskListResult = k));
+			yield return StartCoroutine(ZappitiClient.GetTaskList(k => taskListResult = k));
 
 			if(taskListResult == null || taskListResult.ErrorCode != ErrorCode.Success)
 			{
@@ -132,13 +132,13 @@ namespace Assets.Scripts.Components.ClientTasks
 		private IEnumerator GetPathHash(Action<bool> onResult)
 		{
 			GetAllPathHashMoviesResult moviesPathHashResult = null;     
-			yield return StartCoroutine(RenvetecClient.GetAllMoviesHashPath(result => moviesPathHashResult = result));
+			yield return StartCoroutine(ZappitiClient.GetAllMoviesHashPath(result => moviesPathHashResult = result));
 
 			if(moviesPathHashResult == null || moviesPathHashResult.ErrorCode != ErrorCode.Success)
 				yield break;
 
 			GetAllPathHashTvShowsEpisodeResult tvShowsPathHashResult = null;
-			yield return StartCoroutine(RenvetecClient.GetAllTvShowsHashPath(result => tvShowsPathHashResult = result));
+			yield return StartCoroutine(ZappitiClient.GetAllTvShowsHashPath(result => tvShowsPathHashResult = result));
 
 			if (tvShowsPathHashResult == null || tvShowsPathHashResult.ErrorCode != ErrorCode.Success)
 				yield break;
@@ -162,13 +162,13 @@ namespace Assets.Scripts.Components.ClientTasks
 			{
 			    switch (mediaPathHash.mediaType)
 			    {
-			        case MediaType.tvShow:
+			        case MediaType.TVEpisode:
 			            AddMediaPathHashToDictionnary(_tvShowsInDatabase, mediaPathHash);
 			            break;
-			        case MediaType.movie:
+			        case MediaType.Movie:
 			            AddMediaPathHashToDictionnary(_moviesInDatabase, mediaPathHash);
 			            break;
-			        case MediaType.customVideo:
+			        case MediaType.Custom:
 			            AddMediaPathHashToDictionnary(_customVideosInDatabase, mediaPathHash);
 			            break;
 			    }
@@ -196,13 +196,13 @@ namespace Assets.Scripts.Components.ClientTasks
 	    /// </summary>
 	    private IEnumerator ScanFilesInFolderAndOptimize(Dictionary<string,NewMedia> prescannedMedias, List<MediaScas> mediaScasErrors)
 	    {
-	        RenvetecController.Instance.getHash = RenvetecController.Instance.gameObject.AddComponent<GetHashComponent>();
+	        ZappitiController.Instance.getHash = ZappitiController.Instance.gameObject.AddComponent<GetHashComponent>();
 
 	        var newMediaCount = 0;
 	        // Copied so that ScanOptimized can narrow it folder by folder. Its result replaces the
 	        // running list, and whatever is left after the last folder is deleted on the server.
 	        var totalMediaScasErrorToDelete = mediaScasErrors != null ? new List<MediaScas>(mediaScasErrors) : new List<MediaScas>();
-	        foreach (var folder in RenvetecBusiness.Instance.Settings.Folders)
+	        foreach (var folder in ZappitiBusiness.Instance.Settings.Folders)
 	        {
 	            TaskItemModel.Info = String.Format(LocalizationComponent.TranslateText("ScanTask.ScanFolder").Replace("\\n", "\n"), AbstractPathHelper.GetUiPath(folder.Path), 0);
 
@@ -244,7 +244,7 @@ namespace Assets.Scripts.Components.ClientTasks
 
 	                var threadedMethod = new ThreadedMethod(() =>
 	                {
-	                    RenvetecBusiness.Instance.ScanOptimized(
+	                    ZappitiBusiness.Instance.ScanOptimized(
 	                        prescannedMedias,
 	                        _moviesInDatabase,
 	                        _customVideosInDatabase,
@@ -274,17 +274,17 @@ namespace Assets.Scripts.Components.ClientTasks
 	        }
 
             ErrorCodeResult removeMediaScasErrorCodeResult = null;
-	        yield return StartCoroutine(RenvetecClient.RemoveListOfMediaScasError(totalMediaScasErrorToDelete, (k) => { removeMediaScasErrorCodeResult = k; }));
+	        yield return StartCoroutine(ZappitiClient.RemoveListOfMediaScasError(totalMediaScasErrorToDelete, (k) => { removeMediaScasErrorCodeResult = k; }));
 
             CountMediaScasErrorResult count = null;
-            yield return StartCoroutine(RenvetecClient.CountScasMediaError(result => count = result));
+            yield return StartCoroutine(ZappitiClient.CountScasMediaError(result => count = result));
 
             if (count != null && count.ErrorCode == ErrorCode.Success)
             {
-                RenvetecController.Instance.MediaScasErrorCount = count.CountMedias;
+                ZappitiController.Instance.MediaScasErrorCount = count.CountMedias;
             }
 
-            Destroy(RenvetecController.Instance.getHash);
+            Destroy(ZappitiController.Instance.getHash);
 	    }
 
 	    /// <summary>
@@ -293,12 +293,12 @@ namespace Assets.Scripts.Components.ClientTasks
 	    /// </summary>
 	    private void ExcludeFileFromFolder(Folder folder, string prefix)
 	    {
-	        if (folder.Type == FolderType.tvShow)
+	        if (folder.Type == FolderType.TvShows)
 	        {
 	            _tvShowsInDatabase = _tvShowsInDatabase
 	                .Where(k => !k.Key.StartsWith(prefix)).ToDictionary(k => k.Key, k => k.Value);
 	        }
-	        else if (folder.Type == FolderType.movie || folder.Type == FolderType.customVideo)
+	        else if (folder.Type == FolderType.Movies || folder.Type == FolderType.Video)
 	        {
 	            _customVideosInDatabase = _customVideosInDatabase
 	                .Where(k => !k.Key.StartsWith(prefix)).ToDictionary(k => k.Key, k => k.Value);
@@ -322,7 +322,7 @@ namespace Assets.Scripts.Components.ClientTasks
 
 			foreach (var pathToCheck in pathsList)
 			{
-				if (!RenvetecBusiness.Instance.Settings.Folders.Any(k => pathToCheck.StartsWith(k.Path)))
+				if (!ZappitiBusiness.Instance.Settings.Folders.Any(k => pathToCheck.StartsWith(k.Path)))
 				{
 					toDisable.Add(pathToCheck);
 					continue;
@@ -358,7 +358,7 @@ namespace Assets.Scripts.Components.ClientTasks
 			if (toDisable == null || toDisable.Count == 0)
 				yield break;
 
-		    yield return StartCoroutine(RenvetecClient.RemoveMedias(toDisable.ToArray(), null));
+		    yield return StartCoroutine(ZappitiClient.RemoveMedias(toDisable.ToArray(), null));
 
             if(ShowcaseMenuComponent.IsShowcaseActive())
             {
@@ -388,7 +388,7 @@ namespace Assets.Scripts.Components.ClientTasks
 				for (int i = 0; i < prescannedMediasArray.Length; i += sizeToSend)
 				{
 					NewMedia[] rangeToSend = _filesToAdd.GetRange(i, Math.Min(sizeToSend, prescannedMediasArray.Length - i)).ToArray();
-					yield return StartCoroutine(RenvetecClient.ScanMedias(rangeToSend, prescannedMediasArray.Length, TestResultScanMedias));
+					yield return StartCoroutine(ZappitiClient.ScanMedias(rangeToSend, prescannedMediasArray.Length, TestResultScanMedias));
 				}
 			}
 		}
@@ -426,7 +426,7 @@ namespace Assets.Scripts.Components.ClientTasks
 		            ErrorCodeResult clearMediaScasErrorResult = null;
 		            // Only a null reply stops the run; a non-success error code lets the scan
 		            // continue.
-		            yield return RenvetecClient.ClearMediaScasError(k => clearMediaScasErrorResult = k);
+		            yield return ZappitiClient.ClearMediaScasError(k => clearMediaScasErrorResult = k);
 		            if (clearMediaScasErrorResult == null)
 		            {
 		                yield break;
@@ -486,7 +486,7 @@ namespace Assets.Scripts.Components.ClientTasks
 		    }
 		    finally
 		    {
-		        RenvetecBusiness.Instance.InternalScan = false;
+		        ZappitiBusiness.Instance.InternalScan = false;
 		    }
 		}
 
@@ -497,7 +497,7 @@ namespace Assets.Scripts.Components.ClientTasks
 		private IEnumerator GetAllMediaScasError(Action<List<MediaScas>> onResult)
 		{
 			CountMediaScasErrorResult count = null;
-			yield return RenvetecClient.CountScasMediaError(result => count = result);
+			yield return ZappitiClient.CountScasMediaError(result => count = result);
 
 			if (count == null || !count.ErrorCode.Equals(ErrorCode.Success) || count.CountMedias == 0)
 				yield break;
@@ -508,7 +508,7 @@ namespace Assets.Scripts.Components.ClientTasks
 			while (loaded < count.CountMedias)
 			{
 				ScasMediaErrorListResult listResult = null;
-				yield return RenvetecClient.GetScasMediaErrorList(loaded, 100, r => listResult = r);
+				yield return ZappitiClient.GetScasMediaErrorList(loaded, 100, r => listResult = r);
 				if (listResult == null || !listResult.ErrorCode.Equals(ErrorCode.Success))
 				{
 					Debug.LogError("Impossible de récupérer la liste des MediaScasError");

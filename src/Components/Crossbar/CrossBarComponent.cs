@@ -5,10 +5,8 @@ using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
-using Assets.Scripts.Controllers.Applications.Media;
 using Assets.Scripts.Models.MenuBar;
 using Assets.Scripts.UI;
-using Assets.Scripts.UI.Misc;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -290,9 +288,9 @@ namespace Assets.Scripts.Components.Crossbar
         {
             // The bar opens only in the CONSULTATION state. It also opens when no controller
             // exists.
-            if ((RenvetecController.Instance) != null)
+            if ((ZappitiController.Instance) != null)
             {
-                if (RenvetecController.Instance.ControllerState != ControllerState.CONSULTATION)
+                if (ZappitiController.Instance.ControllerState != ControllerState.CONSULTATION)
                 {
                     return;
                 }
@@ -433,8 +431,8 @@ namespace Assets.Scripts.Components.Crossbar
 
         private void UpdateServerAndCollectionText()
         {
-            _serverText.text = RenvetecBusiness.Instance.Configuration.ServerName;
-            _collectionText.text = RenvetecBusiness.Instance.Configuration.LastCollectionUsedAlias;
+            _serverText.text = ZappitiBusiness.Instance.Configuration.ServerName;
+            _collectionText.text = ZappitiBusiness.Instance.Configuration.LastCollectionUsedAlias;
         }
 
         #endregion

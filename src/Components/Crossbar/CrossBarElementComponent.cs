@@ -9,6 +9,8 @@ using Assets.Scripts.Models.MenuBar;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Helpers.UpdateHelpers;
+using Assets.Scripts.Controllers;
+using Assets.Scripts.Business;
 
 namespace Assets.Scripts.Components.Crossbar
 {
@@ -140,10 +142,10 @@ namespace Assets.Scripts.Components.Crossbar
 
                     // Sort buttons share the single sort popup, and every element built for a sort
                     // button adds another handler to it.
-                    _popup = RenvetecController.Instance.SortComponent.Popup;
+                    _popup = ZappitiController.Instance.SortComponent.Popup;
                     _popup.SelectedValueChanged += delegate (string key)
                     {
-                        RenvetecController.Instance.OnSortMethodChanged(key);
+                        ZappitiController.Instance.OnSortMethodChanged(key);
                         _textData = _popup.SelectedValue.ToString();
                         Refresh();
                     };
@@ -241,9 +243,9 @@ namespace Assets.Scripts.Components.Crossbar
 
             var count = 0;
 
-            count += RenvetecController.Instance.CurrentState.TaskCount;
+            count += ZappitiController.Instance.CurrentState.TaskCount;
 
-            if (RenvetecBusiness.Instance.InternalScan)
+            if (ZappitiBusiness.Instance.InternalScan)
             {
                 // A running internal scan counts as one more task.
                 count++;
@@ -289,7 +291,7 @@ namespace Assets.Scripts.Components.Crossbar
                 return;
             }
 
-            var errorCount = RenvetecController.Instance.MediaScasErrorCount;
+            var errorCount = ZappitiController.Instance.MediaScasErrorCount;
 
             if (errorCount > 0)
             {
@@ -419,7 +421,7 @@ namespace Assets.Scripts.Components.Crossbar
             _icon.color = new Color(1f, 1f, 1f, 0.0f);
             Sprite s = null;
 
-            yield return RenvetecBusiness.Instance.GetSpriteFromBundle(iconName, (sprite) => { s = sprite; });
+            yield return ZappitiBusiness.Instance.GetSpriteFromBundle(iconName, (sprite) => { s = sprite; });
             if (s != null)
             {
                 _icon.sprite = s;

@@ -1,8 +1,5 @@
 using Assets.Scripts.Business;
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Controllers.Crossbar;
-using Assets.Scripts.Managers;
-using SimpleJSON;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,13 +2,12 @@ using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.UI;
-using JsonFx;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Assets.Scripts.Components.LoadMedia;
 
 namespace Assets.Scripts.Components.EditMedia
 {

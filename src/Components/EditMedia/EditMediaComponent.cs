@@ -1,7 +1,5 @@
 using Assets.Scripts.Business;
-using Assets.Scripts.Business.DTOExtentions;
 using Assets.Scripts.Business.EditMediaOptions;
-using Assets.Scripts.Business.VIews;
 using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.NavigationHelpers;
@@ -303,7 +301,7 @@ namespace Assets.Scripts.Components.EditMedia
         {
             EditMediaChoicesPopup popup = null;
             var previousSelectedItem = EventSystem.current.currentSelectedGameObject;
-            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<EditMediaChoicesPopup>("ContextualViews/EditMedia/EditMediaChoicesPopup", RenvetecController.Instance.CanvasGrid, (result) => popup = result));
+            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<EditMediaChoicesPopup>("ContextualViews/EditMedia/EditMediaChoicesPopup", ZappitiController.Instance.CanvasGrid, (result) => popup = result));
 
             if (popup == null)
                 yield break;
@@ -346,7 +344,7 @@ namespace Assets.Scripts.Components.EditMedia
         IEnumerator ShowAdditionnalItemsPopup(AbstractMediaOption mediaOption, Media editedMedia)
         {
             TopBannerPopupComponent popup = null;
-            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<TopBannerPopupComponent>("ContextualViews/EditMedia/TopBannerPopup", RenvetecController.Instance.CanvasGrid, (k) => popup = k));
+            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<TopBannerPopupComponent>("ContextualViews/EditMedia/TopBannerPopup", ZappitiController.Instance.CanvasGrid, (k) => popup = k));
 
             if (popup == null)
                 yield break;
@@ -366,7 +364,7 @@ namespace Assets.Scripts.Components.EditMedia
         IEnumerator ShowEditableListWindow(AbstractMediaOption mediaOption)
         {
             EditableChoicesComponent popup = null;
-            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<EditableChoicesComponent>("ContextualViews/EditMedia/EditableChoicesWindow", RenvetecController.Instance.CanvasGrid, (k) => popup = k));
+            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<EditableChoicesComponent>("ContextualViews/EditMedia/EditableChoicesWindow", ZappitiController.Instance.CanvasGrid, (k) => popup = k));
 
             if (popup == null)
                 yield break;
@@ -441,7 +439,7 @@ namespace Assets.Scripts.Components.EditMedia
         private IEnumerator ShowSimpleNamerCoroutine(string title, string placeholder, string text, Action<string> onResult)
         {
             SimpleNamer simpleNamerComponent = null;
-            yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<SimpleNamer>("ContextualViews/PopupWindows/PopupInputFieldSingle", RenvetecController.Instance.CanvasGrid, (result) => simpleNamerComponent = result));
+            yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<SimpleNamer>("ContextualViews/PopupWindows/PopupInputFieldSingle", ZappitiController.Instance.CanvasGrid, (result) => simpleNamerComponent = result));
 
             if (simpleNamerComponent == null)
                 yield break;
@@ -464,7 +462,7 @@ namespace Assets.Scripts.Components.EditMedia
         IEnumerator ShowSynopsisSelect(AbstractMediaOption mediaOption, Media editedMedia)
         {
             InputFieldMultilinePopupComponent inputFieldMultilinePopupComponent = null;
-            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<InputFieldMultilinePopupComponent>("ContextualViews/EditMedia/InputFieldMultilinePopup", RenvetecController.Instance.CanvasGrid, (result) => inputFieldMultilinePopupComponent = result));
+            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<InputFieldMultilinePopupComponent>("ContextualViews/EditMedia/InputFieldMultilinePopup", ZappitiController.Instance.CanvasGrid, (result) => inputFieldMultilinePopupComponent = result));
 
             if (inputFieldMultilinePopupComponent == null)
                 yield break;
@@ -484,7 +482,7 @@ namespace Assets.Scripts.Components.EditMedia
         IEnumerator ShowLanguagePicker(EditableChoicesComponent popup, Action<string> onResult)
         {
             LanguageSelectComponent languageSelectComponent = null;
-            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<LanguageSelectComponent>("ContextualViews/EditMedia/LanguageSelectView", RenvetecController.Instance.CanvasGrid, (result) => languageSelectComponent = result));
+            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<LanguageSelectComponent>("ContextualViews/EditMedia/LanguageSelectView", ZappitiController.Instance.CanvasGrid, (result) => languageSelectComponent = result));
 
             // The picker receives the entries that are already in the list.
             languageSelectComponent.Prepare(popup.GetChoicesAsDataEntries());
@@ -496,7 +494,7 @@ namespace Assets.Scripts.Components.EditMedia
         IEnumerator ShowDurationSelect(AbstractMediaOption mediaOption, Media editedMedia)
         {
             DurationPopupComponent durationPopupComponent = null;
-            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<DurationPopupComponent>("ContextualViews/EditMedia/DurationPopup", RenvetecController.Instance.CanvasGrid, (result) => durationPopupComponent = result));
+            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<DurationPopupComponent>("ContextualViews/EditMedia/DurationPopup", ZappitiController.Instance.CanvasGrid, (result) => durationPopupComponent = result));
 
             if (durationPopupComponent == null)
                 yield break;
@@ -517,7 +515,7 @@ namespace Assets.Scripts.Components.EditMedia
         IEnumerator ShowNoteSelect(AbstractMediaOption mediaOption, Media editedMedia)
         {
             NotePopupComponent notePopupComponent = null;
-            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<NotePopupComponent>("ContextualViews/EditMedia/NotePopup", RenvetecController.Instance.CanvasGrid, (result) => notePopupComponent = result));
+            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<NotePopupComponent>("ContextualViews/EditMedia/NotePopup", ZappitiController.Instance.CanvasGrid, (result) => notePopupComponent = result));
 
             if (notePopupComponent == null)
                 yield break;
@@ -538,7 +536,7 @@ namespace Assets.Scripts.Components.EditMedia
         IEnumerator ShowDateSelect(AbstractMediaOption mediaOption, Media editedMedia)
         {
             DatePopupComponent datePopupComponent = null;
-            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<DatePopupComponent>("ContextualViews/EditMedia/DatePopup", RenvetecController.Instance.CanvasGrid, (k) => datePopupComponent = k));
+            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<DatePopupComponent>("ContextualViews/EditMedia/DatePopup", ZappitiController.Instance.CanvasGrid, (k) => datePopupComponent = k));
 
             if (datePopupComponent == null)
                 yield break;
@@ -563,7 +561,7 @@ namespace Assets.Scripts.Components.EditMedia
         IEnumerator ShowPopupWithChoices(AbstractMediaOption mediaOption)
         {
             EditMediaChoicesPopup popup = null;
-            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<EditMediaChoicesPopup>("ContextualViews/EditMedia/EditMediaChoicesPopup", RenvetecController.Instance.CanvasGrid, (result) => popup = result));
+            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<EditMediaChoicesPopup>("ContextualViews/EditMedia/EditMediaChoicesPopup", ZappitiController.Instance.CanvasGrid, (result) => popup = result));
 
             if (popup == null)
                 yield break;
@@ -793,12 +791,12 @@ namespace Assets.Scripts.Components.EditMedia
         private IEnumerator ValidateAction()
         {
             ErrorCodeResult resultat = null;
-            yield return StartCoroutine(RenvetecClient.SaveEditMedia(_editedMedia, (result) =>
+            yield return StartCoroutine(ZappitiClient.SaveEditMedia(_editedMedia, (result) =>
             {
                 resultat = result;
             }));
 
-            if (resultat?.ErrorCode != ErrorCode.OK)
+            if (resultat?.ErrorCode != ErrorCode.Success)
                 yield break;
 
             // Unity carries out Destroy only after the current frame's updates, and nothing below
@@ -807,7 +805,7 @@ namespace Assets.Scripts.Components.EditMedia
 
             // Each refresh target is optional: the open synopsis, the showcase and the button in
             // the last menu.
-            var synopsis = RenvetecController.Instance.CurrentSynopsis;
+            var synopsis = ZappitiController.Instance.CurrentSynopsis;
             if (synopsis != null)
             {
                 synopsis.Refresh(_editedMedia);
@@ -819,7 +817,7 @@ namespace Assets.Scripts.Components.EditMedia
                 ShowcaseMenuComponent.Instance.AskToReloadShowcase();
             }
 
-            var menuComponent = RenvetecController.Instance.LastMenuComponent.GetComponent<MenuComponent>();
+            var menuComponent = ZappitiController.Instance.LastMenuComponent.GetComponent<MenuComponent>();
             if (menuComponent != null)
             {
                 var originButton = menuComponent.GetButton(_editedMedia.Id);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Business;
+using Assets.Scripts.Components.LoadMedia;
 
 namespace Assets.Scripts.Components.EditMedia
 {

@@ -1,6 +1,5 @@
 using Assets.Scripts.Business;
 using Assets.Scripts.Components.SlideMenu;
-using Assets.Scripts.Languages;
 using UnityEngine;
 using UnityEngine.UI;
 

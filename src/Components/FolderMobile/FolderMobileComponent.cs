@@ -4,14 +4,15 @@ using Assets.Scripts.Components.Settings;
 using Assets.Scripts.Helpers;
 using UnityEngine;
 using UnityEngine.UI;
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
+using Button = UnityEngine.UI.Button;
 
 namespace Assets.Scripts.Components.FolderMobile
 {
     public class FolderMobileComponent : MonoBehaviour
     {
         public GameObject                   FolderSelectPrefab;
-        public UI.Popup                     Typepopup;
+        public Assets.Scripts.UI.Popup      Typepopup;
         public Folder                       Folder { get; set; }
         public Text                         Path;
         public Text                         MappedTo;
@@ -29,9 +30,9 @@ namespace Assets.Scripts.Components.FolderMobile
             // localized texts shown in the popup.
             var items = new Dictionary<string, object>
             {
-                { global::Zappiti.Api.Common.FolderType.Movies.ToString(),              LocalizationComponent.TranslateText("SettingsTabScrapers.FolderTypeMovie") },
-                { global::Zappiti.Api.Common.FolderType.Custom.ToString(),              LocalizationComponent.TranslateText("SettingsTabScrapers.FolderTypeCustom") },
-                { global::Zappiti.Api.Common.FolderType.TVShows.ToString(),             LocalizationComponent.TranslateText("SettingsTabScrapers.FolderTypeTVShow") }
+                { global::Renvetec.Api.Common.FolderType.Movies.ToString(),              LocalizationComponent.TranslateText("SettingsTabScrapers.FolderTypeMovie") },
+                { global::Renvetec.Api.Common.FolderType.Video.ToString(),              LocalizationComponent.TranslateText("SettingsTabScrapers.FolderTypeCustom") },
+                { global::Renvetec.Api.Common.FolderType.TvShows.ToString(),             LocalizationComponent.TranslateText("SettingsTabScrapers.FolderTypeTVShow") }
             };
 
             Typepopup.Fill(items, "SettingsTabScrapers.FolderType");

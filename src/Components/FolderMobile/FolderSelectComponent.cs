@@ -198,7 +198,7 @@ namespace Assets.Scripts.Components.FolderMobile
                 }
             }
 
-            if (RenvetecBusiness.Instance.Configuration.Credentials != null)
+            if (ZappitiBusiness.Instance.Configuration.Credentials != null)
             {
                 AddManualDevice();
             }
@@ -218,7 +218,7 @@ namespace Assets.Scripts.Components.FolderMobile
             // Manual hosts are sorted in descending order and then each is inserted at index 0, so
             // they end up ascending at the top. For example, keys B and A are inserted as B, then
             // A, which gives A, B.
-            var listManual = RenvetecBusiness.Instance.Configuration.Credentials.Where(k => k.Value.IsHostNameManual && !_folders.Any(f => f.Name == k.Key)).OrderByDescending(k => k.Key).Select(k => k.Key).ToArray();
+            var listManual = ZappitiBusiness.Instance.Configuration.Credentials.Where(k => k.Value.IsHostNameManual && !_folders.Any(f => f.Name == k.Key)).OrderByDescending(k => k.Key).Select(k => k.Key).ToArray();
             foreach (string manual in listManual)
             {
                 if (_folders.All(folder => folder.Name != manual))
@@ -368,7 +368,7 @@ namespace Assets.Scripts.Components.FolderMobile
             GameObject o = GUIHelper.Instanciate(DirectoryValuePrefab, FolderPartContainer);
             o.name = folder.ToString();
             DirectoryValueComponent currFolder = o.GetComponentInChildren<DirectoryValueComponent>();
-            Credential currentCredential = RenvetecBusiness.Instance.Configuration.GetCredential(folder.Name);
+            Credential currentCredential = ZappitiBusiness.Instance.Configuration.GetCredential(folder.Name);
             // Only hosts entered by hand, which have a credential marked manual, can be deleted
             // from the list.
             currFolder.deletable = currentCredential != null && currentCredential.IsHostNameManual;
@@ -606,7 +606,7 @@ namespace Assets.Scripts.Components.FolderMobile
             }
             BrowsingErrorMessage.DisplayAllErrorMessages();
             PopupFolderAdvancedSmbNfsComponent popupCredential = null;
-            yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<PopupFolderAdvancedSmbNfsComponent>("ContextualViews/Settings/FolderSelect/PopupAdvancedSmbNfs", RenvetecController.Instance.CanvasGrid, result => { popupCredential = result; }));
+            yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<PopupFolderAdvancedSmbNfsComponent>("ContextualViews/Settings/FolderSelect/PopupAdvancedSmbNfs", ZappitiController.Instance.CanvasGrid, result => { popupCredential = result; }));
 
             // If the popup could not be created, the user stays on the cleared list with no
             // prompt.
@@ -660,7 +660,7 @@ namespace Assets.Scripts.Components.FolderMobile
         private IEnumerator ShowAddDeviceCoroutine()
         {
             PopupFolderAdvancedAddDeviceComponent popupCredential = null;
-            yield return StartCoroutine( Prefabs.Instance.InstanciateAssetBundleView<PopupFolderAdvancedAddDeviceComponent>("ContextualViews/Settings/FolderSelect/PopupAdvancedAddDevice", RenvetecController.Instance.CanvasGrid, result => { popupCredential = result; }));
+            yield return StartCoroutine( Prefabs.Instance.InstanciateAssetBundleView<PopupFolderAdvancedAddDeviceComponent>("ContextualViews/Settings/FolderSelect/PopupAdvancedAddDevice", ZappitiController.Instance.CanvasGrid, result => { popupCredential = result; }));
             if (popupCredential == null)
             {
                 // Unlike the credentials popup, a missing add-device popup ends this coroutine

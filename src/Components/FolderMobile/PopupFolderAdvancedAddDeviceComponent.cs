@@ -48,7 +48,7 @@ namespace Assets.Scripts.Components.FolderMobile
             {
                 // Hosts are keyed in upper case, so "nas" and "NAS" resolve to the same
                 // credential.
-                var cred = RenvetecBusiness.Instance.Configuration.GetCredential(Ip.text.ToUpper());
+                var cred = ZappitiBusiness.Instance.Configuration.GetCredential(Ip.text.ToUpper());
 
                 if (cred != null)
                 {
@@ -62,11 +62,11 @@ namespace Assets.Scripts.Components.FolderMobile
                         IsHostNameManual = true,
                         SharedFolder = SharedFolder.text
                     };
-                    RenvetecBusiness.Instance.Configuration.AddCredentials(Ip.text.ToUpper(), cred);
+                    ZappitiBusiness.Instance.Configuration.AddCredentials(Ip.text.ToUpper(), cred);
                 }
                 // Any exception from lookup, add or save shows the same error and keeps the popup
                 // open without firing OnConfirm.
-                RenvetecBusiness.Instance.SaveConfiguration();
+                ZappitiBusiness.Instance.SaveConfiguration();
             }
             catch
             {

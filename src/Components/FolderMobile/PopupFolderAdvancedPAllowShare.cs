@@ -10,7 +10,7 @@ using Renvetec.Api.Common.Results;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Diagnostics;
-using Debug = UnityEngine.Debug;
+using Button = UnityEngine.UI.Button;
 
 namespace Assets.Scripts.Components.FolderMobile
 {
@@ -70,7 +70,7 @@ namespace Assets.Scripts.Components.FolderMobile
         {
             if (ShareResult != null)
             {
-                if (ShareResult.ErrorCode == ErrorCode.NoError)
+                if (ShareResult.ErrorCode == ErrorCode.Success)
                 {
                     if (OnConfirm != null)
                         OnConfirm.Invoke();
@@ -107,7 +107,7 @@ namespace Assets.Scripts.Components.FolderMobile
             // flow.
             if (FolderShareType == FolderShareType.SmbShare)
             {
-                yield return StartCoroutine(RenvetecClient.ShareFolder(Folder, (k) =>
+                yield return StartCoroutine(ZappitiClient.ShareFolder(Folder, (k) =>
                 {
                     ShareResult = k;
                 }));
@@ -126,7 +126,7 @@ namespace Assets.Scripts.Components.FolderMobile
             yield return StartCoroutine(shareFolderBusiness.DoWorkShareFolder(res => uncPath = res));
             ShareResult = new ShareFolderResult
             {
-                ErrorCode = string.IsNullOrEmpty(uncPath) ? ErrorCode.UnknownError : ErrorCode.NoError,
+                ErrorCode = string.IsNullOrEmpty(uncPath) ? ErrorCode.Failed : ErrorCode.Success,
                 UncPath = uncPath,
                 Host = GetHost(uncPath)
             };

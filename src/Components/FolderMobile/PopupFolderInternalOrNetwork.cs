@@ -51,7 +51,7 @@ namespace Assets.Scripts.Components.FolderMobile
         /// </summary>
         public void OnExternalPress()
         {
-            FolderShareType = IsFromGtk ? FolderShareType.UnityGtkShare : FolderShareType.UnityShare;
+            FolderShareType = IsFromGtk ? FolderShareType.SmbShare : FolderShareType.LocalStorageToShareFromUnity;
             if (OnConfirm != null)
                 OnConfirm.Invoke();
             Destroy(this.gameObject);

@@ -274,10 +274,10 @@ namespace Assets.Scripts.Components.Game
             MenuResult tvShowsResult = null;
 
             // Get Results
-            yield return RenvetecClient.GetMenu(MenuName.Movies, MenuType.Show, RenvetecBusiness.Instance.IsParentalControlActive, r => moviesResult = r);
-            yield return RenvetecClient.GetMenu(MenuName.TVShows, MenuType.Show, RenvetecBusiness.Instance.IsParentalControlActive, r => tvShowsResult = r);
+            yield return ZappitiClient.GetMenu(MenuName.Movies, MenuType.Show, ZappitiBusiness.Instance.IsParentalControlActive, r => moviesResult = r);
+            yield return ZappitiClient.GetMenu(MenuName.TVShows, MenuType.Show, ZappitiBusiness.Instance.IsParentalControlActive, r => tvShowsResult = r);
 
-            if (moviesResult != null && moviesResult.ErrorCode == ErrorCode.OK)
+            if (moviesResult != null && moviesResult.ErrorCode == ErrorCode.Success)
             {
                 if (moviesResult.Menu != null && moviesResult.Menu.Buttons != null && moviesResult.Menu.Buttons.Any())
                 {
@@ -297,7 +297,7 @@ namespace Assets.Scripts.Components.Game
                 }
             }
 
-            if (tvShowsResult != null && tvShowsResult.ErrorCode == ErrorCode.OK)
+            if (tvShowsResult != null && tvShowsResult.ErrorCode == ErrorCode.Success)
             {
                 if (tvShowsResult.Menu != null && tvShowsResult.Menu.Buttons != null && tvShowsResult.Menu.Buttons.Any())
                 {
@@ -500,7 +500,7 @@ namespace Assets.Scripts.Components.Game
             Sprite background = null;
             // Round.Hash holds the Background value of the chosen button and is the key the
             // picture is fetched by, at 1920x1080.
-            yield return StartCoroutine(RenvetecBusiness.Instance.GetSprite(round.Hash, PictureTypeEnum.Background, 1920, 1080, result => background = result));
+            yield return StartCoroutine(ZappitiBusiness.Instance.GetSprite(round.Hash, PictureTypeEnum.Background, 1920, 1080, result => background = result));
             // If the picture can't be loaded the round ends with no answer recorded, no score and
             // no stats change, and the match moves to the next round.
             if (background == null) yield break;
@@ -509,8 +509,8 @@ namespace Assets.Scripts.Components.Game
             // end-of-round pause don't count against the player.
             if (_gameMode == GameModeEnum.Survival) _timerSurvival.Start();
 
-            RenvetecController.Instance.BackgroundManager.SetQuizzMaterial(GetNextEffect());
-            RenvetecController.Instance.BackgroundManager.SetImage(round.Hash, background);
+            ZappitiController.Instance.BackgroundManager.SetQuizzMaterial(GetNextEffect());
+            ZappitiController.Instance.BackgroundManager.SetImage(round.Hash, background);
 
             #endregion
 
@@ -576,7 +576,7 @@ namespace Assets.Scripts.Components.Game
 
             if (_gameMode == GameModeEnum.Survival) _timerSurvival.Stop();
 
-            RenvetecController.Instance.BackgroundManager.ResetMaterials();
+            ZappitiController.Instance.BackgroundManager.ResetMaterials();
 
             _answersGroup.interactable = false;
             _timerSlider.gameObject.SetActive(false);
@@ -698,11 +698,11 @@ namespace Assets.Scripts.Components.Game
             {
                 if (i < count - 1)
                 {
-                    RenvetecController.Instance.BackgroundManager.SetFactorEffect(1f - ((float)i / count));
+                    ZappitiController.Instance.BackgroundManager.SetFactorEffect(1f - ((float)i / count));
                 }
                 else
                 {
-                    RenvetecController.Instance.BackgroundManager.ResetMaterials();
+                    ZappitiController.Instance.BackgroundManager.ResetMaterials();
                 }
 
                 yield return new WaitForSecondsRealtime(GameLevels[_indexDifficulty].AlterDuration / count);
@@ -782,9 +782,9 @@ namespace Assets.Scripts.Components.Game
 
         private static void ResetBackgroundImageAndEffect()
         {
-            RenvetecController.Instance.BackgroundManager.ResetMaterials();
-            var background = RenvetecBusiness.Instance.GetSpriteFromResource("component/Themes/Background/backgroundNew");
-            RenvetecController.Instance.BackgroundManager.SetImage(background.name, background);
+            ZappitiController.Instance.BackgroundManager.ResetMaterials();
+            var background = ZappitiBusiness.Instance.GetSpriteFromResource("component/Themes/Background/backgroundNew");
+            ZappitiController.Instance.BackgroundManager.SetImage(background.name, background);
         }
 
         private void ClearResponsesButtons()

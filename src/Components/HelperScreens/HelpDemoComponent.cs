@@ -1,4 +1,3 @@
-using Assets.Scripts.Business.HelperScreens;
 using UnityEngine;
 using UnityEngine.Video;
 

@@ -93,7 +93,7 @@ namespace Assets.Scripts.Components.Layout
                 Vector3 top = new Vector3(start.x + (indexHorizontal * this._cellSizeX), start.y);
                 Vector3 bottom = new Vector3(start.x + (indexHorizontal * this._cellSizeX), start.y - this._lastSize.y);
 
-                Debug.DrawLine(top, bottom, new Color(0, 1, 0, 0.5f));
+                UnityEngine.Debug.DrawLine(top, bottom, new Color(0, 1, 0, 0.5f));
             }
 
             for (int indexVertical = 0; indexVertical < this.VerticalCells; indexVertical++)
@@ -101,7 +101,7 @@ namespace Assets.Scripts.Components.Layout
                 Vector3 left = new Vector3(start.x, start.y - (indexVertical * this._cellSizeY));
                 Vector3 right = new Vector3(start.x + this._lastSize.x, start.y - (indexVertical * this._cellSizeY));
 
-                Debug.DrawLine(left, right, new Color(1, 0, 0, 0.5f));
+                UnityEngine.Debug.DrawLine(left, right, new Color(1, 0, 0, 0.5f));
             }
         }
 

@@ -4,10 +4,8 @@ using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.Menu.Buttons;
 using Assets.Scripts.Components.Stage;
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Components.Screensaver;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Business;
-using Assets.Scripts.Application;
 using Assets.Scripts.Models;
 
 namespace Assets.Scripts.Components.Menu

@@ -53,7 +53,7 @@ namespace Assets.Scripts.Components.Menu
             // variation, and when the theme package is not Aurora.
             if (background == "component/Themes/Background/background")
             {
-                if (RenvetecBusiness.Instance.Settings.MainMenuVariation == MainMenuVariation.New.ToString() && RenvetecBusiness.Instance.ThemeSettings.AssetsPackageName != "Aurora")
+                if (ZappitiBusiness.Instance.Settings.MainMenuVariation == MainMenuVariation.New.ToString() && ZappitiBusiness.Instance.ThemeSettings.AssetsPackageName != "Aurora")
                 {
                     return background + "New";
                 }
@@ -217,7 +217,7 @@ namespace Assets.Scripts.Components.Menu
                     break;
             }
 
-            var filters = RenvetecController.Instance.Filters;
+            var filters = ZappitiController.Instance.Filters;
             // A key missing from the filters dictionary keeps the button; a present key keeps it
             // only when its value is true. Filtering runs after sorting, so the chosen order
             // survives.
@@ -236,8 +236,8 @@ namespace Assets.Scripts.Components.Menu
         {
             // The new menu reuses the same Menu data, so sort and filter state lives only in the
             // old component and is rebuilt from scratch.
-            var newMenu = InstanciateMenu(Menu, RenvetecController.Instance.MenusContainer);
-            RenvetecController.Instance.ReplaceCurrentMenu(newMenu);
+            var newMenu = InstanciateMenu(Menu, ZappitiController.Instance.MenusContainer);
+            ZappitiController.Instance.ReplaceCurrentMenu(newMenu);
         }
 
         public static MenuComponent InstanciateMenu(Renvetec.Api.Common.Menu menu, GameObject parent)
@@ -245,7 +245,7 @@ namespace Assets.Scripts.Components.Menu
             // A theme setting must exist for the menu code, or settings is null and reading
             // MenuLayoutType throws; SingleOrDefault also throws when the code appears more than
             // once.
-            MenuSettings settings = RenvetecBusiness.Instance.ThemeSettings.MenuSettings.SingleOrDefault(k => k.MenuCode == menu.Code);
+            MenuSettings settings = ZappitiBusiness.Instance.ThemeSettings.MenuSettings.SingleOrDefault(k => k.MenuCode == menu.Code);
             GameObject menuGo = null;
             if (settings.MenuLayoutType == "Perspective")
             {
@@ -394,7 +394,7 @@ namespace Assets.Scripts.Components.Menu
             // Only playable types start playback; other tiles ignore the play control.
             if (current.Button.Type == ButtonType.Movie || current.Button.Type == ButtonType.AudioStream || current.Button.Type == ButtonType.Photo)
             {
-                RenvetecController.Instance.PlaySelected(current.Button);
+                ZappitiController.Instance.PlaySelected(current.Button);
             }
         }
 
@@ -420,22 +420,22 @@ namespace Assets.Scripts.Components.Menu
                 // transition still running.
                 yield return new UnityEngine.WaitUntil(() =>
                 {
-                    return RenvetecController.Instance.ControllerState == ControllerState.Ready;
+                    return ZappitiController.Instance.ControllerState == ControllerState.Ready;
                 });
 
-                if (RenvetecController.Instance.LastMenuComponent.IsEmpty != null)
+                if (ZappitiController.Instance.LastMenuComponent.IsEmpty != null)
                 {
-                    RenvetecController.Instance.LastMenuComponent.IsEmpty.SetActive(false);
+                    ZappitiController.Instance.LastMenuComponent.IsEmpty.SetActive(false);
                 }
 
-                RenvetecController.Instance.GoToPreviousMenu();
+                ZappitiController.Instance.GoToPreviousMenu();
             }
         }
 
         private bool IsInDeletedSynopsis()
         {
-            SynopsisComponent syno = RenvetecController.Instance.CurrentSynopsis;
-            MenuComponent lastMenuComponent = RenvetecController.Instance.LastMenuComponent;
+            SynopsisComponent syno = ZappitiController.Instance.CurrentSynopsis;
+            MenuComponent lastMenuComponent = ZappitiController.Instance.LastMenuComponent;
             if (syno == null || lastMenuComponent == null) return false;
 
             return !lastMenuComponent.Menu.Buttons.Any(k => k.Id == syno.Button.Id);
@@ -443,8 +443,8 @@ namespace Assets.Scripts.Components.Menu
 
         private bool IsBackAllowedInThisMenuIfEmpty()
         {
-            MenuComponent lastMenuComponent = RenvetecController.Instance.LastMenuComponent;
-            SynopsisComponent syno = RenvetecController.Instance.CurrentSynopsis;
+            MenuComponent lastMenuComponent = ZappitiController.Instance.LastMenuComponent;
+            SynopsisComponent syno = ZappitiController.Instance.CurrentSynopsis;
 
             // These menus may stay open while empty, so GoBackIfEmpty never leaves them for
             // emptiness alone.

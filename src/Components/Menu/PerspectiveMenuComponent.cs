@@ -170,7 +170,7 @@ namespace Assets.Scripts.Components.Menu
             StartCoroutine(ApplyBackgroundCoroutine());
             if (Menu.Buttons == null)
             {
-                RenvetecController.Instance.StageDirector.SetCurrentActiveStages(null);
+                ZappitiController.Instance.StageDirector.SetCurrentActiveStages(null);
                 IsEmpty.SetActive(true);
                 yield break;
             }
@@ -287,9 +287,9 @@ namespace Assets.Scripts.Components.Menu
                     OnFadeIn();
                     return;
                 }
-                if (RenvetecBusiness.Instance.ThemeSettings != null)
+                if (ZappitiBusiness.Instance.ThemeSettings != null)
                 {
-                    _menuSettings = RenvetecBusiness.Instance.ThemeSettings.MenuSettings.SingleOrDefault(k => k.MenuCode == Menu.Code);
+                    _menuSettings = ZappitiBusiness.Instance.ThemeSettings.MenuSettings.SingleOrDefault(k => k.MenuCode == Menu.Code);
                 }
                 if (_menuSettings != null && _menuSettings.PerspectiveMenuSettings == null)
                 {
@@ -314,9 +314,9 @@ namespace Assets.Scripts.Components.Menu
                     OnFadeIn();
                 }
 
-                if (RenvetecBusiness.Instance.ThemeSettings != null)
+                if (ZappitiBusiness.Instance.ThemeSettings != null)
                 {
-                    _synoSettings = RenvetecBusiness.Instance.ThemeSettings.MovieSynopsisSettings;
+                    _synoSettings = ZappitiBusiness.Instance.ThemeSettings.MovieSynopsisSettings;
                 }
             }
             catch (Exception ex)
@@ -349,7 +349,7 @@ namespace Assets.Scripts.Components.Menu
             IsEmpty.SetActive(!isEmpty);
             if (!isEmpty)
             {
-                RenvetecController.Instance.StageDirector.SetCurrentActiveStages(null);
+                ZappitiController.Instance.StageDirector.SetCurrentActiveStages(null);
                 yield break;
             }
 
@@ -428,9 +428,9 @@ namespace Assets.Scripts.Components.Menu
             ModelButtons = new List<ModelButtonComponent>();
             if (_stage == null)
             {
-                var stage = GUIHelper.Instanciate(StagePrefab, RenvetecController.Instance.StageDirector.StageContainer);
+                var stage = GUIHelper.Instanciate(StagePrefab, ZappitiController.Instance.StageDirector.StageContainer);
                 _stage = stage.GetComponent<StageComponent>();
-                _stage.Init(_menuSettings);
+                _stage.Init(_menuSettings, null);
             }
 
             // The stage is reused between reloads, so its old model buttons are cleared before new
@@ -464,9 +464,9 @@ namespace Assets.Scripts.Components.Menu
 
             _instanciatedObjects = molds.ToArray();
 
-            if (RenvetecController.Instance.LastMenuComponent == this)
+            if (ZappitiController.Instance.LastMenuComponent == this)
             {
-                RenvetecController.Instance.StageDirector.SetCurrentActiveStages(GetMenuStages());
+                ZappitiController.Instance.StageDirector.SetCurrentActiveStages(GetMenuStages());
                 yield return StartCoroutine(_stage.WaitStageToBeReady());
             }
 
@@ -524,7 +524,7 @@ namespace Assets.Scripts.Components.Menu
             {
                 // A buffered poster is applied at once. Only on a buffer miss is a download
                 // queued, and the miss first sets a null texture.
-                var defaultPoster = RenvetecController.Instance.GetSpriteFromBuffer(actorBtnWidget.Button.Icon, _menuSettings.TextureWidth, _menuSettings.TextureHeight);
+                var defaultPoster = ZappitiController.Instance.GetSpriteFromBuffer(actorBtnWidget.Button.Icon, _menuSettings.TextureWidth, _menuSettings.TextureHeight);
                 btnWidget.SetTexture(defaultPoster);
                 if (defaultPoster == null)
                 {
@@ -855,7 +855,7 @@ namespace Assets.Scripts.Components.Menu
                     buttonWidget.Button.FillFrom(button);
                     if (isDifferentPoster)
                     {
-                        var poster = RenvetecController.Instance.GetSpriteFromBuffer(buttonWidget.Button.Icon, _menuSettings.TextureWidth, _menuSettings.TextureHeight);
+                        var poster = ZappitiController.Instance.GetSpriteFromBuffer(buttonWidget.Button.Icon, _menuSettings.TextureWidth, _menuSettings.TextureHeight);
                         buttonWidget.SetTexture(poster);
                         if (poster == null)
                         {
@@ -884,6 +884,14 @@ namespace Assets.Scripts.Components.Menu
 
             FadeOut();
             Reload();
+        }
+
+        /// <summary>
+        /// The perspective menu shows its buttons without pages.
+        /// </summary>
+        public override List<Page> GetAllPages()
+        {
+            return new List<Page>();
         }
 
         public override void RefreshButtonLayout()
@@ -940,7 +948,7 @@ namespace Assets.Scripts.Components.Menu
             modelButton.ParentMenu = this;
             if (currentButton.Button.Icon != null)
             {
-                _updateIdentitySpriteFromBuffer = RenvetecController.Instance.GetSpriteFromBuffer(currentButton.Button.Icon, _menuSettings.TextureWidth,_menuSettings.TextureHeight);
+                _updateIdentitySpriteFromBuffer = ZappitiController.Instance.GetSpriteFromBuffer(currentButton.Button.Icon, _menuSettings.TextureWidth,_menuSettings.TextureHeight);
                 currentButton.SetTexture(_updateIdentitySpriteFromBuffer);
                 if (_updateIdentitySpriteFromBuffer == null)
                 {
@@ -969,36 +977,36 @@ namespace Assets.Scripts.Components.Menu
         /// </summary>
         public IEnumerator ApplyBackgroundCoroutine()
         {
-            RenvetecController.Instance.OverlayManager.SetImage(OverlayImage.name, OverlayImage);
+            ZappitiController.Instance.OverlayManager.SetImage(OverlayImage.name, OverlayImage);
             if (string.IsNullOrEmpty(_currentBackground))
             {
                 var background = GetBackgroundVariation(_menuSettings.Background);
                 if (!string.IsNullOrEmpty(Menu.Background) && UseGroupBackdropOnly)
                     background = Menu.Background;
 
-                var spriteFromBuffer = RenvetecController.Instance.GetSpriteFromBuffer(background, _synoSettings.BackgroundWidth, _synoSettings.BackgroundHeight);
+                var spriteFromBuffer = ZappitiController.Instance.GetSpriteFromBuffer(background, _synoSettings.BackgroundWidth, _synoSettings.BackgroundHeight);
                 _currentBackground = background;
                 if (spriteFromBuffer == null)
                 {
-                    yield return StartCoroutine(RenvetecBusiness.Instance.GetSprite(background, Business.Pictures.PictureTypeEnum.Background, _synoSettings.BackgroundWidth, _synoSettings.BackgroundHeight,
+                    yield return StartCoroutine(ZappitiBusiness.Instance.GetSprite(background, Business.Pictures.PictureTypeEnum.Background, _synoSettings.BackgroundWidth, _synoSettings.BackgroundHeight,
                         (result) => { spriteFromBuffer = result; }, true));
 
-                    RenvetecController.Instance.AddSpriteToBuffer(background, spriteFromBuffer, _synoSettings.BackgroundWidth, _synoSettings.BackgroundHeight);
+                    ZappitiController.Instance.AddSpriteToBuffer(background, spriteFromBuffer, _synoSettings.BackgroundWidth, _synoSettings.BackgroundHeight);
                 }
                 if (spriteFromBuffer != null)
                 {
                     BackgroundTexture = spriteFromBuffer;
-                    if (RenvetecController.Instance.LastMenuComponent == this)
+                    if (ZappitiController.Instance.LastMenuComponent == this)
                     {
-                        RenvetecController.Instance.BackgroundManager.SetImage(_currentBackground, spriteFromBuffer);
+                        ZappitiController.Instance.BackgroundManager.SetImage(_currentBackground, spriteFromBuffer);
                     }
                 }
             }
             else
             {
-                if (BackgroundTexture != null && RenvetecController.Instance.LastMenuComponent == this)
+                if (BackgroundTexture != null && ZappitiController.Instance.LastMenuComponent == this)
                 {
-                    RenvetecController.Instance.BackgroundManager.SetImage(_currentBackground, BackgroundTexture);
+                    ZappitiController.Instance.BackgroundManager.SetImage(_currentBackground, BackgroundTexture);
                 }
             }
             OnFadeIn();
@@ -1014,23 +1022,23 @@ namespace Assets.Scripts.Components.Menu
             {
                 if (!string.IsNullOrEmpty(button.Background))
                 {
-                    var spriteFromBuffer = RenvetecController.Instance.GetSpriteFromBuffer(button.Background, _synoSettings.BackgroundWidth, _synoSettings.BackgroundHeight);
+                    var spriteFromBuffer = ZappitiController.Instance.GetSpriteFromBuffer(button.Background, _synoSettings.BackgroundWidth, _synoSettings.BackgroundHeight);
                     if (spriteFromBuffer == null)
                     {
                         yield return
                             StartCoroutine(
-                                RenvetecBusiness.Instance.GetSprite(button.Background, Business.Pictures.PictureTypeEnum.Background,
+                                ZappitiBusiness.Instance.GetSprite(button.Background, Business.Pictures.PictureTypeEnum.Background,
                                     _synoSettings.BackgroundWidth, _synoSettings.BackgroundHeight, (result) => { spriteFromBuffer = result; }, true
                                 ));
 
-                        RenvetecController.Instance.AddSpriteToBuffer(button.Background, spriteFromBuffer, _synoSettings.BackgroundWidth, _synoSettings.BackgroundHeight);
+                        ZappitiController.Instance.AddSpriteToBuffer(button.Background, spriteFromBuffer, _synoSettings.BackgroundWidth, _synoSettings.BackgroundHeight);
                     }
                     if (spriteFromBuffer != null && CurrentlySelected.Button == button)
                     {
                         BackgroundTexture = spriteFromBuffer;
-                        if (RenvetecController.Instance.LastMenuComponent == this)
+                        if (ZappitiController.Instance.LastMenuComponent == this)
                         {
-                            RenvetecController.Instance.BackgroundManager.SetImage(button.Background, spriteFromBuffer);
+                            ZappitiController.Instance.BackgroundManager.SetImage(button.Background, spriteFromBuffer);
                         }
                     }
 
@@ -1044,19 +1052,19 @@ namespace Assets.Scripts.Components.Menu
                     if (!string.IsNullOrEmpty(Menu.Background))
                         background = Menu.Background;
 
-                    var spriteFromBuffer = RenvetecController.Instance.GetSpriteFromBuffer(background, _synoSettings.BackgroundWidth, _synoSettings.BackgroundHeight);
+                    var spriteFromBuffer = ZappitiController.Instance.GetSpriteFromBuffer(background, _synoSettings.BackgroundWidth, _synoSettings.BackgroundHeight);
                     if (spriteFromBuffer == null)
                     {
-                        yield return StartCoroutine(RenvetecBusiness.Instance.GetSprite(background, Business.Pictures.PictureTypeEnum.Background, _synoSettings.BackgroundWidth, _synoSettings.BackgroundHeight,
+                        yield return StartCoroutine(ZappitiBusiness.Instance.GetSprite(background, Business.Pictures.PictureTypeEnum.Background, _synoSettings.BackgroundWidth, _synoSettings.BackgroundHeight,
                             (result) =>{ spriteFromBuffer = result; }, true));
                         
                     }
                     if (spriteFromBuffer != null)
                     {
                         BackgroundTexture = spriteFromBuffer;
-                        if (RenvetecController.Instance.LastMenuComponent == this)
+                        if (ZappitiController.Instance.LastMenuComponent == this)
                         {
-                            RenvetecController.Instance.BackgroundManager.SetImage(background, spriteFromBuffer);
+                            ZappitiController.Instance.BackgroundManager.SetImage(background, spriteFromBuffer);
                         }
                     }
                 }
@@ -1068,13 +1076,13 @@ namespace Assets.Scripts.Components.Menu
         {
             if (buttonComponent.Button.Icon != null)
             {
-                yield return StartCoroutine(RenvetecBusiness.Instance.GetSprite(buttonComponent.Button.Icon, Business.Pictures.PictureTypeEnum.Poster, _menuSettings.TextureWidth,
+                yield return StartCoroutine(ZappitiBusiness.Instance.GetSprite(buttonComponent.Button.Icon, Business.Pictures.PictureTypeEnum.Poster, _menuSettings.TextureWidth,
                     _menuSettings.TextureHeight,
                     (result) =>
                     {
                         if (result != null)
                         {
-                            RenvetecController.Instance.AddSpriteToBuffer(buttonComponent.Button.Icon, result, _menuSettings.TextureWidth, _menuSettings.TextureHeight);
+                            ZappitiController.Instance.AddSpriteToBuffer(buttonComponent.Button.Icon, result, _menuSettings.TextureWidth, _menuSettings.TextureHeight);
                             buttonComponent.SetTexture(result);
                             buttonComponent.Refresh();
                             _nbChangesSinceLastResourceUnload++;
@@ -1106,7 +1114,7 @@ namespace Assets.Scripts.Components.Menu
             yield return StartCoroutine(InitMenu());
             if (_isReload)
             {
-                RenvetecController.Instance.SetActiveMenus();
+                ZappitiController.Instance.SetActiveMenus();
                 _isReload = false;
             }
             IsReady = true;
@@ -1122,7 +1130,7 @@ namespace Assets.Scripts.Components.Menu
         {
             if (!_isUnloading)
             {
-                RenvetecController.Instance.SetActiveMenus(MenuIndex);
+                ZappitiController.Instance.SetActiveMenus(MenuIndex);
             }
             IsReady = true;
         }
@@ -1143,7 +1151,7 @@ namespace Assets.Scripts.Components.Menu
             UpdateFanart();
             _isUnloading = false;
             _stage.SetDirty(true);
-            RenvetecController.Instance.InitSort(gameObject.name, this);
+            ZappitiController.Instance.InitSort(gameObject.name, this);
 
 
             Vector3 eulerCamAngle;
@@ -1158,9 +1166,9 @@ namespace Assets.Scripts.Components.Menu
                 buttonWidget.FadeIn();
             }
 
-            if (RenvetecController.Instance.LastMenuComponent == this)
+            if (ZappitiController.Instance.LastMenuComponent == this)
             {
-                RenvetecController.Instance.StageDirector.SetCurrentActiveStages(GetMenuStages());
+                ZappitiController.Instance.StageDirector.SetCurrentActiveStages(GetMenuStages());
             }
         }
         /// <summary>
@@ -1597,7 +1605,7 @@ namespace Assets.Scripts.Components.Menu
         public override IEnumerator UpdateMenu()
         {
             MenuResult menuResult = null;
-            yield return StartCoroutine(RenvetecClient.GetMenu(Menu.Id, MenuType,RenvetecBusiness.Instance.IsParentalControlActive, (result) =>
+            yield return StartCoroutine(ZappitiClient.GetMenu(Menu.Id, MenuType,ZappitiBusiness.Instance.IsParentalControlActive, (result) =>
             {
                 menuResult = result;
             }));

@@ -6,7 +6,6 @@ using Assets.Scripts.Components.Stage;
 using Assets.Scripts.Components.UI;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
-using Assets.Scripts.Controllers.Invocation;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Models;
 using Renvetec.Api.Common;
@@ -135,8 +134,8 @@ namespace Assets.Scripts.Components.Menu
                 stage.SetDirty(true);
             }
 
-            RenvetecController.Instance.StageDirector.SetCurrentActiveStages(GetMenuStages());
-            RenvetecController.Instance.InitSort(this.gameObject.name, this);
+            ZappitiController.Instance.StageDirector.SetCurrentActiveStages(GetMenuStages());
+            ZappitiController.Instance.InitSort(this.gameObject.name, this);
 
             yield return StartCoroutine(WaitStageReady());
 
@@ -164,14 +163,14 @@ namespace Assets.Scripts.Components.Menu
         {
             // The camera rotation is reset only for the menu the controller last recorded, not for
             // every menu that finishes fading in.
-            if (RenvetecController.Instance.LastMenuComponent == this)
+            if (ZappitiController.Instance.LastMenuComponent == this)
             {
                 RootController.Instance.MainCamera.transform.eulerAngles = new Vector3(0, 0, 0);
             }
 
             if (!_isUnloading)
             {
-                RenvetecController.Instance.SetActiveMenus(MenuIndex);
+                ZappitiController.Instance.SetActiveMenus(MenuIndex);
             }
         }
 
@@ -185,13 +184,13 @@ namespace Assets.Scripts.Components.Menu
             if (buttonComponent.Button.Icon != null)
             {
                 yield return StartCoroutine(
-                    RenvetecBusiness.Instance.GetSprite(buttonComponent.Button.Icon, PictureTypeEnum.Poster, _menuSettings.TextureWidth,
+                    ZappitiBusiness.Instance.GetSprite(buttonComponent.Button.Icon, PictureTypeEnum.Poster, _menuSettings.TextureWidth,
                         _menuSettings.TextureHeight,
                         result =>
                         {
                             if (result != null)
                             {
-                                RenvetecController.Instance.AddSpriteToBuffer(buttonComponent.Button.Icon, result,
+                                ZappitiController.Instance.AddSpriteToBuffer(buttonComponent.Button.Icon, result,
                                     _menuSettings.TextureWidth,
                                     _menuSettings.TextureHeight);
                                 buttonComponent.SetTexture(result);
@@ -218,7 +217,7 @@ namespace Assets.Scripts.Components.Menu
                     if (isIconChanged)
                     {
                         var sprite =
-                            RenvetecController.Instance.GetSpriteFromBuffer(modelButtonComponent.Button.Icon,
+                            ZappitiController.Instance.GetSpriteFromBuffer(modelButtonComponent.Button.Icon,
                                 _menuSettings.TextureWidth, _menuSettings.TextureHeight);
                         // The texture is set to the buffered sprite even when it is null, which
                         // clears the old poster until the queued download delivers the new one.
@@ -274,7 +273,7 @@ namespace Assets.Scripts.Components.Menu
             // IsEmpty marker, and counts as ready without building any buttons.
             if (Menu.Buttons == null)
             {
-                RenvetecController.Instance.StageDirector.SetCurrentActiveStages(null);
+                ZappitiController.Instance.StageDirector.SetCurrentActiveStages(null);
                 IsEmpty.SetActive(true);
                 IsReady = true;
                 yield break;
@@ -289,11 +288,11 @@ namespace Assets.Scripts.Components.Menu
                 OnFadeIn();
             }
             //Find the ThemeSetting Matching with the Menu Code
-            if (RenvetecBusiness.Instance.ThemeSettings != null)
+            if (ZappitiBusiness.Instance.ThemeSettings != null)
             {
                 // SingleOrDefault throws if two entries share the same menu code. No match leaves
                 // null.
-                _menuSettings = RenvetecBusiness.Instance.ThemeSettings.MenuSettings.SingleOrDefault(k => k.MenuCode == Menu.Code);
+                _menuSettings = ZappitiBusiness.Instance.ThemeSettings.MenuSettings.SingleOrDefault(k => k.MenuCode == Menu.Code);
             }
 
             if (_menuSettings == null)
@@ -330,9 +329,9 @@ namespace Assets.Scripts.Components.Menu
             // if this is still the last menu.
             if (BackgroundTexture != null)
             {
-                if (RenvetecController.Instance.LastMenuComponent == this)
+                if (ZappitiController.Instance.LastMenuComponent == this)
                 {
-                    RenvetecController.Instance.BackgroundManager.SetImage(BackgroundTexture.name, BackgroundTexture);
+                    ZappitiController.Instance.BackgroundManager.SetImage(BackgroundTexture.name, BackgroundTexture);
                 }
                 yield break;
             }
@@ -348,27 +347,27 @@ namespace Assets.Scripts.Components.Menu
             // Backgrounds are cached and requested at 1920x1080. The buffer key is the background
             // name together with this size.
             Sprite result =
-                RenvetecController.Instance.GetSpriteFromBuffer(background, 1920, 1080);
+                ZappitiController.Instance.GetSpriteFromBuffer(background, 1920, 1080);
 
             if (result == null)
             {
                 yield return StartCoroutine(
-                    RenvetecBusiness.Instance.GetSprite(
+                    ZappitiBusiness.Instance.GetSprite(
                         background, PictureTypeEnum.Background, 1920, 1080,
                         spriteResult => { result = spriteResult; }, true));
             }
 
             if (result != null)
             {
-                RenvetecController.Instance.AddSpriteToBuffer(background,
+                ZappitiController.Instance.AddSpriteToBuffer(background,
                         result, 1920, 1080);
                 BackgroundTexture = result;
 
                 // The download may finish after the user has moved to another menu. The image is
                 // only applied if this is still the last menu.
-                if (RenvetecController.Instance.LastMenuComponent == this)
+                if (ZappitiController.Instance.LastMenuComponent == this)
                 {
-                    RenvetecController.Instance.BackgroundManager.SetImage(background, BackgroundTexture);
+                    ZappitiController.Instance.BackgroundManager.SetImage(background, BackgroundTexture);
                 }
             }
 
@@ -381,7 +380,7 @@ namespace Assets.Scripts.Components.Menu
         {
             MenuResult menuResult = null;
             yield return StartCoroutine(
-                RenvetecClient.GetMenu(Menu.Id, MenuType, RenvetecBusiness.Instance.IsParentalControlActive,
+                ZappitiClient.GetMenu(Menu.Id, MenuType, ZappitiBusiness.Instance.IsParentalControlActive,
                     result => menuResult = result));
 
             // Assumes the callback delivered a result. A null menuResult would throw here.

@@ -6,8 +6,9 @@ using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Helpers;
 using UnityEngine;
 using UnityEngine.UI;
-using Zappiti.Api.Common;
-using Zappiti.Api.Common.Results;
+using Renvetec.Api.Common;
+using Renvetec.Api.Common.Results;
+using Button = UnityEngine.UI.Button;
 
 namespace Assets.Scripts.Components.Migration
 {
@@ -92,7 +93,7 @@ namespace Assets.Scripts.Components.Migration
 
             if (auth != null)
             {
-                if (ErrorCode.Ok.Equals(auth.ErrorCode) && !auth.DiskConnectMigrate.Any())
+                if (ErrorCode.Success.Equals(auth.ErrorCode) && !auth.DiskConnectMigrate.Any())
                 {
                     if (OnOkAction != null)
                     {

@@ -1,9 +1,7 @@
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.MireVideo;
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Itvx.Structure.Extensions;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 namespace Assets.Scripts.Components.MireVideo
 {

@@ -1,10 +1,9 @@
 using System;
 using Assets.Scripts.Business;
-using Assets.Scripts.Components.Filebrowser;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Helpers.PlayerHelpers;
 using UnityEngine;
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
 using PlayerHelperFactory = Assets.Scripts.Helpers.PlayerHelpers.PlayerHelperFactory;
 
 namespace Assets.Scripts.Components.MusicPlayer

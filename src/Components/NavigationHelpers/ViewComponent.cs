@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using UnityEngine.Scripting;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Assets.Scripts.Business;
-using Assets.Scripts.Components.Home;
 using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Components.PutInCache;
 using Assets.Scripts.Components.Synopsis;
@@ -85,7 +84,7 @@ namespace Assets.Scripts.Components.NeoSetPicture
         private IEnumerator ShowConfirmWindowCoroutine(string uri, byte[] bytes, PictureResultType resultType)
         {
             SimpleConfirmPopup confirmPop = null;
-            yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView("ContextualViews/PopupWindows/SimpleConfirmBox", RenvetecController.Instance.Canvas, (SimpleConfirmPopup result) => confirmPop = result));
+            yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView("ContextualViews/PopupWindows/SimpleConfirmBox", ZappitiController.Instance.Canvas, (SimpleConfirmPopup result) => confirmPop = result));
             if (confirmPop == null)
             {
                 yield break;
@@ -124,7 +123,7 @@ namespace Assets.Scripts.Components.NeoSetPicture
             }
 
             LoadingOverlayComponent overlay = null;
-            yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView("ContextualViews/PopupWindows/LoadingOverlay", RenvetecController.Instance.Canvas, (LoadingOverlayComponent result) => overlay = result));
+            yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView("ContextualViews/PopupWindows/LoadingOverlay", ZappitiController.Instance.Canvas, (LoadingOverlayComponent result) => overlay = result));
             if (overlay == null)
             {
                 yield break;
@@ -142,38 +141,38 @@ namespace Assets.Scripts.Components.NeoSetPicture
             }
             
             ChangePictureResult result2 = null;
-            yield return StartCoroutine(RenvetecClient.SetPicture(uri, bytesInBase64, SelectedButton.Id, resultType == PictureResultType.Poster ? PictureType.POSTER : PictureType.FANART, applyToChildren, delegate (ChangePictureResult result)
+            yield return StartCoroutine(ZappitiClient.SetPicture(uri, bytesInBase64, SelectedButton.Id, resultType == PictureResultType.Poster ? PictureType.Poster : PictureType.Background, applyToChildren, delegate (ChangePictureResult result)
             {
                 result2 = result;
             }));
 
             // On failure the overlay is removed but the picker stays open.
-            if (result2 == null || !result2.ErrorCode.Equals(ErrorCode.ERROR_NOT_AN_ERROR))
+            if (result2 == null || !result2.ErrorCode.Equals(ErrorCode.Success))
             {
                 overlay.Destroy();
                 yield break;
             }
 
-            if (result2.ErrorCode != ErrorCode.ERROR_NOT_AN_ERROR)
+            if (result2.ErrorCode != ErrorCode.Success)
             {
                 yield break;
             }
 
             
             Media tempMedia = null;
-            SynopsisComponent syno = RenvetecController.Instance.CurrentSynopsis;
+            SynopsisComponent syno = ZappitiController.Instance.CurrentSynopsis;
 
             // An open synopsis is refreshed from a fresh media fetch before the buttons update.
             if (syno != null)
             {
-                yield return StartCoroutine(RenvetecClient.GetMedia(SelectedButton.Id, delegate (MediaResult result)
+                yield return StartCoroutine(ZappitiClient.GetMedia(SelectedButton.Id, delegate (MediaResult result)
             {
                 tempMedia = result.MediaInfo;
             }));
                 syno.Refresh(tempMedia);
             }
 
-            RenvetecController.Instance.ApplyButtonRefresh(result2.ButtonsToRefresh);
+            ZappitiController.Instance.ApplyButtonRefresh(result2.ButtonsToRefresh);
             
 
             if (ShowcaseMenuComponent.IsShowcaseActive())

@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using System;
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
 using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Components.PageDisplayer;
 using UnityEngine.UI;
@@ -14,9 +14,8 @@ using Assets.Scripts.Components.PutInCache;
 using SFB;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Components.TriggerSelectable;
-using Zappiti.Api.Common.Results;
+using Renvetec.Api.Common.Results;
 using System.Collections.Generic;
-using Assets.Scripts.Components.EmbeddedScroll;
 
 namespace Assets.Scripts.Components.NeoSetPicture
 {
@@ -69,7 +68,7 @@ namespace Assets.Scripts.Components.NeoSetPicture
 
         public PictureResultType PictureResultType { get; set; }
 
-        public Zappiti.Api.Common.Button SelectedButton { get; set; }
+        public Renvetec.Api.Common.Button SelectedButton { get; set; }
 
         public bool IsEmpty { get; set; }
 
@@ -154,12 +153,12 @@ namespace Assets.Scripts.Components.NeoSetPicture
         {
             SearchPictureResult searchResult = null;
 
-            yield return StartCoroutine(ZappitiClient.SearchPictures(SelectedButton.Id, PictureResultType == PictureResultType.Poster ? PictureType.Poster : PictureType.FanArt, result => searchResult = result));
+            yield return StartCoroutine(ZappitiClient.SearchPictures(SelectedButton.Id, PictureResultType == PictureResultType.Poster ? PictureType.Poster : PictureType.Background, result => searchResult = result));
 
             Loader.SetActive(false);
             // A failed or empty search leaves the part marked initialised and empty so callers do
             // not wait on it, and shows the no-image message.
-            if (searchResult == null || searchResult.ErrorCode != ErrorCode.NoError || searchResult.SearchEntities == null)
+            if (searchResult == null || searchResult.ErrorCode != ErrorCode.Success || searchResult.SearchEntities == null)
             {
                 NoImageDiclaimer.gameObject.SetActive(true);
                 IsInit = true;

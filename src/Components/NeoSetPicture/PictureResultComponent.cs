@@ -2,8 +2,9 @@ using System;
 using Assets.Scripts.Helpers;
 using UnityEngine;
 using UnityEngine.UI;
-using Zappiti.Api.Common;
-using Zappiti.Api.Common.Results;
+using Renvetec.Api.Common;
+using Renvetec.Api.Common.Results;
+using Button = UnityEngine.UI.Button;
 
 namespace Assets.Scripts.Components.NeoSetPicture
 {

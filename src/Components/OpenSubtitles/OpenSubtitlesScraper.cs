@@ -296,7 +296,7 @@ namespace Assets.Scripts.Components.OpenSubtitles
         /// </summary>
         private static string GetSubtitleFilename(string path, string SubLanguageID)
         {
-            var lcId = (RenvetecBusiness.Instance.Configuration.GetSubtitleLanguagesComparer(SubLanguageID));
+            var lcId = (ZappitiBusiness.Instance.Configuration.GetSubtitleLanguagesComparer(SubLanguageID));
 
             if (lcId == null || lcId == "")
             {

@@ -24,7 +24,7 @@ namespace Assets.Scripts.Components.PageDisplayer
         /// </summary>
         public void SetTexts(int curr, int total)
         {
-            if (RenvetecBusiness.Instance.ThemeSettings.AssetsPackageName == "Silver")
+            if (ZappitiBusiness.Instance.ThemeSettings.AssetsPackageName == "Silver")
             {
                 PageDisplayer.text = string.Format("{0}/{1}", curr, total);
             }

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Renvetec.Api.Common;
 using Renvetec.Api.Common.Results;
@@ -247,11 +246,11 @@ namespace Assets.Scripts.Components.Popups
         {
             MoveCategoryResult moveCategoriesResults = null;
 
-            yield return StartCoroutine(RenvetecClient.MoveCategories(list, (result) => { moveCategoriesResults = result; }));
+            yield return StartCoroutine(ZappitiClient.MoveCategories(list, (result) => { moveCategoriesResults = result; }));
 
             // moveCategoriesResults is only set by the callback; the popup closes whether or not
             // the move succeeded.
-            if (moveCategoriesResults.ErrorCode == ErrorCode.Ok)
+            if (moveCategoriesResults.ErrorCode == ErrorCode.Success)
             {
                 NotifierHelper.Show(LocalizationComponent.TranslateText("Category.MovesCompleted"), NotificationType.Information);
             }
@@ -314,8 +313,8 @@ namespace Assets.Scripts.Components.Popups
             _loadingMenu = true;
 
             PurgeWiggleWiggle();
-            RenvetecController.Instance.LastMenuComponent.UpdateMenuFromData(_allButtons);
-            yield return StartCoroutine(RenvetecController.Instance.LastMenuComponent.GetComponent<PageMenuComponent>().ForceRefreshNextPage(_indexPage));
+            ZappitiController.Instance.LastMenuComponent.UpdateMenuFromData(_allButtons);
+            yield return StartCoroutine(ZappitiController.Instance.LastMenuComponent.GetComponent<PageMenuComponent>().ForceRefreshNextPage(_indexPage));
             PreparePage();
 
             _loadingMenu = false;
@@ -404,12 +403,12 @@ namespace Assets.Scripts.Components.Popups
                 StandaloneTopBarComponent.Instance.gameObject.SetActive(activate);
             }
 
-            RenvetecController.Instance.LastMenuComponent.GetComponent<EventTrigger>().enabled = activate;
+            ZappitiController.Instance.LastMenuComponent.GetComponent<EventTrigger>().enabled = activate;
         }
 
         private void GlobalPrepare()
         {
-            _indexPage = RenvetecController.Instance.LastMenuComponent.GetComponent<PageMenuComponent>().GetCurrentPageIndex();
+            _indexPage = ZappitiController.Instance.LastMenuComponent.GetComponent<PageMenuComponent>().GetCurrentPageIndex();
             PrepareAllButtons();
             // Ceiling division: 37 buttons give 3 pages; zero buttons give 0 pages.
             _pageCount = (_allButtons.Count + ELEMENTS_PER_PAGE - 1) / ELEMENTS_PER_PAGE;
@@ -449,7 +448,7 @@ namespace Assets.Scripts.Components.Popups
         private Page GetCurrentPage()
         {
             Page result = null;
-            Page[] pages = RenvetecController.Instance.LastMenuComponent.GetAllPages();
+            List<Page> pages = ZappitiController.Instance.LastMenuComponent.GetAllPages();
             foreach (Page page in pages)
             {
                 if (page.PageIndex == _indexPage) result = page;
@@ -460,7 +459,7 @@ namespace Assets.Scripts.Components.Popups
 
         private void PrepareAllButtons()
         {
-            Button[] buttons = RenvetecController.Instance.LastMenuComponent.Menu.Buttons;
+            Button[] buttons = ZappitiController.Instance.LastMenuComponent.Menu.Buttons;
             for (int i = 0; i < buttons.Length; i++)
             {
                 AddThisButtonToDictionnary(i, buttons[i].Id);
@@ -477,7 +476,7 @@ namespace Assets.Scripts.Components.Popups
         {
             if (_selector != null) Destroy(_selector);
 
-            Page[] pages = RenvetecController.Instance.LastMenuComponent.GetAllPages();
+            List<Page> pages = ZappitiController.Instance.LastMenuComponent.GetAllPages();
             foreach (Page page in pages)
             {
                 foreach (ActorButtonComponent component in page.ActorButtons)

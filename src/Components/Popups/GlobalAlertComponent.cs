@@ -22,8 +22,8 @@ namespace Assets.Scripts.Components.Popups
         public void OnClickContinueButton()
         {
             // Saved before Destroy so the index persists even if the app closes right after.
-            RenvetecBusiness.Instance.Configuration.LastGlobalAlertIndex = _lastGlobalAlertIndex;
-            RenvetecBusiness.Instance.SaveConfiguration();
+            ZappitiBusiness.Instance.Configuration.LastGlobalAlertIndex = _lastGlobalAlertIndex;
+            ZappitiBusiness.Instance.SaveConfiguration();
             Destroy(gameObject);
         }
 

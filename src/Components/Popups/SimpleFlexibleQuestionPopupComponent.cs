@@ -71,7 +71,7 @@ namespace Assets.Scripts.Components.Popups
             }
         }
 
-        public void Init(SimpleFlexibleAnswerModel[] answers, string title, string disclaimer, UnityAction onCancel)
+        public void Init(SimpleFlexibleAnswerModel[] answers, string title, string disclaimer, UnityAction onCancel = null)
 		{
 			// ToArray makes the answers instantiate now, so Answers is filled before SetNavigation
 			// reads it.

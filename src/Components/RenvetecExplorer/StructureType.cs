@@ -1,4 +1,3 @@
-using Assets.Scripts.Components.Menu.Buttons.Explorer;
 
 namespace Assets.Scripts.Components.RenvetecExplorer
 {

@@ -59,7 +59,7 @@ namespace Assets.Scripts.Components.RenvetecExplorer
         #region private fields
         private bool _isHighlighted;
         private ZappExFileResultData _data;
-        private RenvetecExplorerComponent _parent;
+        private ZappitiExplorerComponent _parent;
 
         private bool _isActive = true;
         #endregion

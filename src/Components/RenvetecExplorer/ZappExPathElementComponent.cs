@@ -16,7 +16,7 @@ namespace Assets.Scripts.Components.RenvetecExplorer
 
         public HorizontalLayoutGroup ContentLayout;
 
-        public RenvetecExplorerComponent Parent;
+        public ZappitiExplorerComponent Parent;
         private FolderInfo _folder;
         private bool _isHighlighted;
         private Color? _originalColor;

@@ -121,10 +121,10 @@ namespace Assets.Scripts.Components.RescrapView
 
             // REQUEST API
 
-            TVShowEpisodesResult result = new TVShowEpisodesResult() { ErrorCode = ErrorCode.OtherError };
+            TVShowEpisodesResult result = new TVShowEpisodesResult() { ErrorCode = ErrorCode.Failed };
             // The callback replaces the preset failure result, so if the request never calls back
             // the failure branch runs.
-            yield return StartCoroutine(RenvetecClient.GetTVShowSeasonsAndEpisodes(_scrapperId, (k) => result = k));
+            yield return StartCoroutine(ZappitiClient.GetTVShowSeasonsAndEpisodes(_scrapperId, (k) => result = k));
 
             // An empty episode list counts as a failure, because BuildContent needs at least one
             // season button.

@@ -17,6 +17,7 @@ using Assets.Scripts.Helpers;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
+using PathHelpers = Assets.Scripts.Helpers.PathHelpers;
 
 namespace Assets.Scripts.Components.RescrapView
 {
@@ -92,7 +93,7 @@ namespace Assets.Scripts.Components.RescrapView
             if (!string.IsNullOrEmpty(Media.Path))
             {
                var titleCleaner = new TitleCleaner();
-               titleCleaner.InitExclusionList(RenvetecBusiness.Instance.Settings.ExcludedWords, false);
+               titleCleaner.InitExclusionList(ZappitiBusiness.Instance.Settings.ExcludedWords, false);
                string filename = null;
                filename = Media.Path;
                if (Media.Type == ItemType.Folder)
@@ -225,14 +226,14 @@ namespace Assets.Scripts.Components.RescrapView
       {
          ScrapSearchResult searchResults = null;
 
-         yield return StartCoroutine(RenvetecClient.ScrapSearch(null, SearchByTitleInput.text, Media.Type, result =>
+         yield return StartCoroutine(ZappitiClient.ScrapSearch(null, SearchByTitleInput.text, Media.Type, result =>
          {
             searchResults = result;
          }));
 
          // Failed or errored searches are silently ignored, so one failing search still lets the
          // other's results show.
-         if (searchResults != null && searchResults.ErrorCode == ErrorCode.NO_ERROR && titleResult != null)
+         if (searchResults != null && searchResults.ErrorCode == ErrorCode.Success && titleResult != null)
          {
             titleResult.Invoke(searchResults.SearchEntities);
          }
@@ -242,12 +243,12 @@ namespace Assets.Scripts.Components.RescrapView
       {
          ScrapSearchResult searchResults = null;
 
-         yield return StartCoroutine(RenvetecClient.ScrapSearch(SearchByTitleInput.text, null, Media.Type, result =>
+         yield return StartCoroutine(ZappitiClient.ScrapSearch(SearchByTitleInput.text, null, Media.Type, result =>
          {
             searchResults = result;
          }));
 
-         if (searchResults != null && searchResults.ErrorCode == ErrorCode.NO_ERROR && idResult != null)
+         if (searchResults != null && searchResults.ErrorCode == ErrorCode.Success && idResult != null)
          {
             idResult.Invoke(searchResults.SearchEntities);
          }
@@ -299,7 +300,7 @@ namespace Assets.Scripts.Components.RescrapView
          Texture2D texture = null;
 
          yield return StartCoroutine(
-             RenvetecBusiness.Instance.DownloadPicture(poster, 300, 400, result => texture = result)
+             ZappitiBusiness.Instance.DownloadPicture(poster, 300, 400, result => texture = result)
          );
 
          // On a failed download the loader stays visible until another selection or search hides
@@ -351,7 +352,7 @@ namespace Assets.Scripts.Components.RescrapView
 
          yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<RescrapTvShowComponent>(
             "ContextualViews/Rescrap/RescrapTvShow",
-            RenvetecController.Instance.CanvasGrid,
+            ZappitiController.Instance.CanvasGrid,
             result => rescrapTvShowComponent = result
          ));
 
@@ -384,7 +385,7 @@ namespace Assets.Scripts.Components.RescrapView
          LoadingOverlayComponent overlay = null;
          yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<LoadingOverlayComponent>(
             "ContextualViews/PopupWindows/LoadingOverlay",
-            RenvetecController.Instance.Canvas,
+            ZappitiController.Instance.Canvas,
             result => overlay = result
          ));
 
@@ -399,9 +400,9 @@ namespace Assets.Scripts.Components.RescrapView
             case ItemType.Movie:
             case ItemType.Trailer:
 
-               yield return StartCoroutine(RenvetecBusiness.Instance.GetHashFromDatabasePath(Media.Path, s => hashToSend = s));
+               yield return StartCoroutine(ZappitiBusiness.Instance.GetHashFromDatabasePath(Media.Path, s => hashToSend = s));
 
-               yield return StartCoroutine(RenvetecClient.RescrapVideo(Media.Path,
+               yield return StartCoroutine(ZappitiClient.RescrapVideo(Media.Path,
                                                                       hashToSend,
                                                                       _currentSearchEntity,
                                                                       Media.Size,
@@ -410,9 +411,9 @@ namespace Assets.Scripts.Components.RescrapView
                break;
             case ItemType.TvShowVersion:
 
-               yield return StartCoroutine(RenvetecBusiness.Instance.GetHashFromDatabasePath(Media.Path, s => hashToSend = s));
+               yield return StartCoroutine(ZappitiBusiness.Instance.GetHashFromDatabasePath(Media.Path, s => hashToSend = s));
 
-               yield return StartCoroutine(RenvetecClient.RescrapVideo(Media.Path,
+               yield return StartCoroutine(ZappitiClient.RescrapVideo(Media.Path,
                                                                       hashToSend,
                                                                       _currentSearchEntity,
                                                                       Media.Size,
@@ -424,7 +425,7 @@ namespace Assets.Scripts.Components.RescrapView
                break;
          }
 
-         if (scrapResult == null || scrapResult.ErrorCode != ErrorCode.NO_ERROR)
+         if (scrapResult == null || scrapResult.ErrorCode != ErrorCode.Success)
          {
             DisplayResultMessage(scrapResult);
             // Clearing the season/episode makes the next Save ask for it again.
@@ -436,7 +437,7 @@ namespace Assets.Scripts.Components.RescrapView
          // Always true here, since null results returned above.
          if (scrapResult != null)
          {
-            RenvetecController.Instance.ApplyButtonRefresh(scrapResult.ButtonToRefresh);
+            ZappitiController.Instance.ApplyButtonRefresh(scrapResult.ButtonToRefresh);
             if (ShowcaseMenuComponent.IsShowcaseActive())
             {
                ShowcaseMenuComponent.Instance.AskToReloadShowcase();
@@ -444,9 +445,9 @@ namespace Assets.Scripts.Components.RescrapView
          }
 
          CountMediaScasErrorResult count = null;
-         yield return StartCoroutine(RenvetecClient.CountScasMediaError(result => count = result));
-         if (count != null && count.ErrorCode == ErrorCode.NO_ERROR)
-            RenvetecController.Instance.MediaScasErrorCount = count.CountMedias;
+         yield return StartCoroutine(ZappitiClient.CountScasMediaError(result => count = result));
+         if (count != null && count.ErrorCode == ErrorCode.Success)
+            ZappitiController.Instance.MediaScasErrorCount = count.CountMedias;
 
          if (OnSave != null)
          OnSave.Invoke();
@@ -470,11 +471,11 @@ namespace Assets.Scripts.Components.RescrapView
          {
             NotifierHelper.Show(LocalizationComponent.TranslateText("Messages.CantMoveFile"), NotificationType.Error);
          }
-         else if (scrapResult.ErrorCode != ErrorCode.NO_ERROR)
+         else if (scrapResult.ErrorCode != ErrorCode.Success)
          {
             NotifierHelper.Show(LocalizationComponent.TranslateText("Messages.ScrapRequestError"), NotificationType.Error);
          }
-         else if (scrapResult.ErrorCode == ErrorCode.NO_ERROR)
+         else if (scrapResult.ErrorCode == ErrorCode.Success)
          {
             NotifierHelper.Show(LocalizationComponent.TranslateText("Messages.ThanksForScraping"), NotificationType.Information);
          }
@@ -483,7 +484,7 @@ namespace Assets.Scripts.Components.RescrapView
       private IEnumerator RescrapTvShow(Action<RescrapVideoResult> onResult)
       {
          RescrapTvShowResult res = null;
-         yield return StartCoroutine(RenvetecClient.RescrapTvShow(_currentSearchEntity.Year,
+         yield return StartCoroutine(ZappitiClient.RescrapTvShow(_currentSearchEntity.Year,
                                                                  _currentSearchEntity.Title,
                                                                  Media.Id,
                                                                  _currentSearchEntity.Id,
@@ -493,7 +494,7 @@ namespace Assets.Scripts.Components.RescrapView
          // save.
          OnSave.AddListener(() =>
          {
-            RenvetecController.Instance.NotificatorShow();
+            ZappitiController.Instance.NotificatorShow();
          });
 
          if (onResult != null)
@@ -531,16 +532,16 @@ namespace Assets.Scripts.Components.RescrapView
          {
             if (ItemType.TvShowVersion.Equals(Media.Type))
             {
-               if (RenvetecBusiness.Instance.Settings.TvShowInfoScraper.Equals("TheTVDB"))
+               if (ZappitiBusiness.Instance.Settings.TvShowInfoScraper.Equals("TheTVDB"))
                {
                   finalText.Append("TheTVdb, IMDb, Zap2it Id");
                }
             }
-            else if (RenvetecBusiness.Instance.Settings.MovieInfoScraper.Equals("IMDB"))
+            else if (ZappitiBusiness.Instance.Settings.MovieInfoScraper.Equals("IMDB"))
             {
                finalText.Append("IMDb ID");
             }
-            else if (RenvetecBusiness.Instance.Settings.MovieInfoScraper.Equals("TMDB"))
+            else if (ZappitiBusiness.Instance.Settings.MovieInfoScraper.Equals("TMDB"))
             {
                finalText.Append("TMDb, IMDb ID");
             }

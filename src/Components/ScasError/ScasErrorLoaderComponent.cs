@@ -15,6 +15,7 @@ using UnityEngine.UI;
 using Renvetec.Api.Common;
 using Renvetec.Api.Common.Results;
 using ScrollListScasMediaError = Assets.Scripts.Components.ScrollList.ScrollListScasMediaError;
+using Button = UnityEngine.UI.Button;
 
 namespace Assets.Scripts.Components.ScasError
 {
@@ -103,11 +104,11 @@ namespace Assets.Scripts.Components.ScasError
             Loader.SetActive(true);
             LoaderDisclaimer.SetActive(true);
             CountMediaScasErrorResult count = null;
-            yield return StartCoroutine(RenvetecClient.CountScasMediaError(result => { count = result; }));
+            yield return StartCoroutine(ZappitiClient.CountScasMediaError(result => { count = result; }));
 
             // A missing result, a failed call or a zero count all show the empty notice and stop
             // here.
-            if (count == null || !count.ErrorCode.Equals(ErrorCode.Succeed) || count.CountMedias == 0)
+            if (count == null || !count.ErrorCode.Equals(ErrorCode.Success) || count.CountMedias == 0)
             {
                 ScasErrElemContainer.Clear();
                 Loader.SetActive(false);
@@ -133,12 +134,12 @@ namespace Assets.Scripts.Components.ScasError
             int loaded = 0;
             while (loaded < count.CountMedias)
             {
-                yield return StartCoroutine(RenvetecClient.GetScasMediaErrorList(loaded, 100, result =>
+                yield return StartCoroutine(ZappitiClient.GetScasMediaErrorList(loaded, 100, result =>
                 {
                     errorList = result;
                 }));
                 // Any failed page discards the entries already added and shows the empty notice.
-                if (errorList == null || !errorList.ErrorCode.Equals(ErrorCode.Succeed))
+                if (errorList == null || !errorList.ErrorCode.Equals(ErrorCode.Success))
                 {
                     Debug.LogError("Cannot load media Scas Error : ScasMediaErrorListResult is null or error code failed");
                     ScasErrElemContainer.Clear();
@@ -198,14 +199,14 @@ namespace Assets.Scripts.Components.ScasError
         /// </summary>
         void OnIdentify()
         {
-            RenvetecController.Instance.Scan(false, false, true);
+            ZappitiController.Instance.Scan(false, false, true);
             Destroy(gameObject);
         }
         
         public IEnumerator ClearList()
         {
             ErrorCodeResult errorCode;
-            yield return StartCoroutine(RenvetecClient.ClearMediaScasError(result =>
+            yield return StartCoroutine(ZappitiClient.ClearMediaScasError(result =>
             {
                 errorCode = result;
             }));

@@ -22,7 +22,7 @@ namespace Assets.Scripts.Components.ScasError
 
         public void ShowScasLoader()
         {
-            RenvetecController.Instance.ScasErorLoaderShow();
+            ZappitiController.Instance.ScasErorLoaderShow();
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace Assets.Scripts.Components.ScasError
                 return;
 
             // The banner shows the count when it is non-zero and is hidden otherwise.
-            int mediaScasErrorCount = RenvetecController.Instance.MediaScasErrorCount;
+            int mediaScasErrorCount = ZappitiController.Instance.MediaScasErrorCount;
 
             Container.SetActive(false);
 
@@ -75,12 +75,12 @@ namespace Assets.Scripts.Components.RestrictMode
             KceeHelper integratorCco = gameObject.AddComponent<KceeHelper>();
             integratorCco.keycodes = KceeHelper.GetIntegratorCode();
             integratorCco.onKc = new UnityEngine.Events.UnityEvent();
-            integratorCco.onKc.AddListener(delegate { RenvetecBusiness.Instance.ChangeCurrentMode(RenvetecBehaviourModeEnum.Integrator); });
+            integratorCco.onKc.AddListener(delegate { ZappitiBusiness.Instance.ChangeCurrentMode(RenvetecBehaviourModeEnum.Integrator); });
 
             KceeHelper standardCco = gameObject.AddComponent<KceeHelper>();
             standardCco.keycodes = KceeHelper.GetStandardCode();
             standardCco.onKc = new UnityEngine.Events.UnityEvent();
-            standardCco.onKc.AddListener(delegate { RenvetecBusiness.Instance.ChangeCurrentMode(RenvetecBehaviourModeEnum.Standard); });
+            standardCco.onKc.AddListener(delegate { ZappitiBusiness.Instance.ChangeCurrentMode(RenvetecBehaviourModeEnum.Standard); });
 
         }
     }

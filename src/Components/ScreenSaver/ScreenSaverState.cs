@@ -7,6 +7,7 @@ namespace Assets.Scripts.Components.ScreenSaver
 	{
         Initialized,
         Killing,
-        Killed
+        Killed,
+        Showing = Initialized
     }
 }

@@ -269,7 +269,7 @@ namespace Assets.Scripts.Components.ScrollList
             Clear();
         }
 
-        public void Add(T[] models)
+        public void Add(params T[] models)
         {
             if (_models == null || models == null)
                 return;
@@ -366,7 +366,7 @@ namespace Assets.Scripts.Components.ScrollList
             {
                 AbstractScrollListElementComponent<T, TDataContext> newItem = null;
 
-                newItem = _itemPrefab.Instanciate<AbstractScrollListElementComponent<T, TDataContext>>(ScrollRect.content.gameObject);
+                newItem = GUIHelper.Instanciate<AbstractScrollListElementComponent<T, TDataContext>>(_itemPrefab, ScrollRect.content.gameObject);
 
                 newItem.Set(_models[i], i, this);
                 newItem.SetNavigation(OnUp.Selectable, OnDown.Selectable, OnLeft.Selectable, OnRight.Selectable);

@@ -93,7 +93,7 @@ namespace Assets.Scripts.Components.ScrollList
             {
                 // A multiplier of 0 from the theme means the theme wants no selector border, so
                 // the border is hidden rather than drawn with a zero multiplier.
-                ThemeDefinitionLoader theme = new ThemeDefinitionLoader(Business.RenvetecBusiness.Instance.Settings.Theme);
+                ThemeDefinitionLoader theme = new ThemeDefinitionLoader(Business.ZappitiBusiness.Instance.Settings.Theme);
                 float multiplier = theme.GetModulesSelectorPixelPerUnitMultiplier();
                 if (multiplier == 0)
                     Border.SetActive(false);
@@ -399,7 +399,7 @@ namespace Assets.Scripts.Components.ScrollList
             // last selected tile.
             switch (Model.Module.Action)
             {
-                case Renvetec.Api.Common.ModuleActionType.OpenMenu:
+                case Renvetec.Api.Common.ModuleActionType.Menu:
                     ShowcaseMenuComponent.Instance.ShowMenu(Model.Module.Id, Renvetec.Api.Common.MenuType.Public);
                     break;
                 case Renvetec.Api.Common.ModuleActionType.OpenPrivateMenu:

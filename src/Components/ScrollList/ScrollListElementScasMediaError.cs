@@ -1,7 +1,5 @@
 using Assets.Scripts.Business;
-using Assets.Scripts.Components.Button;
 using Assets.Scripts.Components.PutInCache;
-using Assets.Scripts.Components.Videos.Dialog;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Framework;
@@ -20,6 +18,8 @@ using Renvetec.Api.Common.Results;
 using Assets.Scripts.Components.ScasError;
 using UnityEngine;
 using UnityEngine.UI;
+using Assets.Scripts.Components.RescrapView;
+using FileInfo = System.IO.FileInfo;
 
 namespace Assets.Scripts.Components.ScrollList
 {
@@ -74,7 +74,7 @@ namespace Assets.Scripts.Components.ScrollList
                 Path = Model.Path,
                 Title = Model.Title
             };
-            RenvetecController.Instance.PlaySelectedMedia(media);
+            ZappitiController.Instance.PlaySelectedMedia(media);
         }
 
         public void OnRescrap()
@@ -88,7 +88,7 @@ namespace Assets.Scripts.Components.ScrollList
                 || Model.Type == ItemType.UDF
                 || Model.Type == ItemType.BDMV)
             {
-                yield return RenvetecController.Instance.ShowWhatTypeIsThisVideoCoroutine
+                yield return ZappitiController.Instance.ShowWhatTypeIsThisVideoCoroutine
                     (delegate (ItemType selectedItem) { Model.Type = selectedItem; });
             }
         }
@@ -102,12 +102,12 @@ namespace Assets.Scripts.Components.ScrollList
                 yield return StartCoroutine(ShowWhatTypeIsThisVideoCoroutine());
             }
 
-            RenvetecBusiness.Instance.IdentifyAfterRescrapState.ResetState();
+            ZappitiBusiness.Instance.IdentifyAfterRescrapState.ResetState();
             RescrapViewComponent view = null;
             yield return StartCoroutine(Prefabs.Instance
                 .InstanciateAssetBundleView<RescrapViewComponent>(
                     "ContextualViews/Rescrap/RescrapView",
-                    RenvetecController.Instance.Canvas,
+                    ZappitiController.Instance.Canvas,
                     delegate (RescrapViewComponent result) { view = result; }
                 )
             );
@@ -134,7 +134,7 @@ namespace Assets.Scripts.Components.ScrollList
         private IEnumerator ScrapEmptyCoroutine()
         {
             string hashToSend = null;
-            yield return StartCoroutine(RenvetecBusiness.Instance
+            yield return StartCoroutine(ZappitiBusiness.Instance
                 .GetHashFromDatabasePath(Model.Path,
                     delegate(string s) { hashToSend = s; }
                 )
@@ -176,7 +176,7 @@ namespace Assets.Scripts.Components.ScrollList
                     // The size and the media analysis run on a worker thread so the UI does not
                     // freeze; the coroutine waits for the thread below.
                     technicalInfo = AnalyseHelper.GetInfo(contextualMediaPath, size,
-                        new System.Globalization.CultureInfo(RenvetecBusiness.Instance.Settings.Language), mediaInfoHelper);
+                        new System.Globalization.CultureInfo(ZappitiBusiness.Instance.Settings.Language), mediaInfoHelper);
                 });
                 yield return StartCoroutine(sizeFile.WaitThreadOver());
             }
@@ -185,7 +185,7 @@ namespace Assets.Scripts.Components.ScrollList
             yield return StartCoroutine(Prefabs.Instance
                 .InstanciateAssetBundleView<LoadingOverlayComponent>(
                     "ContextualViews/PopupWindows/LoadingOverlay",
-                    RenvetecController.Instance.Canvas,
+                    ZappitiController.Instance.Canvas,
                     delegate (LoadingOverlayComponent result) { overlay = result; }
                 )
             );
@@ -193,7 +193,7 @@ namespace Assets.Scripts.Components.ScrollList
                 yield break;
 
             CreateEmptyResult onAction = null;
-            yield return StartCoroutine(RenvetecClient.CreateEmptyItem(Model.Path, hashToSend, Model.Type, technicalInfo, size,
+            yield return StartCoroutine(ZappitiClient.CreateEmptyItem(Model.Path, hashToSend, Model.Type, technicalInfo, size,
                 delegate (CreateEmptyResult result)
                 {
                     onAction = result;
@@ -204,7 +204,7 @@ namespace Assets.Scripts.Components.ScrollList
 
             // A null result means the request returned nothing; both that and an error code show
             // the same failure notice and leave the row in place.
-            if (onAction == null || onAction.ErrorCode != ErrorCode.NoError)
+            if (onAction == null || onAction.ErrorCode != ErrorCode.Success)
             {
                 NotifierHelper.Show(LocalizationComponent.TranslateText("Messages.UnableToAddTheVideo"), NotificationType.Error);
                 yield break;
@@ -214,7 +214,7 @@ namespace Assets.Scripts.Components.ScrollList
             // reloaded list.
             yield return StartCoroutine(UpdateMediaScassErrorCount());
             _dataContext.ScasErrElemContainer.Remove(Model);
-            RenvetecController.Instance.ApplyButtonRefresh(onAction.ButtonToRefresh);
+            ZappitiController.Instance.ApplyButtonRefresh(onAction.ButtonToRefresh);
             _dataContext.Reload();
 
             // The showcase only reloads when it is active, since the new item may show up there.
@@ -227,12 +227,12 @@ namespace Assets.Scripts.Components.ScrollList
         private IEnumerator UpdateMediaScassErrorCount()
         {
             CountMediaScasErrorResult count = null;
-            yield return StartCoroutine(RenvetecClient.CountScasMediaError(
+            yield return StartCoroutine(ZappitiClient.CountScasMediaError(
                 delegate (CountMediaScasErrorResult result) { count = result; }
             ));
-            if (count != null && count.ErrorCode == ErrorCode.NoError)
+            if (count != null && count.ErrorCode == ErrorCode.Success)
             {
-                RenvetecController.Instance.MediaScasErrorCount = count.CountMedias;
+                ZappitiController.Instance.MediaScasErrorCount = count.CountMedias;
             }
         }
 
@@ -264,7 +264,7 @@ namespace Assets.Scripts.Components.ScrollList
                         return;
                     }
 
-                    CultureInfo culture = new CultureInfo(RenvetecBusiness.Instance.Settings.Language);
+                    CultureInfo culture = new CultureInfo(ZappitiBusiness.Instance.Settings.Language);
                     FileInfo fileInfoObject = new FileInfo(contextualMediaPath);
                     technicalInfo = AnalyseHelper.GetInfo(contextualMediaPath, fileInfoObject.Length, culture, mediaInfoHelper);
                 });

@@ -1,14 +1,9 @@
-using Assets.Scripts.AbstractClasses;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Components.ScrollList;
-using Assets.Scripts.Components.ScrollList.ScrollList;
-using Assets.Scripts.Components.ShowcaseMenu;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
-using Assets.Scripts.Controllers.UI;
-using Assets.Scripts.Controllers.UI.Virtual;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Models.MenuBar;
 using System;
@@ -145,7 +140,7 @@ namespace Assets.Scripts.Components.ScrollList
         private void PrepareImage(ShowcaseModuleElement model)
         {
             // A buffered sprite is shown at once with no download.
-            Sprite bufferImage = RenvetecController.Instance.GetSpriteFromBuffer(model.Image, imageWidth, imageHeight);
+            Sprite bufferImage = ZappitiController.Instance.GetSpriteFromBuffer(model.Image, imageWidth, imageHeight);
 
             if (bufferImage != null)
             {
@@ -167,11 +162,11 @@ namespace Assets.Scripts.Components.ScrollList
             }
 
             // The result is buffered under the same size key before it is displayed.
-            _coroutineImageLoader = StartCoroutine(RenvetecBusiness.Instance.GetSprite(model.Image, PictureTypeEnum.Background, imageWidth, downloadHeight, result =>
+            _coroutineImageLoader = StartCoroutine(ZappitiBusiness.Instance.GetSprite(model.Image, PictureTypeEnum.Background, imageWidth, downloadHeight, result =>
             {
                 if (result != null)
                 {
-                    RenvetecController.Instance.AddSpriteToBuffer(model.Image, result, imageWidth, imageHeight);
+                    ZappitiController.Instance.AddSpriteToBuffer(model.Image, result, imageWidth, imageHeight);
                     ShowArt(result);
                 }
             }, false));

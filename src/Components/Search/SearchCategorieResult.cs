@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
 
 namespace Assets.Scripts.Components.Search
 {
@@ -11,7 +11,7 @@ namespace Assets.Scripts.Components.Search
     {
         public Guid id { get; set; }
 
-        public List<Zappiti.Api.Common.Button> Buttons { get; set; }
+        public List<Renvetec.Api.Common.Button> Buttons { get; set; }
 
         public SearchType Type { get; set; }
 

@@ -5,7 +5,7 @@ using Assets.Scripts.Business;
 using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Models;
 using Assets.Scripts.UI;
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
 using UnityEngine;
 using UnityEngine.UI;
 using MenuSettings = Assets.Scripts.Models.MenuSettings;
@@ -50,7 +50,7 @@ namespace Assets.Scripts.Components.Search
                 GameObject resultItemContainer = GUIHelper.Instanciate( GUIHelper.GetThemedPrefab( "Search/SearchResult" ), ResultItemContainer );
                 resultItemContainer.name = "SearchResult_" + searchItem.Id;
                 var component = resultItemContainer.GetComponent<SearchResultButtonComponent>();
-                component.Button = new Zappiti.Api.Common.Button()
+                component.Button = new Renvetec.Api.Common.Button()
                 {
                     Id = searchItem.Id, 
                     Icon = searchItem.BackgroundHash,

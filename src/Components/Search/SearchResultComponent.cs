@@ -1,7 +1,7 @@
 using System.Collections;
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.Pictures;
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
 using UnityEngine;
 using UnityEngine.UI;
 

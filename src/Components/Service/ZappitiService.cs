@@ -8,12 +8,16 @@ using Assets.Scripts.Business;
 using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Business.Services.StartVideo;
 using Assets.Scripts.Controllers;
-using Zappiti.Api.Common.Results;
+using Renvetec.Api.Common.Results;
 using System.IO;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Helpers.PathHelpers;
 using Assets.Scripts.Helpers.PlayerHelpers;
 using AbstractPathHelper = Assets.Scripts.Helpers.PathHelpers.AbstractPathHelper;
+using PictureResult = Assets.Scripts.API.PictureResult;
+using IsAliveResult = Assets.Scripts.API.IsAliveResult;
+using MediaResult = Renvetec.Api.Common.Results.MediaResult;
+using MenuResult = Assets.Scripts.API.MenuResult;
 
 namespace Assets.Scripts.Components.Service
 {
@@ -46,9 +50,9 @@ namespace Assets.Scripts.Components.Service
 			{
 				CheckThirdPartyResult result = null;
 				StartCoroutineAndWait(
-					ZappitiCloudClient.CheckThirdParty(apikey, r => result = r));
+					RenvetecCloudClient.CheckThirdParty(apikey, r => result = r));
 
-				if (result != null && result.ErrorCode == Zappiti.Api.Common.ErrorCode.Ok)
+				if (result != null && result.ErrorCode == Renvetec.Api.Common.ErrorCode.Success)
 					ThirdParties.Add(apikey, result);
 			}
 
@@ -125,7 +129,7 @@ namespace Assets.Scripts.Components.Service
 			if (CheckApiKey(request.ApiKey) != ErrorCode.None)
 				return result;
 
-			if (request.Type != PictureTypeEnum.Cover && request.Type != PictureTypeEnum.Background)
+			if (request.Type != PictureTypeEnum.Poster && request.Type != PictureTypeEnum.Background)
 				return result;
 
 			if (request.Hash != null && request.Hash.IndexOfAny(new[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar }) >= 0)
@@ -241,7 +245,7 @@ namespace Assets.Scripts.Components.Service
 					LastVideoPlayedInfo.Set(mountResult.MountedPath, null, mediaResult.MediaInfo);
 
 				var playerHelper = PlayerHelperFactory.Create();
-				AddCoroutine(playerHelper.PlayNatif(resultMountedPath, uiPath));
+				AddCoroutine(playerHelper.PlayNatif(resultMountedPath, uiPath, null));
 
 				result.ErrorCode = ErrorCode.None;
 			}
@@ -258,9 +262,9 @@ namespace Assets.Scripts.Components.Service
 		}
 
 		[Description("Check if Zappiti Service app status on the player")]
-		public CheckZappitiServiceResult On(CheckZappitiServiceRequest request)
+		public CheckRenvetecServiceResult On(CheckRenvetecServiceRequest request)
 		{
-			var result = new CheckZappitiServiceResult();
+			var result = new CheckRenvetecServiceResult();
 			result.ErrorCode = CheckApiKey(request.ApiKey);
 			if (result.ErrorCode != ErrorCode.None)
 				return result;
@@ -273,24 +277,24 @@ namespace Assets.Scripts.Components.Service
 		}
 
 		[Description("Open a popup that allow the user to install Zappiti Service, if not already installed")]
-		public InstallZappitiServiceResult On(InstallZappitiServiceRequest request)
+		public InstallRenvetecServiceResult On(InstallRenvetecServiceRequest request)
 		{
-			var result = new InstallZappitiServiceResult();
+			var result = new InstallRenvetecServiceResult();
 			result.ErrorCode = CheckApiKey(request.ApiKey);
 			if (result.ErrorCode != ErrorCode.None)
 				return result;
 
 			result.ErrorCode = ErrorCode.Failed;
 			StartCoroutineAndWait(
-				RootController.Instance.TestZappitiService()
+				RootController.Instance.TestRenvetecService()
 				);
 			return result;
 		}
 
 		[Description("Start Zappiti Service if not started yet")]
-		public StartZappitiServiceResult On(StartZappitiServiceRequest request)
+		public StartRenvetecServiceResult On(StartRenvetecServiceRequest request)
 		{
-			var result = new StartZappitiServiceResult();
+			var result = new StartRenvetecServiceResult();
 			result.ErrorCode = CheckApiKey(request.ApiKey);
 			if (result.ErrorCode != ErrorCode.None)
 				return result;
@@ -302,9 +306,9 @@ namespace Assets.Scripts.Components.Service
 		}
 
 		[Description("Request media details for the current Zappiti Collection")]
-		public MediaResult On(MediaRequest request)
+		public API.MediaResult On(MediaRequest request)
 		{
-			var result = new MediaResult();
+			var result = new API.MediaResult();
 			result.ErrorCode = CheckApiKey(request.ApiKey);
 			if (result.ErrorCode != ErrorCode.None)
 				return result;
@@ -321,7 +325,7 @@ namespace Assets.Scripts.Components.Service
 
 			switch (mediaResult.ErrorCode)
 			{
-				case Zappiti.Api.Common.ErrorCode.Ok:
+				case Renvetec.Api.Common.ErrorCode.Success:
 					result.Media = ApiHelper.Convert(mediaResult.MediaInfo);
 					break;
 				default:
@@ -339,7 +343,7 @@ namespace Assets.Scripts.Components.Service
 			if (result.ErrorCode != ErrorCode.None)
 				return result;
 
-			MenuResult mediaResult = null;
+			Renvetec.Api.Common.Results.MenuResult mediaResult = null;
 			if (request.Id != Guid.Empty)
 			{
 				var enumerator = ZappitiClient.GetMenu(request.Id, ApiHelper.Convert(request.Type), ZappitiBusiness.Instance.IsParentalControlActive, r => mediaResult = r);
@@ -347,7 +351,7 @@ namespace Assets.Scripts.Components.Service
 			}
 			else
 			{
-				var enumerator = ZappitiClient.GetMenu(Zappiti.Api.Common.MenuName.NotSet, ApiHelper.Convert(request.Type), ZappitiBusiness.Instance.IsParentalControlActive, r => mediaResult = r, false);
+				var enumerator = ZappitiClient.GetMenu(Renvetec.Api.Common.MenuName.NotSet, ApiHelper.Convert(request.Type), ZappitiBusiness.Instance.IsParentalControlActive, r => mediaResult = r, false);
 				while (enumerator.MoveNext()) ;
 			}
 
@@ -359,7 +363,7 @@ namespace Assets.Scripts.Components.Service
 
 			switch (mediaResult.ErrorCode)
 			{
-				case Zappiti.Api.Common.ErrorCode.Ok:
+				case Renvetec.Api.Common.ErrorCode.Success:
 					result.Menu = ApiHelper.Convert(mediaResult.Menu);
 					break;
 				default:
@@ -431,7 +435,7 @@ namespace Assets.Scripts.Components.Service
 					LastVideoPlayedInfo.Set(mountResult.MountedPath, null, mediaResult.MediaInfo);
 
 				var playerHelper = PlayerHelperFactory.Create();
-				AddCoroutine(playerHelper.PlayNatif(resultMountedPath, uiPath));
+				AddCoroutine(playerHelper.PlayNatif(resultMountedPath, uiPath, null));
 
 				result.ErrorCode = ErrorCode.None;
 			}
@@ -439,12 +443,12 @@ namespace Assets.Scripts.Components.Service
 			return result;
 		}
 
-		private IEnumerator CheckZappitiService(Action<CheckZappitiServiceResult> onCompleted)
+		private IEnumerator CheckZappitiService(Action<CheckRenvetecServiceResult> onCompleted)
 		{
 			yield break;
 		}
 
-		private IEnumerator StartZappitiService(Action<StartZappitiServiceResult> onCompleted)
+		private IEnumerator StartZappitiService(Action<StartRenvetecServiceResult> onCompleted)
 		{
 			yield break;
 		}

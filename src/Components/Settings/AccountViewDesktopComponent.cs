@@ -17,6 +17,7 @@ using UnityEngine.UI;
 using Renvetec.Api.Common;
 using Renvetec.Api.Common.Results;
 using Color = UnityEngine.Color;
+using Button = UnityEngine.UI.Button;
 
 namespace Assets.Scripts.Components.Settings
 {
@@ -149,7 +150,7 @@ namespace Assets.Scripts.Components.Settings
             _activateTokenMsgDictionary = new Dictionary<ErrorCode, string>()
             {
                 { ErrorCode.BadCredentials, LocalizationComponent.TranslateText("ActivateToken.BadCredentials") },
-                { ErrorCode.None, LocalizationComponent.TranslateText("ActivateToken.None") },
+                { ErrorCode.Success, LocalizationComponent.TranslateText("ActivateToken.None") },
                 { ErrorCode.TokenAlreadyInUse, LocalizationComponent.TranslateText("ActivateToken.AlreadyInUse") },
                 { ErrorCode.UserTooMuchTry, LocalizationComponent.TranslateText("ActivateToken.TooMuchTry") },
                 { ErrorCode.TokenNotFound, LocalizationComponent.TranslateText("ActivateToken.NotFound") },
@@ -157,12 +158,12 @@ namespace Assets.Scripts.Components.Settings
             };
             _getTokenMsgDictionary = new Dictionary<ErrorCode, string>()
             {
-                { ErrorCode.None, LocalizationComponent.TranslateText("GetToken.None") },
+                { ErrorCode.Success, LocalizationComponent.TranslateText("GetToken.None") },
                 { ErrorCode.Failed, LocalizationComponent.TranslateText("ActivateToken.Failed") }
             };
             ReleaseTokenMsgDictionary = new Dictionary<ErrorCode, string>()
             {
-                { ErrorCode.None, LocalizationComponent.TranslateText("ReleaseToken.None") },
+                { ErrorCode.Success, LocalizationComponent.TranslateText("ReleaseToken.None") },
                 { ErrorCode.TokenNotFound, LocalizationComponent.TranslateText("ReleaseToken.NotFound") },
                 { ErrorCode.Failed, LocalizationComponent.TranslateText("ActivateToken.Failed") }
             };
@@ -188,9 +189,9 @@ namespace Assets.Scripts.Components.Settings
 
         public override void Init(SettingsComponent parent)
         {
-            AccountEmail.text = RenvetecBusiness.Instance.Settings.Email;
-            ServerInfo.text = RenvetecBusiness.Instance.Configuration.ServerName;
-            CollectionInfo.text = RenvetecBusiness.Instance.Configuration.LastCollectionUsedAlias;
+            AccountEmail.text = ZappitiBusiness.Instance.Settings.Email;
+            ServerInfo.text = ZappitiBusiness.Instance.Configuration.ServerName;
+            CollectionInfo.text = ZappitiBusiness.Instance.Configuration.LastCollectionUsedAlias;
             _parent = parent;
         }
 
@@ -295,15 +296,15 @@ namespace Assets.Scripts.Components.Settings
                 token = text;
             }
             
-            var deviceId = RenvetecBusiness.GetDeviceId();
+            var deviceId = ZappitiBusiness.GetDeviceId();
 
             ErrorCodeResult errorCodeToken = null;
             // Yields until the cloud call invokes its callback. The code after this line assumes
             // the callback has given a non-null result.
-            yield return StartCoroutine(RenvetecCloudClient.ActivateToken(RenvetecBusiness.Instance.AuthKey, token, deviceId,
+            yield return StartCoroutine(RenvetecCloudClient.ActivateToken(ZappitiBusiness.Instance.AuthKey, token, deviceId,
                 (k) => { errorCodeToken = k; }));
          
-            if (ErrorCode.None != errorCodeToken.ErrorCode)
+            if (ErrorCode.Success != errorCodeToken.ErrorCode)
             {
                 Debug.Log("Something gone wrong on ActivateToken request.");
                 TokenErrorMessage.color = Color.red;
@@ -314,7 +315,7 @@ namespace Assets.Scripts.Components.Settings
             }
 
             TokenErrorMessage.color = Color.green;
-            TokenErrorMessage.text = _activateTokenMsgDictionary.ContainsKey(ErrorCode.None) ? _activateTokenMsgDictionary[ErrorCode.None] : _activateTokenMsgDictionary[ErrorCode.Failed];
+            TokenErrorMessage.text = _activateTokenMsgDictionary.ContainsKey(ErrorCode.Success) ? _activateTokenMsgDictionary[ErrorCode.Success] : _activateTokenMsgDictionary[ErrorCode.Failed];
             TokenErrorMessage.gameObject.SetActive(true);
 
             // Adds a placeholder row at once. The GetTokenRequest started below then destroys it
@@ -348,7 +349,7 @@ namespace Assets.Scripts.Components.Settings
 
             yield return StartCoroutine(RenvetecCloudClient.GetTokens((k) => { resultGetTokens = k; }));
 
-            if (ErrorCode.None != resultGetTokens.ErrorCode)
+            if (ErrorCode.Success != resultGetTokens.ErrorCode)
             {
                 TokenLoader.SetActive(false);
                 yield break;
@@ -409,7 +410,7 @@ namespace Assets.Scripts.Components.Settings
                 yield break;
 
             tokenComponent.SetTitle("AccountConfigView.NewToken");
-            tokenComponent.SetMailTarget(RenvetecBusiness.Instance.Configuration.Email);
+            tokenComponent.SetMailTarget(ZappitiBusiness.Instance.Configuration.Email);
             // Submitting the popup starts an activation with the text the user entered.
             tokenComponent.OnSubmitEvent += () => { MakeAnAddTokenRequestCoroutine(tokenComponent.TokenInput.text); };
             tokenComponent.DisableChangeAccountButton();
@@ -420,7 +421,7 @@ namespace Assets.Scripts.Components.Settings
         /// </summary>
         public void GetInterfaceNas()
         {
-            RenvetecBusiness.Instance.ShowRenvetecNasStats();
+            ZappitiBusiness.Instance.ShowZappitiNasStats();
         }
 
         /// <summary>
@@ -490,7 +491,7 @@ namespace Assets.Scripts.Components.Settings
                 {
                     switch (result.ErrorCode)
                     {
-                        case ErrorCode.None: UpdateMail(newMail); break;
+                        case ErrorCode.Success: UpdateMail(newMail); break;
                         // The service wants a PIN code for this change. The coroutine waits until
                         // the PIN dialog loop ends.
                         case ErrorCode.UserAlreadyPendingMailChange: yield return AskPinCode(newMail, currentFocus); break;
@@ -531,7 +532,7 @@ namespace Assets.Scripts.Components.Settings
         /// <returns></returns>
         private SimpleInputFieldPopupComponent InstanciateChangeEmailPopup()
         {
-            SimpleInputFieldPopupComponent popup = Instantiate(_changeEmailPopup, RenvetecController.Instance.Canvas.gameObject.transform).GetComponent<SimpleInputFieldPopupComponent>();
+            SimpleInputFieldPopupComponent popup = Instantiate(_changeEmailPopup, ZappitiController.Instance.Canvas.gameObject.transform).GetComponent<SimpleInputFieldPopupComponent>();
             popup.SetTitle("AccountConfigView.ChangeEmail");
             popup.SetPlaceholder("AccountConfigView.NewEmail");
             popup.Select();
@@ -550,7 +551,7 @@ namespace Assets.Scripts.Components.Settings
             // Only lower-cased, not trimmed. A new email that differs from the stored one only by
             // letter case is still rejected.
             string trimmedMail = newMail.ToLowerInvariant();
-            if (trimmedMail.Equals(RenvetecBusiness.Instance.Configuration.Email))
+            if (trimmedMail.Equals(ZappitiBusiness.Instance.Configuration.Email))
             {
                 NotifierHelper.Show(LocalizationComponent.TranslateText("AccountConfigView.InvalidEmail"), NotificationType.Error);
                 return null;
@@ -579,7 +580,7 @@ namespace Assets.Scripts.Components.Settings
                 {
                     switch (result.ErrorCode)
                     {
-                        case ErrorCode.None: UpdateMail(newMail); onResult?.Invoke(false); break;
+                        case ErrorCode.Success: UpdateMail(newMail); onResult?.Invoke(false); break;
                         case ErrorCode.UserTooMuchTry: NotifierHelper.Show(LocalizationComponent.TranslateText("ValidationCode.TooMuchTry"), NotificationType.Error); yield return CancelMailChange(); onResult?.Invoke(false); break;
                         // Failed here asks for the PIN again. Too many tries, or any other error,
                         // cancels the pending change instead.
@@ -611,17 +612,17 @@ namespace Assets.Scripts.Components.Settings
             // entry already stored under the new email is dropped, so the dictionary never holds a
             // duplicate key.
             Dictionary<string, string> userList = new Dictionary<string, string>();
-            foreach (KeyValuePair<string, string> pair in RenvetecBusiness.Instance.Configuration.KnowedUsers)
+            foreach (KeyValuePair<string, string> pair in ZappitiBusiness.Instance.Configuration.KnowedUsers)
             {
-                if (pair.Key == RenvetecBusiness.Instance.Configuration.Email)
+                if (pair.Key == ZappitiBusiness.Instance.Configuration.Email)
                     userList.Add(newMail, pair.Value);
                 else if (pair.Key != newMail)
                     userList.Add(pair.Key, pair.Value);
             }
-            RenvetecBusiness.Instance.Configuration.KnowedUsers = userList;
-            RenvetecBusiness.Instance.Configuration.Email = newMail;
-            RenvetecBusiness.Instance.SaveConfiguration();
-            RenvetecController.Instance.SaveSettings(true);
+            ZappitiBusiness.Instance.Configuration.KnowedUsers = userList;
+            ZappitiBusiness.Instance.Configuration.Email = newMail;
+            ZappitiBusiness.Instance.SaveConfiguration();
+            ZappitiController.Instance.SaveSettings(true);
         }
 
         /// <summary>
@@ -678,8 +679,8 @@ namespace Assets.Scripts.Components.Settings
         /// </summary>
         public void Disconnect()
         {
-            RenvetecBusiness.Instance.Configuration.AuthKey = string.Empty;
-            RenvetecBusiness.Instance.SaveConfiguration();
+            ZappitiBusiness.Instance.Configuration.AuthKey = string.Empty;
+            ZappitiBusiness.Instance.SaveConfiguration();
             //reload the root controller
             Application.LoadLevel(Application.loadedLevel);
         }

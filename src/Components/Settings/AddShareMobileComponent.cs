@@ -1,6 +1,5 @@
 using Assets.Scripts.Business;
 using Assets.Scripts.Helpers;
-using Assets.Scripts.Prefabs;
 using UnityEngine;
 using UnityEngine.UI;
 

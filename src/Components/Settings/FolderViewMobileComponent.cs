@@ -17,9 +17,9 @@ using Assets.Scripts.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Zappiti.Api.Common;
-using Zappiti.Api.Common.Results;
-using Zappiti.Api.Common.UdpMessage;
+using Renvetec.Api.Common;
+using Renvetec.Api.Common.Results;
+using Renvetec.Api.Common.UdpMessage;
 using Button = UnityEngine.UI.Button;
 using Selectable = UnityEngine.UI.Selectable;
 
@@ -235,12 +235,12 @@ namespace Assets.Scripts.Components.Settings
 
         public void AddFolderMovie()
         {
-            AddFolder(FolderType.Movie);
+            AddFolder(FolderType.Movies);
         }
 
         public void AddFolderTvShow()
         {
-            AddFolder(FolderType.TvShow);
+            AddFolder(FolderType.TvShows);
         }
 
         public void AddFolderCustom()
@@ -430,9 +430,9 @@ namespace Assets.Scripts.Components.Settings
 
                 // Any failed or empty reply leaves the id empty, which the caller treats as
                 // invalid.
-                if (result != null && result.ErrorCode == ErrorCode.NoError && result.ZappitiInfo != null)
+                if (result != null && result.ErrorCode == ErrorCode.Success && result.RenvetecInfo != null)
                 {
-                    id = result.ZappitiInfo.StorageId;
+                    id = result.RenvetecInfo.StorageId;
                 }
             }
 

@@ -15,6 +15,7 @@ using Assets.Scripts.Helpers;
 using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
+using Button = UnityEngine.UI.Button;
 
 namespace Assets.Scripts.Components.Settings
 {
@@ -59,8 +60,8 @@ namespace Assets.Scripts.Components.Settings
             // Popups are filled before the other fields; each call replaces the language change
             // handler, so repeated Init calls never stack handlers.
             this.InitPopupsValues();
-            this.ExcludedText = RenvetecBusiness.Instance.Settings.ExcludedWords;
-            this.ExcludeAFT.isOn = RenvetecBusiness.Instance.Settings.IsExcludeAtFirstFind;
+            this.ExcludedText = ZappitiBusiness.Instance.Settings.ExcludedWords;
+            this.ExcludeAFT.isOn = ZappitiBusiness.Instance.Settings.IsExcludeAtFirstFind;
         }
 
         private void InitPopupsValues()
@@ -82,7 +83,7 @@ namespace Assets.Scripts.Components.Settings
             Dictionary<string, object> bonus = new Dictionary<string, object>();
             bonus.Add("YOUTUBE", "Youtube");
             ScrapLanguage.Fill(dictionary, "SettingsTabInterface.Language");
-            ScrapLanguage.SetSelectedKey(RenvetecBusiness.Instance.Settings.Language, true);
+            ScrapLanguage.SetSelectedKey(ZappitiBusiness.Instance.Settings.Language, true);
             // The selection is set before the handler is attached, so restoring the stored
             // language does not raise a confirm prompt.
             this.ScrapLanguage.ClearSelectedValueChangedEvent();
@@ -92,15 +93,15 @@ namespace Assets.Scripts.Components.Settings
             };
 
             MovieInfoScraper.Fill(ocInfo, "SettingsTabScrapers.MovieInfoScraper");
-            MovieInfoScraper.SetSelectedKey(RenvetecBusiness.Instance.Settings.MovieInfoScraper, true);
+            MovieInfoScraper.SetSelectedKey(ZappitiBusiness.Instance.Settings.MovieInfoScraper, true);
             MoviePictureScraper.Fill(ocPic, "SettingsTabScrapers.MoviePictureScraper");
-            MoviePictureScraper.SetSelectedKey(RenvetecBusiness.Instance.Settings.MoviePictureScraper, true);
+            MoviePictureScraper.SetSelectedKey(ZappitiBusiness.Instance.Settings.MoviePictureScraper, true);
             TvShowInfoScraper.Fill(tsInfo, "SettingsTabScrapers.TVShowInfoScraper");
-            TvShowInfoScraper.SetSelectedKey(RenvetecBusiness.Instance.Settings.TvShowInfoScraper, true);
+            TvShowInfoScraper.SetSelectedKey(ZappitiBusiness.Instance.Settings.TvShowInfoScraper, true);
             // The TV picture popup reuses the TV info source list, so both offer the same TMDb
             // choice.
             TvShowPictureScraper.Fill(tsInfo, "SettingsTabScrapers.TVShowPictureScraper");
-            TvShowPictureScraper.SetSelectedKey(RenvetecBusiness.Instance.Settings.TvShowPictureScraper, true);
+            TvShowPictureScraper.SetSelectedKey(ZappitiBusiness.Instance.Settings.TvShowPictureScraper, true);
             BonusAndTrailerScraper.Fill(bonus, "SettingsTabScrapers.BonusAndTrailerScraper");
             // The trailer source is always shown as YOUTUBE and Save never writes it back.
             BonusAndTrailerScraper.SetSelectedKey("YOUTUBE", true);
@@ -112,13 +113,13 @@ namespace Assets.Scripts.Components.Settings
         /// </summary>
         public override void Save()
         {
-            RenvetecBusiness.Instance.Settings.Language = ScrapLanguage.SelectedKey;
-            RenvetecBusiness.Instance.Settings.MovieInfoScraper = MovieInfoScraper.SelectedKey;
-            RenvetecBusiness.Instance.Settings.MoviePictureScraper = MoviePictureScraper.SelectedKey;
-            RenvetecBusiness.Instance.Settings.TvShowInfoScraper = TvShowInfoScraper.SelectedKey;
-            RenvetecBusiness.Instance.Settings.TvShowPictureScraper = TvShowPictureScraper.SelectedKey;
-            RenvetecBusiness.Instance.Settings.ExcludedWords = this.ExcludedText;
-            RenvetecBusiness.Instance.Settings.IsExcludeAtFirstFind = this.ExcludeAFT.isOn;
+            ZappitiBusiness.Instance.Settings.Language = ScrapLanguage.SelectedKey;
+            ZappitiBusiness.Instance.Settings.MovieInfoScraper = MovieInfoScraper.SelectedKey;
+            ZappitiBusiness.Instance.Settings.MoviePictureScraper = MoviePictureScraper.SelectedKey;
+            ZappitiBusiness.Instance.Settings.TvShowInfoScraper = TvShowInfoScraper.SelectedKey;
+            ZappitiBusiness.Instance.Settings.TvShowPictureScraper = TvShowPictureScraper.SelectedKey;
+            ZappitiBusiness.Instance.Settings.ExcludedWords = this.ExcludedText;
+            ZappitiBusiness.Instance.Settings.IsExcludeAtFirstFind = this.ExcludeAFT.isOn;
         }
         public override void InitNavigation()
         {
@@ -169,7 +170,7 @@ namespace Assets.Scripts.Components.Settings
             PopupNoScrollViewComponent popup = null;
             yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView(
                 "ContextualViews/PopupWindows/PopupNoScroll",
-                RenvetecController.Instance.Canvas,
+                ZappitiController.Instance.Canvas,
                 delegate (PopupNoScrollViewComponent result)
                 {
                     popup = result;
@@ -207,17 +208,17 @@ namespace Assets.Scripts.Components.Settings
             DropdownElementComponent langComp = this.GetLanguageComponent();
             if (langComp == null || langComp.popup.SelectedKey == ScrapLanguage.SelectedKey)
                 return;
-            RenvetecController.Instance.StartCoroutine(
+            ZappitiController.Instance.StartCoroutine(
                     this.ChangeInterfaceLanguageConfirm(newkey));
         }
 
         private IEnumerator ChangeInterfaceLanguageConfirm(string newkey)
         {
             SimpleConfirmPopup confirmPop = null;
-            yield return RenvetecController.Instance.StartCoroutine(
+            yield return ZappitiController.Instance.StartCoroutine(
                 Prefabs.Instance.InstanciateAssetBundleView(
                     "ContextualViews/PopupWindows/SimpleConfirmBox",
-                    RenvetecController.Instance.Canvas,
+                    ZappitiController.Instance.Canvas,
                     delegate (SimpleConfirmPopup result)
                     {
                         confirmPop = result;

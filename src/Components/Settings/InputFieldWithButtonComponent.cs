@@ -11,6 +11,7 @@ using Renvetec.Api.Common;
 using Renvetec.Api.Common.Results;
 using Assets.Scripts.Business;
 using Assets.Scripts.Controllers.Applications;
+using Button = UnityEngine.UI.Button;
 
 namespace Assets.Scripts.Components.Settings
 {
@@ -48,7 +49,7 @@ public class InputFieldWithButtonComponent : MonoBehaviour
     private void InitArticleField()
     {
         ArticleField.onValidateInput = InputFieldExtension.ValidateNoNewLine;
-        ArticleField.text = RenvetecBusiness.Instance.Settings.ArticlesFilters;
+        ArticleField.text = ZappitiBusiness.Instance.Settings.ArticlesFilters;
     }
 
     private IEnumerator InitResetButton()
@@ -86,7 +87,7 @@ public class InputFieldWithButtonComponent : MonoBehaviour
     private static IEnumerator GetDefaultExcludeArticleCoroutine(Action<string> onResult)
     {
         DefaultExcludeArticleResult result = null;
-        yield return RenvetecClient.GetDefaultExcludeArticle(delegate (DefaultExcludeArticleResult res)
+        yield return ZappitiClient.GetDefaultExcludeArticle(delegate (DefaultExcludeArticleResult res)
         {
             result = res;
         });
@@ -104,10 +105,10 @@ public class InputFieldWithButtonComponent : MonoBehaviour
     /// </summary>
     private static void SetExcludedArticleInMovieTitle(string value)
     {
-        RenvetecBusiness.Instance.Settings.ArticlesFilters = value.TrimEnd('\n');
-        RootController.Instance.StartCoroutine(RenvetecClient.SaveSettings(delegate (Renvetec.Api.Common.Results.SettingsResult k)
+        ZappitiBusiness.Instance.Settings.ArticlesFilters = value.TrimEnd('\n');
+        RootController.Instance.StartCoroutine(ZappitiClient.SaveSettings(delegate (Renvetec.Api.Common.Results.SettingsResult k)
         {
-            RenvetecController.Instance.StartTask(TaskType.RefineMoviesNFOs);
+            ZappitiController.Instance.StartTask(TaskType.RefineMoviesNFOs);
         }));
     }
 }

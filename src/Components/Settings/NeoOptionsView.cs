@@ -24,7 +24,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Renvetec.Api.Common;
-using Debug = UnityEngine.Debug;
+using Button = UnityEngine.UI.Button;
 
 namespace Assets.Scripts.Components.Settings
 {
@@ -48,13 +48,13 @@ namespace Assets.Scripts.Components.Settings
             _parent = parent;
             Target = gameObject;
 
-            if (RenvetecBusiness.Instance.Configuration.ThemeVariation.Contains("Scroll"))
+            if (ZappitiBusiness.Instance.Configuration.ThemeVariation.Contains("Scroll"))
                 LayoutType = "Scroll";
             else
                 LayoutType = "Page";
             _uiElements = OptionViewContent.GetOptionViewContent();
 
-            _headersDefaultValue = RenvetecBusiness.Instance.Settings.HeaderOnMovie;
+            _headersDefaultValue = ZappitiBusiness.Instance.Settings.HeaderOnMovie;
             InstanciateElements();
         }
 
@@ -80,16 +80,16 @@ namespace Assets.Scripts.Components.Settings
         {
             if (IsGraphicalModification())
             {
-                var menuComponent = RenvetecController.Instance.LastMenuComponent.GetComponent<MenuComponent>();
+                var menuComponent = ZappitiController.Instance.LastMenuComponent.GetComponent<MenuComponent>();
                 if (menuComponent != null)
                     menuComponent.AskToReloadMenu();
             }
 
-            RenvetecBusiness.Instance.SaveConfiguration();
+            ZappitiBusiness.Instance.SaveConfiguration();
         }
 
         private bool IsGraphicalModification() {
-            return _headersDefaultValue != RenvetecBusiness.Instance.Settings.HeaderOnMovie;
+            return _headersDefaultValue != ZappitiBusiness.Instance.Settings.HeaderOnMovie;
         }
 
         public override void InitNavigation()
@@ -148,26 +148,26 @@ namespace Assets.Scripts.Components.Settings
         public static void SelectedLanguageChanged(string newkey)
         {
             LanguageLoader.SetCultureInfo(System.Globalization.CultureInfo.CreateSpecificCulture(newkey));
-            RenvetecBusiness.Instance.Settings.InterfaceLanguage = newkey;
-            RenvetecBusiness.Instance.Configuration.LastCultureUsed = newkey;
-            RenvetecBusiness.Instance.Configuration.GetCollectionDate(RenvetecBusiness.Instance.Collection).SubtitleLanguage = newkey;
+            ZappitiBusiness.Instance.Settings.InterfaceLanguage = newkey;
+            ZappitiBusiness.Instance.Configuration.LastCultureUsed = newkey;
+            ZappitiBusiness.Instance.Configuration.GetCollectionDate(ZappitiBusiness.Instance.Collection).SubtitleLanguage = newkey;
 
             LocalizationComponent.TranslateAll(RootController.Instance.transform);
 
-            RenvetecController.Instance.StageDirector.RerenderCurrent();
+            ZappitiController.Instance.StageDirector.RerenderCurrent();
 
             if (_parent.IdentificationView.GetComponent<IdentificationViewMobileComponent>().ScrapLanguage.SelectedKey != newkey)
-                RenvetecController.Instance.StartCoroutine(ChangeScrapLanguageConfirm(newkey));
+                ZappitiController.Instance.StartCoroutine(ChangeScrapLanguageConfirm(newkey));
         }
 
         public static void SubtitlePrimaryLanguageChanged(string newKey)
         {
-            RenvetecBusiness.Instance.Settings.SubtitlePrimaryLanguage = newKey;
+            ZappitiBusiness.Instance.Settings.SubtitlePrimaryLanguage = newKey;
         }
 
         public static void SubtitleSecondaryLanguageChanged(string newKey)
         {
-            RenvetecBusiness.Instance.Settings.SubtitleSecondaryLanguage = newKey;
+            ZappitiBusiness.Instance.Settings.SubtitleSecondaryLanguage = newKey;
         }
 
         public static Dictionary<string, object> GetAvailableBehaviorsForBlurayMenu()
@@ -181,13 +181,13 @@ namespace Assets.Scripts.Components.Settings
 
         internal static void SetBluRayMenuLaunchOption(string key)
         {
-            RenvetecBusiness.Instance.Settings.BluRayMenuLaunchBehaviour = key;
+            ZappitiBusiness.Instance.Settings.BluRayMenuLaunchBehaviour = key;
         }
 
         private static IEnumerator ChangeScrapLanguageConfirm(string newkey)
         {
             SimpleConfirmPopup confirmPop = null;
-            yield return RenvetecController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<SimpleConfirmPopup>("ContextualViews/PopupWindows/SimpleConfirmBox", RenvetecController.Instance.Canvas, popup => confirmPop = popup));
+            yield return ZappitiController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<SimpleConfirmPopup>("ContextualViews/PopupWindows/SimpleConfirmBox", ZappitiController.Instance.Canvas, popup => confirmPop = popup));
 
             if (confirmPop == null)
                 yield break;
@@ -206,7 +206,7 @@ namespace Assets.Scripts.Components.Settings
 
             try
             {
-                foreach (var item in RenvetecBusiness.Instance.Settings.PurchaseList)
+                foreach (var item in ZappitiBusiness.Instance.Settings.PurchaseList)
                 {
                     string theme = null;
                     ListTheme.Themes.TryGetValue(item, out theme);
@@ -245,20 +245,20 @@ namespace Assets.Scripts.Components.Settings
 
         public static void OnClearCache()
         {
-            RenvetecController.Instance.StartCoroutine(ShowConfirmCoroutine());
+            ZappitiController.Instance.StartCoroutine(ShowConfirmCoroutine());
         }
 
         static IEnumerator ShowConfirmCoroutine()
         {
             SimpleConfirmPopup confirmPop = null;
-            yield return RenvetecController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<SimpleConfirmPopup>("ContextualViews/PopupWindows/SimpleConfirmBox", RenvetecController.Instance.Canvas, popup => confirmPop = popup));
+            yield return ZappitiController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<SimpleConfirmPopup>("ContextualViews/PopupWindows/SimpleConfirmBox", ZappitiController.Instance.Canvas, popup => confirmPop = popup));
 
             if (confirmPop == null)
                 yield break;
 
             confirmPop.Title.text = LocalizationComponent.TranslateText("SettingsTabOptions.ClearCacheTitle");
             confirmPop.Disclaimer.text = LocalizationComponent.TranslateText("SettingsTabOptions.ClearCacheDisclaimer");
-            confirmPop.OnYes = () => RenvetecController.Instance.ClearCache();
+            confirmPop.OnYes = () => ZappitiController.Instance.ClearCache();
             confirmPop.Refresh();
         }
 
@@ -283,7 +283,7 @@ namespace Assets.Scripts.Components.Settings
             var answers = new List<SimpleFlexibleAnswerModel>();
             answers.Add(new SimpleFlexibleAnswerModel { OnSelected = () => DownloadTranslate(), AnswerValue = "SettingsTabOptions.DownloadTranslate" });
             answers.Add(new SimpleFlexibleAnswerModel { OnSelected = () => OnAccessTranslate(), AnswerValue = "SettingsTabOptions.AccessTranslate" });
-            var traductionFileToDelete = BusinessPath.GetLanguageFile(RenvetecBusiness.Instance.Configuration.LastCultureUsed + ".xml");
+            var traductionFileToDelete = BusinessPath.GetLanguageFile(ZappitiBusiness.Instance.Configuration.LastCultureUsed + ".xml");
 
             if (File.Exists(traductionFileToDelete))
                 answers.Add(new SimpleFlexibleAnswerModel { OnSelected = () => RemoveTranslate(traductionFileToDelete), AnswerValue = "SettingsTabOptions.RemoveTranslate" });
@@ -293,72 +293,72 @@ namespace Assets.Scripts.Components.Settings
 
         public static void SetNextEpisodeFeatureActiveStatus(bool value)
         {
-            RenvetecBusiness.Instance.Settings.NextEpisode = value;
+            ZappitiBusiness.Instance.Settings.NextEpisode = value;
         }
 
         public static bool GetNextEpisodeFeatureActiveStatus()
         {
-            return RenvetecBusiness.Instance.Settings.NextEpisode;
+            return ZappitiBusiness.Instance.Settings.NextEpisode;
         }
 
         public static void SetLaunchSoundtrackOnPosterStatus(bool value)
         {
-            RenvetecBusiness.Instance.Settings.SoundOnPoster = value;
+            ZappitiBusiness.Instance.Settings.SoundOnPoster = value;
         }
 
         public static bool GetLaunchSoundtrackOnPosterStatus()
         {
-            return RenvetecBusiness.Instance.Settings.SoundOnPoster;
+            return ZappitiBusiness.Instance.Settings.SoundOnPoster;
         }
 
         public static void SetLaunchSoundtrackOnSynopsisStatus(bool value)
         {
-            RenvetecBusiness.Instance.Settings.SoundOnSynopsis = value;
+            ZappitiBusiness.Instance.Settings.SoundOnSynopsis = value;
         }
 
         public static bool GetLaunchSoundtrackOnSynopsisStatus()
         {
-            return RenvetecBusiness.Instance.Settings.SoundOnSynopsis;
+            return ZappitiBusiness.Instance.Settings.SoundOnSynopsis;
         }
 
         public static void SetSoundtrackVolume(string key)
         {
-            RenvetecBusiness.Instance.Settings.SoundVolume = key;
+            ZappitiBusiness.Instance.Settings.SoundVolume = key;
         }
 
         public static string GetSoundtrackVolume()
         {
-            return RenvetecBusiness.Instance.Settings.SoundVolume;
+            return ZappitiBusiness.Instance.Settings.SoundVolume;
         }
 
         public static void SetSoundtrackIconVisibilityStatus(bool active)
         {
-            RenvetecBusiness.Instance.Settings.SountrackIconVisible = active;
+            ZappitiBusiness.Instance.Settings.SountrackIconVisible = active;
         }
 
         public static bool GetSountrackIconVisibilityStatus()
         {
-            return RenvetecBusiness.Instance.Settings.SountrackIconVisible;
+            return ZappitiBusiness.Instance.Settings.SountrackIconVisible;
         }
 
         public static void SetIsAnimatedBackgroundEnabledByDefault(bool value)
         {
-            RenvetecBusiness.Instance.Settings.IsAnimatedBackgroundEnabledByDefault = value;
+            ZappitiBusiness.Instance.Settings.IsAnimatedBackgroundEnabledByDefault = value;
         }
 
         public static bool GetIsAnimatedBackgroundEnabledByDefault()
         {
-            return RenvetecBusiness.Instance.Settings.IsAnimatedBackgroundEnabledByDefault;
+            return ZappitiBusiness.Instance.Settings.IsAnimatedBackgroundEnabledByDefault;
         }
 
         public static void SetTimeBetweenEpisodes(string value)
         {
-            RenvetecBusiness.Instance.Settings.TimeBetweenEpisodes = int.Parse(value);
+            ZappitiBusiness.Instance.Settings.TimeBetweenEpisodes = int.Parse(value);
         }
 
         public static int GetTimeBetweenEpisodes()
         {
-            return RenvetecBusiness.Instance.Settings.TimeBetweenEpisodes;
+            return ZappitiBusiness.Instance.Settings.TimeBetweenEpisodes;
         }
 
         public static Dictionary<string, object> GetTimeBetweenEpisodesVariations()
@@ -379,7 +379,7 @@ namespace Assets.Scripts.Components.Settings
         static IEnumerator ShowRemoteCustomScreenCoroutine()
         {
             PopupNoScrollViewComponent popup = null;
-            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<PopupNoScrollViewComponent>("ContextualViews/PopupWindows/PopupNoScroll", RenvetecController.Instance.Canvas, result => popup = result));
+            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<PopupNoScrollViewComponent>("ContextualViews/PopupWindows/PopupNoScroll", ZappitiController.Instance.Canvas, result => popup = result));
 
             if (popup == null)
                 yield break;
@@ -395,17 +395,17 @@ namespace Assets.Scripts.Components.Settings
 
         public static bool AdvancedTaskAvailable()
         {
-            return !RenvetecBusiness.Instance.IsRenvetecCloud;
+            return !ZappitiBusiness.Instance.IsZappitiCloud;
         }
 
         public static void SendCollectionCsv()
         {
-            RenvetecController.Instance.SendCollectionCsv();
+            ZappitiController.Instance.SendCollectionCsv();
         }
 
         public static void OnAccessTranslate()
         {
-            var url = string.Format("https://{0}/SignIn?email={2}&authkey={3}&returnUrl={4}", RenvetecBusiness.CloudServerUrl, 443, Uri.EscapeDataString(RenvetecBusiness.Instance.Configuration.Email), Uri.EscapeDataString(RenvetecBusiness.Instance.AuthKey.ToString()), Uri.EscapeDataString("/Traduction"));
+            var url = string.Format("https://{0}/SignIn?email={2}&authkey={3}&returnUrl={4}", ZappitiBusiness.CloudServerUrl, 443, Uri.EscapeDataString(ZappitiBusiness.Instance.Configuration.Email), Uri.EscapeDataString(ZappitiBusiness.Instance.AuthKey.ToString()), Uri.EscapeDataString("/Traduction"));
             var process = new Process();
             process.StartInfo.FileName = url;
             process.Start();
@@ -427,45 +427,45 @@ namespace Assets.Scripts.Components.Settings
 
         public static void SetShowGlassValue(bool value)
         {
-            RenvetecBusiness.Instance.Settings.HasAReflection = value;
+            ZappitiBusiness.Instance.Settings.HasAReflection = value;
         }
 
         public static void SetNewAllModuleValue(bool value)
         {
-            RenvetecBusiness.Instance.Settings.IsNewAllModuleActivated = value;
+            ZappitiBusiness.Instance.Settings.IsNewAllModuleActivated = value;
         }
 
         public static bool GetShowGlassValue()
         {
-            return RenvetecBusiness.Instance.Settings.HasAReflection;
+            return ZappitiBusiness.Instance.Settings.HasAReflection;
         }
 
         public static bool GetNewAllModuleValue()
         {
-            return RenvetecBusiness.Instance.Settings.IsNewAllModuleActivated;
+            return ZappitiBusiness.Instance.Settings.IsNewAllModuleActivated;
         }
 
         public static void SetShowHeaderValue(bool value)
         {
-            RenvetecBusiness.Instance.Settings.HeaderOnMovie = value;
+            ZappitiBusiness.Instance.Settings.HeaderOnMovie = value;
         }
 
         public static bool GetShowHeaderValue()
         {
-            return RenvetecBusiness.Instance.Settings.HeaderOnMovie;
+            return ZappitiBusiness.Instance.Settings.HeaderOnMovie;
         }
 
         public static void ThemeChanged(string key)
         {
-            if (!key.Equals(RenvetecBusiness.Instance.Settings.Theme))
+            if (!key.Equals(ZappitiBusiness.Instance.Settings.Theme))
             {
-                RenvetecBusiness.Instance.Configuration.ThemeVariation = RenvetecBusiness.Instance.Configuration.ThemeVariation.Replace(RenvetecBusiness.Instance.Settings.Theme, key);
-                RenvetecBusiness.Instance.Settings.Theme = key;
+                ZappitiBusiness.Instance.Configuration.ThemeVariation = ZappitiBusiness.Instance.Configuration.ThemeVariation.Replace(ZappitiBusiness.Instance.Settings.Theme, key);
+                ZappitiBusiness.Instance.Settings.Theme = key;
                 SettingsComponent.ThemeChanged = true;
                 _curr.ReInitElements();
             }
             else
-                RenvetecBusiness.Instance.Settings.Theme = key;
+                ZappitiBusiness.Instance.Settings.Theme = key;
         }
 
         public static void ShowAdvancedTasks() {
@@ -478,7 +478,7 @@ namespace Assets.Scripts.Components.Settings
                     Caption = "AdvancedTask." + taskType,
                     Type = global::Assets.Scripts.Components.Elements.UiElementTypes.Button,
                     OnClickAction = () => {
-                        RenvetecController.Instance.StartTask(taskType);
+                        ZappitiController.Instance.StartTask(taskType);
                         switchCollectionPopup.Close();
                     }
                 };
@@ -492,7 +492,7 @@ namespace Assets.Scripts.Components.Settings
                     Caption = "AdvancedTask." + clientTaskType.Name,
                     Type = global::Assets.Scripts.Components.Elements.UiElementTypes.Button,
                     OnClickAction = () => {
-                        RenvetecController.Instance.StartTask(clientTaskType);
+                        ZappitiController.Instance.StartTask(clientTaskType);
                         switchCollectionPopup.Close();
                     }
                 };
@@ -513,22 +513,22 @@ namespace Assets.Scripts.Components.Settings
 
         public static void SetScrapOnStartValue(bool value)
         {
-            RenvetecBusiness.Instance.Settings.ScanAtLauch = value;
+            ZappitiBusiness.Instance.Settings.ScanAtLauch = value;
         }
 
         public static bool GetScrapOnStartValue()
         {
-            return RenvetecBusiness.Instance.Settings.ScanAtLauch;
+            return ZappitiBusiness.Instance.Settings.ScanAtLauch;
         }
 
         public static void SetRenameOnAutoScrap(bool value)
         {
-            RenvetecBusiness.Instance.Settings.RenameFileOnNasWhenScan = value;
+            ZappitiBusiness.Instance.Settings.RenameFileOnNasWhenScan = value;
         }
 
         public static bool GetRenameOnAutoScrap()
         {
-            return RenvetecBusiness.Instance.Settings.RenameFileOnNasWhenScan;
+            return ZappitiBusiness.Instance.Settings.RenameFileOnNasWhenScan;
         }
 
         public static void EditExcludedArticleInMovieTitle()
@@ -539,7 +539,7 @@ namespace Assets.Scripts.Components.Settings
         static IEnumerator ShowEditExcludedArticleInMovieTitleCoroutine()
         {
             PopupNoScrollNewViewComponent popup = null;
-            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<PopupNoScrollNewViewComponent>("ContextualViews/PopupWindows/PopupNoScrollNew", RenvetecController.Instance.Canvas, result => popup = result));
+            yield return RootController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<PopupNoScrollNewViewComponent>("ContextualViews/PopupWindows/PopupNoScrollNew", ZappitiController.Instance.Canvas, result => popup = result));
 
             if (popup == null)
                 yield break;
@@ -554,22 +554,22 @@ namespace Assets.Scripts.Components.Settings
 
         public static void AutoSeenState(bool value)
         {
-            RenvetecBusiness.Instance.Settings.SeenStateAuto = value;
+            ZappitiBusiness.Instance.Settings.SeenStateAuto = value;
         }
 
         public static bool GetAutoSeenState()
         {
-            return RenvetecBusiness.Instance.Settings.SeenStateAuto;
+            return ZappitiBusiness.Instance.Settings.SeenStateAuto;
         }
 
         public static bool GetAutoGroupSagaElementsValue()
         {
-            return RenvetecBusiness.Instance.Settings.AddToSagaOnScrap;
+            return ZappitiBusiness.Instance.Settings.AddToSagaOnScrap;
         }
 
         public static void SetAutoGroupSagaElementsValue(bool value)
         {
-            RenvetecBusiness.Instance.Settings.AddToSagaOnScrap = value;
+            ZappitiBusiness.Instance.Settings.AddToSagaOnScrap = value;
         }
 
         public static Dictionary<string, object> GetAvailableLayoutType()
@@ -604,8 +604,8 @@ namespace Assets.Scripts.Components.Settings
             var variations = new Dictionary<string, object>();
             try
             {
-                foreach (var var in RenvetecBusiness.Instance.GetAvailableThemeVariations())
-                    if (var.ToLowerInvariant().Contains(RenvetecBusiness.Instance.Settings.Theme.ToLowerInvariant()) && !variations.ContainsKey(var))
+                foreach (var var in ZappitiBusiness.Instance.GetAvailableThemeVariations())
+                    if (var.ToLowerInvariant().Contains(ZappitiBusiness.Instance.Settings.Theme.ToLowerInvariant()) && !variations.ContainsKey(var))
                     {
                         string theme = LocalizationComponent.TranslateText("Theme." + var);
                         if (theme.Contains("Theme."))
@@ -619,7 +619,7 @@ namespace Assets.Scripts.Components.Settings
                         variations.Add(var, theme);
                     }
 
-                if (SettingsComponent.ThemeChanged && variations.Count > 0 && !variations.ContainsKey(RenvetecBusiness.Instance.Configuration.ThemeVariation))
+                if (SettingsComponent.ThemeChanged && variations.Count > 0 && !variations.ContainsKey(ZappitiBusiness.Instance.Configuration.ThemeVariation))
                     VariationChanged(variations.First().Key);
             }
             catch (Exception e)
@@ -632,27 +632,27 @@ namespace Assets.Scripts.Components.Settings
 
         public static void VariationChanged(string key)
         {
-            if (!key.Equals(RenvetecBusiness.Instance.Configuration.ThemeVariation))
+            if (!key.Equals(ZappitiBusiness.Instance.Configuration.ThemeVariation))
                 SettingsComponent.ThemeChanged = true;
 
-            if (RenvetecBusiness.Instance.Configuration.ThemeVariation.Contains("2-35") && !key.Contains("2-35"))
+            if (ZappitiBusiness.Instance.Configuration.ThemeVariation.Contains("2-35") && !key.Contains("2-35"))
                 SettingsComponent.NeedToResetOverscan = true;
 
-            RenvetecBusiness.Instance.Configuration.ThemeVariation = key;
+            ZappitiBusiness.Instance.Configuration.ThemeVariation = key;
         }
 
         public static void MenuChanged(string key)
         {
-            if (!key.Equals(RenvetecBusiness.Instance.Settings.MainMenuVariation))
+            if (!key.Equals(ZappitiBusiness.Instance.Settings.MainMenuVariation))
                 SettingsComponent.ThemeChanged = true;
 
-            RenvetecBusiness.Instance.Settings.MainMenuVariation = key;
+            ZappitiBusiness.Instance.Settings.MainMenuVariation = key;
         }
 
         public static Dictionary<string, object> GetAvailableMenus()
         {
             var returns = new Dictionary<string, object>();
-            returns.Add(MainMenuVariation.Old.ToString(), LocalizationComponent.TranslateText("Menu.Old"));
+            returns.Add(MainMenuVariation.MainMenuOldStyle.ToString(), LocalizationComponent.TranslateText("Menu.Old"));
             returns.Add(MainMenuVariation.New.ToString(), LocalizationComponent.TranslateText("Menu.New"));
             return returns;
         }
@@ -680,22 +680,22 @@ namespace Assets.Scripts.Components.Settings
         public static Dictionary<string, object> GetAvailableUpdateChannels()
         {
             Dictionary<string, object> returns = new Dictionary<string, object>();
-            returns.Add(VersionChannel.STABLE.ToString(), LocalizationComponent.TranslateText($"Update.{VersionChannel.STABLE}Channel"));
-            returns.Add(VersionChannel.BETA.ToString(), LocalizationComponent.TranslateText($"Update.{VersionChannel.BETA}Channel"));
-            if (RenvetecBusiness.Instance.IsAdminUser)
-                returns.Add(VersionChannel.DEV.ToString(), LocalizationComponent.TranslateText($"Update.{VersionChannel.DEV}Channel"));
+            returns.Add(VersionChannel.Stable.ToString(), LocalizationComponent.TranslateText($"Update.{VersionChannel.Stable}Channel"));
+            returns.Add(VersionChannel.Beta.ToString(), LocalizationComponent.TranslateText($"Update.{VersionChannel.Beta}Channel"));
+            if (ZappitiBusiness.Instance.IsAdminUser)
+                returns.Add(VersionChannel.Nightly.ToString(), LocalizationComponent.TranslateText($"Update.{VersionChannel.Nightly}Channel"));
             return returns;
         }
 
         public static string GetUpdatePreviousEpisode()
         {
-            var value = RenvetecBusiness.Instance.Settings.MarkPreviousEpisodes;
+            var value = ZappitiBusiness.Instance.Settings.MarkPreviousEpisodes;
             return (string.IsNullOrEmpty(value)) ? UpdatePreviousEpisodeEnum.Ask.ToString() : value;
         }
 
         public static void UpdatePreviousEpisodeChanged(string key)
         {
-            RenvetecBusiness.Instance.Settings.MarkPreviousEpisodes = key;
+            ZappitiBusiness.Instance.Settings.MarkPreviousEpisodes = key;
         }
 
         public static void UpdateChannelChanged(string key)
@@ -726,9 +726,9 @@ namespace Assets.Scripts.Components.Settings
 
                 LanguageDictionary.ReplaceDictionary(System.Globalization.CultureInfo.GetCultureInfo(dict.CultureName), dict);
 
-                LanguageLoader.SetCultureInfo(System.Globalization.CultureInfo.CreateSpecificCulture(RenvetecBusiness.Instance.Configuration.LastCultureUsed));
+                LanguageLoader.SetCultureInfo(System.Globalization.CultureInfo.CreateSpecificCulture(ZappitiBusiness.Instance.Configuration.LastCultureUsed));
 
-                File.WriteAllText(BusinessPath.GetLanguageFile(RenvetecBusiness.Instance.Configuration.LastCultureUsed + ".xml"), onAction);
+                File.WriteAllText(BusinessPath.GetLanguageFile(ZappitiBusiness.Instance.Configuration.LastCultureUsed + ".xml"), onAction);
                 File.WriteAllText(BusinessPath.GetLanguageFileVersionPath(), UnityVersion.Version);
 
                 NotifierHelper.Show(LocalizationComponent.TranslateText("Translate.Good"), NotificationType.Information);
@@ -747,7 +747,7 @@ namespace Assets.Scripts.Components.Settings
 
         public static bool GetParentalControlValue()
         {
-            return !string.IsNullOrEmpty(RenvetecBusiness.Instance.Settings.ParentalControlCode);
+            return !string.IsNullOrEmpty(ZappitiBusiness.Instance.Settings.ParentalControlCode);
         }
 
         public static void SetParentalControlValue(bool active)
@@ -755,23 +755,23 @@ namespace Assets.Scripts.Components.Settings
             if (active)
                 RootController.Instance.StartCoroutine(RegisterParentalCode());
             else
-                RenvetecBusiness.Instance.Settings.ParentalControlCode = null;
+                ZappitiBusiness.Instance.Settings.ParentalControlCode = null;
         }
 
         public static IEnumerator RegisterParentalCode()
         {
-            yield return RootController.Instance.StartCoroutine(RenvetecController.Instance.RegisterParentalCodeCoroutine());
+            yield return RootController.Instance.StartCoroutine(ZappitiController.Instance.RegisterParentalCodeCoroutine());
             _curr.ReInitElements();
         }
 
         public static bool GetAutoTagAllowedForChildrenInGroupsValue()
         {
-            return RenvetecBusiness.Instance.Settings.AutoTagAllowedForChildrenInGroups;
+            return ZappitiBusiness.Instance.Settings.AutoTagAllowedForChildrenInGroups;
         }
 
         public static void SetAutoTagAllowedForChildrenInGroupsValue(bool value)
         {
-            RenvetecBusiness.Instance.Settings.AutoTagAllowedForChildrenInGroups = value;
+            ZappitiBusiness.Instance.Settings.AutoTagAllowedForChildrenInGroups = value;
         }
     }
 }

@@ -57,7 +57,7 @@ namespace Assets.Scripts.Components.Settings
             SetStartSelection();
             Footer.SaveButton.gameObject.SetActive(true);
             Footer.ServerAndCollection.gameObject.SetActive(true);
-            Footer.ServerAndCollection.text = RenvetecBusiness.Instance.Configuration.ServerName + " / " +  RenvetecBusiness.Instance.Configuration.LastCollectionUsedAlias;
+            Footer.ServerAndCollection.text = ZappitiBusiness.Instance.Configuration.ServerName + " / " +  ZappitiBusiness.Instance.Configuration.LastCollectionUsedAlias;
             GetComponent<Animator>().SetTrigger("Open");
 
         }
@@ -66,7 +66,7 @@ namespace Assets.Scripts.Components.Settings
         {
             // With folders already set, focus starts on the Folders tab toggle; with none, it
             // starts on the first field of the folder view.
-            if (RenvetecBusiness.Instance.Settings.Folders.Length > 0)
+            if (ZappitiBusiness.Instance.Settings.Folders.Length > 0)
             {
                 NavigationController.Instance.SetCurentlyActive(_view, MenuComponents.FoldersToggle.gameObject);
             }
@@ -202,25 +202,25 @@ namespace Assets.Scripts.Components.Settings
             AccountView.GetComponent<SettingsAutoUiView>().Save();
             // Settings are stored before overscan is applied, so the theme variation read below is
             // the saved one.
-            RenvetecController.Instance.SaveSettings(ThemeChanged);
+            ZappitiController.Instance.SaveSettings(ThemeChanged);
 
             if (ThemeChanged)
             {
                 // Apply overscan 2.35 if variation contains 2-35
-                if (RenvetecBusiness.Instance.Configuration.ThemeVariation.Contains("2-35"))
+                if (ZappitiBusiness.Instance.Configuration.ThemeVariation.Contains("2-35"))
                 {
-                    RenvetecController.Instance.ApplyOverscanRatio(2.35f);
+                    ZappitiController.Instance.ApplyOverscanRatio(2.35f);
                 }
                 else if (NeedToResetOverscan)
                 {
-                    RenvetecController.Instance.ResetOverscanRatio();
+                    ZappitiController.Instance.ResetOverscanRatio();
                 }
             }
 
             // A scan starts only when the theme did not change.
             if (LaunchScrap && !ThemeChanged)
             {
-                RenvetecController.Instance.Scan(false, false, false);
+                ZappitiController.Instance.Scan(false, false, false);
             }
             // Destroying the object closes the screen; every exit path goes through here.
             Destroy(gameObject);

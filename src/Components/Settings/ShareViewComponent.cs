@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Renvetec.Api.Common;
 using Renvetec.Api.Common.Results;
+using Button = UnityEngine.UI.Button;
 
 namespace Assets.Scripts.Components.Settings {
 #pragma warning disable 649
@@ -56,11 +57,11 @@ namespace Assets.Scripts.Components.Settings {
             
             
             ShareWithResult resultShareWith = null;
-            yield return StartCoroutine(RenvetecClient.ShareWithRequest(email, null, k => {
+            yield return StartCoroutine(ZappitiClient.ShareWithRequest(email, null, k => {
                 resultShareWith = k;
             }));
-            // ErrorCode.Unknown is treated as success; any other code stops the request.
-            if (resultShareWith.ErrorCode != ErrorCode.Unknown)
+            // ErrorCode.Success is treated as success; any other code stops the request.
+            if (resultShareWith.ErrorCode != ErrorCode.Success)
             {
                 Debug.Log("Something gone wrong on sharewith request.");
                 yield break;
@@ -86,10 +87,10 @@ namespace Assets.Scripts.Components.Settings {
         public IEnumerator GetSharesRequest()
         {
             SharesResult resultGetShares = null;
-            yield return StartCoroutine(RenvetecClient.GetSharesRequest(null, k => {
+            yield return StartCoroutine(ZappitiClient.GetSharesRequest(null, k => {
                 resultGetShares = k;
             }));
-            if (resultGetShares.ErrorCode != ErrorCode.Unknown)
+            if (resultGetShares.ErrorCode != ErrorCode.Success)
             {
                 Debug.Log("Something gone wrong on getSharesRequest.");
                 yield break;
@@ -152,7 +153,7 @@ namespace Assets.Scripts.Components.Settings {
         private IEnumerator ShowAddShareCoroutine()
         {
             PopupNoScrollViewComponent popup = null;
-            yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView("ContextualViews/PopupWindows/PopupNoScroll", Controllers.Applications.RenvetecController.Instance.Canvas, (PopupNoScrollViewComponent result) =>
+            yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView("ContextualViews/PopupWindows/PopupNoScroll", Controllers.Applications.ZappitiController.Instance.Canvas, (PopupNoScrollViewComponent result) =>
             {
                 popup = result;
             }));

@@ -30,11 +30,11 @@ namespace Assets.Scripts.Components.Settings {
         {
             string email = ShareWithInput.text;
             ShareWithResult resultShareWith = null;
-            yield return StartCoroutine(RenvetecClient.ShareWithRequest(email, null, k => {
+            yield return StartCoroutine(ZappitiClient.ShareWithRequest(email, null, k => {
                 resultShareWith = k;
             }));
             // Unknown counts as success, as in the share tab; on failure the input text stays.
-            if (resultShareWith.ErrorCode != ErrorCode.Unknown)
+            if (resultShareWith.ErrorCode != ErrorCode.Success)
             {
                 Debug.Log("Something gone wrong on sharewith request.");
                 yield break;
@@ -51,10 +51,10 @@ namespace Assets.Scripts.Components.Settings {
         public IEnumerator MakeGetSharesRequest()
         {
             SharesResult resultGetShares = null;
-            yield return StartCoroutine(RenvetecClient.GetSharesRequest(null, k => {
+            yield return StartCoroutine(ZappitiClient.GetSharesRequest(null, k => {
                 resultGetShares = k;
             }));
-            if (resultGetShares.ErrorCode != ErrorCode.Unknown)
+            if (resultGetShares.ErrorCode != ErrorCode.Success)
             {
                 Debug.Log("Something gone wrong on getSharesRequest.");
                 yield break;

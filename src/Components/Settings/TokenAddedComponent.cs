@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Renvetec.Api.Common;
 using Renvetec.Api.Common.Results;
+using Button = UnityEngine.UI.Button;
 
 namespace Assets.Scripts.Components.Settings {
 #pragma warning disable 649
@@ -67,11 +68,11 @@ namespace Assets.Scripts.Components.Settings {
             yield return StartCoroutine(RenvetecCloudClient.ReleaseToken(TokenText.text, k => {
                 resultRemoveTokens = k;
             }));
-            if (resultRemoveTokens.ErrorCode != ErrorCode.Unknown)
+            if (resultRemoveTokens.ErrorCode != ErrorCode.Success)
             {
                 // Unmapped error codes show the ApiInternalError message, so that key must exist
                 // in the dictionary.
-                State.text = parent.ReleaseTokenMsgDictionary.ContainsKey(resultRemoveTokens.ErrorCode) ? parent.ReleaseTokenMsgDictionary[resultRemoveTokens.ErrorCode] : parent.ReleaseTokenMsgDictionary[ErrorCode.ApiInternalError];
+                State.text = parent.ReleaseTokenMsgDictionary.ContainsKey(resultRemoveTokens.ErrorCode) ? parent.ReleaseTokenMsgDictionary[resultRemoveTokens.ErrorCode] : parent.ReleaseTokenMsgDictionary[ErrorCode.Failed];
                 Debug.Log("Something gone wrong on RemoveTokenRequest.");
             }
             else

@@ -1,6 +1,5 @@
 using Assets.Scripts.Controllers;
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 
 namespace Assets.Scripts.Components.Synopsis
@@ -17,7 +16,7 @@ namespace Assets.Scripts.Components.Synopsis
         [SerializeField]
         private GameObject _seen;
 
-        public override void SetSeenState(Zappiti.Api.Common.SeenState state)
+        public override void SetSeenState(Renvetec.Api.Common.SeenState state)
         {
             // All badges are reset first, so a change of state never leaves two badges visible.
             _unseen.SetActive(false);
@@ -26,14 +25,14 @@ namespace Assets.Scripts.Components.Synopsis
 
             switch (state)
             {
-                case Zappiti.Api.Common.SeenState.Ongoing:
+                case Renvetec.Api.Common.SeenState.Ongoing:
                     _onGoing.SetActive(true);
                     break;
-                case Zappiti.Api.Common.SeenState.All:
+                case Renvetec.Api.Common.SeenState.Seen:
                     _seen.SetActive(true);
                     break;
-                case Zappiti.Api.Common.SeenState.Never:
-                case Zappiti.Api.Common.SeenState.After:
+                case Renvetec.Api.Common.SeenState.Unseen:
+                case Renvetec.Api.Common.SeenState.After:
                 default:
                     _unseen.SetActive(true);
                     break;

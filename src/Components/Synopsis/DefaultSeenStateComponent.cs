@@ -1,6 +1,5 @@
 using Assets.Scripts.Controllers;
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 
 namespace Assets.Scripts.Components.Synopsis
@@ -13,9 +12,9 @@ namespace Assets.Scripts.Components.Synopsis
         /// <summary>
         /// Only fully seen items show a badge. Any other state hides the whole object.
         /// </summary>
-        public override void SetSeenState(Zappiti.Api.Common.SeenState state)
+        public override void SetSeenState(Renvetec.Api.Common.SeenState state)
         {
-            if (state == Zappiti.Api.Common.SeenState.All)
+            if (state == Renvetec.Api.Common.SeenState.Seen)
             {
                 gameObject.SetActive(true);
                 SeenText.text = LocalizationComponent.TranslateText("Synopsis.Seen");

@@ -5,7 +5,6 @@ using Assets.Scripts.Models;
 using Assets.Scripts.Components.TaskList;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 
 namespace Assets.Scripts.Components.Synopsis

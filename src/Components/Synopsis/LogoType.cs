@@ -1,4 +1,3 @@
-using Models.ExtentionsMethods;
 
 namespace Assets.Scripts.Components.Synopsis
 {

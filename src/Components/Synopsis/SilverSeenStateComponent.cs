@@ -1,7 +1,7 @@
 using Assets.Scripts.Business;
 using UnityEngine;
 using UnityEngine.UI;
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
 
 namespace Assets.Scripts.Components.Synopsis
 {

@@ -30,9 +30,9 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Component = UnityEngine.Component;
-using Debug = UnityEngine.Debug;
 using Random = UnityEngine.Random;
 using Renvetec.Api.Common.Helpers;
+using FileInfo = System.IO.FileInfo;
 
 namespace Assets.Scripts.Components.Synopsis
 {
@@ -71,7 +71,7 @@ namespace Assets.Scripts.Components.Synopsis
         public GameObject MainPanel;
 
         public GameObject OverSyno { get; set; }
-        public int MenuIndex { get { return RenvetecController.Instance.GetMenuIndex(gameObject); } }
+        public int MenuIndex { get { return ZappitiController.Instance.GetMenuIndex(gameObject); } }
 
         public UnityEngine.UI.Text Season;
         public UnityEngine.UI.Text Episode;
@@ -144,10 +144,10 @@ namespace Assets.Scripts.Components.Synopsis
             {
                 case MediaType.Movie:
                 case MediaType.Series:
-                    _synoSettings = RenvetecBusiness.Instance.ThemeSettings.MovieSynopsisSettings;
+                    _synoSettings = ZappitiBusiness.Instance.ThemeSettings.MovieSynopsisSettings;
                     break;
                 case MediaType.TVEpisode:
-                    _synoSettings = RenvetecBusiness.Instance.ThemeSettings.TVEpisodeSynopsisSettings;
+                    _synoSettings = ZappitiBusiness.Instance.ThemeSettings.TVEpisodeSynopsisSettings;
                     break;
             }
 
@@ -180,7 +180,7 @@ namespace Assets.Scripts.Components.Synopsis
 
                     // Every theme package other than "Aurora" gets tighter line spacing and
                     // upper-case titles.
-                    if (RenvetecBusiness.Instance.ThemeSettings.AssetsPackageName != "Aurora")
+                    if (ZappitiBusiness.Instance.ThemeSettings.AssetsPackageName != "Aurora")
                     {
                         _directors.GetComponent<UnityEngine.UI.Text>().lineSpacing = 0.89f;
                     }
@@ -209,7 +209,7 @@ namespace Assets.Scripts.Components.Synopsis
                             break;
                     }
 
-                    if (RenvetecBusiness.Instance.ThemeSettings.AssetsPackageName != "Aurora")
+                    if (ZappitiBusiness.Instance.ThemeSettings.AssetsPackageName != "Aurora")
                     {
                         _actors.GetComponent<UnityEngine.UI.Text>().lineSpacing = 0.89f;
                     }
@@ -223,7 +223,7 @@ namespace Assets.Scripts.Components.Synopsis
                     case MediaType.Movie:
                     case MediaType.Series:
 
-                        if (RenvetecBusiness.Instance.ThemeSettings.AssetsPackageName != "Aurora")
+                        if (ZappitiBusiness.Instance.ThemeSettings.AssetsPackageName != "Aurora")
                         {
                             Title.text = Media.Title.ToUpperInvariant();
                         }
@@ -235,7 +235,7 @@ namespace Assets.Scripts.Components.Synopsis
 
                     case MediaType.TVEpisode:
 
-                        if (RenvetecBusiness.Instance.ThemeSettings.AssetsPackageName != "Aurora")
+                        if (ZappitiBusiness.Instance.ThemeSettings.AssetsPackageName != "Aurora")
                         {
                             // Episodes show the series name as the title; the episode title goes
                             // into the Episode line below.
@@ -287,7 +287,7 @@ namespace Assets.Scripts.Components.Synopsis
 
                 IsFadeInCompleted = true;
 
-                RenvetecController.Instance.GoToPreviousMenu();
+                ZappitiController.Instance.GoToPreviousMenu();
 
                 yield break;
             }
@@ -325,7 +325,7 @@ namespace Assets.Scripts.Components.Synopsis
         {
             // Runs before the early exits, so the overlay is set even when the background load is
             // skipped.
-            RenvetecController.Instance.OverlayManager.SetImage(OverlayImage.name, OverlayImage);
+            ZappitiController.Instance.OverlayManager.SetImage(OverlayImage.name, OverlayImage);
 
             if (IsSwitchingSynopsis) yield break;
             if (IsShowBackgroundCompleted) yield break;
@@ -341,7 +341,7 @@ namespace Assets.Scripts.Components.Synopsis
                 if (!IsAnimatedBackgroundAllowed() || (IsAnimatedBackgroundAllowed() && !IsSameVideoPlaying()))
                 {
                     //Set a default BackgroundTexture
-                    yield return StartCoroutine(RenvetecBusiness.Instance.GetSprite(Media.Background, PictureTypeEnum.Background, _synoSettings.BackgroundWidth, _synoSettings.BackgroundHeight,
+                    yield return StartCoroutine(ZappitiBusiness.Instance.GetSprite(Media.Background, PictureTypeEnum.Background, _synoSettings.BackgroundWidth, _synoSettings.BackgroundHeight,
                   result => BackgroundTexture = result, true));
 
                     if (BackgroundTexture == null) yield break;
@@ -350,8 +350,8 @@ namespace Assets.Scripts.Components.Synopsis
                     if (IsSwitchingSynopsis) yield break;
 
                     // Only the synopsis on screen may change the shared background manager.
-                    if (RenvetecController.Instance.CurrentSynopsis == this)
-                        RenvetecController.Instance.BackgroundManager.SetImage(Media.Background, BackgroundTexture);
+                    if (ZappitiController.Instance.CurrentSynopsis == this)
+                        ZappitiController.Instance.BackgroundManager.SetImage(Media.Background, BackgroundTexture);
 
                     this.RunTween("FadeInBackground");
                 }
@@ -371,7 +371,7 @@ namespace Assets.Scripts.Components.Synopsis
         private bool IsAnimatedBackgroundAllowed()
         {
             return Button.IsAnimatedBackgroundEnabled &&
-                   RenvetecBusiness.Instance.Settings.IsAnimatedBackgroundEnabledByDefault;
+                   ZappitiBusiness.Instance.Settings.IsAnimatedBackgroundEnabledByDefault;
         }
 
         /// <summary>
@@ -427,7 +427,7 @@ namespace Assets.Scripts.Components.Synopsis
 
             // The cast returns null for a different manager type, and the next line would then
             // throw.
-            var zbackgroundManager = (RenvetecController.Instance.BackgroundManager) as BackgroundsSwapperComponent;
+            var zbackgroundManager = (ZappitiController.Instance.BackgroundManager) as BackgroundsSwapperComponent;
 
             return zbackgroundManager.CurrentPlayingVideoPath == animatedBackgroundFilePath;
         }
@@ -479,8 +479,8 @@ namespace Assets.Scripts.Components.Synopsis
 
             // The download can take long. The video is only applied if this synopsis is still the
             // one on screen.
-            if (RenvetecController.Instance.CurrentSynopsis == this)
-                ((RenvetecController.Instance.BackgroundManager) as BackgroundsSwapperComponent).SetAnimatedBackground(Media.Title, animatedBackgroundFilePath);
+            if (ZappitiController.Instance.CurrentSynopsis == this)
+                ((ZappitiController.Instance.BackgroundManager) as BackgroundsSwapperComponent).SetAnimatedBackground(Media.Title, animatedBackgroundFilePath);
         }
 
         /// <summary>
@@ -499,7 +499,7 @@ namespace Assets.Scripts.Components.Synopsis
         private IEnumerator GetAnimatedBackgroundInfo(Action<GetAnimatedBackgroundInfoResult> animatedBackgroundId)
         {
             GetAnimatedBackgroundInfoResult getAnimatedBackgroundInfoResult = null;
-            yield return RenvetecClient.GetAnimatedBackgroundInfo(Button.Id, result => getAnimatedBackgroundInfoResult = result);
+            yield return ZappitiClient.GetAnimatedBackgroundInfo(Button.Id, result => getAnimatedBackgroundInfoResult = result);
             if (getAnimatedBackgroundInfoResult == null || getAnimatedBackgroundInfoResult.ErrorCode != ErrorCode.Success)
                 yield break;
 
@@ -515,7 +515,7 @@ namespace Assets.Scripts.Components.Synopsis
         {
             string animatedBackgroundFile = null;
             GetAnimatedBackgroundResult getAnimatedBackgroundResult = null;
-            yield return RenvetecClient.GetAnimatedBackground(animatedBackgroundId, buttonGuid, result => getAnimatedBackgroundResult = result);
+            yield return ZappitiClient.GetAnimatedBackground(animatedBackgroundId, buttonGuid, result => getAnimatedBackgroundResult = result);
             if (getAnimatedBackgroundResult == null || getAnimatedBackgroundResult.ErrorCode != ErrorCode.Success)
             {
                 animatedBackgroundFilePath?.Invoke(null);
@@ -573,9 +573,9 @@ namespace Assets.Scripts.Components.Synopsis
         /// </summary>
         private void ShowPreviousSynopsis()
         {
-            if (RenvetecController.Instance.LastMenuComponent.Menu.Code != MenuCode.Row && RenvetecController.Instance.LastMenuComponent.Menu.Code != MenuCode.GenreComponent) return;
+            if (ZappitiController.Instance.LastMenuComponent.Menu.Code != MenuCode.Row && ZappitiController.Instance.LastMenuComponent.Menu.Code != MenuCode.GenreComponent) return;
             if (IsSwitchingSynopsis || !IsFadeInCompleted) return;
-            var media = RenvetecController.Instance.LastMenuComponent.GetMedias(Media.Id, false);
+            var media = ZappitiController.Instance.LastMenuComponent.GetMedias(Media.Id, false);
             if (media[0].Equals(Guid.Empty)) return;
             // The panel slides out on the right; the new synopsis enters with the FromLeft tween.
             AnimateOut(Components.AnimationDirection.OnRight, media[0], true, _fromLeft.Name);
@@ -586,9 +586,9 @@ namespace Assets.Scripts.Components.Synopsis
         /// </summary>
         public void ShowNextSynopsis()
         {
-            if (RenvetecController.Instance.LastMenuComponent.Menu.Code != MenuCode.Row && RenvetecController.Instance.LastMenuComponent.Menu.Code != MenuCode.GenreComponent) return;
+            if (ZappitiController.Instance.LastMenuComponent.Menu.Code != MenuCode.Row && ZappitiController.Instance.LastMenuComponent.Menu.Code != MenuCode.GenreComponent) return;
             if (IsSwitchingSynopsis || !IsFadeInCompleted) return;
-            var media = RenvetecController.Instance.LastMenuComponent.GetMedias(Media.Id, false);
+            var media = ZappitiController.Instance.LastMenuComponent.GetMedias(Media.Id, false);
             if (media[2].Equals(Guid.Empty)) return;
             //si on affiche le 2e élément on va l'animer sur la gauche en partant de la droite
             AnimateOut(Components.AnimationDirection.OnLeft, media[2], true, _fromRight.Name);
@@ -649,7 +649,7 @@ namespace Assets.Scripts.Components.Synopsis
         public IEnumerator ShowSynopsis(Guid mediaId, bool destroyAfter = true, string animationdirection = null)
         {
 
-            yield return StartCoroutine(RenvetecController.Instance.ShowMediaCoroutine(RenvetecController.Instance.LastMenuComponent.GetButton(mediaId), animationdirection));
+            yield return StartCoroutine(ZappitiController.Instance.ShowMediaCoroutine(ZappitiController.Instance.LastMenuComponent.GetButton(mediaId), animationdirection));
             if (destroyAfter)
                 DestroyMe();
         }
@@ -663,7 +663,7 @@ namespace Assets.Scripts.Components.Synopsis
         /// <returns></returns>
         public IEnumerator ShowSynopsisForNextEpisode(Renvetec.Api.Common.Button mediaButton, bool destroyAfter = true, string animationdirection = null)
         {
-            yield return StartCoroutine(RenvetecController.Instance.ShowMediaCoroutine(mediaButton, animationdirection));
+            yield return StartCoroutine(ZappitiController.Instance.ShowMediaCoroutine(mediaButton, animationdirection));
             if (destroyAfter)
                 DestroyMe();
         }
@@ -673,7 +673,7 @@ namespace Assets.Scripts.Components.Synopsis
         /// </summary>
         public void DestroyMe()
         {
-            RenvetecController.Instance.CloseSynopsis(this);
+            ZappitiController.Instance.CloseSynopsis(this);
         }
 
         /// <summary>
@@ -682,10 +682,10 @@ namespace Assets.Scripts.Components.Synopsis
         /// </summary>
         public override void FadeIn()
         {
-            if (RenvetecController.Instance.CurrentSynopsis == this)
-                RenvetecController.Instance.BackgroundManager.SetImage(Media.Background, BackgroundTexture);
+            if (ZappitiController.Instance.CurrentSynopsis == this)
+                ZappitiController.Instance.BackgroundManager.SetImage(Media.Background, BackgroundTexture);
 
-            RenvetecController.Instance.OverlayManager.SetImage(OverlayImage.name, OverlayImage);
+            ZappitiController.Instance.OverlayManager.SetImage(OverlayImage.name, OverlayImage);
 
             var anim = GetComponent<Anim>();
             if (anim != null) Destroy(anim);
@@ -815,9 +815,9 @@ namespace Assets.Scripts.Components.Synopsis
                 {
                     // A Blu-ray ISO is scanned through its mounted folder, so the path becomes a
                     // directory.
-                    var bridge = new RenvetecPluginFirmwareBridge();
+                    var bridge = new ZappitiPluginFirmwareBridge();
                     bridge.MountBlurayIso(contextualMediaPath);
-                    contextualMediaPath = RenvetecPluginFirmwareBridge.MountRoot + "disk/";
+                    contextualMediaPath = ZappitiPluginFirmwareBridge.MountRoot + "disk/";
                 }
 
                 ThreadedMethod threadedMethod = new ThreadedMethod(() =>
@@ -825,7 +825,7 @@ namespace Assets.Scripts.Components.Synopsis
                     if (string.IsNullOrEmpty(contextualMediaPath))
                         return;
 
-                    var currentCulture = new CultureInfo(RenvetecBusiness.Instance.Settings.Language);
+                    var currentCulture = new CultureInfo(ZappitiBusiness.Instance.Settings.Language);
                     if (Directory.Exists(contextualMediaPath))
                     {
                         //Bluray case
@@ -853,7 +853,7 @@ namespace Assets.Scripts.Components.Synopsis
             if (!forced)
             {
                 SetTechnicalInfoResult resultFromServer = null;
-                yield return StartCoroutine(RenvetecClient.SetTechnicalInfo(Media.Id, technicalFromMediaInfo, (SetTechnicalInfoResult r) => resultFromServer = r));
+                yield return StartCoroutine(ZappitiClient.SetTechnicalInfo(Media.Id, technicalFromMediaInfo, (SetTechnicalInfoResult r) => resultFromServer = r));
                 if (resultFromServer == null || resultFromServer.TechnicalInfo == null)
                 {
                     UpdateTechnicalInfosWithNewData(technicalFromMediaInfo);
@@ -866,7 +866,7 @@ namespace Assets.Scripts.Components.Synopsis
             else
             {
                 ForceTechnicalInfoResult forcedResultFromServer = null;
-                yield return StartCoroutine(RenvetecClient.ForceTechnicalInfo(Media.Id, technicalFromMediaInfo, (ForceTechnicalInfoResult r) => forcedResultFromServer = r));
+                yield return StartCoroutine(ZappitiClient.ForceTechnicalInfo(Media.Id, technicalFromMediaInfo, (ForceTechnicalInfoResult r) => forcedResultFromServer = r));
 
                 if (forcedResultFromServer == null || forcedResultFromServer.TechnicalInfo == null)
                 {
@@ -893,7 +893,7 @@ namespace Assets.Scripts.Components.Synopsis
         private void RefreshButton()
         {
             //if we're into a menu, refresh it
-            MenuComponent menuComponent = RenvetecController.Instance.LastMenuComponent.GetComponent<MenuComponent>();
+            MenuComponent menuComponent = ZappitiController.Instance.LastMenuComponent.GetComponent<MenuComponent>();
             if (menuComponent != null) menuComponent.RefreshButton(Button);
         }
 
@@ -992,7 +992,7 @@ namespace Assets.Scripts.Components.Synopsis
         {
             Canvas.worldCamera = RootController.Instance.MainCamera;
 
-            var definitionLoader = new ThemeDefinitionLoader(RenvetecBusiness.Instance.Settings.Theme);
+            var definitionLoader = new ThemeDefinitionLoader(ZappitiBusiness.Instance.Settings.Theme);
             var fromBottom = MainPanel.GetComponent<TweenRectTransform>();
             switch (Media.Type)
             {
@@ -1038,17 +1038,17 @@ namespace Assets.Scripts.Components.Synopsis
         private IEnumerator ShowHelpMenuButtonTooltip()
         {
             // first, check if the sequence is done to skip if needed
-            if (RenvetecBusiness.Instance.Configuration.IsSequenceDone(TooltipSequences.HelpLeftRightButton.ToString()))
+            if (ZappitiBusiness.Instance.Configuration.IsSequenceDone(TooltipSequences.HelpLeftRightButton.ToString()))
             {
                 yield break;
             }
 
-            if (RenvetecController.Instance.LastMenuComponent.Menu.Code != MenuCode.Row && RenvetecController.Instance.LastMenuComponent.Menu.Code != MenuCode.GenreComponent)
+            if (ZappitiController.Instance.LastMenuComponent.Menu.Code != MenuCode.Row && ZappitiController.Instance.LastMenuComponent.Menu.Code != MenuCode.GenreComponent)
             {
                 yield break;
             }
 
-            Guid[] guids = RenvetecController.Instance.LastMenuComponent.GetMedias(Media.Id, false);
+            Guid[] guids = ZappitiController.Instance.LastMenuComponent.GetMedias(Media.Id, false);
             if (guids[0] == Guid.Empty && guids[2] == Guid.Empty)
             {
                 yield break;
@@ -1057,7 +1057,7 @@ namespace Assets.Scripts.Components.Synopsis
             WizardComponent wizard = null;
             yield return
                 StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<WizardComponent>("ContextualViews/Helpers/Wizard",
-                        RenvetecController.Instance.CanvasScaler,
+                        ZappitiController.Instance.CanvasScaler,
                         result => wizard = result));
 
             if (wizard == null)
@@ -1068,7 +1068,7 @@ namespace Assets.Scripts.Components.Synopsis
             yield return
                 RootController.Instance.StartCoroutine(wizard.GetComponent<WizardComponent>().Show(new WizardEnum[] { WizardEnum.LeftRightButtons }));
 
-            RenvetecBusiness.Instance.Configuration.UpdateSequenceState(TooltipSequences.HelpLeftRightButton.ToString(), true);
+            ZappitiBusiness.Instance.Configuration.UpdateSequenceState(TooltipSequences.HelpLeftRightButton.ToString(), true);
         }
 
         /// <summary>
@@ -1124,7 +1124,7 @@ namespace Assets.Scripts.Components.Synopsis
 
             if (onlyIfInCache)
             {
-                if (!RenvetecBusiness.Instance.IsPictureInCache(Media.Poster, PictureTypeEnum.Poster, _synoSettings.PosterWidth, _synoSettings.PosterHeight))
+                if (!ZappitiBusiness.Instance.IsPictureInCache(Media.Poster, PictureTypeEnum.Poster, _synoSettings.PosterWidth, _synoSettings.PosterHeight))
                     yield break;
             }
             else
@@ -1136,7 +1136,7 @@ namespace Assets.Scripts.Components.Synopsis
             {
                 using (new LoadingItem())
                 {
-                    yield return StartCoroutine(RenvetecBusiness.Instance.GetSprite(Media.Poster, PictureTypeEnum.Poster, _synoSettings.PosterWidth, _synoSettings.PosterHeight, result => _posterSprite = result, true));
+                    yield return StartCoroutine(ZappitiBusiness.Instance.GetSprite(Media.Poster, PictureTypeEnum.Poster, _synoSettings.PosterWidth, _synoSettings.PosterHeight, result => _posterSprite = result, true));
                     if (_posterSprite == null) yield break;
                     if (IsSwitchingSynopsis) yield break;
 
@@ -1284,7 +1284,7 @@ namespace Assets.Scripts.Components.Synopsis
             SynopsisPlayerMediaComponent synopsisMedia = null;
             yield return
                 StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<SynopsisPlayerMediaComponent>("ContextualViews/PlayOverlay/SynopsisMedia",
-                        RenvetecController.Instance.Canvas,
+                        ZappitiController.Instance.Canvas,
                         result => synopsisMedia = result));
 
             if (synopsisMedia == null) yield break;
@@ -1303,7 +1303,7 @@ namespace Assets.Scripts.Components.Synopsis
         private IEnumerator InstanciateLogos(TechnicalInfo technicalInfo, LogoType logoType)
         {
             float ratio = 1;
-            if (RenvetecBusiness.Instance.ThemeSettings.AssetsPackageName == "Default")
+            if (ZappitiBusiness.Instance.ThemeSettings.AssetsPackageName == "Default")
             {
                 ratio = 0.8f;
             }
@@ -1312,7 +1312,7 @@ namespace Assets.Scripts.Components.Synopsis
             Sprite sprite = null;
             if (!string.IsNullOrEmpty(path))
             {
-                sprite = RenvetecBusiness.Instance.GetSpriteFromResource(path);
+                sprite = ZappitiBusiness.Instance.GetSpriteFromResource(path);
                 if (sprite != null)
                 {
                     var logo = GUIHelper.Instanciate(LogoPrefab, LogoContainer).GetComponentInChildren<LogoComponent>();

@@ -4,14 +4,15 @@ using Assets.Scripts.Components.Elements;
 using Assets.Scripts.Models;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Helpers;
-using Zappiti.Api.Common.Results;
+using Renvetec.Api.Common.Results;
 using Assets.Scripts.Business;
 using Assets.Scripts.Controllers.Applications;
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
 using Assets.Scripts.Components.NavigationHelpers;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Button = UnityEngine.UI.Button;
 
 namespace Assets.Scripts.Components.TaskList
 {

@@ -45,13 +45,13 @@ namespace Assets.Scripts.Components.TopBar
 
             InitTouchComponents();
 
-            RenvetecBusiness.Instance.OpenUrlTriggered.AddListener(UpdateBackToSourceButton);
+            ZappitiBusiness.Instance.OpenUrlTriggered.AddListener(UpdateBackToSourceButton);
             UpdateBackToSourceButton();
         }
 
         private void UpdateBackToSourceButton()
         {
-            var source = RenvetecBusiness.Instance.LaunchSource;
+            var source = ZappitiBusiness.Instance.LaunchSource;
             if (!string.IsNullOrEmpty(source))
             {
                 StartCoroutine(UpdateBackToSourceButtonCoroutine(source));
@@ -82,7 +82,7 @@ namespace Assets.Scripts.Components.TopBar
                     break;
             }
 
-            yield return StartCoroutine(RenvetecBusiness.Instance.GetSpriteFromBundle(iconName, res =>
+            yield return StartCoroutine(ZappitiBusiness.Instance.GetSpriteFromBundle(iconName, res =>
             {
                 iconToUse = res;
             }));
@@ -90,7 +90,7 @@ namespace Assets.Scripts.Components.TopBar
             // fallback to default
             if (iconToUse == null)
             {
-                yield return StartCoroutine(RenvetecBusiness.Instance.GetSpriteFromBundle("ContextualViews/icons/96x96/icones-barre-haut-integration-defaut", res =>
+                yield return StartCoroutine(ZappitiBusiness.Instance.GetSpriteFromBundle("ContextualViews/icons/96x96/icones-barre-haut-integration-defaut", res =>
                 {
                     iconToUse = res;
                 }));
@@ -112,7 +112,7 @@ namespace Assets.Scripts.Components.TopBar
 
         void BackToSourceApp()
         {
-            var source = RenvetecBusiness.Instance.LaunchSource;
+            var source = ZappitiBusiness.Instance.LaunchSource;
             if (!string.IsNullOrEmpty(source))
             {
                 Application.OpenURL(source); //just open back to the original source (e.g. "control4://")
@@ -132,7 +132,7 @@ namespace Assets.Scripts.Components.TopBar
         }
         void GoToPreviousMenu()
         {
-            RenvetecController.Instance.GoToPreviousMenu();
+            ZappitiController.Instance.GoToPreviousMenu();
         }
 
         void ShowMisc()
@@ -142,7 +142,7 @@ namespace Assets.Scripts.Components.TopBar
 
         void ShowVirtualRemote()
         {
-            RenvetecController.Instance.ShowVirtualRemote();
+            ZappitiController.Instance.ShowVirtualRemote();
         }
     }
 }

@@ -2,7 +2,6 @@ using Assets.Scripts.Business;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Helpers;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 namespace Assets.Scripts.Components.Update

@@ -10,7 +10,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Renvetec.Api.Common.Results;
 
@@ -85,7 +84,7 @@ namespace Assets.Scripts.Components.Update
                 _pleaseWaitChangelog.GetComponent<Text>().text = LocalizationComponent.TranslateText("Messages.ChangelogEmpty");
                 return;
             }
-            var culture = RenvetecBusiness.Instance.Configuration.LastCultureUsed == "fr-FR" ? "fr-FR" : "en-US";
+            var culture = ZappitiBusiness.Instance.Configuration.LastCultureUsed == "fr-FR" ? "fr-FR" : "en-US";
             var version = _targetVersion.Substring(0, _targetVersion.LastIndexOf("."));
             string url = string.Format("http://updates.example/Changelog?application={0}&culture={1}&version={2}", application, culture, version);
 

@@ -349,7 +349,7 @@ namespace Assets.Scripts.Components.VirtualRemote
             {
                 StartCoroutine(ZappitiRemoteControlClient.Press(command, 3, result =>
                     {
-                        if (result != Zappiti.Api.Common.ErrorCode.Ok)
+                        if (result != Renvetec.Api.Common.ErrorCode.Success)
                         {
                             NotifierHelper.Show("VirtualRemote.UnableToReachPlayer", NotificationType.Error);
                             SearchPlayers();
@@ -388,7 +388,7 @@ namespace Assets.Scripts.Components.VirtualRemote
             RemoteKeyboard.Prev.TouchButton.OnShortPressAction = () => Press("EC1F4040");
             RemoteKeyboard.Play.TouchButton.OnShortPressAction = () => Press("EC534040");
             RemoteKeyboard.Next.TouchButton.OnShortPressAction = () => Press("EC1E4040");
-            RemoteKeyboard.Zappiti.TouchButton.OnShortPressAction = () => Press("EC134040");
+            RemoteKeyboard.Renvetec.TouchButton.OnShortPressAction = () => Press("EC134040");
             RemoteKeyboard.Repeat.TouchButton.OnShortPressAction = () => Press("EC464040");
             RemoteKeyboard.Explorer.TouchButton.OnShortPressAction = () => Press("EC164040");
             RemoteKeyboard.Red.TouchButton.OnShortPressAction = () => Press("EC574040");
@@ -436,7 +436,7 @@ namespace Assets.Scripts.Components.VirtualRemote
             RemoteKeyboard.Prev.TouchButton.OnShortPressAction = () => Press("PREV");
             RemoteKeyboard.Play.TouchButton.OnShortPressAction = () => Press("PLAY");
             RemoteKeyboard.Next.TouchButton.OnShortPressAction = () => Press("NEXT");
-            RemoteKeyboard.Zappiti.TouchButton.OnShortPressAction = () => Press("KEYCODE_F3");
+            RemoteKeyboard.Renvetec.TouchButton.OnShortPressAction = () => Press("KEYCODE_F3");
             RemoteKeyboard.Repeat.TouchButton.OnShortPressAction = () => Press("280");
             RemoteKeyboard.Explorer.TouchButton.OnShortPressAction = () => Press("KEYCODE_F4");
             RemoteKeyboard.Red.TouchButton.OnShortPressAction = () => Press("KEYCODE_F6");

@@ -12,8 +12,8 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
-using Zappiti.Api.Common;
-using Zappiti.Api.Common.Results;
+using Renvetec.Api.Common;
+using Renvetec.Api.Common.Results;
 
 namespace Assets.Scripts.Components.Youtube
 {
@@ -36,7 +36,7 @@ namespace Assets.Scripts.Components.Youtube
 
 
         private readonly Dictionary<YoutubeBonusType, Button> _buttons = new Dictionary<YoutubeBonusType, Button>();
-        private Zappiti.Api.Common.Menu _categoryMenu;
+        private Renvetec.Api.Common.Menu _categoryMenu;
         private Media _media;
         private DateTime? _aired;
         private List<YoutubeBonusType> _categories;
@@ -115,7 +115,7 @@ namespace Assets.Scripts.Components.Youtube
 
                 SaveYoutubeSearchResult saveResult = null;
                 yield return StartCoroutine(ZappitiClient.SaveYoutubeSearch(ZappitiBusiness.Instance.AuthKey, _media.Id, statusesToSync, r => saveResult = r));
-                if (saveResult == null || saveResult.ErrorCode != ErrorCode.OK)
+                if (saveResult == null || saveResult.ErrorCode != ErrorCode.Success)
                 {
                     Debug.LogError("Save has failed");
                 }
@@ -149,7 +149,7 @@ namespace Assets.Scripts.Components.Youtube
             }
 
 
-            _categoryMenu = new Zappiti.Api.Common.Menu { Id = Guid.NewGuid(), Buttons = _buttons.Values.ToArray(), Code = MenuCode.YoutubeCategoryMenu };
+            _categoryMenu = new Renvetec.Api.Common.Menu { Id = Guid.NewGuid(), Buttons = _buttons.Values.ToArray(), Code = MenuCode.YoutubeCategoryMenu };
             ZappitiController.Instance.FadeOutLastMenu();
             yield return StartCoroutine(ZappitiController.Instance.ShowBonusMenu(_categoryMenu));
             _currentMenu = ZappitiController.Instance.LastMenuComponent;
@@ -240,7 +240,7 @@ namespace Assets.Scripts.Components.Youtube
                     language,
                     result => youtubeStartSearchResult = result);
 
-                if(youtubeStartSearchResult != null && youtubeStartSearchResult.ErrorCode == ErrorCode.OK && youtubeStartSearchResult.Status != null && youtubeStartSearchResult.Status.Length > 0)
+                if(youtubeStartSearchResult != null && youtubeStartSearchResult.ErrorCode == ErrorCode.Success && youtubeStartSearchResult.Status != null && youtubeStartSearchResult.Status.Length > 0)
                 {
                     youtubeVideoStatus.AddRange(youtubeStartSearchResult.Status);
                 }
@@ -249,7 +249,7 @@ namespace Assets.Scripts.Components.Youtube
                     if(ZappitiBusiness.Instance.IsAdminUser)
                     {
                         if (youtubeStartSearchResult == null) NotifierHelper.Show($"1: youtubeStartSearchResult == null", NotificationType.Warning);
-                        else if (youtubeStartSearchResult.ErrorCode == ErrorCode.OK) NotifierHelper.Show($"2: youtubeStartSearchResult.ErrorCode est {youtubeStartSearchResult.ErrorCode}", NotificationType.Warning);
+                        else if (youtubeStartSearchResult.ErrorCode == ErrorCode.Success) NotifierHelper.Show($"2: youtubeStartSearchResult.ErrorCode est {youtubeStartSearchResult.ErrorCode}", NotificationType.Warning);
                         else if (youtubeStartSearchResult.Status == null) NotifierHelper.Show($"3: youtubeStartSearchResult.Status == null", NotificationType.Warning);
                         else if (youtubeStartSearchResult.Status.Length == 0) NotifierHelper.Show($"4: youtubeStartSearchResult.Status.Length == 0", NotificationType.Warning);
                     }
@@ -292,7 +292,7 @@ namespace Assets.Scripts.Components.Youtube
             // A button that does not belong to this menu falls back to the enum's default
             // category.
             var category = _buttons.Where(p => p.Value == buttonSource).Select(p => p.Key).FirstOrDefault();
-            var menu = new Zappiti.Api.Common.Menu { Id = Guid.NewGuid(), Buttons = _finalResults[category].Values.ToArray(), Code = MenuCode.YoutubeCategoryResults };
+            var menu = new Renvetec.Api.Common.Menu { Id = Guid.NewGuid(), Buttons = _finalResults[category].Values.ToArray(), Code = MenuCode.YoutubeCategoryResults };
 
             _isLookingAtACategory = true;
             yield return StartCoroutine(ZappitiController.Instance.LoadMenu(menu, MenuType.None));
@@ -332,14 +332,14 @@ namespace Assets.Scripts.Components.Youtube
 		{
 			var video = BuildVideoStatuseFromResult(videoToValidate, category);
 			var url = (string)null;
-			var error = ErrorCode.GeneralError;
+			var error = ErrorCode.Failed;
 			yield return StartCoroutine(playerHelper.GetYoutubeExtractedLaunchUrl(video.VideoId, (launchUrl, errorCode) =>
 			{
 				url = launchUrl;
 				error = errorCode;
 			}));
 
-			if (error != ErrorCode.OK)
+			if (error != ErrorCode.Success)
 				yield break;
 
 			if (string.IsNullOrEmpty(url))
@@ -626,7 +626,7 @@ namespace Assets.Scripts.Components.Youtube
 
 			// This is the topic filter passed to the search. Bloopers use their own topic whatever
 			// the source type.
-			var topic = Source.Type == ButtonType.Film ? FilmTopic : SeriesTopic;
+			var topic = Source.Type == ButtonType.Movie ? FilmTopic : SeriesTopic;
 			if (categorie == YoutubeBonusType.Bloopers)
 				topic = "/m/04rlf";
 
@@ -730,7 +730,7 @@ namespace Assets.Scripts.Components.Youtube
 					AddTitleToList(_media.TvShowName);
 					titleParts.Add(_media.TvShowName);
 					break;
-				case ButtonType.Series:
+				case ButtonType.TvShow:
 					AddTitleToList(Source.Text);
 					titleParts.Add(Source.Text);
 					break;
@@ -738,7 +738,7 @@ namespace Assets.Scripts.Components.Youtube
 					AddTitleToList(titleByItemIdResult.Title);
 					titleParts.Add(titleByItemIdResult.Title);
 					break;
-				case ButtonType.Film:
+				case ButtonType.Movie:
 					AddTitleToList(Source.Text);
 					titleParts.Add(Source.Text);
 					// A one-word film title gets "movie" added, so that the search phrase is less
@@ -778,11 +778,11 @@ namespace Assets.Scripts.Components.Youtube
 					case ButtonType.SeriesSeason:
 						titleParts.Add(titleByItemIdResult.Title);
 						break;
-					case ButtonType.Series:
+					case ButtonType.TvShow:
 					case ButtonType.Seasons:
 						titleParts.Add(titleByItemIdResult.Title);
 						break;
-					case ButtonType.Film:
+					case ButtonType.Movie:
 						titleParts.Add(titleByItemIdResult.Title);
 						if (titleByItemIdResult.Title.Split(' ').Length < 2)
 							titleParts.Add("movie");

@@ -7,18 +7,13 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Zappiti.Api.Common;
-using Zappiti.Api.Common.Results;
-using Zappiti.Api.Common.Results.Tagging;
+using Renvetec.Api.Common;
+using Renvetec.Api.Common.Results;
 using Assets.Scripts.Components.NavigationHelpers;
-using Assets.Scripts.Managers;
-using Assets.Scripts.Managers.Data;
 using Assets.Scripts.Components.TriggerSelectable;
-using Assets.Scripts.Components.Cropper;
-using Boomlagoon.JSON;
 using Assets.Scripts.Components.PageDisplayer;
 
-namespace Assets.Scripts.Components.ZappitiExplorer
+namespace Assets.Scripts.Components.RenvetecExplorer
 {
     public class ZappitiExplorerComponent : MonoBehaviour
     {

@@ -1,8 +1,7 @@
-using Boomlagoon.JSON;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace Assets.Scripts.Components.ZappitiExplorer
+namespace Assets.Scripts.Components.RenvetecExplorer
 {
     /// <summary>
     /// Helper behaviour that holds the text element of the empty-folder notice.

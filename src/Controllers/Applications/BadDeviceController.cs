@@ -3,9 +3,6 @@ using Assets.Scripts.Helpers;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Business;
-using Assets.Scripts.Components.Interaction;
-using Assets.Scripts.Components.InputBindings;
-using Assets.Scripts.Factories;
 
 namespace Assets.Scripts.Controllers.Applications
 {

@@ -7,6 +7,8 @@ namespace Assets.Scripts.Controllers.Applications
     {
         Ready,
         LoadingMenu, //Transitional state for fade animation
-        ClosingMenu //Transitional state for fade animation
+        ClosingMenu, //Transitional state for fade animation
+        CONSULTATION = Ready,
+        NAV_OK = Ready
     }
 }

@@ -10,8 +10,8 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
-using Zappiti.Api.Common;
-using Zappiti.Api.Common.Results;
+using Renvetec.Api.Common;
+using Renvetec.Api.Common.Results;
 
 namespace Assets.Scripts.Controllers.Applications
 {
@@ -47,7 +47,7 @@ namespace Assets.Scripts.Controllers.Applications
         /// <summary>
         /// Select button to add to a group
         /// </summary>
-        public IEnumerator GroupSelectedCoroutine(Zappiti.Api.Common.Button selected)
+        public IEnumerator GroupSelectedCoroutine(Renvetec.Api.Common.Button selected)
         {
             //get all groups
             AllGroupResult allGroupResult = null;
@@ -110,7 +110,7 @@ namespace Assets.Scripts.Controllers.Applications
             
         }
 
-        private void OnGroupTargetSelected(Zappiti.Api.Common.Button button, string keySelected, string valueSelected)
+        private void OnGroupTargetSelected(Renvetec.Api.Common.Button button, string keySelected, string valueSelected)
         {
             if (keySelected == "new")
             {
@@ -119,7 +119,7 @@ namespace Assets.Scripts.Controllers.Applications
             else
             {
                 // Update previous selected group for next group usage
-                ZappitiBusiness.Instance.PreviousGroupSelected = new Zappiti.Api.Common.Group() { Id = new Guid(keySelected), Title = valueSelected};
+                ZappitiBusiness.Instance.PreviousGroupSelected = new Renvetec.Api.Common.Group() { Id = new Guid(keySelected), Title = valueSelected};
 
                 ZappitiController.Instance.StartCoroutine(AddToExistingGroupCoroutine(button, new Guid(keySelected), valueSelected));
 
@@ -128,7 +128,7 @@ namespace Assets.Scripts.Controllers.Applications
                
         }
 
-        private IEnumerator AddToExistingGroupCoroutine(Zappiti.Api.Common.Button selected, Guid groupId, string groupName)
+        private IEnumerator AddToExistingGroupCoroutine(Renvetec.Api.Common.Button selected, Guid groupId, string groupName)
         {
             PutGroupResult addToGroupResult = null;
 
@@ -172,7 +172,7 @@ namespace Assets.Scripts.Controllers.Applications
             yield break;
         }
 
-        private IEnumerator NameGroup(Zappiti.Api.Common.Button selected)
+        private IEnumerator NameGroup(Renvetec.Api.Common.Button selected)
         {
 
             // If fetching the saga name fails, the namer simply starts empty.
@@ -223,7 +223,7 @@ namespace Assets.Scripts.Controllers.Applications
 
         }
 
-        private void CreateAndAddToGroup(string groupName, Zappiti.Api.Common.Button selected)
+        private void CreateAndAddToGroup(string groupName, Renvetec.Api.Common.Button selected)
         {
             ZappitiController.Instance.StartCoroutine(CreateAndAddToGroupCoroutine(groupName, selected));
         }
@@ -232,7 +232,7 @@ namespace Assets.Scripts.Controllers.Applications
         /// OnResult gets (group, error). A failed lookup reports error true with no group. A
         /// missing name reports error false with no group.
         /// </summary>
-        private IEnumerator CheckIfGroupAlreadyExists(string groupName, Zappiti.Api.Common.Button selected, Action<Zappiti.Api.Common.Group, bool> OnResult)
+        private IEnumerator CheckIfGroupAlreadyExists(string groupName, Renvetec.Api.Common.Button selected, Action<Renvetec.Api.Common.Group, bool> OnResult)
         {
             //get all groups
             AllGroupResult allGroupResult = null;
@@ -248,7 +248,7 @@ namespace Assets.Scripts.Controllers.Applications
                 yield break;
             }
 
-            Zappiti.Api.Common.Group group = null;
+            Renvetec.Api.Common.Group group = null;
 
             if (allGroupResult.ListGroup != null)
             {
@@ -272,10 +272,10 @@ namespace Assets.Scripts.Controllers.Applications
             OnResult(null, false);
         }
 
-        private IEnumerator CreateAndAddToGroupCoroutine(string groupName, Zappiti.Api.Common.Button selected)
+        private IEnumerator CreateAndAddToGroupCoroutine(string groupName, Renvetec.Api.Common.Button selected)
         {
             //check if group already exists
-            Zappiti.Api.Common.Group group = null;
+            Renvetec.Api.Common.Group group = null;
             bool error = false;
             yield return ZappitiController.Instance.StartCoroutine(CheckIfGroupAlreadyExists(groupName, selected, (groupFound, errorParam) =>
             {
@@ -322,7 +322,7 @@ namespace Assets.Scripts.Controllers.Applications
 
                 // The id comes from the create result, so the new group is offered second next
                 // time.
-                ZappitiBusiness.Instance.PreviousGroupSelected = new Zappiti.Api.Common.Group() { Id = putGroupResult.GroupId, Title = groupName };
+                ZappitiBusiness.Instance.PreviousGroupSelected = new Renvetec.Api.Common.Group() { Id = putGroupResult.GroupId, Title = groupName };
 
                 // refresh the current menu
                 ZappitiController.Instance.ApplyButtonRefresh(putGroupResult.ButtonsToRefresh);
@@ -343,12 +343,12 @@ namespace Assets.Scripts.Controllers.Applications
 
         }
 
-        public void DeleteSelectedFromGroup(Zappiti.Api.Common.Button button)
+        public void DeleteSelectedFromGroup(Renvetec.Api.Common.Button button)
         {
             ZappitiController.Instance.StartCoroutine(DeleteSelectedFromGroupCoroutine(button));
         }
 
-        public IEnumerator DeleteSelectedFromGroupCoroutine(Zappiti.Api.Common.Button button)
+        public IEnumerator DeleteSelectedFromGroupCoroutine(Renvetec.Api.Common.Button button)
         {
             // The group is taken from the menu currently shown, so this only works while a group's
             // contents are open.
@@ -382,12 +382,12 @@ namespace Assets.Scripts.Controllers.Applications
 
 
 
-        public void UpdateSelectedGroup(Zappiti.Api.Common.Button button)
+        public void UpdateSelectedGroup(Renvetec.Api.Common.Button button)
         {
             ZappitiController.Instance.StartCoroutine(RenameGroupCoroutine(button));
         }
 
-        public IEnumerator RenameGroupCoroutine(Zappiti.Api.Common.Button button)
+        public IEnumerator RenameGroupCoroutine(Renvetec.Api.Common.Button button)
         {
             SimpleNamer _namer = null;
             yield return ZappitiController.Instance.StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView("ContextualViews/PopupWindows/SimpleNamer", _canvas, (SimpleNamer result) =>
@@ -409,7 +409,7 @@ namespace Assets.Scripts.Controllers.Applications
             _namer.OnSubmit.AddListener(() => { ZappitiController.Instance.StartCoroutine(UpdateSelectedGroupCoroutine(_namer.Input.text, button)); });
          }
 
-        private IEnumerator UpdateSelectedGroupCoroutine(string groupName, Zappiti.Api.Common.Button button)
+        private IEnumerator UpdateSelectedGroupCoroutine(string groupName, Renvetec.Api.Common.Button button)
         {
             PutGroupResult putTitleResult = null;
             yield return ZappitiController.Instance.StartCoroutine(ZappitiClient.UpdateGroup(button.Id, groupName, (result) =>

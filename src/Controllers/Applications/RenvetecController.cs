@@ -3,12 +3,10 @@ using Assets.Scripts.Components;
 using Assets.Scripts.Components.Demo;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.PutInCache;
-using Assets.Scripts.Components.PutInCache.PreCache;
 using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Components.RestrictMode;
 using Assets.Scripts.Components.Synopsis;
 using Assets.Scripts.Components.UI;
-using Assets.Scripts.Controllers.Menu;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Helpers.PathHelpers;
 using Assets.Scripts.Models.Popups;
@@ -23,7 +21,7 @@ using Renvetec.Api.Common.Results;
 
 namespace Assets.Scripts.Controllers.Applications
 {
-    public partial class RenvetecController : AbstractApplicationController
+    public partial class ZappitiController : AbstractApplicationController
     {
         public System.Collections.IEnumerator DeleteSelectedFromRenvetecCoroutine(Button button)
         {
@@ -38,8 +36,8 @@ namespace Assets.Scripts.Controllers.Applications
                     case ButtonType.Unknown:
                     case ButtonType.Movie:
                     case ButtonType.Episode:
-                    case ButtonType.Season:
-                    case ButtonType.Series:
+                    case ButtonType.TvSeason:
+                    case ButtonType.TvShow:
                     case ButtonType.Music:
                     case ButtonType.Photo:
                         deleteType = DeleteType.Media;
@@ -53,14 +51,14 @@ namespace Assets.Scripts.Controllers.Applications
 
                 DeleteItemResult result = null;
 
-                yield return StartCoroutine(RenvetecClient.Delete(button.Id, deleteType, (DeleteItemResult deleteResult) =>
+                yield return StartCoroutine(ZappitiClient.Delete(button.Id, deleteType, (DeleteItemResult deleteResult) =>
                 {
                     result = deleteResult;
                 }));
 
                 // A null result or an error code leaves every menu unchanged, and nothing is shown
                 // to the user.
-                if ((result != null) && (result.ErrorCode == ErrorCode.NoError))
+                if ((result != null) && (result.ErrorCode == ErrorCode.Success))
                 {
 
                     ApplyButtonRefresh(result.ButtonsToRefresh);
@@ -109,13 +107,13 @@ namespace Assets.Scripts.Controllers.Applications
         private IEnumerator DeleteFromNextModuleCoroutine(Guid targetId)
         {
             DeleteItemFromNextModuleResult result = null;
-            yield return StartCoroutine(RenvetecClient.DeleteItemFromNextModule(targetId, (DeleteItemFromNextModuleResult deleteResult) =>
+            yield return StartCoroutine(ZappitiClient.DeleteItemFromNextModule(targetId, (DeleteItemFromNextModuleResult deleteResult) =>
             {
                 result = deleteResult;
             }));
             // A null result is logged as "NULL", and in that case the current menu is not
             // reloaded.
-            if (result == null || result.ErrorCode != ErrorCode.NoError)
+            if (result == null || result.ErrorCode != ErrorCode.Success)
             {
                 string resultCode = "NULL";
                 if (result != null)
@@ -128,7 +126,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             // The menu variation setting is stored as a string, so it is compared against the enum
             // name.
-            if (RenvetecBusiness.Instance.Settings.MainMenuVariation == MainMenuVariation.Showcase.ToString())
+            if (ZappitiBusiness.Instance.Settings.MainMenuVariation == MainMenuVariation.Showcase.ToString())
             {
                 // Only a flag is set here. The showcase reload then happens through
                 // ReloadCurrentMenu.
@@ -247,13 +245,13 @@ namespace Assets.Scripts.Controllers.Applications
 
             var mediaResult = default(MediaResult);
 
-            yield return StartCoroutine(RenvetecClient.GetMedia(selected.Id,
+            yield return StartCoroutine(ZappitiClient.GetMedia(selected.Id,
                 (MediaResult result) =>
                 {
                     mediaResult = result;
                 }));
 
-            if (mediaResult == null || mediaResult.ErrorCode != ErrorCode.NoError)
+            if (mediaResult == null || mediaResult.ErrorCode != ErrorCode.Success)
             {
                 NotifierHelper.Show(LocalizationComponent.TranslateText("Messages.UnableToGetMediaInfo"), NotificationType.Information);
                 // The overlay is destroyed on every exit path after it has been created. The early
@@ -357,16 +355,16 @@ namespace Assets.Scripts.Controllers.Applications
         public IEnumerator ChangeSeenStateCoroutine(Button button, SeenState state)
         {
             // In read-only behaviour, seen state is never changed, and no popup is shown.
-            if (RenvetecBusiness.Instance.CurrentBehaviour == RenvetecBehaviourModeEnum.ReadOnly)
+            if (ZappitiBusiness.Instance.CurrentBehaviour == RenvetecBehaviourModeEnum.ReadOnly)
                 yield break;
 
             bool previousEpisodeNotSeen = false;
             bool updatePreviousEpisode = false;
             if (button.Type == ButtonType.Episode)
             {
-                if (state == SeenState.Seen || state == SeenState.Opened)
+                if (state == SeenState.Seen || state == SeenState.Ongoing)
                 {
-                    if (RenvetecBusiness.Instance.Settings.MarkPreviousEpisodes !=
+                    if (ZappitiBusiness.Instance.Settings.MarkPreviousEpisodes !=
                         UpdatePreviousEpisodeEnum.Never.ToString())
                     {
                         var brothers = LastMenuComponent.Menu.Buttons;
@@ -391,7 +389,7 @@ namespace Assets.Scripts.Controllers.Applications
                         }
                         if (previousEpisodeNotSeen)
                         {
-                            if (RenvetecBusiness.Instance.Settings.MarkPreviousEpisodes ==
+                            if (ZappitiBusiness.Instance.Settings.MarkPreviousEpisodes ==
                                 UpdatePreviousEpisodeEnum.Always.ToString())
                             {
                                 updatePreviousEpisode = true;
@@ -411,13 +409,13 @@ namespace Assets.Scripts.Controllers.Applications
             }
             // The request is started without waiting on it. The coroutine ends here, and the
             // result is applied later by the callback.
-            StartCoroutine(RenvetecClient.ChangeState(button.Id, state, updatePreviousEpisode,
+            StartCoroutine(ZappitiClient.ChangeState(button.Id, state, updatePreviousEpisode,
                 ((SetSeenStateResult result) => { RefreshNewSeenState(state, result); })));
         }
 
         private void RefreshNewSeenState(SeenState state, SetSeenStateResult setSeenStateResult)
         {
-            if ((setSeenStateResult != null) && (setSeenStateResult.ErrorCode == ErrorCode.NoError))
+            if ((setSeenStateResult != null) && (setSeenStateResult.ErrorCode == ErrorCode.Success))
             {
                 var synopsisObj = CurrentSynopsis;
                 if (synopsisObj != null)
@@ -485,8 +483,8 @@ namespace Assets.Scripts.Controllers.Applications
                 {
                     // Choosing "Always" also persists the setting, so later episodes skip this
                     // question. The save result is ignored.
-                    RenvetecBusiness.Instance.Settings.MarkPreviousEpisodes = UpdatePreviousEpisodeEnum.Always.ToString();
-                    StartCoroutine(RenvetecClient.SaveSettings((SettingsResult settingsResult) =>
+                    ZappitiBusiness.Instance.Settings.MarkPreviousEpisodes = UpdatePreviousEpisodeEnum.Always.ToString();
+                    StartCoroutine(ZappitiClient.SaveSettings((SettingsResult settingsResult) =>
                     {
                     }));
                     if (result != null)
@@ -503,8 +501,8 @@ namespace Assets.Scripts.Controllers.Applications
                 {
                     // Choosing "Never" persists the setting. From then on,
                     // ChangeSeenStateCoroutine skips the sibling scan entirely.
-                    RenvetecBusiness.Instance.Settings.MarkPreviousEpisodes = UpdatePreviousEpisodeEnum.Never.ToString();
-                    StartCoroutine(RenvetecClient.SaveSettings((SettingsResult settingsResult) =>
+                    ZappitiBusiness.Instance.Settings.MarkPreviousEpisodes = UpdatePreviousEpisodeEnum.Never.ToString();
+                    StartCoroutine(ZappitiClient.SaveSettings((SettingsResult settingsResult) =>
                     {
                     }));
                     if (result != null)
@@ -534,26 +532,26 @@ namespace Assets.Scripts.Controllers.Applications
         {
             // Restricting or allowing an item needs a parental code, so the user is first asked to
             // register one.
-            if (!RenvetecBusiness.Instance.IsParentalControlConfigured)
+            if (!ZappitiBusiness.Instance.IsParentalControlConfigured)
             {
                 yield return StartCoroutine(RegisterParentalCodeCoroutine());
             }
 
             // This is checked again because registration may have been cancelled. In that case
             // nothing is sent.
-            if (!RenvetecBusiness.Instance.IsParentalControlConfigured)
+            if (!ZappitiBusiness.Instance.IsParentalControlConfigured)
             {
                 yield break;
             }
 
             SetAllowedForChildrenResult result = null;
-            yield return StartCoroutine(RenvetecClient.UpdateAllowForChildrenValue(button.Id,
+            yield return StartCoroutine(ZappitiClient.UpdateAllowForChildrenValue(button.Id,
                 isAllowed, (SetAllowedForChildrenResult res) =>
                 {
                     result = res;
                 }));
 
-            if ((result != null) && (result.ErrorCode == ErrorCode.NoError))
+            if ((result != null) && (result.ErrorCode == ErrorCode.Success))
             {
                 var synopsisObj = CurrentSynopsis;
                 if (synopsisObj != null)
@@ -582,13 +580,13 @@ namespace Assets.Scripts.Controllers.Applications
         private IEnumerator UpdateIsAnimatedBackgroundEnabledValueCoroutine(Button button, bool isEnabled)
         {
             SetIsAnimatedBackgroundEnabledResult result = null;
-            yield return StartCoroutine(RenvetecClient.UpdateIsAnimatedBackgroundEnabledValue(button.Id,
+            yield return StartCoroutine(ZappitiClient.UpdateIsAnimatedBackgroundEnabledValue(button.Id,
                 isEnabled, (SetIsAnimatedBackgroundEnabledResult res) =>
                 {
                     result = res;
                 }));
 
-            if (result != null && result.ErrorCode == ErrorCode.NoError)
+            if (result != null && result.ErrorCode == ErrorCode.Success)
             {
                 var synopsisObj = CurrentSynopsis;
                 if (synopsisObj != null)
@@ -609,9 +607,9 @@ namespace Assets.Scripts.Controllers.Applications
                 // Going online forces server selection on the next start, and going offline clears
                 // that flag. The configuration is saved before the controller is rebuilt, so the
                 // new controller reads these values.
-                RenvetecBusiness.Instance.Configuration.IsOffline = false;
-                RenvetecBusiness.Instance.Configuration.ForceSelectServer = true;
-                RenvetecBusiness.Instance.SaveConfiguration();
+                ZappitiBusiness.Instance.Configuration.IsOffline = false;
+                ZappitiBusiness.Instance.Configuration.ForceSelectServer = true;
+                ZappitiBusiness.Instance.SaveConfiguration();
                 RootController.Instance.InstanciateRenvetecMediaCenterController();
             }
         }
@@ -620,9 +618,9 @@ namespace Assets.Scripts.Controllers.Applications
         {
             using (new LoadingItem())
             {
-                RenvetecBusiness.Instance.Configuration.IsOffline = true;
-                RenvetecBusiness.Instance.Configuration.ForceSelectServer = false;
-                RenvetecBusiness.Instance.SaveConfiguration();
+                ZappitiBusiness.Instance.Configuration.IsOffline = true;
+                ZappitiBusiness.Instance.Configuration.ForceSelectServer = false;
+                ZappitiBusiness.Instance.SaveConfiguration();
                 RootController.Instance.InstanciateRenvetecMediaCenterController();
             }
         }
@@ -689,7 +687,7 @@ namespace Assets.Scripts.Controllers.Applications
                 Helpers.NotifierHelper.Show(Components.LocalizationComponent.TranslateText("Messages.AnotherTaskPending"), Business.NotificationType.Information);
                 return;
             }
-            StartCoroutine(ClearCacheCoroutine());
+            StartCoroutine(DeleteCacheCoroutine());
         }
 
         public void ShowOfflineDialog()

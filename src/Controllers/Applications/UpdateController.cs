@@ -7,7 +7,7 @@ using Assets.Scripts.Helpers.UpdateHelpers;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Zappiti.Api.Common.Results;
+using Renvetec.Api.Common.Results;
 
 namespace Assets.Scripts.Controllers.Applications
 {

@@ -13,10 +13,11 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
-using Zappiti.Api.Common;
-using Zappiti.Api.Common.Results;
+using Renvetec.Api.Common;
+using Renvetec.Api.Common.Results;
 using Assets.Scripts.Controllers.ToolTips;
 using System;
+using ImageHelpers = Assets.Scripts.Helpers.ImageHelpers;
 
 namespace Assets.Scripts.Controllers.Applications
 {
@@ -55,7 +56,7 @@ namespace Assets.Scripts.Controllers.Applications
         {
             // Any failure (no result, an error code, or no menu) logs the error and fades the last
             // menu back in instead of pushing an empty one.
-            if (menuResult == null || menuResult.ErrorCode != ErrorCode.NoneError || menuResult.Menu == null)
+            if (menuResult == null || menuResult.ErrorCode != ErrorCode.Success || menuResult.Menu == null)
             {
                 Debug.LogError("LoadMenuFromResult");
                 FadeInLastMenu();
@@ -69,7 +70,7 @@ namespace Assets.Scripts.Controllers.Applications
             // MenuIndex is the component's position in Menus, so it must be set from Count before
             // the Add.
             menuComponent.MenuIndex = Menus.Count;
-            menuComponent.MenuType = MenuType.Main;
+            menuComponent.MenuType = MenuType.MainMenu;
             Menus.Add(menuComponent);
         }
 		/// <summary>
@@ -146,7 +147,7 @@ namespace Assets.Scripts.Controllers.Applications
 
                 // A failed fetch goes back to the previous menu because no synopsis was added to
                 // Menus.
-                if (media == null || media.ErrorCode != ErrorCode.NoneError)
+                if (media == null || media.ErrorCode != ErrorCode.Success)
                 {
                     GoToPreviousMenu();
                     yield break;
@@ -168,7 +169,7 @@ namespace Assets.Scripts.Controllers.Applications
                         synopsisElement = GUIHelper.Instanciate(GUIHelper.GetThemedPrefab("MovieSynopsis"), MenusContainer);
                         synopsisElement.name =  "MovieSynopsis_" + id;
                         break;
-                    case MediaType.TvShow:
+                    case MediaType.TVEpisode:
                         synopsisElement = GUIHelper.Instanciate(GUIHelper.GetThemedPrefab("TvShowSynopsis"), MenusContainer);
                         synopsisElement.name =  "TvShowSynopsis_" + id;
                         break;
@@ -327,7 +328,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             // Only UnknownError counts as a failure here; any other error code continues with
             // whatever AssociatedCategories holds.
-            if(itemCategories == null || itemCategories.ErrorCode == ErrorCode.UnknownError)
+            if(itemCategories == null || itemCategories.ErrorCode == ErrorCode.Failed)
             {
                 Debug.LogError("Failed to retrieve associated categories.");
                 yield break;
@@ -428,7 +429,7 @@ namespace Assets.Scripts.Controllers.Applications
                 })
             );
 
-            if(editResult == null || editResult.ErrorCode != ErrorCode.NoneError)
+            if(editResult == null || editResult.ErrorCode != ErrorCode.Success)
             {
                 NotifierHelper.Show(LocalizationComponent.TranslateText("EditMedia.EditCategoryLinksError"), NotificationType.Error);
             }
@@ -523,7 +524,7 @@ namespace Assets.Scripts.Controllers.Applications
             // no feedback in that case.
             if (createCategoryResult != null)
             {
-                if (createCategoryResult.ErrorCode == ErrorCode.NoneError)
+                if (createCategoryResult.ErrorCode == ErrorCode.Success)
                 {
                     NotifierHelper.Show(LocalizationComponent.TranslateText("CustomCategory.CreationComplete"), NotificationType.Information);
                     // Started without being awaited, so this coroutine ends before the menu has
@@ -619,7 +620,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             if (editCategoryResult != null)
             {
-                if (editCategoryResult.ErrorCode == ErrorCode.NoneError)
+                if (editCategoryResult.ErrorCode == ErrorCode.Success)
                 {
                     NotifierHelper.Show(LocalizationComponent.TranslateText("CustomCategory.EditComplete"), NotificationType.Information);
                     StartCoroutine(ReloadCurrentMenu());
@@ -676,7 +677,7 @@ namespace Assets.Scripts.Controllers.Applications
                     deleteCategoryResult = result;
                 })
             );
-            if (deleteCategoryResult.ErrorCode == ErrorCode.NoneError)
+            if (deleteCategoryResult.ErrorCode == ErrorCode.Success)
             {
                 NotifierHelper.Show(LocalizationComponent.TranslateText("Category.SuccessfullyDeleted"), NotificationType.Information);
                 StartCoroutine(ReloadCurrentMenu());

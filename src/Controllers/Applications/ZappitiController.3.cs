@@ -1,5 +1,4 @@
 using Assets.Scripts.Business;
-using Assets.Scripts.Business.Dimensions;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.MireVideo;
@@ -7,7 +6,6 @@ using Assets.Scripts.Components.NavigationHelpers;
 using Assets.Scripts.Components.PutInCache;
 using Assets.Scripts.Components.Garvera;
 using Assets.Scripts.Controllers;
-using Assets.Scripts.Extensions;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Helpers.Soundtrack;
 using Assets.Scripts.Models;
@@ -20,9 +18,9 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using Assets.Scripts.Helpers.Brightscript;
 using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Helpers.ImageHelpers;
+using Pictures = Assets.Scripts.Business.Pictures;
 
 namespace Assets.Scripts.Controllers.Applications
 {
@@ -59,13 +57,13 @@ namespace Assets.Scripts.Controllers.Applications
         private IEnumerator ResetCategoriesProcess()
         {
             // Reset categories result
-            global::Zappiti.Api.Common.Results.ResetCategoryResult resetCategoriesResult = null;
+            global::Renvetec.Api.Common.Results.ResetCategoryResult resetCategoriesResult = null;
 
             // Launch the process which reset the categories
             yield return StartCoroutine(ZappitiClient.ResetCategories(result => resetCategoriesResult = result));
 
             // Check the result
-            if (resetCategoriesResult.ErrorCode == Zappiti.Api.Common.ErrorCode.None)
+            if (resetCategoriesResult.ErrorCode == Renvetec.Api.Common.ErrorCode.Success)
             {
                 NotifierHelper.Show(LocalizationComponent.TranslateText("Category.ResetDone"), NotificationType.Information);
 
@@ -158,14 +156,14 @@ namespace Assets.Scripts.Controllers.Applications
             MireVideoComponent = gameObject.AddComponent<MireVideoComponent>();
         }
 
-        public void ShowMireVideoFolderMenu(Zappiti.Api.Common.Menu menu)
+        public void ShowMireVideoFolderMenu(Renvetec.Api.Common.Menu menu)
         {
             StartCoroutine(ShowMireVideoMenuCoroutine(menu));
         }
 
-        private IEnumerator ShowMireVideoMenuCoroutine(Zappiti.Api.Common.Menu menu)
+        private IEnumerator ShowMireVideoMenuCoroutine(Renvetec.Api.Common.Menu menu)
         {
-            yield return StartCoroutine(LoadMenu(menu, Zappiti.Api.Common.MenuType.Classic));
+            yield return StartCoroutine(LoadMenu(menu, Renvetec.Api.Common.MenuType.Default));
         }
         public void LaunchGarvera()
         {
@@ -179,17 +177,17 @@ namespace Assets.Scripts.Controllers.Applications
             GarveraComponent = gameObject.AddComponent<GarveraComponent>();
         }
 
-        public void ShowGarveraFolderMenu(Zappiti.Api.Common.Menu menu)
+        public void ShowGarveraFolderMenu(Renvetec.Api.Common.Menu menu)
         {
             StartCoroutine(ShowGarveraMenuCoroutine(menu));
         }
 
-        private IEnumerator ShowGarveraMenuCoroutine(Zappiti.Api.Common.Menu menu)
+        private IEnumerator ShowGarveraMenuCoroutine(Renvetec.Api.Common.Menu menu)
         {
-            yield return StartCoroutine(LoadMenu(menu, Zappiti.Api.Common.MenuType.Classic));
+            yield return StartCoroutine(LoadMenu(menu, Renvetec.Api.Common.MenuType.Default));
         }
 
-        public void ShowSoundtrackHelperWindow(Zappiti.Api.Common.Button source)
+        public void ShowSoundtrackHelperWindow(Renvetec.Api.Common.Button source)
         {
             // The soundtrack window opens directly only after the terms were accepted once.
             // Otherwise the terms popup is shown first.
@@ -199,7 +197,7 @@ namespace Assets.Scripts.Controllers.Applications
                 StartCoroutine(ShowTosSoundtrackWindowCoroutine(source));
         }
 
-        private IEnumerator ShowTosSoundtrackWindowCoroutine(Zappiti.Api.Common.Button source)
+        private IEnumerator ShowTosSoundtrackWindowCoroutine(Renvetec.Api.Common.Button source)
         {
             SimpleFlexibleQuestionPopupComponent confirmPop = null;
             yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<SimpleFlexibleQuestionPopupComponent>("ContextualViews/PopupWindows/SimpleFlexibleQuestionPopup", RootController.Instance.CurrentApplication.Canvas, (result) =>
@@ -239,7 +237,7 @@ namespace Assets.Scripts.Controllers.Applications
             );
         }
 
-        private IEnumerator ShowSoundtrackHelperWindowCoroutine(Zappiti.Api.Common.Button source)
+        private IEnumerator ShowSoundtrackHelperWindowCoroutine(Renvetec.Api.Common.Button source)
         {
             SoundtrackComponent soundtrackWindow = null;
             yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<SoundtrackComponent>("ContextualViews/PopupWindows/SoundtrackView", CanvasGrid, (result) =>
@@ -253,20 +251,20 @@ namespace Assets.Scripts.Controllers.Applications
             soundtrackWindow.AddButtonSource(source);
         }
 
-        public void DeletePersonalSoundtrack(Zappiti.Api.Common.Button source)
+        public void DeletePersonalSoundtrack(Renvetec.Api.Common.Button source)
         {
             StartCoroutine(DeletePersonalSoundtrackCoroutine(source));
         }
 
-        private IEnumerator DeletePersonalSoundtrackCoroutine(Zappiti.Api.Common.Button source)
+        private IEnumerator DeletePersonalSoundtrackCoroutine(Renvetec.Api.Common.Button source)
         {
-            global::Zappiti.Api.Common.Results.DeletePersonalSoundtrackResult result = null;
+            global::Renvetec.Api.Common.Results.DeletePersonalSoundtrackResult result = null;
 
             yield return StartCoroutine(ZappitiClient.DeletePersonalSoundtrack(source.Id, source.PersonalSoundtrackId, (res) => result = res));
 
             // A null result counts as failure. The local file is deleted only after the server
             // confirms the deletion.
-            if (result != null && result.ErrorCode == Zappiti.Api.Common.ErrorCode.None)
+            if (result != null && result.ErrorCode == Renvetec.Api.Common.ErrorCode.Success)
             {
                 // The local file is named by PersonalSoundtrackId inside the soundtrack folder.
                 File.Delete(Path.Combine(BusinessPath.SoundtrackPath, source.PersonalSoundtrackId));
@@ -311,7 +309,7 @@ namespace Assets.Scripts.Controllers.Applications
         /// <summary>
         /// Permet d'instancié certain champs paramétrable en fonction du menu. 
         /// </summary>
-        private Dictionary<string, object> InitSortAvailableForThisMenuCode(Zappiti.Api.Common.MenuCode code)
+        private Dictionary<string, object> InitSortAvailableForThisMenuCode(Renvetec.Api.Common.MenuCode code)
         {
             // Keys are SortMethods names and values are localization keys. Each case adds each key
             // once, since Dictionary.Add throws on a duplicate.
@@ -319,8 +317,8 @@ namespace Assets.Scripts.Controllers.Applications
 
             switch (code)
             {
-                case Zappiti.Api.Common.MenuCode.Folder:
-                case Zappiti.Api.Common.MenuCode.TvShowSeason:
+                case Renvetec.Api.Common.MenuCode.Folder:
+                case Renvetec.Api.Common.MenuCode.TvShowSeason:
                     availableSortMethods.Add(SortMethods.ByPosition.ToString(), "Sort.ByPosition");
                     availableSortMethods.Add(SortMethods.ByAiredASC.ToString(), "Sort.ByAiredASC");
                     availableSortMethods.Add(SortMethods.ByAiredDESC.ToString(), "Sort.ByAiredDESC");
@@ -329,10 +327,10 @@ namespace Assets.Scripts.Controllers.Applications
                     availableSortMethods.Add(SortMethods.ByRatingASC.ToString(), "Sort.ByRatingASC");
                     availableSortMethods.Add(SortMethods.ByRatingDESC.ToString(), "Sort.ByRatingDESC");
                     break;
-                case Zappiti.Api.Common.MenuCode.Video:
-                case Zappiti.Api.Common.MenuCode.VideoUnclassified:
-                case Zappiti.Api.Common.MenuCode.PersonVideo:
-                case Zappiti.Api.Common.MenuCode.File:
+                case Renvetec.Api.Common.MenuCode.Video:
+                case Renvetec.Api.Common.MenuCode.VideoUnclassified:
+                case Renvetec.Api.Common.MenuCode.PersonVideo:
+                case Renvetec.Api.Common.MenuCode.File:
                     availableSortMethods.Add(SortMethods.ByNameASC.ToString(), "Sort.ByNameASC");
                     availableSortMethods.Add(SortMethods.ByNameDESC.ToString(), "Sort.ByNameDESC");
                     availableSortMethods.Add(SortMethods.ByAiredASC.ToString(), "Sort.ByAiredASC");
@@ -344,19 +342,19 @@ namespace Assets.Scripts.Controllers.Applications
                     availableSortMethods.Add(SortMethods.ByAddDateASC.ToString(), "Sort.ByAddDateASC");
                     availableSortMethods.Add(SortMethods.ByAddDateDESC.ToString(), "Sort.ByAddDateDESC");
                     break;
-                case Zappiti.Api.Common.MenuCode.History:
+                case Renvetec.Api.Common.MenuCode.History:
                     availableSortMethods.Add(SortMethods.ByAddDateASC.ToString(), "Sort.ByAddDateASC");
                     availableSortMethods.Add(SortMethods.ByAddDateDESC.ToString(), "Sort.ByAddDateDESC");
                     break;
-                case Zappiti.Api.Common.MenuCode.ContextualMain:
-                case Zappiti.Api.Common.MenuCode.TvShowList:
-                case Zappiti.Api.Common.MenuCode.TvShowSeasonUnclassified:
-                case Zappiti.Api.Common.MenuCode.TVShowUnclassified:
+                case Renvetec.Api.Common.MenuCode.ContextualMain:
+                case Renvetec.Api.Common.MenuCode.TvShowList:
+                case Renvetec.Api.Common.MenuCode.TvShowSeasonUnclassified:
+                case Renvetec.Api.Common.MenuCode.TVShowUnclassified:
                     availableSortMethods.Add(SortMethods.ByPosition.ToString(), "Sort.ByPosition");
                     availableSortMethods.Add(SortMethods.ByNameASC.ToString(), "Sort.ByNameASC");
                     availableSortMethods.Add(SortMethods.ByNameDESC.ToString(), "Sort.ByNameDESC");
                     break;
-                case Zappiti.Api.Common.MenuCode.ContextualXBMC:
+                case Renvetec.Api.Common.MenuCode.ContextualXBMC:
                     availableSortMethods.Add(SortMethods.ByNameASC.ToString(), "Sort.ByNameASC");
                     availableSortMethods.Add(SortMethods.ByNameDESC.ToString(), "Sort.ByNameDESC");
                     break;
@@ -368,20 +366,20 @@ namespace Assets.Scripts.Controllers.Applications
             return availableSortMethods;
         }
 
-        private string GetDefaultSortMethodFromMenuCode(Zappiti.Api.Common.MenuCode code)
+        private string GetDefaultSortMethodFromMenuCode(Renvetec.Api.Common.MenuCode code)
         {
             switch (code)
             {
-                case Zappiti.Api.Common.MenuCode.Video:
-                case Zappiti.Api.Common.MenuCode.VideoUnclassified:
-                case Zappiti.Api.Common.MenuCode.PersonVideo:
-                case Zappiti.Api.Common.MenuCode.ContextualXBMC:
+                case Renvetec.Api.Common.MenuCode.Video:
+                case Renvetec.Api.Common.MenuCode.VideoUnclassified:
+                case Renvetec.Api.Common.MenuCode.PersonVideo:
+                case Renvetec.Api.Common.MenuCode.ContextualXBMC:
                     return SortMethods.ByNameASC.ToString();
-                case Zappiti.Api.Common.MenuCode.File:
+                case Renvetec.Api.Common.MenuCode.File:
                     return SortMethods.ByAiredASC.ToString();
-                case Zappiti.Api.Common.MenuCode.History:
+                case Renvetec.Api.Common.MenuCode.History:
                     return SortMethods.ByAddDateDESC.ToString();
-                case Zappiti.Api.Common.MenuCode.ContextualPrevisionnalRecordings:
+                case Renvetec.Api.Common.MenuCode.ContextualPrevisionnalRecordings:
                     return SortMethods.ByRatingDESC.ToString();
                 default:
                     return SortMethods.ByPosition.ToString();
@@ -423,9 +421,9 @@ namespace Assets.Scripts.Controllers.Applications
 
         private void InitFilters()
         {
-            Filters = new Dictionary<string, bool> { { Zappiti.Api.Common.SeenState.Unseen.ToString(), true },
-                                                      { Zappiti.Api.Common.SeenState.Partial.ToString(), true },
-                                                      { Zappiti.Api.Common.SeenState.Seen.ToString(), true } };
+            Filters = new Dictionary<string, bool> { { Renvetec.Api.Common.SeenState.Unseen.ToString(), true },
+                                                      { Renvetec.Api.Common.SeenState.Ongoing.ToString(), true },
+                                                      { Renvetec.Api.Common.SeenState.Seen.ToString(), true } };
         }
 
         /// <summary>
@@ -545,7 +543,7 @@ namespace Assets.Scripts.Controllers.Applications
             }
 
             // Get settings to check if they have been modified after user cache (if yes, cache will be invalid)
-            Zappiti.Api.Common.Results.SettingsResult settingsResult = null;
+            Renvetec.Api.Common.Results.SettingsResult settingsResult = null;
             yield return StartCoroutine(ZappitiClient.GetSettings((returnResult) => settingsResult = returnResult));
 
             // Destroy array cause we don't need it anymore
@@ -554,7 +552,7 @@ namespace Assets.Scripts.Controllers.Applications
             // The scan result is only committed once settings can be fetched; on failure the cache
             // timestamp, collection and auth key stay untouched, so a partial scan is never
             // recorded as a valid offline cache. The overlay is destroyed on both paths.
-            if (settingsResult == null || !settingsResult.ErrorCode.Equals(Zappiti.Api.Common.ErrorCode.None))
+            if (settingsResult == null || !settingsResult.ErrorCode.Equals(Renvetec.Api.Common.ErrorCode.Success))
             {
                 // Reset scan parameter
                 ZappitiBusiness.Instance.PutInCacheAll = false;
@@ -632,26 +630,26 @@ namespace Assets.Scripts.Controllers.Applications
         private IEnumerator PreloadAllFirstPagesCoroutine()
         {
             // Nothing is preloaded when the main menu is displayed as a list.
-            if (ZappitiBusiness.Instance.Settings.MainMenuVariation == Zappiti.Api.Common.MainMenuVariation.List.ToString())
+            if (ZappitiBusiness.Instance.Settings.MainMenuVariation == Renvetec.Api.Common.MainMenuVariation.List.ToString())
                 yield break;
 
-            Zappiti.Api.Common.Results.FirstPagesPicturesResult buttonsResult = null;
+            Renvetec.Api.Common.Results.FirstPagesPicturesResult buttonsResult = null;
 
-            Zappiti.Api.Common.Containers.MenuToPreloadPicturesFrom[] menuForFirstPicturesToGet = new Zappiti.Api.Common.Containers.MenuToPreloadPicturesFrom[] {
-                new Zappiti.Api.Common.Containers.MenuToPreloadPicturesFrom()
+            Renvetec.Api.Common.Containers.MenuToPreloadPicturesFrom[] menuForFirstPicturesToGet = new Renvetec.Api.Common.Containers.MenuToPreloadPicturesFrom[] {
+                new Renvetec.Api.Common.Containers.MenuToPreloadPicturesFrom()
                 {
-                    MenuName = Zappiti.Api.Common.MenuName.Content,
-                    PictureToPreloadCount = ComputeButtonNumberToPreload(Zappiti.Api.Common.MenuCode.VideoUnclassified)
+                    MenuName = Renvetec.Api.Common.MenuName.Content,
+                    PictureToPreloadCount = ComputeButtonNumberToPreload(Renvetec.Api.Common.MenuCode.VideoUnclassified)
                 },
-                new Zappiti.Api.Common.Containers.MenuToPreloadPicturesFrom()
+                new Renvetec.Api.Common.Containers.MenuToPreloadPicturesFrom()
                 {
-                    MenuName = Zappiti.Api.Common.MenuName.ShowList,
-                    PictureToPreloadCount = ComputeButtonNumberToPreload(Zappiti.Api.Common.MenuCode.PersonVideo)
+                    MenuName = Renvetec.Api.Common.MenuName.ShowList,
+                    PictureToPreloadCount = ComputeButtonNumberToPreload(Renvetec.Api.Common.MenuCode.PersonVideo)
                 },
-                new Zappiti.Api.Common.Containers.MenuToPreloadPicturesFrom()
+                new Renvetec.Api.Common.Containers.MenuToPreloadPicturesFrom()
                 {
-                    MenuName = Zappiti.Api.Common.MenuName.PersonList,
-                    PictureToPreloadCount = ComputeButtonNumberToPreload(Zappiti.Api.Common.MenuCode.History)
+                    MenuName = Renvetec.Api.Common.MenuName.PersonList,
+                    PictureToPreloadCount = ComputeButtonNumberToPreload(Renvetec.Api.Common.MenuCode.History)
                 }
             };
 
@@ -660,7 +658,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             // An empty list of menus is treated as a failure and logged, just like an error code
             // or a null result.
-            if (buttonsResult == null || buttonsResult.ErrorCode != Zappiti.Api.Common.ErrorCode.None || !buttonsResult.PicturesToPreloadInMenus.Any())
+            if (buttonsResult == null || buttonsResult.ErrorCode != Renvetec.Api.Common.ErrorCode.Success || !buttonsResult.PicturesToPreloadInMenus.Any())
             {
                 Debug.LogError("Unable to get images to preload");
                 yield break;

@@ -2,10 +2,7 @@ using Assets.Scripts.Business;
 using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.About;
-using Assets.Scripts.Components.Aside;
 using Assets.Scripts.Components.Backstage;
-using Assets.Scripts.Components.Focus;
-using Assets.Scripts.Components.HiddenMedias;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Components.ScasError;
@@ -25,9 +22,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
-using Zappiti.Api.Common;
-using Zappiti.Api.Common.Requests;
-using Zappiti.Api.Common.Results;
+using Renvetec.Api.Common;
+using Renvetec.Api.Common.Requests;
+using Renvetec.Api.Common.Results;
 
 namespace Assets.Scripts.Controllers.Applications
 {
@@ -82,7 +79,7 @@ namespace Assets.Scripts.Controllers.Applications
         /// Walks the menu tree depth first from this button and preloads menus, posters,
         /// backgrounds and soundtracks into cache. A null button means the root collection menu.
         /// </summary>
-        public IEnumerator LoadNode(Zappiti.Api.Common.Button button)
+        public IEnumerator LoadNode(Renvetec.Api.Common.Button button)
         {
             MenuResult menuResult = null;
             MediaResult media = null;
@@ -277,7 +274,7 @@ namespace Assets.Scripts.Controllers.Applications
             }
 
             ModulesResult modulesResult = null;
-            yield return StartCoroutine(ZappitiClient.GetModules(ModuleRequestSubSet.InMainMenu, result => modulesResult = result));
+            yield return StartCoroutine(ZappitiClient.GetModules(ModuleRequestSubSet.MainMenu, result => modulesResult = result));
             foreach (ModuleButton module in modulesResult.Modules)
             {
                 if (ModuleActionType.Menu.Equals(module.Action))
@@ -417,7 +414,7 @@ namespace Assets.Scripts.Controllers.Applications
                     // disposed when the block ends, after instantiation.
                     using (new LoadingItem())
                     {
-                        RootController.Instance.InstanciateZappitiMediaCenterController();
+                        RootController.Instance.InstanciateRenvetecMediaCenterController();
                     }
                 }
             }
@@ -511,7 +508,7 @@ namespace Assets.Scripts.Controllers.Applications
 
                         if (result.Notifications != null)
                         {
-                            foreach (Zappiti.Api.Common.Notification notif in result.Notifications)
+                            foreach (Renvetec.Api.Common.Notification notif in result.Notifications)
                             {
                                 NotificationType type = NotificationType.Information;
                                 if (!string.IsNullOrEmpty(notif.Color))

@@ -8,7 +8,6 @@ using Assets.Scripts.Business;
 using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.ClientTasks;
-using Assets.Scripts.Components.ContextualMenu;
 using Assets.Scripts.Components.EditMedia;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.NeoSetPicture;
@@ -26,9 +25,8 @@ using Assets.Scripts.Models;
 using Assets.Scripts.Models.Popups;
 using UnityEngine;
 using UnityEngine.Events;
-using Zappiti.Api.Common;
-using Zappiti.Api.Common.Results;
-using Debug = UnityEngine.Debug;
+using Renvetec.Api.Common;
+using Renvetec.Api.Common.Results;
 
 namespace Assets.Scripts.Controllers.Applications
 {
@@ -167,7 +165,7 @@ namespace Assets.Scripts.Controllers.Applications
             yield return StartCoroutine(runner.Run());
         }
 
-        private IEnumerator EditSelectedCoroutine(Zappiti.Api.Common.Button selected)
+        private IEnumerator EditSelectedCoroutine(Renvetec.Api.Common.Button selected)
         {
             // _isLoadingView is the shared gate that keeps only one contextual view loading at a
             // time; every early exit after setting it must clear it again.
@@ -209,12 +207,12 @@ namespace Assets.Scripts.Controllers.Applications
             _isLoadingView = false;
         }
 
-        public void EditSelected(Zappiti.Api.Common.Button selected)
+        public void EditSelected(Renvetec.Api.Common.Button selected)
         {
             StartCoroutine(EditSelectedCoroutine(selected));
         }
 
-        public IEnumerator ReScrapSelectedCoroutine(Zappiti.Api.Common.Button selected)
+        public IEnumerator ReScrapSelectedCoroutine(Renvetec.Api.Common.Button selected)
         {
             if (_isLoadingView)
             {
@@ -225,7 +223,7 @@ namespace Assets.Scripts.Controllers.Applications
             yield return StartCoroutine(ZappitiClient.GetTaskList(r => getTaskListRes = r));
             // A null or failed task list counts as busy, as does any running "Rescrap" or "SCAS"
             // task, so identification never starts while another is in progress.
-            if (getTaskListRes == null || !ErrorCode.SUCCESS.Equals(getTaskListRes.ErrorCode) || getTaskListRes.TaskArrays.Any(info => info.Id == "Rescrap" || info.Id == "SCAS"))
+            if (getTaskListRes == null || !ErrorCode.Success.Equals(getTaskListRes.ErrorCode) || getTaskListRes.TaskArrays.Any(info => info.Id == "Rescrap" || info.Id == "SCAS"))
             {
                 NotifierHelper.Show(LocalizationComponent.TranslateText("Messages.AnotherIdentificationRunning"), NotificationType.Information);
                 yield break;
@@ -258,10 +256,10 @@ namespace Assets.Scripts.Controllers.Applications
             // and stops.
             switch (selected.Type)
             {
-                case Zappiti.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_TV_SHOW: type = Zappiti.Api.Common.ItemType.TV_SHOW; break;
-                case Zappiti.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_DVD: type = Zappiti.Api.Common.ItemType.DVD; break;
-                case Zappiti.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_VIDEO: type = Zappiti.Api.Common.ItemType.MOVIE; break;
-                case Zappiti.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_BOXSET_VIDEO: type = Zappiti.Api.Common.ItemType.TV_SHOWS_COLLECTION; break;
+                case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_TV_SHOW: type = Renvetec.Api.Common.ItemType.TvShow; break;
+                case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_DVD: type = Renvetec.Api.Common.ItemType.DVD; break;
+                case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_VIDEO: type = Renvetec.Api.Common.ItemType.Movie; break;
+                case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_BOXSET_VIDEO: type = Renvetec.Api.Common.ItemType.TV_SHOWS_COLLECTION; break;
                 default:
                     _isLoadingView = false;
                     yield break;
@@ -269,12 +267,12 @@ namespace Assets.Scripts.Controllers.Applications
 
 
             var media = new MediaScas();
-            if (type == ItemType.MOVIE || type == ItemType.TV_SHOWS_COLLECTION || type == ItemType.TV_SHOW)
+            if (type == ItemType.Movie || type == ItemType.TV_SHOWS_COLLECTION || type == ItemType.TvShow)
             {
 
                 // On a NAS server, movie, TV show and TV show collection are re-asked from the
                 // user, so the server-side type can be replaced by the popup answer.
-                if (RootController.Instance.RipAudioCodecHelper.IsCurrentlyConnectedToZappitiNasServer())
+                if (RootController.Instance.RipAudioCodecHelper.IsCurrentlyConnectedToRenvetecNasServer())
                 {
                     yield return ShowWhatTypeIsThisVideoCoroutine(
                         (r) =>
@@ -318,7 +316,7 @@ namespace Assets.Scripts.Controllers.Applications
         {
             // Stays UNKNOWN if the popup closes without an answer, and that value is still
             // reported.
-            var newType = Zappiti.Api.Common.ItemType.UNKNOWN; 
+            var newType = Renvetec.Api.Common.ItemType.UNKNOWN; 
             {
                  SimpleFlexibleQuestionPopupComponent popupTypeVideo = null;
                 yield return StartCoroutine(
@@ -347,7 +345,7 @@ namespace Assets.Scripts.Controllers.Applications
                             {
                                 // Answers only write newType; the result is reported once the
                                 // popup has closed.
-                                newType = ItemType.TV_SHOW;
+                                newType = ItemType.TvShow;
                             },
                         DestroyOnSelect = true,
                         AnswerValue = LocalizationComponent.TranslateText("ItemType.TvShow")
@@ -357,7 +355,7 @@ namespace Assets.Scripts.Controllers.Applications
                         DefaultSelected = true,
                         OnSelected = delegate
                             {
-                                newType = ItemType.MOVIE;
+                                newType = ItemType.Movie;
                             },
                         DestroyOnSelect = true,
                         AnswerValue = LocalizationComponent.TranslateText("ItemType.Movie")
@@ -387,7 +385,7 @@ namespace Assets.Scripts.Controllers.Applications
 
         }
 
-        public IEnumerator ReScrapToEmptySelectedCoroutine(Zappiti.Api.Common.Button selected)
+        public IEnumerator ReScrapToEmptySelectedCoroutine(Renvetec.Api.Common.Button selected)
         {
             if (_isLoadingView)
             {
@@ -400,7 +398,7 @@ namespace Assets.Scripts.Controllers.Applications
                 yield return StartCoroutine(ZappitiClient.GetTaskList(r => getTaskListRes = r));
                 // Same busy rule as the re-identification view: a failed list or any running
                 // "Rescrap" or "SCAS" task blocks the request.
-                if (getTaskListRes == null || !ErrorCode.SUCCESS.Equals(getTaskListRes.ErrorCode) || getTaskListRes.TaskArrays.Any(info => info.Id == "Rescrap" || info.Id == "SCAS"))
+                if (getTaskListRes == null || !ErrorCode.Success.Equals(getTaskListRes.ErrorCode) || getTaskListRes.TaskArrays.Any(info => info.Id == "Rescrap" || info.Id == "SCAS"))
                 {
                     NotifierHelper.Show(LocalizationComponent.TranslateText("Messages.AnotherIdentificationRunning"), NotificationType.Information);
                     yield break;
@@ -430,10 +428,10 @@ namespace Assets.Scripts.Controllers.Applications
                     ItemType type;
                     switch (selected.Type)
                     {
-                        case Zappiti.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_TV_SHOW: type = Zappiti.Api.Common.ItemType.TV_SHOW; break;
-                        case Zappiti.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_DVD: type = Zappiti.Api.Common.ItemType.DVD; break;
-                        case Zappiti.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_VIDEO: type = Zappiti.Api.Common.ItemType.MOVIE; break;
-                        case Zappiti.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_BOXSET_VIDEO: type = Zappiti.Api.Common.ItemType.TV_SHOWS_COLLECTION; break;
+                        case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_TV_SHOW: type = Renvetec.Api.Common.ItemType.TvShow; break;
+                        case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_DVD: type = Renvetec.Api.Common.ItemType.DVD; break;
+                        case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_VIDEO: type = Renvetec.Api.Common.ItemType.Movie; break;
+                        case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_BOXSET_VIDEO: type = Renvetec.Api.Common.ItemType.TV_SHOWS_COLLECTION; break;
                         default:
                             _isLoadingView = false;
                             yield break;
@@ -445,13 +443,13 @@ namespace Assets.Scripts.Controllers.Applications
                     yield return StartCoroutine(
                         ZappitiBusiness.Instance.GetHashFromDatabasePath(getPath.Path, s => { databasePath = s; })
                     );
-                    Zappiti.Api.Common.Results.RescrapToEmptyResult onResult = null;
+                    Renvetec.Api.Common.Results.RescrapToEmptyResult onResult = null;
                     yield return StartCoroutine(
                         ZappitiClient.RescrapToEmptyItem(getPath.Path, databasePath, type, size, (r) => {onResult = r;})
                     );
                     // Any missing or failed answer is reported once and the gate is released;
                     // nothing on screen is refreshed.
-                    if (onResult == null || onResult.ErrorCode != ErrorCode.SUCCESS)
+                    if (onResult == null || onResult.ErrorCode != ErrorCode.Success)
                     {
                         NotifierHelper.Show("Messages.ScrapRequestError", NotificationType.Information);
                         _isLoadingView = false;
@@ -472,17 +470,17 @@ namespace Assets.Scripts.Controllers.Applications
             }
         }
 
-        public void ReScrapSelected(Zappiti.Api.Common.Button selected)
+        public void ReScrapSelected(Renvetec.Api.Common.Button selected)
         {
             StartCoroutine(ReScrapSelectedCoroutine(selected));
         }
 
-        public void ReScrapToEmptySelected(Zappiti.Api.Common.Button selected)
+        public void ReScrapToEmptySelected(Renvetec.Api.Common.Button selected)
         {
             StartCoroutine(ReScrapToEmptySelectedCoroutine(selected));
         }
 
-        public IEnumerator SetPictureSelectedCoroutine(Zappiti.Api.Common.Button button)
+        public IEnumerator SetPictureSelectedCoroutine(Renvetec.Api.Common.Button button)
         {
             if (_isLoadingView)
             {
@@ -515,17 +513,17 @@ namespace Assets.Scripts.Controllers.Applications
             }
         }
 
-        public void SetPictureSelected(Zappiti.Api.Common.Button button)
+        public void SetPictureSelected(Renvetec.Api.Common.Button button)
         {
             StartCoroutine(SetPictureSelectedCoroutine(button));
         }
 
-        public void SetPictureFromSagaSelected(Zappiti.Api.Common.Button button)
+        public void SetPictureFromSagaSelected(Renvetec.Api.Common.Button button)
         {
             StartCoroutine(SetPictureFromSagaSelectedCoroutine(button));
         }
 
-        public IEnumerator SetPictureFromSagaSelectedCoroutine(Zappiti.Api.Common.Button button)
+        public IEnumerator SetPictureFromSagaSelectedCoroutine(Renvetec.Api.Common.Button button)
         {
             if (_isLoadingView)
             {
@@ -553,7 +551,7 @@ namespace Assets.Scripts.Controllers.Applications
             // failure.
             Destroy(_overlay.gameObject);
             
-            if (errorCode == null || !errorCode.ErrorCode.Equals(ErrorCode.SUCCESS))
+            if (errorCode == null || !errorCode.ErrorCode.Equals(ErrorCode.Success))
             {
                 NotifierHelper.Show("Messages.NoSagaAvailable", NotificationType.Information);
                 _isLoadingView = false;
@@ -575,21 +573,21 @@ namespace Assets.Scripts.Controllers.Applications
 
             // Picture choice targets the group itself, not the clicked button, once the saga is
             // set.
-            setPictureComponenet.SelectedButton = new Zappiti.Api.Common.Button
+            setPictureComponenet.SelectedButton = new Renvetec.Api.Common.Button
                 {
                     Id = LastMenuComponent.Menu.Id,
-                    Type = Zappiti.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_GROUP
+                    Type = Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_GROUP
                 };
 
             _isLoadingView = false;
         }
 
-        public void SetThisButtonAsGroupPicture(Zappiti.Api.Common.Button button)
+        public void SetThisButtonAsGroupPicture(Renvetec.Api.Common.Button button)
         {
             StartCoroutine(SetThisButtonAsGroupPictureCoroutine(button));
         }
 
-        public IEnumerator SetThisButtonAsGroupPictureCoroutine(Zappiti.Api.Common.Button button)
+        public IEnumerator SetThisButtonAsGroupPictureCoroutine(Renvetec.Api.Common.Button button)
         {
             // Only meaningful inside a group, because the group id comes from the current menu.
             if (!InGroup)
@@ -609,7 +607,7 @@ namespace Assets.Scripts.Controllers.Applications
             SetGroupPictureResult result = null;
             yield return StartCoroutine(ZappitiClient.SetGroupPicture(spIdButton, idButton, (r) => { result = r; }));
 
-            if (result == null || !result.ErrorCode.Equals(ErrorCode.SUCCESS))
+            if (result == null || !result.ErrorCode.Equals(ErrorCode.Success))
             {
                 NotifierHelper.Show("Messages.SetPictureFailed", NotificationType.Error);
 
@@ -630,7 +628,7 @@ namespace Assets.Scripts.Controllers.Applications
             _isLoadingView = false;
         }
 
-        private IEnumerator OnLangChoosenCoroutine(Zappiti.Api.Common.Button button, SubtitlesInfo[] subtitlesInfos, CollectionDate collectionDate, string databasePath, string selectedKey)
+        private IEnumerator OnLangChoosenCoroutine(Renvetec.Api.Common.Button button, SubtitlesInfo[] subtitlesInfos, CollectionDate collectionDate, string databasePath, string selectedKey)
         {
             // selectedKey is matched against IDSubtitleFile; with no match the saved language is
             // unchanged and subtitlesInfo stays null.
@@ -686,12 +684,12 @@ namespace Assets.Scripts.Controllers.Applications
             }
         }
 
-        public void DownloadSelectedSubtitles(Zappiti.Api.Common.Button button)
+        public void DownloadSelectedSubtitles(Renvetec.Api.Common.Button button)
         {
-            StartCoroutine(DownloadSelectedSubtitlesCoroutine(button));
+            StartCoroutine(GetSubtitleCoroutine(button));
         }
 
-        private IEnumerator LaunchTrailerVideo(Zappiti.Api.Common.Button button)
+        private IEnumerator LaunchTrailerVideo(Renvetec.Api.Common.Button button)
         {
             // IsTrailerStarting blocks a second lookup while one is still in flight; it is cleared
             // once the lookup returns, before playback.
@@ -711,7 +709,7 @@ namespace Assets.Scripts.Controllers.Applications
 
                     if (resultTrailer != null)
                     {
-                        if (ErrorCode.SUCCESS.Equals(resultTrailer.ErrorCode)
+                        if (ErrorCode.Success.Equals(resultTrailer.ErrorCode)
                             && resultTrailer.YoutubeTrailers != null)
                         {
                             {
@@ -731,7 +729,7 @@ namespace Assets.Scripts.Controllers.Applications
             }
         }
 
-        public void LaunchSelectedTrailer(Zappiti.Api.Common.Button button)
+        public void LaunchSelectedTrailer(Renvetec.Api.Common.Button button)
         {
             StartCoroutine(LaunchTrailerVideo(button));
         }
@@ -753,7 +751,7 @@ namespace Assets.Scripts.Controllers.Applications
         }
 
 
-        public IEnumerator PlaySelectedCoroutine(Zappiti.Api.Common.Button button)
+        public IEnumerator PlaySelectedCoroutine(Renvetec.Api.Common.Button button)
         {
             if (button == null)
             {
@@ -772,7 +770,7 @@ namespace Assets.Scripts.Controllers.Applications
             PlaySelectedMedia(mediaResult.MediaInfo);
         }
 
-        public void PlaySelected(Zappiti.Api.Common.Button selected)
+        public void PlaySelected(Renvetec.Api.Common.Button selected)
         {
             StartCoroutine(PlaySelectedCoroutine(selected));
         }

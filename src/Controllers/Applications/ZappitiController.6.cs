@@ -6,25 +6,17 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Assets.Scripts.Business;
-using Assets.Scripts.Business.Xml;
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.Auth;
 using Assets.Scripts.Components.Background;
 using Assets.Scripts.Components.Elements;
-using Assets.Scripts.Components.Favorite;
-using Assets.Scripts.Components.History;
 using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Components.OpenSubtitles;
-using Assets.Scripts.Components.Person;
 using Assets.Scripts.Components.PinCode;
 using Assets.Scripts.Components.PutInCache;
 using Assets.Scripts.Components.Synopsis;
 using Assets.Scripts.Components.TaskList;
 using Assets.Scripts.Components.VirtualRemote;
-using Assets.Scripts.Controllers.Applications.Zappiti.Menus;
-using Assets.Scripts.Controllers.Applications.Zappiti.Menus.Main;
-using Assets.Scripts.Controllers.Games;
-using Assets.Scripts.Enum;
 using Assets.Scripts.Framework;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Helpers.PathHelpers;
@@ -32,10 +24,10 @@ using Assets.Scripts.Models.Popups;
 using Assets.Scripts.UI;
 using UnityEngine;
 using UnityEngine.UI;
-using Zappiti.Api.Common;
-using Zappiti.Api.Common.Results;
+using Renvetec.Api.Common;
+using Renvetec.Api.Common.Results;
 using Assets.Scripts.Components.UI;
-using Button = Zappiti.Api.Common.Button;
+using Button = Renvetec.Api.Common.Button;
 using Assets.Scripts.Components.Game;
 
 namespace Assets.Scripts.Controllers.Applications
@@ -268,7 +260,7 @@ namespace Assets.Scripts.Controllers.Applications
 
                 // Any failed or partial authentication result ends the sequence without showing
                 // the popup.
-                if (auth == null || auth.Products == null || auth.ErrorCode != ErrorCode.Ok)
+                if (auth == null || auth.Products == null || auth.ErrorCode != ErrorCode.Success)
                 {
                     yield break;
                 }
@@ -306,8 +298,8 @@ namespace Assets.Scripts.Controllers.Applications
                                 // time.
                                 var behaviour = ZappitiBusiness.Instance.CurrentBehaviour;
                                 switch (behaviour) {
-                                    case ZappitiBehaviourModeEnum.Hotel:
-                                    case ZappitiBehaviourModeEnum.Solution:
+                                    case RenvetecBehaviourModeEnum.Hotel:
+                                    case RenvetecBehaviourModeEnum.Solution:
                                         return false;
                                     default:
                                         return true;
@@ -348,7 +340,7 @@ namespace Assets.Scripts.Controllers.Applications
             // the new controller reads the new collection.
             ZappitiBusiness.Instance.SaveConfiguration();
 
-            RootController.Instance.InstanciateZappitiMediaCenterController();
+            RootController.Instance.InstanciateRenvetecMediaCenterController();
         }
 
         private void UpdateCollectionAlias(string collectionInput)
@@ -603,7 +595,15 @@ namespace Assets.Scripts.Controllers.Applications
                     languages.Add("eng");
                 }
 
-                yield return StartCoroutine(ZappitiClient.GetElementSubtitle(button.Id, button.Type, subtitleResult => getElementSubtitle = subtitleResult));
+                ItemType itemType;
+                // The button type is mapped to ItemType by name; types with no matching name end
+                // the search quietly.
+                if (!System.Enum.TryParse(button.Type.ToString(), out itemType))
+                {
+                    yield break;
+                }
+
+                yield return StartCoroutine(ZappitiClient.GetElementSubtitle(button.Id, itemType, subtitleResult => getElementSubtitle = subtitleResult));
 
                 if (getElementSubtitle == null)
                 {
@@ -615,18 +615,10 @@ namespace Assets.Scripts.Controllers.Applications
                 var availableLanguages = new Dictionary<string, object>();
                 var openSubtitltesDownload = new OpenSubtitlesScraper();
 
-                ItemType itemType;
-                // The button type is mapped to ItemType by name; types with no matching name end
-                // the search quietly.
-                if (!System.Enum.TryParse(button.Type.ToString(), out itemType))
-                {
-                    yield break;
-                }
-
                 GetIdsFromItemIdResult idsResult = null;
                 yield return ZappitiClient.GetIdsFromItemId(button.Id, itemType, ids => idsResult = ids);
 
-                if (idsResult == null || idsResult.ErrorCode != ErrorCode.Ok)
+                if (idsResult == null || idsResult.ErrorCode != ErrorCode.Success)
                 {
                     yield break;
                 }

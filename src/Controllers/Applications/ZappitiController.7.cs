@@ -6,7 +6,6 @@ using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Components;
 using Assets.Scripts.Helpers;
 using UnityEngine;
-using Debug = UnityEngine.Debug;
 
 namespace Assets.Scripts.Controllers.Applications
 {

@@ -15,29 +15,21 @@ using Assets.Scripts.Components.UI;
 using Assets.Scripts.Components.VirtualRemote;
 using Assets.Scripts.Components.MireVideo;
 using Assets.Scripts.Components.Youtube;
-using Assets.Scripts.Controllers.Applications.Components;
 using Assets.Scripts.Framework;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.Helpers.ImageHelpers;
 using Assets.Scripts.Helpers.PlayerHelpers;
 using Assets.Scripts.Helpers.Soundtrack;
-using Assets.Scripts.Ioc;
-using Zappiti.Api.Common;
-using Zappiti.Api.Common.Results;
+using Renvetec.Api.Common;
+using Renvetec.Api.Common.Results;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Assets.Scripts.Components.NavigationHelpers;
-using Assets.Scripts.Controllers.Applications.Components.Groups;
 using Assets.Scripts.Components.Market;
-using Assets.Scripts.Components.Notification;
 
 namespace Assets.Scripts.Controllers.Applications
 {
-    using Assets.Scripts.Components.RadioReceivers.Builder;
-    using Assets.Scripts.Components.DisplayOrder;
-    using Assets.Scripts.Components.ControlFlow;
     public partial class ZappitiController : AbstractApplicationController
     {
         public UnityEngine.EventSystems.EventSystem EventSystem;
@@ -94,9 +86,9 @@ namespace Assets.Scripts.Controllers.Applications
         private Dictionary<string, Collection> _userCollections;
         private bool _isLoadingView = false;
 
-        public event Action<Zappiti.Api.Common.Notification> OnNotificationReceived;
+        public event Action<Renvetec.Api.Common.Notification> OnNotificationReceived;
 
-        public void ShowNextSynopsisAndPlay(Zappiti.Api.Common.Button button, bool destroyAfter = true, string animationdirection = null)
+        public void ShowNextSynopsisAndPlay(Renvetec.Api.Common.Button button, bool destroyAfter = true, string animationdirection = null)
         {
             StartCoroutine(ShowNextSynopsisAndPlayCoroutine(button, destroyAfter,animationdirection));
         }
@@ -110,14 +102,14 @@ namespace Assets.Scripts.Controllers.Applications
         {
             // Defaults to failure so a callback that never fires, or a null result, ends in the
             // failure notice.
-            var result = new SendCsvCollectionResult() { ErrorCode = ErrorCode.InternalError };
+            var result = new SendCsvCollectionResult() { ErrorCode = ErrorCode.Failed };
 
             yield return StartCoroutine(ZappitiClient.SendCollectionCsv(delegate(SendCsvCollectionResult k)
             {
                 result = k;
             }));
 
-            if (result != null && result.ErrorCode == ErrorCode.NoError)
+            if (result != null && result.ErrorCode == ErrorCode.Success)
             {
                 NotifierHelper.Show("CollectionCsv.GenerationSuccess", NotificationType.Information);
             }
@@ -149,7 +141,7 @@ namespace Assets.Scripts.Controllers.Applications
         /// Waits until the old synopsis reference reads as destroyed, then starts the action of the
         /// synopsis that took its place.
         /// </summary>
-        private IEnumerator ShowNextSynopsisAndPlayCoroutine(Zappiti.Api.Common.Button button, bool destroyAfter = true, string animationdirection = null)
+        private IEnumerator ShowNextSynopsisAndPlayCoroutine(Renvetec.Api.Common.Button button, bool destroyAfter = true, string animationdirection = null)
         {
             var lastSyno = CurrentSynopsis;
 
@@ -350,7 +342,7 @@ namespace Assets.Scripts.Controllers.Applications
 
             // A null reply or any error code ends the coroutine quietly; no view is created and
             // the user is not told.
-            if (nextEpisodeResult == null || nextEpisodeResult.ErrorCode != ErrorCode.NoError)
+            if (nextEpisodeResult == null || nextEpisodeResult.ErrorCode != ErrorCode.Success)
             {
                 yield break;
             }
@@ -372,9 +364,9 @@ namespace Assets.Scripts.Controllers.Applications
 
         private IEnumerator GoToZappitiMarketCoroutine()
         {
-            ZappitiMarketComponent zappitiMarketComponent = null;
+            RenvetecMarketComponent zappitiMarketComponent = null;
 
-            yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<ZappitiMarketComponent>("ContextualViews/Market/ZappitiMarket", CanvasGrid.gameObject, result => { zappitiMarketComponent = result; }));
+            yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<RenvetecMarketComponent>("ContextualViews/Market/ZappitiMarket", CanvasGrid.gameObject, result => { zappitiMarketComponent = result; }));
 
             if (zappitiMarketComponent == null)
             {
@@ -403,7 +395,7 @@ namespace Assets.Scripts.Controllers.Applications
             yield return StartCoroutine(notifCenter.WaitForClose());
         }
 
-        public void ShowMedia(Zappiti.Api.Common.Button button)
+        public void ShowMedia(Renvetec.Api.Common.Button button)
         {
             StartCoroutine(ShowMediaCoroutine(button));
         }
@@ -498,7 +490,7 @@ namespace Assets.Scripts.Controllers.Applications
         /// Chooses the loader for each button type and runs it through DoShowMediaCoroutine.
         /// Unknown types and a bonus button with no SearchBonusComponent do nothing.
         /// </summary>
-        public IEnumerator ShowMediaCoroutine(Zappiti.Api.Common.Button button, string animationDirection = null)
+        public IEnumerator ShowMediaCoroutine(Renvetec.Api.Common.Button button, string animationDirection = null)
         {
             IEnumerator doSomething = null;
             RootController.Instance.HideContextualPopup();
@@ -520,7 +512,7 @@ namespace Assets.Scripts.Controllers.Applications
                     doSomething = LoadMenuByLetter(button.Text, MenuType.FilterByLetter);
                     break;
 
-                case ButtonType.TvShowSeason:
+                case ButtonType.TvSeason:
                     doSomething = LoadMenuById(button.Id, MenuType.Season);
                     break;
 
@@ -575,7 +567,7 @@ namespace Assets.Scripts.Controllers.Applications
         /// </summary>
         public void CheckExit()
         {
-            if (ZappitiBusiness.Instance.CurrentBehaviour == ZappitiBehaviourModeEnum.Integrator)
+            if (ZappitiBusiness.Instance.CurrentBehaviour == RenvetecBehaviourModeEnum.Integrator)
             {
                 return;
             }
@@ -773,7 +765,7 @@ namespace Assets.Scripts.Controllers.Applications
         /// Only one SearchBonusComponent at a time; the old one is destroyed before the new one is
         /// added.
         /// </summary>
-        public void InitBonusMenu(Zappiti.Api.Common.Button source)
+        public void InitBonusMenu(Renvetec.Api.Common.Button source)
         {
             if (gameObject.GetComponent<SearchBonusComponent>() != null)
             {
@@ -784,7 +776,7 @@ namespace Assets.Scripts.Controllers.Applications
             SearchBonusComponent.Source = source;
         }
 
-        public IEnumerator ShowBonusMenu(Zappiti.Api.Common.Menu menu)
+        public IEnumerator ShowBonusMenu(Renvetec.Api.Common.Menu menu)
         {
             yield return StartCoroutine(LoadMenu(menu, MenuType.Folder));
 
@@ -925,8 +917,8 @@ namespace Assets.Scripts.Controllers.Applications
 
         public IEnumerator LoadMenuById(Guid id, MenuType menuType)
         {
-            Zappiti.Api.Common.Results.MenuResult menu = null;
-            yield return StartCoroutine(ZappitiClient.GetMenu(id, menuType, ZappitiBusiness.Instance.IsParentalControlActive, delegate (Zappiti.Api.Common.Results.MenuResult result) {  menu  = result; }));
+            Renvetec.Api.Common.Results.MenuResult menu = null;
+            yield return StartCoroutine(ZappitiClient.GetMenu(id, menuType, ZappitiBusiness.Instance.IsParentalControlActive, delegate (Renvetec.Api.Common.Results.MenuResult result) {  menu  = result; }));
             yield return StartCoroutine(LoadMenuFromResult(menu, menuType));
         }
 

@@ -10,7 +10,7 @@ namespace Assets.Scripts.Framework.PluginIOS
         {
             // A mediaId that is not a GUID string throws here, before any lookup.
             System.Guid guid = new System.Guid(mediaId);
-            Zappiti.Api.Common.Button buttonToOpen = Assets.Scripts.Controllers.Applications.ZappitiController.Instance.LastMenuComponent.GetButton(guid);
+            Renvetec.Api.Common.Button buttonToOpen = Assets.Scripts.Controllers.Applications.ZappitiController.Instance.LastMenuComponent.GetButton(guid);
 
             if (buttonToOpen != null)
             {
@@ -28,7 +28,7 @@ namespace Assets.Scripts.Framework.PluginIOS
             Assets.Scripts.Business.ZappitiBusiness.Instance.OnOpenUrl(url);
         }
 
-        private System.Collections.IEnumerator PlayerDismissedCoroutine(Zappiti.Api.Common.Button buttonToOpen)
+        private System.Collections.IEnumerator PlayerDismissedCoroutine(Renvetec.Api.Common.Button buttonToOpen)
         {
             Assets.Scripts.Components.Synopsis.SynopsisComponent currentSynopsis = null;
 
@@ -64,7 +64,7 @@ namespace Assets.Scripts.Framework.PluginIOS
         private System.Collections.IEnumerator PlayMediaCoroutine(string mediaId)
         {
             System.Guid guid = new System.Guid(mediaId);
-            Zappiti.Api.Common.Button buttonToOpen = Assets.Scripts.Controllers.Applications.ZappitiController.Instance.LastMenuComponent.GetButton(guid);
+            Renvetec.Api.Common.Button buttonToOpen = Assets.Scripts.Controllers.Applications.ZappitiController.Instance.LastMenuComponent.GetButton(guid);
 
             if (buttonToOpen == null)
             {
@@ -75,9 +75,9 @@ namespace Assets.Scripts.Framework.PluginIOS
             // playing.
             switch (buttonToOpen.Type)
             {
-                case Zappiti.Api.Common.ButtonType.Media:
-                case Zappiti.Api.Common.ButtonType.MediaSynopsis:
-                case Zappiti.Api.Common.ButtonType.MoviesPage:
+                case Renvetec.Api.Common.ButtonType.Media:
+                case Renvetec.Api.Common.ButtonType.MediaSynopsis:
+                case Renvetec.Api.Common.ButtonType.MoviesPage:
                     {
                         break;
                     }

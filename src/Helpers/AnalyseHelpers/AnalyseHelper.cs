@@ -12,7 +12,7 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers
 
     public static class AnalyseHelper
     {
-        public static TechnicalInfo GetInfo(string filename, long size, CultureInfo culture, AbstractMediaInfoHelper mediaInfoHelper)
+        public static TechnicalInfo GetInfo(this string filename, long size, CultureInfo culture, AbstractMediaInfoHelper mediaInfoHelper)
         {
             // The UI language comes first and English is added as a fallback, e.g. "fr, en". Disc
             // placeholders show this as their languages.

@@ -147,9 +147,9 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
                 List<FolderInfo> result = new List<FolderInfo>();
 
                 // Credential check is skipped when on the cloud
-                if (!RenvetecBusiness.Instance.IsRenvetecCloud)
+                if (!ZappitiBusiness.Instance.IsZappitiCloud)
                 {
-                    yield return StartCoroutine(RenvetecClient.GetFolderRequest(folderParam.Path.Normalize(), User, folderParam.Name, folderParam.Workgroup, CryptedPassword, k =>
+                    yield return StartCoroutine(ZappitiClient.GetFolderRequest(folderParam.Path.Normalize(), User, folderParam.Name, folderParam.Workgroup, CryptedPassword, k =>
                                                 {
                                                     if (k != null && k.Folders != null)
                                                     {
@@ -192,9 +192,9 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
 
                 // A shared folder stored with the device's credential is listed even when
                 // enumeration did not return it.
-                if (RenvetecBusiness.Instance.Configuration.Credentials != null)
+                if (ZappitiBusiness.Instance.Configuration.Credentials != null)
                 {
-                    RenvetecBusiness.Instance.Configuration.Credentials.TryGetValue(folderParam.Name, out Credential  credential);
+                    ZappitiBusiness.Instance.Configuration.Credentials.TryGetValue(folderParam.Name, out Credential  credential);
                     if (credential != null && !string.IsNullOrEmpty(credential.SharedFolder) && !result.Any(folder => folder.Name == credential.SharedFolder))
                     {
                         result.Add(FolderInfo.Create(credential.SharedFolder, folderParam.Path + "\\" + credential.SharedFolder, FolderInfoType.LocalFolder, BrowseStorageMethod.DefaultPath, null));
@@ -259,7 +259,7 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
                 // breadcrumb.
                 string deviceName = pathList.Where(k => k.FolderInfoType == FolderInfoType.NetworkDevice).Select(k => k.Name).FirstOrDefault();
 
-                yield return StartCoroutine(RenvetecClient.GetFolderRequest(folderParam.Path, User, deviceName, folderParam.Workgroup, CryptedPassword, k => resultFolder = k));
+                yield return StartCoroutine(ZappitiClient.GetFolderRequest(folderParam.Path, User, deviceName, folderParam.Workgroup, CryptedPassword, k => resultFolder = k));
             }
             else
             {
@@ -305,7 +305,7 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
             FilesResult resultFile = null;
             FolderInfo  folderInfo = pathlist.LastOrDefault();
 
-            yield return StartCoroutine(RenvetecClient.GetFilesRequest(folderInfo.Path, extensions,
+            yield return StartCoroutine(ZappitiClient.GetFilesRequest(folderInfo.Path, extensions,
                                                k => { resultFile = k; }));
 
             onRefreshCompleted(resultFile);
@@ -423,7 +423,7 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
             catch (Exception ex)
             {
                 Debug.LogException(ex);
-                result.ErrorCode = ErrorCode.InternalError;
+                result.ErrorCode = ErrorCode.Failed;
                 result.Folders   = null;
                 return result;
             }

@@ -18,7 +18,7 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
 	    {
 	        var foldersResult = new FoldersResult
 	        {
-	            ErrorCode = Renvetec.Api.Common.ErrorCode.NoError,
+	            ErrorCode = Renvetec.Api.Common.ErrorCode.Success,
 	            Folders = new FolderInfo[0]
 	        };
 	        if (onGetDevicesCompleted != null)
@@ -32,7 +32,7 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
 		    FoldersResult resultFolder = null;
 			// A null path asks the server for its device list, using the stored user and encrypted
 			// password.
-			yield return StartCoroutine(RenvetecClient.GetFolderRequest(null, User, null, null, CryptedPassword, folders => resultFolder = folders));
+			yield return StartCoroutine(ZappitiClient.GetFolderRequest(null, User, null, null, CryptedPassword, folders => resultFolder = folders));
             // The callback is not null-checked here and may receive null if the request never
             // reported a result.
             onGetDevicesCompleted(resultFolder);
@@ -48,7 +48,7 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
             var password = pathList.Where(k => k.FolderInfoType == FolderInfoType.Server).Select(k => k.Name).FirstOrDefault();
 
             // An empty pathList makes folder null, so accessing its Path throws.
-            yield return StartCoroutine(RenvetecClient.GetFolderRequest(folder.Path, User, password, null, CryptedPassword, folders => resultFolder = folders));
+            yield return StartCoroutine(ZappitiClient.GetFolderRequest(folder.Path, User, password, null, CryptedPassword, folders => resultFolder = folders));
             onRefreshCompleted(resultFolder);
         }
 
@@ -61,7 +61,7 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
 
             // The given extensions and the password are not forwarded; the server is always asked
             // for the video extension list.
-            yield return StartCoroutine(RenvetecClient.GetFilesRequest(folder.Path, ScanConst.VideoExtension.ToArray(), f => resultFile = f));
+            yield return StartCoroutine(ZappitiClient.GetFilesRequest(folder.Path, ScanConst.VideoExtension.ToArray(), f => resultFile = f));
             onRefreshCompleted(resultFile);
         }
 
@@ -73,9 +73,9 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
                 yield break;
 
             SharedFoldersResult result = null;
-            yield return StartCoroutine(RenvetecClient.GetSharedFolders(path, username, cryptedPassword, null, requestResult => result = requestResult));
+            yield return StartCoroutine(ZappitiClient.GetSharedFolders(path, username, cryptedPassword, null, requestResult => result = requestResult));
 
-            if (result == null || result.ErrorCode != Renvetec.Api.Common.ErrorCode.NoError)
+            if (result == null || result.ErrorCode != Renvetec.Api.Common.ErrorCode.Success)
             {
                 onResult(null);
                 yield break;
@@ -89,8 +89,8 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
                 yield break;
 
             TestCredentialResult result = null;
-            yield return StartCoroutine(RenvetecClient.TestCredentialRequest(path, username, cryptedPassword, requestResult => result = requestResult));
-            if (result == null || result.ErrorCode != Renvetec.Api.Common.ErrorCode.NoError)
+            yield return StartCoroutine(ZappitiClient.TestCredentialRequest(path, username, cryptedPassword, requestResult => result = requestResult));
+            if (result == null || result.ErrorCode != Renvetec.Api.Common.ErrorCode.Success)
             {
                 onResult(false);
                 yield break;

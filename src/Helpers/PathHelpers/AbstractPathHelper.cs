@@ -77,7 +77,7 @@ namespace Assets.Scripts.Helpers.PathHelpers
 
                 try
                 {
-                    foreach (var folder in RenvetecBusiness.Instance.Settings.Folders)
+                    foreach (var folder in ZappitiBusiness.Instance.Settings.Folders)
                     {
                         if (folder.StorageId.ToString() == tokens[0])
                         {
@@ -95,7 +95,7 @@ namespace Assets.Scripts.Helpers.PathHelpers
 
             if (databasePath.StartsWith(@"\\"))
             {
-                foreach (var folder in RenvetecBusiness.Instance.Settings.Folders)
+                foreach (var folder in ZappitiBusiness.Instance.Settings.Folders)
                 {
                     if (IsFileBelowDirectory(databasePath, folder.Path, @"\"))
                     {
@@ -307,7 +307,7 @@ namespace Assets.Scripts.Helpers.PathHelpers
         public static string GetFilepathInStructureIso(string filenameToCompute)
         {
             // Skeep DVD / BluRay / ...
-            var typeIso = RenvetecBusiness.Instance.GetStructureType(filenameToCompute);
+            var typeIso = ZappitiBusiness.Instance.GetStructureType(filenameToCompute);
 
             string resultSkeepTypeIso = filenameToCompute;
             try

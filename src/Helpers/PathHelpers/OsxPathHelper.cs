@@ -12,6 +12,7 @@ using Assets.Scripts.Helpers.BrowsingHelpers;
 using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Models.Popups;
 using Assets.Scripts.Components;
+using Assets.Scripts.Business;
 
 namespace Assets.Scripts.Helpers.PathHelpers
 {

@@ -36,14 +36,14 @@ namespace Assets.Scripts.Helpers.PathHelpers
 
             MountResult result = new MountResult() { MountErrorCode = MountErrorCode.Failed, MountedPath = null };
             Renvetec.Api.Common.Results.ServerMountResult requResult = null;
-            yield return RootController.Instance.StartCoroutine(RenvetecClient.ServerMountRequest(folder.Host, folder.Path, folder.UserName, folder.UserCryptedPassword, (requestResult) =>
+            yield return RootController.Instance.StartCoroutine(ZappitiClient.ServerMountRequest(folder.Host, folder.Path, folder.UserName, folder.UserCryptedPassword, (requestResult) =>
             {
                 requResult = requestResult;
             }));
 
             // The server's error code string is parsed into the local enum only on success;
             // otherwise the result stays Failed with a null path.
-            if (requResult != null && requResult.ErrorCode == Renvetec.Api.Common.ErrorCode.NONE &&
+            if (requResult != null && requResult.ErrorCode == Renvetec.Api.Common.ErrorCode.Success &&
                 !string.IsNullOrEmpty(requResult.MountErrorCode))
             {
                 // Enum.Parse throws on a name the local enum does not define.

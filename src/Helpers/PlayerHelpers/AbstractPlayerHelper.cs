@@ -1,7 +1,6 @@
 using Assets.Scripts.Business;
 using Assets.Scripts.Business.Youtube.YoutubeExtractor;
 using Assets.Scripts.Controllers;
-using Assets.Scripts.MachineEmulation.Helpers;
 using System;
 using System.Collections;
 using System.Diagnostics;
@@ -85,12 +84,12 @@ namespace Assets.Scripts.Helpers.PlayerHelpers
             // On n'a rien pu récupérer
             if (string.IsNullOrWhiteSpace(readableUrl))
             {
-                onResult(null, ErrorCode.FAILED);
+                onResult(null, ErrorCode.Failed);
                 yield break;
             }
 
             // On a un lien directement lisible, on le renvoie donc à la caller method
-            onResult?.Invoke(readableUrl, ErrorCode.NONE);
+            onResult?.Invoke(readableUrl, ErrorCode.Success);
         }
 
         /// <summary>
@@ -110,11 +109,11 @@ namespace Assets.Scripts.Helpers.PlayerHelpers
 
             var request = new API.StartVideoExRequest()
             {
-                ApiKey = AbstractRenvetecClient.GetApiKey(),
-                AuthKey = RenvetecBusiness.Instance.AuthKey,
-                Collection = RenvetecBusiness.Instance.Collection,
-                Ip = RenvetecBusiness.Instance.Configuration.Ip,
-                Port = RenvetecBusiness.Instance.Configuration.Port,
+                ApiKey = AbstractZappitiClient.GetApiKey(),
+                AuthKey = ZappitiBusiness.Instance.AuthKey,
+                Collection = ZappitiBusiness.Instance.Collection,
+                Ip = ZappitiBusiness.Instance.Configuration.Ip,
+                Port = ZappitiBusiness.Instance.Configuration.Port,
                 MediaId = mediaId,
                 DatabasePath = databasePath,
                 Folder = cleanFolder

@@ -1,13 +1,7 @@
-using Assets.Scripts.API;
 using Assets.Scripts.Business;
 using Assets.Scripts.Components;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Helpers.PathHelpers;
-using Assets.Scripts.Helpers.Tools;
-using Assets.Scripts.MachineEmulation.Interfaces;
-using Assets.Scripts.MachineEmulation.Players;
-using Assets.Scripts.MachineEmulation.Players.MacOSPlayer;
-using Assets.Scripts.ManualProxies.ManualProxiesDummy;
 using Assets.Scripts.Models;
 using System;
 using System.Collections;

@@ -3,7 +3,6 @@ using System.IO;
 using Renvetec.Api.Common;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Networking;
 using System.Collections;
 using Renvetec.Api.Common.Results;
 using Assets.Scripts.Business;
@@ -17,7 +16,6 @@ using UnityEngine.EventSystems;
 using Assets.Scripts.Components.EditMedia;
 using Assets.Scripts.Components.Popups;
 using Assets.Scripts.Components.NeoSetPicture;
-using Assets.Scripts.Components.Player;
 
 namespace Assets.Scripts.Helpers.Soundtrack
 {
@@ -92,7 +90,7 @@ namespace Assets.Scripts.Helpers.Soundtrack
             yield return new WaitUntil(() => _fadeOutInProgress == null);
 
             // Enum.Parse throws if the stored setting names no enum member; parsing ignores case.
-            switch ((SoundtrackVolumeEnum)Enum.Parse(typeof(SoundtrackVolumeEnum), RenvetecBusiness.Instance.Settings.SoundVolume, true))
+            switch ((SoundtrackVolumeEnum)Enum.Parse(typeof(SoundtrackVolumeEnum), ZappitiBusiness.Instance.Settings.SoundVolume, true))
             {
                 case SoundtrackVolumeEnum.Minimum:
                     AudioComponent.volume = 0.05f;
@@ -120,12 +118,12 @@ namespace Assets.Scripts.Helpers.Soundtrack
         /// </summary>
         public void FindIdAndLaunchSoundtrack()
         {
-            if (RenvetecBusiness.Instance.Settings == null
-                || (!RenvetecBusiness.Instance.Settings.SoundOnSynopsis && !RenvetecBusiness.Instance.Settings.SoundOnPoster)
-                || RenvetecController.Instance.ControllerState != ControllerState.NAV_OK
-                || RenvetecController.Instance.LastMenuComponent == null
-                || RenvetecController.Instance.LastMenuComponent.Menu == null
-                || RenvetecController.Instance.LastMenuComponent.Menu.Code == MenuCode.LOADING) return;
+            if (ZappitiBusiness.Instance.Settings == null
+                || (!ZappitiBusiness.Instance.Settings.SoundOnSynopsis && !ZappitiBusiness.Instance.Settings.SoundOnPoster)
+                || ZappitiController.Instance.ControllerState != ControllerState.NAV_OK
+                || ZappitiController.Instance.LastMenuComponent == null
+                || ZappitiController.Instance.LastMenuComponent.Menu == null
+                || ZappitiController.Instance.LastMenuComponent.Menu.Code == MenuCode.LOADING) return;
 
             if (NavigationController.Instance.CurrentActiveView != null)
             {
@@ -187,7 +185,7 @@ namespace Assets.Scripts.Helpers.Soundtrack
 
 	    private bool LauchSoundtrack()
 	    {
-	        if (RenvetecController.Instance.CurrentSynopsis != null)
+	        if (ZappitiController.Instance.CurrentSynopsis != null)
 	        {
 	            //Synopsis display
 	            return LauchSynopsisSoundtrack();
@@ -200,22 +198,22 @@ namespace Assets.Scripts.Helpers.Soundtrack
 	    /// </summary>
 	    private bool LauchSynopsisSoundtrack()
 	    {
-	        if (!RenvetecBusiness.Instance.Settings.SoundOnSynopsis) return false;
+	        if (!ZappitiBusiness.Instance.Settings.SoundOnSynopsis) return false;
 
-	        return RenvetecController.Instance.SoundtrackHelper.AskForLoadAndLaunchSoundtrack(
-	            RenvetecController.Instance.CurrentSynopsis.Button, SynopsisDelay);
+	        return ZappitiController.Instance.SoundtrackHelper.AskForLoadAndLaunchSoundtrack(
+	            ZappitiController.Instance.CurrentSynopsis.Button, SynopsisDelay);
         }
 
 
         private bool LauchSelectedButtonSoundtrack()
 	    {
-	        if (!RenvetecBusiness.Instance.Settings.SoundOnPoster) return false;
+	        if (!ZappitiBusiness.Instance.Settings.SoundOnPoster) return false;
 
             var item = EventSystem.current.currentSelectedGameObject.GetComponent<ScrollListElementShowcaseModule>();
 	        if (item != null)
 	        {
 	            Button button = ShowcaseMenuComponent.Instance.GetButtonAt(item.Index);
-                return RenvetecController.Instance.SoundtrackHelper.AskForLoadAndLaunchSoundtrack(button, DefaultDelay);
+                return ZappitiController.Instance.SoundtrackHelper.AskForLoadAndLaunchSoundtrack(button, DefaultDelay);
             }
 
 	        return LaunchSelectedActorButtonSoundtrack();
@@ -228,9 +226,9 @@ namespace Assets.Scripts.Helpers.Soundtrack
 
 	        if (IsSoundtrackMustBePlayedImmediately(item.Button))
             {
-	            return RenvetecController.Instance.SoundtrackHelper.AskForLoadAndLaunchSoundtrack(item.Button, 0);
+	            return ZappitiController.Instance.SoundtrackHelper.AskForLoadAndLaunchSoundtrack(item.Button, 0);
             }
-	        return RenvetecController.Instance.SoundtrackHelper.AskForLoadAndLaunchSoundtrack(item.Button, DefaultDelay);
+	        return ZappitiController.Instance.SoundtrackHelper.AskForLoadAndLaunchSoundtrack(item.Button, DefaultDelay);
         }
 
 	    /// <summary>
@@ -242,9 +240,9 @@ namespace Assets.Scripts.Helpers.Soundtrack
 	        if (button == null) return false;
 
 	        //When not arrived at another menu through a button and button is a playlist or a simple actor 
-	        if (RenvetecController.Instance.LastMenuComponent != null
-	            && !RenvetecController.Instance.LastMenuComponent.IsNextMenu()
-	            && button.Type == ButtonType.PLAYLIST
+	        if (ZappitiController.Instance.LastMenuComponent != null
+	            && !ZappitiController.Instance.LastMenuComponent.IsNextMenu()
+	            && button.Type == ButtonType.PlayList
 	            || button.Type == ButtonType.ACTOR)
 	        {
 	            return true;
@@ -471,13 +469,13 @@ namespace Assets.Scripts.Helpers.Soundtrack
 	    private IEnumerator UpdateDefaultSoundtrack(Button buttonToUpdate, Action<string> soundtrackId)
 	    {
 	        GetUpdatedSoundtrackResult getUpdatedSoundtrack = null;
-	        yield return RenvetecClient.GetUpdatedSoundtrack(buttonToUpdate.Id, (result) => getUpdatedSoundtrack = result);
-	        if (getUpdatedSoundtrack == null || getUpdatedSoundtrack.ErrorCode != ErrorCode.OK)
+	        yield return ZappitiClient.GetUpdatedSoundtrack(buttonToUpdate.Id, (result) => getUpdatedSoundtrack = result);
+	        if (getUpdatedSoundtrack == null || getUpdatedSoundtrack.ErrorCode != ErrorCode.Success)
 	        {
                 yield break;
 	        }
 
-            RenvetecController.Instance.ApplyButtonRefresh(getUpdatedSoundtrack.ButtonsToRefresh);
+            ZappitiController.Instance.ApplyButtonRefresh(getUpdatedSoundtrack.ButtonsToRefresh);
 
 	        if (ShowcaseMenuComponent.IsShowcaseActive() && getUpdatedSoundtrack.ButtonsToRefresh != null &&
 	            getUpdatedSoundtrack.ButtonsToRefresh.Any())
@@ -502,8 +500,8 @@ namespace Assets.Scripts.Helpers.Soundtrack
 	        if (!File.Exists(filePath))
 	        {
 	            GetSoundtrackResult soundtrackResult = null;
-	            yield return RenvetecClient.GetSoundtrack(soundtrackToLaunch.SoundtrackId, soundtrackToLaunch.IsDefaultSoundtrack, (result) => soundtrackResult = result);
-	            if (soundtrackResult == null || soundtrackResult.ErrorCode != ErrorCode.OK)
+	            yield return ZappitiClient.GetSoundtrack(soundtrackToLaunch.SoundtrackId, soundtrackToLaunch.IsDefaultSoundtrack, (result) => soundtrackResult = result);
+	            if (soundtrackResult == null || soundtrackResult.ErrorCode != ErrorCode.Success)
 	            {
 	                if (soundtrackFilePath != null)
 	                {

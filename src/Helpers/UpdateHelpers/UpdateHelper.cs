@@ -58,9 +58,9 @@ namespace Assets.Scripts.Helpers.UpdateHelpers
 
 			if (versionChannelResult != null)
 			{
-				RenvetecBusiness.Instance.Configuration.VersionChannel = versionChannelResult.Channel;
+				ZappitiBusiness.Instance.Configuration.VersionChannel = versionChannelResult.Channel;
 
-				RenvetecBusiness.Instance.SaveConfiguration();
+				ZappitiBusiness.Instance.SaveConfiguration();
 			}
 		}
 
@@ -98,13 +98,13 @@ namespace Assets.Scripts.Helpers.UpdateHelpers
 
 		public IEnumerator CheckUpdateCoroutine(UnityEngine.GameObject canvas, bool canIgnore)
 		{
-			if (!RenvetecBusiness.Instance.IsInternetActive && canIgnore)
+			if (!ZappitiBusiness.Instance.IsInternetActive && canIgnore)
 				yield break;
 
 			if (IgnoreUpdateThisSession && canIgnore)
 				yield break;
 
-			if (RenvetecBusiness.Instance.CurrentBehaviour == RenvetecBehaviourModeEnum.Integrator || RenvetecBusiness.Instance.CurrentBehaviour == RenvetecBehaviourModeEnum.ReadOnly)
+			if (ZappitiBusiness.Instance.CurrentBehaviour == RenvetecBehaviourModeEnum.Integrator || ZappitiBusiness.Instance.CurrentBehaviour == RenvetecBehaviourModeEnum.ReadOnly)
 				yield break;
 
 			Debug.Log("CheckMinimumUpdateCoroutine");
@@ -113,7 +113,7 @@ namespace Assets.Scripts.Helpers.UpdateHelpers
 
 			AvailableVersionResult availableVersionResult = null;
 			yield return RootController.Instance.StartCoroutine(GetAllVersions(k => availableVersionResult = k));
-			VersionInfo availableVersion = GetLastVersion(RenvetecBusiness.Instance.Configuration.VersionChannel, availableVersionResult);
+			VersionInfo availableVersion = GetLastVersion(ZappitiBusiness.Instance.Configuration.VersionChannel, availableVersionResult);
 
 			Version currentVersion;
 			Version minimumVersion;
@@ -137,9 +137,9 @@ namespace Assets.Scripts.Helpers.UpdateHelpers
 				yield break;
 			}
 
-			if (RenvetecBusiness.Instance.Configuration.IgnoreVersion != null & canIgnore)
+			if (ZappitiBusiness.Instance.Configuration.IgnoreVersion != null & canIgnore)
 			{
-				var ignoreVersion = new Version(RenvetecBusiness.Instance.Configuration.IgnoreVersion);
+				var ignoreVersion = new Version(ZappitiBusiness.Instance.Configuration.IgnoreVersion);
 
 				if (minimumVersion <= ignoreVersion)
 					yield break;
@@ -195,7 +195,7 @@ namespace Assets.Scripts.Helpers.UpdateHelpers
 
 				answers.Add(new SimpleFlexibleAnswerModel
 				{
-					OnSelected = () => RenvetecBusiness.Instance.IgnoreVersion(version),
+					OnSelected = () => ZappitiBusiness.Instance.IgnoreVersion(version),
 					AnswerValue = "Update.Ignore"
 				});
 			}
@@ -309,9 +309,9 @@ namespace Assets.Scripts.Helpers.UpdateHelpers
 		public static bool IsUpdateAvailable()
 		{
 			bool updateUnityAvailable = false;
-			if (!String.IsNullOrEmpty(RenvetecBusiness.Instance.Configuration.IgnoreVersion))
+			if (!String.IsNullOrEmpty(ZappitiBusiness.Instance.Configuration.IgnoreVersion))
 			{
-				Version ignoreVersion = new Version(RenvetecBusiness.Instance.Configuration.IgnoreVersion);
+				Version ignoreVersion = new Version(ZappitiBusiness.Instance.Configuration.IgnoreVersion);
 				Version installedVersion = new Version(UnityVersion.Version);
 				updateUnityAvailable = ignoreVersion > installedVersion;
 			}
@@ -326,11 +326,11 @@ namespace Assets.Scripts.Helpers.UpdateHelpers
 
 		public void SetVersionChannel(VersionChannel channel)
 		{
-			RootController.Instance.StartCoroutine(RenvetecCloudClient.SetVersionChannel(Application, channel));
+			RootController.Instance.StartCoroutine(RenvetecCloudClient.SetVersionChannel(Application, channel, null));
 
-			RenvetecBusiness.Instance.Configuration.VersionChannel = channel;
+			ZappitiBusiness.Instance.Configuration.VersionChannel = channel;
 
-			RenvetecBusiness.Instance.SaveConfiguration();
+			ZappitiBusiness.Instance.SaveConfiguration();
 		}
 
 		public void InitChooseChannelSourcePopUp(Popup popup)
@@ -338,7 +338,7 @@ namespace Assets.Scripts.Helpers.UpdateHelpers
 			var keys = GetAvailableUpdateChannels();
 			popup.Fill(keys, "Update.UpdateChannel");
 			popup.gameObject.SetActive(true);
-			VersionChannel currentVersion = RenvetecBusiness.Instance.Configuration.VersionChannel;
+			VersionChannel currentVersion = ZappitiBusiness.Instance.Configuration.VersionChannel;
 			popup.SetSelectedKey(currentVersion.ToString(), false);
 		}
 

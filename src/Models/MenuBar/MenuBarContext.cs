@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Assets.Scripts.Business;
+using CrossBarEnums = Assets.Scripts.Business.CrossBarEnums;
 
 namespace Assets.Scripts.Models.MenuBar
 {

@@ -14,6 +14,7 @@ namespace Assets.Scripts.Models.MenuBar
 		SortButton = 6,
 		SlideshowTransitionTypeButton = 7,
 		SlideshowSpeedButton = 8,
-		ChooseUpdateSourceButton = 9
+		ChooseUpdateSourceButton = 9,
+		Default = 10
 	}
 }

@@ -1,8 +1,7 @@
 using Assets.Scripts.Components.Elements;
 using Assets.Scripts.Helpers;
 using JsonFx.Json;
-using Zappiti.Api.Common;
-using Zappiti.Api.Common.RestApiModel;
+using Renvetec.Api.Common;
 
 
 namespace Assets.Scripts.Models.ScrollList

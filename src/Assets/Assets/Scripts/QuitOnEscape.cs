@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Assets.Assets.Scripts
+namespace Assets.Scripts
 {
     /// <summary>
     /// Quits the application as soon as Escape is held during any frame.

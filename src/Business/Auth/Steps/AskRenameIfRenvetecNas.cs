@@ -24,11 +24,11 @@ namespace Assets.Scripts.Business.Auth.Steps
         {
             // Only on a Renvetec NAS, and only while the settings say the rename question has not
             // been asked yet.
-            if (RenvetecBusiness.Instance.IsRenvetecNas && !RenvetecBusiness.Instance.Settings.IsRenameAsked)
+            if (ZappitiBusiness.Instance.IsZappitiNas && !ZappitiBusiness.Instance.Settings.IsRenameAsked)
             {
                 // The rename prompt runs as a component of its own; this step does not wait for
                 // the answer.
-                RenvetecController.Instance.gameObject.AddComponent<AskRenameComponent>();
+                ZappitiController.Instance.gameObject.AddComponent<AskRenameComponent>();
             }
 
             // The step always succeeds, whether or not the prompt was shown.
@@ -38,7 +38,7 @@ namespace Assets.Scripts.Business.Auth.Steps
 
         public string GetMessage(AuthSequenceContext context)
         {
-            if (RenvetecBusiness.Instance.IsRenvetecNas)
+            if (ZappitiBusiness.Instance.IsZappitiNas)
             {
                 return LocalizationComponent.TranslateText("AuthView.AskRenameNas");
             }

@@ -33,14 +33,14 @@ namespace Assets.Scripts.Business.Auth.Steps
 
         private void UpdateConfiguration(AuthSequenceContext context)
         {
-            context.Configuration = RenvetecBusiness.Instance.Configuration;
+            context.Configuration = ZappitiBusiness.Instance.Configuration;
             // Cloud mode always uses the cloud address on port 443, and writes it back to the
             // saved configuration.
             if (context.Configuration.ServerRuntimeType == Renvetec.Api.Common.UdpMessage.ServerRuntimeType.Cloud)
             {
-                context.Configuration.Ip = RenvetecBusiness.CloudServerUrl;
+                context.Configuration.Ip = ZappitiBusiness.CloudServerUrl;
                 context.Configuration.Port = 443;
-                RenvetecBusiness.Instance.SaveConfiguration();
+                ZappitiBusiness.Instance.SaveConfiguration();
             }
         }
 
@@ -48,7 +48,7 @@ namespace Assets.Scripts.Business.Auth.Steps
         {
             // IsAliveInformation stays as it was if the callback never runs, so a value from an
             // earlier run could remain.
-            yield return AuthSequence.Instance.StartCoroutine(RenvetecClient.IsAlive(context.Configuration.Ip, context.Configuration.Port,
+            yield return AuthSequence.Instance.StartCoroutine(ZappitiClient.IsAlive(context.Configuration.Ip, context.Configuration.Port,
                 result =>
                 {
                     context.IsAliveInformation = result;
@@ -58,7 +58,7 @@ namespace Assets.Scripts.Business.Auth.Steps
         public string GetMessage(AuthSequenceContext context)
         {
             // Local servers show their address and port; the cloud message takes no arguments.
-            if (!RenvetecBusiness.Instance.IsRenvetecCloud)
+            if (!ZappitiBusiness.Instance.IsZappitiCloud)
             {
                 return string.Format(LocalizationComponent.TranslateText("AuthView.ConnectToServer"), context.Configuration.Ip, context.Configuration.Port);
             }

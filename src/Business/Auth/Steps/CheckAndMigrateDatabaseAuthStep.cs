@@ -39,7 +39,7 @@ namespace Assets.Scripts.Business.Auth.Steps
 
         public string GetMessage(AuthSequenceContext context)
         {
-            return string.Format(LocalizationComponent.TranslateText("AuthView.CheckDatabase"), RenvetecBusiness.Instance.Configuration.LastCollectionUsedAlias);
+            return string.Format(LocalizationComponent.TranslateText("AuthView.CheckDatabase"), ZappitiBusiness.Instance.Configuration.LastCollectionUsedAlias);
         }
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace Assets.Scripts.Business.Auth.Steps
         /// </summary>
         public IEnumerator CheckDatabase(bool forceMigration)
         {
-            yield return AuthSequence.Instance.StartCoroutine(RenvetecClient.CheckDatabase(forceMigration,
+            yield return AuthSequence.Instance.StartCoroutine(ZappitiClient.CheckDatabase(forceMigration,
                 result =>
                 {
                     _context.CheckDatabaseResult = result;
@@ -84,7 +84,7 @@ namespace Assets.Scripts.Business.Auth.Steps
                 case ErrorCode.NeedDatabaseUpdated:
                     // The task list reports its component through the callback; it must be set
                     // before the wait below.
-                    yield return AuthSequence.Instance.StartCoroutine(RenvetecController.Instance.ShowTaskListCoroutine(RenvetecBusiness.Instance.Collection, component => {
+                    yield return AuthSequence.Instance.StartCoroutine(ZappitiController.Instance.ShowTaskListCoroutine(ZappitiBusiness.Instance.Collection, component => {
                         taskNotificator = component;
                     }));
                     // The modal may only close once the required task is over.
@@ -112,7 +112,7 @@ namespace Assets.Scripts.Business.Auth.Steps
                         _context.CurrentConnectError = ConnectErrorEnum.GoToManualConnect;
                     }
                     break;
-                case ErrorCode.Ok:
+                case ErrorCode.Success:
                     _context.CurrentConnectError = ConnectErrorEnum.None;
                     break;
                 default:
@@ -156,7 +156,7 @@ namespace Assets.Scripts.Business.Auth.Steps
             kceeHelper.onKc = new UnityEvent();
             kceeHelper.onKc.AddListener(() =>
             {
-                RenvetecBusiness.Instance.ChangeCurrentMode(RenvetecBehaviourModeEnum.Standard);
+                ZappitiBusiness.Instance.ChangeCurrentMode(RenvetecBehaviourModeEnum.Standard);
                 confirmPop.DestroyThis();
                 _context.CurrentConnectError = ConnectErrorEnum.GoToManualConnect;
             });

@@ -1,7 +1,7 @@
 using Assets.Scripts.Components;
 using Assets.Scripts.Helpers;
 using System.Collections;
-using Zappiti.Api.Common.UdpMessage;
+using Renvetec.Api.Common.UdpMessage;
 
 namespace Assets.Scripts.Business.Auth.Steps
 {

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
 
 namespace Assets.Scripts.Business.Auth.Steps
 {
@@ -26,7 +26,7 @@ namespace Assets.Scripts.Business.Auth.Steps
         {
             _context = context;
             InitTokenMessages();
-            Zappiti.Api.Common.Results.AuthResult auth = null;
+            Renvetec.Api.Common.Results.AuthResult auth = null;
             _context.Configuration = ZappitiBusiness.Instance.Configuration;
             yield return AuthSequence.Instance.StartCoroutine(ZappitiClient.Auth(_context.Configuration.Email, _context.Configuration.AuthKey, result =>
             {
@@ -35,7 +35,7 @@ namespace Assets.Scripts.Business.Auth.Steps
 
             // A missing result, a missing product list or any error code is treated the same way:
             // the login fails.
-            if (auth == null || auth.Products == null || auth.ErrorCode != ErrorCode.None)
+            if (auth == null || auth.Products == null || auth.ErrorCode != ErrorCode.Success)
             {
                 context.CurrentConnectError = ConnectErrorEnum.AuthFailed;
                 yield break;
@@ -80,10 +80,10 @@ namespace Assets.Scripts.Business.Auth.Steps
         private void InitTokenMessages()
         {
             _activateTokenMsgDictionary = new Dictionary<ErrorCode, string> {
-                { ErrorCode.Unauthorized, LocalizationComponent.TranslateText("ActivateToken.BadCredentials") },
-                { ErrorCode.None, LocalizationComponent.TranslateText("ActivateToken.None") },
+                { ErrorCode.BadCredentials, LocalizationComponent.TranslateText("ActivateToken.BadCredentials") },
+                { ErrorCode.Success, LocalizationComponent.TranslateText("ActivateToken.None") },
                 { ErrorCode.TokenAlreadyUsedByAnotherEmail, LocalizationComponent.TranslateText("ActivateToken.AlreadyInUse") },
-                { ErrorCode.RelatedEmailLocked, LocalizationComponent.TranslateText("ActivateToken.TooMuchTry") },
+                { ErrorCode.UserTooMuchTry, LocalizationComponent.TranslateText("ActivateToken.TooMuchTry") },
                 { ErrorCode.TokenNotFound, LocalizationComponent.TranslateText("ActivateToken.NotFound") },
                 { ErrorCode.Failed, LocalizationComponent.TranslateText("ActivateToken.Failed") }
             };
@@ -170,8 +170,8 @@ namespace Assets.Scripts.Business.Auth.Steps
             }
 
             string deviceId = ZappitiBusiness.GetDeviceId();
-            Zappiti.Api.Common.Results.ErrorCodeResult errorCodeToken = null;
-            yield return AuthSequence.Instance.StartCoroutine(ZappitiCloudClient.ActivateToken(ZappitiBusiness.Instance.AuthKey, tokenValue, deviceId, result =>
+            Renvetec.Api.Common.Results.ErrorCodeResult errorCodeToken = null;
+            yield return AuthSequence.Instance.StartCoroutine(RenvetecCloudClient.ActivateToken(ZappitiBusiness.Instance.AuthKey, tokenValue, deviceId, result =>
             {
                 errorCodeToken = result;
             }));
@@ -180,7 +180,7 @@ namespace Assets.Scripts.Business.Auth.Steps
             var errorCode = errorCodeToken == null ? ErrorCode.Failed : errorCodeToken.ErrorCode;
             switch (errorCode)
             {
-                case ErrorCode.None:
+                case ErrorCode.Success:
                 // A token already in use by this account counts as success.
                 case ErrorCode.TokenAlreadyInUse:
                     {

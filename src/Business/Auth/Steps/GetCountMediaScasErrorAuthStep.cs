@@ -1,8 +1,8 @@
 using Assets.Scripts.Components;
 using Assets.Scripts.Controllers.Applications;
 using System.Collections;
-using Zappiti.Api.Common;
-using Zappiti.Api.Common.Results;
+using Renvetec.Api.Common;
+using Renvetec.Api.Common.Results;
 
 namespace Assets.Scripts.Business.Auth.Steps
 {
@@ -20,7 +20,7 @@ namespace Assets.Scripts.Business.Auth.Steps
                 count = result;
             }));
 
-            if (count != null && count.ErrorCode == ErrorCode.None)
+            if (count != null && count.ErrorCode == ErrorCode.Success)
             {
                 ZappitiController.Instance.MediaScasErrorCount = count.CountMedias;
             }

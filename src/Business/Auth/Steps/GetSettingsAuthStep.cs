@@ -2,8 +2,8 @@ using Assets.Scripts.Components;
 using Assets.Scripts.Framework;
 using System.Collections;
 using System.Globalization;
-using Zappiti.Api.Common;
-using Zappiti.Api.Common.Results;
+using Renvetec.Api.Common;
+using Renvetec.Api.Common.Results;
 
 namespace Assets.Scripts.Business.Auth.Steps
 {
@@ -21,7 +21,7 @@ namespace Assets.Scripts.Business.Auth.Steps
                 settings = result;
             }));
 
-            if (settings == null || settings.ErrorCode != ErrorCode.None)
+            if (settings == null || settings.ErrorCode != ErrorCode.Success)
             {
                 context.CurrentConnectError = ConnectErrorEnum.UnableToGetSettings;
                 yield break;

@@ -1,8 +1,8 @@
 using Assets.Scripts.Components;
 using Assets.Scripts.Components.Auth;
 using System.Collections;
-using Zappiti.Api.Common;
-using Zappiti.Api.Common.Results;
+using Renvetec.Api.Common;
+using Renvetec.Api.Common.Results;
 
 namespace Assets.Scripts.Business.Auth.Steps
 {
@@ -26,7 +26,7 @@ namespace Assets.Scripts.Business.Auth.Steps
                     initDatabaseResult = r;
                 }));
 
-                if (initDatabaseResult == null || initDatabaseResult.ErrorCode != ErrorCode.None)
+                if (initDatabaseResult == null || initDatabaseResult.ErrorCode != ErrorCode.Success)
                 {
                     context.CurrentConnectError = ConnectErrorEnum.InitDatabaseFailed;
                     yield break;

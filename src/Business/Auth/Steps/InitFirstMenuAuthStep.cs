@@ -4,7 +4,7 @@ using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Models;
 using UnityEngine;
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
 
 namespace Assets.Scripts.Business.Auth.Steps
 {

@@ -1,7 +1,7 @@
 using Assets.Scripts.Components;
 using Assets.Scripts.Controllers.Applications;
 using System.Collections;
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
 
 namespace Assets.Scripts.Business.Auth.Steps
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using Assets.Scripts.Components;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
-using Zappiti.Api.Common;
+using Renvetec.Api.Common;
 
 namespace Assets.Scripts.Business.Auth.Steps
 {
@@ -33,9 +33,9 @@ namespace Assets.Scripts.Business.Auth.Steps
             // nothing.
             switch (ZappitiBusiness.Instance.CurrentBehaviour)
             {
-                case ZappitiBehaviourModeEnum.OfflineZappiti:
-                case ZappitiBehaviourModeEnum.OfflineZappitiLibrary:
-                case ZappitiBehaviourModeEnum.OnlineZappitiLibrary:
+                case RenvetecBehaviourModeEnum.OfflineZappiti:
+                case RenvetecBehaviourModeEnum.OfflineZappitiLibrary:
+                case RenvetecBehaviourModeEnum.OnlineZappitiLibrary:
                     // A scan needs all three: online, scan-at-launch enabled, and at least one
                     // configured folder.
                     if (!ZappitiBusiness.Instance.Configuration.IsOffline &&

@@ -1,7 +1,7 @@
 using System.Collections;
 using Assets.Scripts.Components;
-using Zappiti.Api.Common.Results;
-using Zappiti.Api.Common.UdpMessage;
+using Renvetec.Api.Common.Results;
+using Renvetec.Api.Common.UdpMessage;
 
 namespace Assets.Scripts.Business.Auth.Steps
 {
@@ -24,7 +24,7 @@ namespace Assets.Scripts.Business.Auth.Steps
 
             // The callback result is stored but not inspected. The step reports None whether or
             // not the save succeeded.
-            yield return AuthSequence.Instance.StartCoroutine(ZappitiCloudClient.SaveDatabaseInCloud(ZappitiBusiness.Instance.AuthKey,ZappitiBusiness.Instance.Collection , k => { result = k; }));
+            yield return AuthSequence.Instance.StartCoroutine(RenvetecCloudClient.SaveDatabaseInCloud(ZappitiBusiness.Instance.AuthKey,ZappitiBusiness.Instance.Collection , k => { result = k; }));
             _context.CurrentConnectError = ConnectErrorEnum.None;
         }
 

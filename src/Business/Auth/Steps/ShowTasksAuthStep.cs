@@ -3,7 +3,7 @@ using System.Collections;
 using Assets.Scripts.Components;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
-using Zappiti.Api.Common.Results;
+using Renvetec.Api.Common.Results;
 
 namespace Assets.Scripts.Business.Auth.Steps
 {

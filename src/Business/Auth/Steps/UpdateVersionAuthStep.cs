@@ -8,9 +8,9 @@ using Assets.Scripts.Models.Popups;
 using System;
 using System.Collections;
 using System.Linq;
-using Zappiti.Api.Common;
-using Zappiti.Api.Common.Results;
-using Zappiti.Api.Common.UdpMessage;
+using Renvetec.Api.Common;
+using Renvetec.Api.Common.Results;
+using Renvetec.Api.Common.UdpMessage;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -62,7 +62,7 @@ namespace Assets.Scripts.Business.Auth.Steps
             // A server update is asked for when: there is no result; the check failed but an
             // upgrade is possible; or the configured runtime type is not among those the server
             // lists.
-            if (result == null || (result.ErrorCode != ErrorCode.Ok && result.CanUpgrade)
+            if (result == null || (result.ErrorCode != ErrorCode.Success && result.CanUpgrade)
                 ||
                 _context.Configuration.ServerRuntimeType !=
                 _context.IsAliveInformation.ServerConfiguration.ServerRuntimeTypes.FirstOrDefault(k =>
@@ -209,7 +209,7 @@ namespace Assets.Scripts.Business.Auth.Steps
             SimpleFlexibleQuestionPopupComponent confirmPop = null;
             yield return
                 AuthSequence.Instance.StartCoroutine(
-                    Prefabs.Instance.InstanciateAssetBundleView("ContextualViews/PopupWindows/SimpleFlexibleQuestionPopup",
+                    Prefabs.Instance.InstanciateAssetBundleView<SimpleFlexibleQuestionPopupComponent>("ContextualViews/PopupWindows/SimpleFlexibleQuestionPopup",
                         RootController.Instance.CurrentApplication.Canvas, (result) => confirmPop = result));
 
             if (confirmPop == null)
@@ -257,7 +257,7 @@ namespace Assets.Scripts.Business.Auth.Steps
             SimpleFlexibleQuestionPopupComponent confirmPop = null;
             yield return
                 AuthSequence.Instance.StartCoroutine(
-                    Prefabs.Instance.InstanciateAssetBundleView("ContextualViews/PopupWindows/SimpleFlexibleQuestionPopup",
+                    Prefabs.Instance.InstanciateAssetBundleView<SimpleFlexibleQuestionPopupComponent>("ContextualViews/PopupWindows/SimpleFlexibleQuestionPopup",
                         RootController.Instance.CurrentApplication.Canvas, (result) => confirmPop = result));
 
             if (confirmPop == null)
@@ -301,7 +301,7 @@ namespace Assets.Scripts.Business.Auth.Steps
             {
                 // UpdateError means admin rights are needed. UnknownError is reported as a generic
                 // update failure. A null result skips straight to polling.
-                if (result.ErrorCode == ErrorCode.UnknownError || result.ErrorCode == ErrorCode.UpdateError)
+                if (result.ErrorCode == ErrorCode.Failed || result.ErrorCode == ErrorCode.UpdateError)
                 {
                     if (result != null && result.ErrorCode == ErrorCode.UpdateError)
                     {
@@ -321,7 +321,7 @@ namespace Assets.Scripts.Business.Auth.Steps
             yield return AuthSequence.Instance.StartCoroutine(ZappitiClient.CheckVersion(r => { versionResult = r; }));
             // Checks every 5 seconds with no limit. The loop only ends once the server answers Ok
             // with no further upgrade pending.
-            while (versionResult == null || (versionResult.ErrorCode != ErrorCode.Ok || versionResult.CanUpgrade))
+            while (versionResult == null || (versionResult.ErrorCode != ErrorCode.Success || versionResult.CanUpgrade))
             {
                 yield return AuthSequence.Instance.StartCoroutine(ZappitiClient.CheckVersion(r => { versionResult = r; }));
                 yield return new WaitForSeconds(5);

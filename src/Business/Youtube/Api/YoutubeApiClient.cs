@@ -52,7 +52,7 @@ namespace Assets.Scripts.Business.Youtube.Api
                         type = "video",
                         order = "relevance",
                         topicId = topic,
-                        relevanceLanguage = RenvetecBusiness.Instance.Settings.Language
+                        relevanceLanguage = ZappitiBusiness.Instance.Settings.Language
                     },
                     onResult,
                     120);

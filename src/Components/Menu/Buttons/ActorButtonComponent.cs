@@ -3,7 +3,6 @@ using Assets.Scripts.Components.Backstage;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Controllers.Applications;
 using Assets.Scripts.Helpers;
-using Assets.Scripts.Helpers.Attributes;
 using Assets.Scripts.Models;
 using Assets.Scripts.Models.MenuBar;
 using Assets.Scripts.ShadersControl;
@@ -390,7 +389,7 @@ namespace Assets.Scripts.Components.Menu.Buttons {
                 return;
             }
 
-            if (RenvetecBusiness.Instance.IsParentalControlActive) {
+            if (ZappitiBusiness.Instance.IsParentalControlActive) {
                 SelectAsChildren();
             }
             else {
@@ -408,11 +407,11 @@ namespace Assets.Scripts.Components.Menu.Buttons {
                 Animator.SetBool("Selected", true);
                 ActorButtonComponent._selected = this;
 
-                RenvetecController.Instance.FadeOutLastMenu();
+                ZappitiController.Instance.FadeOutLastMenu();
             }
             else
             {
-                RenvetecController.Instance.ShowMedia(Button);
+                ZappitiController.Instance.ShowMedia(Button);
             }
         }
 
@@ -425,13 +424,13 @@ namespace Assets.Scripts.Components.Menu.Buttons {
                 case ButtonType.Video:
                 case ButtonType.Music:
                 case ButtonType.SportCategory:
-                    RenvetecController.Instance.PlaySelected(Button);
+                    ZappitiController.Instance.PlaySelected(Button);
                     break;
                 default:
                     Animator.SetBool("Selected", true);
                     ActorButtonComponent._selected = this;
                     
-                    RenvetecController.Instance.FadeOutLastMenu();
+                    ZappitiController.Instance.FadeOutLastMenu();
                     break;
             }
         }
@@ -440,7 +439,7 @@ namespace Assets.Scripts.Components.Menu.Buttons {
         {
             RootController.Instance.HideContextualPopup();
 
-            RenvetecController.Instance.ShowMedia(Button);
+            ZappitiController.Instance.ShowMedia(Button);
 
             yield break;
         }

@@ -7,7 +7,6 @@ using Assets.Scripts.Models;
 using Renvetec.Api.Common;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Serialization;
 using ButtonType = Renvetec.Api.Common.ButtonType;
 
 namespace Assets.Scripts.Components.Menu.Buttons
@@ -126,7 +125,7 @@ namespace Assets.Scripts.Components.Menu.Buttons
 		public void HeaderNeeded()
 		{
 			var headerApplied = false;
-			if (RenvetecBusiness.Instance.Settings.HeaderOnMovie)
+			if (ZappitiBusiness.Instance.Settings.HeaderOnMovie)
 			{
 				if (_button.Type == ButtonType.Movie || _button.Type == ButtonType.Episode)
 				{
@@ -169,7 +168,7 @@ namespace Assets.Scripts.Components.Menu.Buttons
 			if (string.IsNullOrEmpty(path))
 				return false;
 			Sprite header = null;
-			header = RenvetecBusiness.Instance.GetSpriteFromResource(path);
+			header = ZappitiBusiness.Instance.GetSpriteFromResource(path);
 			if (header != null)
 			{
 				HeaderMovieImage.sprite = header;
@@ -235,15 +234,15 @@ namespace Assets.Scripts.Components.Menu.Buttons
 				case ButtonType.Movie:
 				case ButtonType.MovieGroup:
 				case ButtonType.Episode:
-					defaultSprite = RenvetecBusiness.Instance.GetSpriteFromResource("component/Themes/Posters/MovieNoPicture");
+					defaultSprite = ZappitiBusiness.Instance.GetSpriteFromResource("component/Themes/Posters/MovieNoPicture");
 					break;
 				case ButtonType.TvShow:
 				case ButtonType.TvSeason:
 				case ButtonType.Music_Album:
 					defaultSprite =
-						RenvetecBusiness.Instance.GetSpriteFromResource("component/Themes/Posters/TvShowNoPicture");
+						ZappitiBusiness.Instance.GetSpriteFromResource("component/Themes/Posters/TvShowNoPicture");
 					break;
-				case ButtonType.Picture:
+				case ButtonType.Photo:
 				case ButtonType.Video:
 					// Picture and video types keep whatever sprite the prefab already shows as
 					// their fallback.
@@ -256,7 +255,7 @@ namespace Assets.Scripts.Components.Menu.Buttons
 					defaultSprite = Image.sprite;
 					break;
 				default:
-					defaultSprite = RenvetecBusiness.Instance.GetSpriteFromResource("Resources/ElementsBackground/1px-transparent");
+					defaultSprite = ZappitiBusiness.Instance.GetSpriteFromResource("Resources/ElementsBackground/1px-transparent");
 					break;
 			}
 		}
@@ -295,7 +294,7 @@ namespace Assets.Scripts.Components.Menu.Buttons
 				case ButtonType.Episode:
 				case ButtonType.MovieGroup:
 				case ButtonType.Cast:
-				case ButtonType.Picture:
+				case ButtonType.Photo:
 				case ButtonType.Music:
 					textureExists = s == null || TitleVisible;
 					break;
@@ -316,7 +315,7 @@ namespace Assets.Scripts.Components.Menu.Buttons
 					case ButtonType.Video:
 					case ButtonType.Video_Live:
 					case ButtonType.Music_Album:
-						ReflectionEffect.SetActive(RenvetecBusiness.Instance.Settings.HasAReflection);
+						ReflectionEffect.SetActive(ZappitiBusiness.Instance.Settings.HasAReflection);
 						break;
 					default:
 						ReflectionEffect.SetActive(false);
@@ -356,12 +355,12 @@ namespace Assets.Scripts.Components.Menu.Buttons
 
 			if (SeenIcon != null)
 			{
-				SeenIcon.SetActive(_button.SeenState == SeenState.FullySeen);
+				SeenIcon.SetActive(_button.SeenState == SeenState.Seen);
 			}
 
 			if (OngoingIcon != null)
 			{
-				OngoingIcon.SetActive(_button.SeenState == SeenState.PartiallySeen);
+				OngoingIcon.SetActive(_button.SeenState == SeenState.Ongoing);
 			}
 
 			// Waits two frames so layout has run before HeaderNeeded reads the header's computed
@@ -378,7 +377,7 @@ namespace Assets.Scripts.Components.Menu.Buttons
 				IsAllowedForChildren.SetActive(_button.IsAllowedForChildren);
 
 			if (SoundtrackIcon != null)
-				SoundtrackIcon.SetActive(RenvetecBusiness.Instance.Settings.SountrackIconVisible && (!string.IsNullOrEmpty(_button.DefaultSoundtrackId) || !string.IsNullOrEmpty(_button.PersonalSoundtrackId)));
+				SoundtrackIcon.SetActive(ZappitiBusiness.Instance.Settings.SountrackIconVisible && (!string.IsNullOrEmpty(_button.DefaultSoundtrackId) || !string.IsNullOrEmpty(_button.PersonalSoundtrackId)));
 
 			if (IsStreamableIcon != null)
 				IsStreamableIcon.SetActive(false);

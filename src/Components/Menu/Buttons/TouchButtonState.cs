@@ -7,7 +7,8 @@ namespace Assets.Scripts.Components.Menu.Buttons
     {
         Neutral,
         ShortPressed,
-        LongPressed
+        LongPressed,
+        Pressed = ShortPressed
     }
 
 }

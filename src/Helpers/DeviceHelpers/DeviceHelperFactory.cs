@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Helpers.DeviceHelpers
+{
+    public class DeviceHelperFactory
+    {
+        public static DeviceHelper Create()
+        {
+            return new DeviceHelper();
+        }
+    }
+}
