@@ -20,7 +20,7 @@ namespace MediaServer
     /// <summary>
     /// Arguments: [port, default 8777] [library file, default library/library.json beside the program].
     /// </summary>
-    internal static class Program
+    public static class Program
     {
         private const string ApiPath = "/api/1.2/";
 
@@ -47,20 +47,44 @@ namespace MediaServer
             int port = args.Length > 0 ? int.Parse(args[0]) : 8777;
             string file = args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "library", "library.json");
             var library = Library.Load(file);
-            var handlers = new Handlers(library);
+            Listen(port, library);
+            Console.WriteLine("Media server stand-in on http://127.0.0.1:{0}{1} ({2} functions), library {3}", port, ApiPath, Functions.Count, file);
+            AnswerDiscovery(library, port);
+            return 0;
+        }
 
+        /// <summary>
+        /// Serves the library file's functions on loopback, without the discovery, until disposed.
+        /// </summary>
+        public static IDisposable Start(int port, string file)
+        {
+            return Listen(port, Library.Load(file));
+        }
+
+        private static HttpListener Listen(int port, Library library)
+        {
+            var handlers = new Handlers(library);
             var listener = new HttpListener();
             listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
             listener.Start();
-            new Thread(() => AnswerDiscovery(library, port)) { IsBackground = true }.Start();
-            Console.WriteLine("Media server stand-in on http://127.0.0.1:{0}{1} ({2} functions), library {3}", port, ApiPath, Functions.Count, file);
-
-            while (listener.IsListening)
+            new Thread(() =>
             {
-                var context = listener.GetContext();
-                ThreadPool.QueueUserWorkItem(_ => Answer(context, handlers, library));
-            }
-            return 0;
+                while (listener.IsListening)
+                {
+                    HttpListenerContext context;
+                    try
+                    {
+                        context = listener.GetContext();
+                    }
+                    catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException)
+                    {
+                        // Stopped.
+                        break;
+                    }
+                    ThreadPool.QueueUserWorkItem(_ => Answer(context, handlers, library));
+                }
+            }) { IsBackground = true }.Start();
+            return listener;
         }
 
         /// <summary>

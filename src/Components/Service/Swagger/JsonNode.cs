@@ -20,6 +20,8 @@ namespace Assets.Scripts.Components.Service.Swagger
 
 		private string PrintValue(object value)
 		{
+			if (value is bool)
+				return (bool)value ? "true" : "false";
 			return value is string ? string.Format("\"{0}\"", value) : value.ToString();
 		}
 

@@ -73,6 +73,11 @@ namespace Assets.Scripts.Components.Service.Swagger
                 js.SetProperty("type", "string").SetProperty("format", "string");
                 return js;
             }
+            if (type == typeof(byte[]))
+            {
+                js.SetProperty("type", "string").SetProperty("format", "byte");
+                return js;
+            }
             if (type.IsArray)
             {
                 js.SetProperty("type", "array").SetProperty("items", GetType(type.GetElementType(), true, null));
