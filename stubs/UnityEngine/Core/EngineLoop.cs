@@ -131,7 +131,23 @@ namespace UnityEngine
                 if (!coroutine.m_Done && coroutine.IsReady(endOfFrame))
                 {
                     coroutine.Step();
+                    ResumeWaiting(coroutine);
                 }
+            }
+        }
+
+        /// <summary>As the engine does, a coroutine that waits on a finished one goes on at once, in the same frame.</summary>
+        private static void ResumeWaiting(Coroutine finished)
+        {
+            if (!finished.m_Done)
+            {
+                return;
+            }
+
+            foreach (Coroutine waiting in Coroutines.Where(c => !c.m_Done && c.m_Wait == finished).ToList())
+            {
+                waiting.Step();
+                ResumeWaiting(waiting);
             }
         }
 

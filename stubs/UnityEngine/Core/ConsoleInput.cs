@@ -1,0 +1,61 @@
+// Stands in for the Unity engine: the player's keyboard, read as lines of standard input (not a Unity API).
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// Reads standard input on a background thread, one line at a time. A line names a button or key
+    /// that Input.Press takes (Submit, Cancel, Options, Up, Down, Left, Right, Play, Return, Escape, ...),
+    /// or is "type &lt;text&gt;", whose characters are typed in one frame (Input.inputString). A blank line
+    /// presses nothing.
+    /// </summary>
+    public static class ConsoleInput
+    {
+        private const string TypePrefix = "type ";
+        private static readonly BlockingCollection<string> Lines = new BlockingCollection<string>();
+        private static Thread reader;
+
+        /// <summary>True once standard input has ended and every line read was taken.</summary>
+        public static bool Ended => Lines.IsCompleted;
+
+        public static void Start()
+        {
+            if (reader == null)
+            {
+                reader = new Thread(Read) { IsBackground = true, Name = "ConsoleInput" };
+                reader.Start();
+            }
+        }
+
+        public static bool TryTake(out string line) => Lines.TryTake(out line);
+
+        /// <summary>Presses what the line names, for the next frame.</summary>
+        public static void Apply(string line)
+        {
+            if (line.StartsWith(TypePrefix, StringComparison.Ordinal))
+            {
+                foreach (char c in line.Substring(TypePrefix.Length))
+                {
+                    Input.Press(c.ToString());
+                }
+            }
+            else if (line.Trim().Length > 0)
+            {
+                Input.Press(line.Trim());
+            }
+        }
+
+        private static void Read()
+        {
+            string line;
+            while ((line = Console.In.ReadLine()) != null)
+            {
+                Lines.Add(line);
+            }
+
+            Lines.CompleteAdding();
+        }
+    }
+}
