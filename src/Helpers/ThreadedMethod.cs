@@ -22,7 +22,9 @@ namespace Assets.Scripts.Helpers
 
         private void TimeOut(object state)
         {
-            _thread.Abort();
+            // .NET (unlike the engine's Mono runtime) cannot abort a thread; the flags still mark
+            // the time-out.
+            try { _thread.Abort(); } catch (PlatformNotSupportedException) { }
             HasTimedOut = true;
             _isThreadRunning = false;
         }
