@@ -176,7 +176,9 @@ namespace UnityEngine
     /// <c>child Name</c> opens a child whose lines are indented deeper,
     /// <c>inactive</c> makes the current object start inactive,
     /// <c>set Type.member value</c> sets a field or property of that component: a child path (or ".") for a
-    /// reference, else a number, bool, enum or string value. Then every serialized reference left unset
+    /// reference, else a number, bool, enum or string value,
+    /// <c>on Type.event path Type.Method</c> adds to that component's UnityEvent a persistent call of a public
+    /// method without parameters of the component found at a path from the prefab's root ("." for the root). Then every serialized reference left unset
     /// (a public or [SerializeField] field of a component or GameObject type) gets a child named after the
     /// field carrying that type (an existing child of that name is used); the components that wiring adds
     /// are wired in turn, two levels deep. Null serialized arrays, lists and [Serializable] objects are made. Blank lines and lines starting with # are skipped.
@@ -190,6 +192,7 @@ namespace UnityEngine
         {
             GameObject root = NewObject(name, null);
             List<Tuple<GameObject, string>> sets = new List<Tuple<GameObject, string>>();
+            List<Tuple<GameObject, string>> calls = new List<Tuple<GameObject, string>>();
             Stack<Tuple<int, GameObject>> open = new Stack<Tuple<int, GameObject>>();
             open.Push(Tuple.Create(-1, root));
             foreach (string raw in File.ReadAllLines(file))
@@ -224,6 +227,9 @@ namespace UnityEngine
                     case "set":
                         sets.Add(Tuple.Create(current, rest));
                         break;
+                    case "on":
+                        calls.Add(Tuple.Create(current, rest));
+                        break;
                     default:
                         throw new InvalidDataException(file + ": unknown line " + line);
                 }
@@ -232,6 +238,11 @@ namespace UnityEngine
             foreach (Tuple<GameObject, string> set in sets)
             {
                 Set(set.Item1, set.Item2, file);
+            }
+
+            foreach (Tuple<GameObject, string> call in calls)
+            {
+                AddCall(root, call.Item1, call.Item2, file);
             }
 
             foreach (Component component in root.GetComponentsInChildren<Component>(true).ToList())
@@ -290,8 +301,7 @@ namespace UnityEngine
             int dot = target.LastIndexOf('.');
             string typeName = target.Substring(0, dot);
             string memberName = target.Substring(dot + 1);
-            Component component = go.m_Components.FirstOrDefault(c => c.GetType().FullName == typeName || c.GetType().Name == typeName)
-                ?? throw new InvalidDataException(file + ": no component " + typeName + " on " + go.name);
+            Component component = FindComponent(go, typeName, file);
             FieldInfo field = null;
             PropertyInfo property = null;
             for (Type t = component.GetType(); t != null && field == null && property == null; t = t.BaseType)
@@ -329,6 +339,33 @@ namespace UnityEngine
             {
                 property.SetValue(component, value);
             }
+        }
+
+        private static void AddCall(GameObject root, GameObject go, string line, string file)
+        {
+            string[] words = line.Split(' ');
+            if (words.Length != 3)
+            {
+                throw new InvalidDataException(file + ": on Type.event path Type.Method: " + line);
+            }
+
+            Transform targetObject = words[1] == "." ? root.transform : root.transform.Find(words[1]);
+            Component source = FindComponent(go, words[0].Substring(0, words[0].LastIndexOf('.')), file);
+            Component target = FindComponent(targetObject?.gameObject ?? throw new InvalidDataException(file + ": no child " + words[1]), words[2].Substring(0, words[2].LastIndexOf('.')), file);
+            string eventName = words[0].Substring(words[0].LastIndexOf('.') + 1);
+            object unityEvent = source.GetType().GetProperty(eventName, Members)?.GetValue(source) ?? source.GetType().GetField(eventName, Members)?.GetValue(source);
+            if (!(unityEvent is Events.UnityEventBase events))
+            {
+                throw new InvalidDataException(file + ": no event " + words[0]);
+            }
+
+            events.AddPersistentCall(target, words[2].Substring(words[2].LastIndexOf('.') + 1));
+        }
+
+        private static Component FindComponent(GameObject go, string typeName, string file)
+        {
+            return go.m_Components.FirstOrDefault(c => c.GetType().FullName == typeName || c.GetType().Name == typeName)
+                ?? throw new InvalidDataException(file + ": no component " + typeName + " on " + go.name);
         }
 
         /// <summary>Gives each unset serialized reference of the component a child of that name and type, as the editor's wiring would.</summary>

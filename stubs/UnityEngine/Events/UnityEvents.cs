@@ -9,14 +9,43 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
 
     /// <summary>
+    /// A call set in the editor: a method without parameters of a target object.
+    /// </summary>
+    [Serializable]
+    internal class PersistentCall
+    {
+        internal Object target;
+        internal string methodName;
+    }
+
+    /// <summary>
     /// Keeps the runtime listeners in the order they were added; Invoke calls a copy of the list,
     /// so a listener may add or remove listeners while the event runs. Runtime listeners are not
-    /// serialized, so a copy made by Instantiate starts without them.
+    /// serialized, so a copy made by Instantiate starts without them. The persistent calls (set in
+    /// the editor, here by a prefab's <c>on</c> line) are serialized, run before the runtime
+    /// listeners and are not removed by RemoveAllListeners.
     /// </summary>
     [Serializable]
     public abstract class UnityEventBase
     {
         [NonSerialized] private List<Delegate> listeners;
+        [SerializeField] private List<PersistentCall> persistentCalls = new List<PersistentCall>();
+
+        internal void AddPersistentCall(Object target, string methodName)
+        {
+            this.persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+        }
+
+        protected void InvokePersistentCalls()
+        {
+            foreach (PersistentCall call in this.persistentCalls.ToArray())
+            {
+                if (call.target)
+                {
+                    call.target.GetType().GetMethod(call.methodName, Type.EmptyTypes)?.Invoke(call.target, null);
+                }
+            }
+        }
 
         public void RemoveAllListeners()
         {
@@ -57,6 +86,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            this.InvokePersistentCalls();
             foreach (Delegate call in this.GetCalls())
             {
                 ((UnityAction)call)();
@@ -79,6 +109,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            this.InvokePersistentCalls();
             foreach (Delegate call in this.GetCalls())
             {
                 ((UnityAction<T0>)call)(arg0);
