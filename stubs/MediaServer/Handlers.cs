@@ -70,6 +70,25 @@ namespace MediaServer
             };
         }
 
+        /// <summary>
+        /// The cloud service's check of the accounts the program remembers (e-mail → key): the
+        /// entries whose key is still that of the account with that e-mail.
+        /// </summary>
+        public VerifyAccountListResult On(VerifyAccountListRequest request)
+        {
+            var accountList = new Dictionary<string, string>();
+            foreach (var entry in request.AccountList ?? new Dictionary<string, string>())
+            {
+                Guid key;
+                var account = this.library.Accounts.FirstOrDefault(a => string.Equals(a.Email, entry.Key, StringComparison.OrdinalIgnoreCase));
+                if (account != null && Guid.TryParse(entry.Value, out key) && key == account.Key)
+                {
+                    accountList[entry.Key] = entry.Value;
+                }
+            }
+            return new VerifyAccountListResult { AccountList = accountList };
+        }
+
         #endregion
 
         #region Collections

@@ -49,21 +49,43 @@ namespace MediaServer
             var library = Library.Load(file);
             Listen(port, library);
             Console.WriteLine("Media server stand-in on http://127.0.0.1:{0}{1} ({2} functions), library {3}", port, ApiPath, Functions.Count, file);
+            Console.WriteLine("Web and cloud stand-in proxy on http://127.0.0.1:{0}, certificate authority {1}", port + 1, CertificateAuthorityFile);
             AnswerDiscovery(library, port);
             return 0;
         }
 
         /// <summary>
-        /// Serves the library file's functions on loopback, without the discovery, until disposed.
+        /// The PEM file that receives the certificate authority of the web and cloud stand-in, written
+        /// at the first start of the process: a temporary file unless set before.
+        /// </summary>
+        public static string CertificateAuthorityFile { get; set; } = Path.Combine(Path.GetTempPath(), "media-server-stand-in-ca.pem");
+
+        /// <summary>
+        /// Serves the library file's functions on loopback, and the web and cloud stand-in proxy on
+        /// the next port, without the discovery, until disposed.
         /// </summary>
         public static IDisposable Start(int port, string file)
         {
             return Listen(port, Library.Load(file));
         }
 
-        private static HttpListener Listen(int port, Library library)
+        private static IDisposable Listen(int port, Library library)
         {
             var handlers = new Handlers(library);
+            var api = ListenApi(port, handlers, library);
+            try
+            {
+                return new Servers(api, new OpenWebProxy(port + 1, (method, path, body) => Answer(method, path, body, handlers, library)));
+            }
+            catch
+            {
+                api.Close();
+                throw;
+            }
+        }
+
+        private static HttpListener ListenApi(int port, Handlers handlers, Library library)
+        {
             var listener = new HttpListener();
             listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
             listener.Start();
@@ -88,8 +110,7 @@ namespace MediaServer
         }
 
         /// <summary>
-        /// POST /api/1.2/Function with the JSON request; the answer is the JSON result, or raw bytes
-        /// for a picture. An unknown function is 404.
+        /// Answers a request of the HTTP listener with <see cref="Answer(string, string, Stream, Handlers, Library)"/>.
         /// </summary>
         private static void Answer(HttpListenerContext context, Handlers handlers, Library library)
         {
@@ -97,17 +118,43 @@ namespace MediaServer
             string path = context.Request.Url.AbsolutePath;
             try
             {
+                var answer = Answer(context.Request.HttpMethod, path, context.Request.InputStream, handlers, library);
+                response.StatusCode = (int)answer.Status;
+                if (answer.ContentType != null)
+                {
+                    response.ContentType = answer.ContentType;
+                    response.OutputStream.Write(answer.Data, 0, answer.Data.Length);
+                }
+            }
+            catch (Exception e)
+            {
+                // The caller went away while the answer was written.
+                Console.WriteLine("{0}: {1}", path, e.Message);
+            }
+            finally
+            {
+                response.Close();
+            }
+        }
+
+        /// <summary>
+        /// POST /api/1.2/Function with the JSON request; the answer is the JSON result, or raw bytes
+        /// for a picture. An unknown function is 404. A 404 or 500 has no content type and no data.
+        /// </summary>
+        internal static (HttpStatusCode Status, string ContentType, byte[] Data) Answer(string httpMethod, string path, Stream input, Handlers handlers, Library library)
+        {
+            try
+            {
                 MethodInfo method;
-                if (context.Request.HttpMethod != "POST" || !path.StartsWith(ApiPath) ||
+                if (httpMethod != "POST" || !path.StartsWith(ApiPath) ||
                     !Functions.TryGetValue(path.Substring(ApiPath.Length), out method))
                 {
-                    response.StatusCode = (int)HttpStatusCode.NotFound;
                     Console.WriteLine("404 {0}", path);
-                    return;
+                    return (HttpStatusCode.NotFound, null, new byte[0]);
                 }
 
                 string body;
-                using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+                using (var reader = new StreamReader(input, Encoding.UTF8))
                 {
                     body = reader.ReadToEnd();
                 }
@@ -122,18 +169,13 @@ namespace MediaServer
                 }
 
                 byte[] data = result as byte[] ?? Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(result, JsonSettings));
-                response.ContentType = result is byte[] ? "application/octet-stream" : "application/json";
-                response.OutputStream.Write(data, 0, data.Length);
                 Console.WriteLine("200 {0}", path);
+                return (HttpStatusCode.OK, result is byte[] ? "application/octet-stream" : "application/json", data);
             }
             catch (Exception e)
             {
-                response.StatusCode = (int)HttpStatusCode.InternalServerError;
                 Console.WriteLine("500 {0}: {1}", path, e.InnerException ?? e);
-            }
-            finally
-            {
-                response.Close();
+                return (HttpStatusCode.InternalServerError, null, new byte[0]);
             }
         }
 
@@ -198,6 +240,27 @@ namespace MediaServer
                     byte[] answer = Encoding.ASCII.GetBytes(JsonConvert.SerializeObject(info, JsonSettings));
                     reply.Send(answer, answer.Length, sender);
                     Console.WriteLine("Discovery answered to {0}", sender);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The API listener and the proxy, stopped together.
+        /// </summary>
+        private sealed class Servers : IDisposable
+        {
+            private readonly IDisposable[] servers;
+
+            public Servers(params IDisposable[] servers)
+            {
+                this.servers = servers;
+            }
+
+            public void Dispose()
+            {
+                foreach (var server in this.servers)
+                {
+                    server.Dispose();
                 }
             }
         }
