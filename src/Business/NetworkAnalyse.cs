@@ -29,7 +29,7 @@ namespace Assets.Scripts.Business
             Port = port;
             try
             {
-                _udpClient = new UdpClient
+                _udpClient = new UdpClient(0)
 				{
 					DontFragment = true
 				};
