@@ -7,7 +7,6 @@ namespace Assets.Scripts.Components.Auth
     {
         Initialized,
         ToInit,
-        ToInitFromV3,
-        Unknown
+        ToInitFromV3
     }
 }

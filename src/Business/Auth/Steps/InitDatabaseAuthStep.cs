@@ -16,9 +16,9 @@ namespace Assets.Scripts.Business.Auth.Steps
         {
             context.SelectedManualCollection = AuthSequence.Instance.ConnectComponent.SelectedCollection;
             var selectedCollection = context.SelectedManualCollection;
-            // A null collection or one with Unknown type skips initialisation, and the step still
-            // reports success.
-            if (selectedCollection != null && selectedCollection.Type != CollectionInitType.Unknown)
+            // A null collection or one already on the server (Initialized) skips initialisation,
+            // and the step still reports success.
+            if (selectedCollection != null && selectedCollection.Type != CollectionInitType.Initialized)
             {
                 InitDatabaseResult initDatabaseResult = null;
                 yield return AuthSequence.Instance.StartCoroutine(ZappitiClient.InitDatabase(selectedCollection.Alias, r =>
