@@ -176,7 +176,7 @@ namespace UnityEngine
     /// <c>child Name</c> opens a child whose lines are indented deeper,
     /// <c>inactive</c> makes the current object start inactive,
     /// <c>set Type.member value</c> sets a field or property of that component: a child path (or ".") for a
-    /// reference, else a number, bool, enum or string value,
+    /// reference, "@" and a resources path for a reference to another prefab, else a number, bool, enum or string value,
     /// <c>on Type.event path Type.Method</c> adds to that component's UnityEvent a persistent call of a public
     /// method without parameters of the component found at a path from the prefab's root ("." for the root). Then every serialized reference left unset
     /// (a public or [SerializeField] field of a component or GameObject type) gets a child named after the
@@ -312,7 +312,12 @@ namespace UnityEngine
 
             Type memberType = field?.FieldType ?? property?.PropertyType ?? throw new InvalidDataException(file + ": no member " + target);
             object value;
-            if (memberType == typeof(GameObject) || typeof(Component).IsAssignableFrom(memberType))
+            if ((memberType == typeof(GameObject) || typeof(Component).IsAssignableFrom(memberType)) && text.StartsWith("@"))
+            {
+                GameObject prefab = Resources.Load<GameObject>(text.Substring(1)) ?? throw new InvalidDataException(file + ": no prefab " + text);
+                value = memberType == typeof(GameObject) ? prefab : (object)prefab.GetComponent(memberType);
+            }
+            else if (memberType == typeof(GameObject) || typeof(Component).IsAssignableFrom(memberType))
             {
                 Transform found = text == "." ? go.transform : go.transform.Find(text);
                 if (found == null)
