@@ -47,6 +47,7 @@ namespace Tests
         public MediaServerFixture()
         {
             this.Port = FreePort();
+            MediaServer.Program.CertificateAuthorityFile = Path.Combine(Path.GetTempPath(), "server-jobs-" + Guid.NewGuid().ToString("N") + ".pem");
             this.server = MediaServer.Program.Start(this.Port, Path.Combine(AppContext.BaseDirectory, "library", "library.json"));
 
             // The program's configuration and settings are shared by every test: put back on Dispose.
