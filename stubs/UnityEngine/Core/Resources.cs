@@ -312,20 +312,12 @@ namespace UnityEngine
 
             Type memberType = field?.FieldType ?? property?.PropertyType ?? throw new InvalidDataException(file + ": no member " + target);
             object value;
-            if ((memberType == typeof(GameObject) || typeof(Component).IsAssignableFrom(memberType)) && text.StartsWith("@"))
+            if (memberType == typeof(GameObject) || typeof(Component).IsAssignableFrom(memberType))
             {
-                GameObject prefab = Resources.Load<GameObject>(text.Substring(1)) ?? throw new InvalidDataException(file + ": no prefab " + text);
-                value = memberType == typeof(GameObject) ? prefab : (object)prefab.GetComponent(memberType);
-            }
-            else if (memberType == typeof(GameObject) || typeof(Component).IsAssignableFrom(memberType))
-            {
-                Transform found = text == "." ? go.transform : go.transform.Find(text);
-                if (found == null)
-                {
-                    throw new InvalidDataException(file + ": no child " + text + " under " + go.name);
-                }
-
-                value = memberType == typeof(GameObject) ? found.gameObject : (object)found.gameObject.GetComponent(memberType);
+                GameObject found = text.StartsWith("@")
+                    ? Resources.Load<GameObject>(text.Substring(1)) ?? throw new InvalidDataException(file + ": no prefab " + text)
+                    : (text == "." ? go.transform : go.transform.Find(text))?.gameObject ?? throw new InvalidDataException(file + ": no child " + text + " under " + go.name);
+                value = memberType == typeof(GameObject) ? found : (object)found.GetComponent(memberType);
             }
             else if (memberType.IsEnum)
             {
