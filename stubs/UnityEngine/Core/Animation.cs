@@ -149,19 +149,54 @@ namespace UnityEngine
         public bool IsName(string name) => name == this.m_Name;
     }
 
-    /// <summary>An animator without a controller: it keeps its parameters and stays in its default state, "Normal".</summary>
+    /// <summary>
+    /// An animator that keeps its parameters and stays in its default state, "Normal". A trigger
+    /// reads true until it is reset, as a trigger that no transition takes. Its controller is the
+    /// stand-in's own: the events of the clips that triggers start (see events).
+    /// </summary>
     public class Animator : Behaviour
     {
         private readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
         private readonly HashSet<string> m_Triggers = new HashSet<string>();
+        [SerializeField] private string m_Events = string.Empty;
 
         public bool logWarnings { get; set; } = true;
 
+        /// <summary>
+        /// Stand-in only (not a Unity API): the animation events of the controller's clips, as
+        /// "Trigger=Method@seconds" entries separated by spaces. Setting the trigger sends the
+        /// method, at that time, to the scripts of the animator's object, as the clip of the state
+        /// the trigger leads to would.
+        /// </summary>
+        public string events { get => this.m_Events; set => this.m_Events = value ?? string.Empty; }
+
         public void SetBool(string name, bool value) => this.m_Bools[name] = value;
 
-        public bool GetBool(string name) => this.m_Bools.TryGetValue(name, out bool value) && value;
+        public bool GetBool(string name) => this.m_Triggers.Contains(name) || (this.m_Bools.TryGetValue(name, out bool value) && value);
 
-        public void SetTrigger(string name) => this.m_Triggers.Add(name);
+        public void SetTrigger(string name)
+        {
+            this.m_Triggers.Add(name);
+            foreach (string entry in this.m_Events.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] parts = entry.Split('=', '@');
+                if (parts[0] != name)
+                {
+                    continue;
+                }
+
+                foreach (MonoBehaviour behaviour in this.gameObject.GetComponents<MonoBehaviour>())
+                {
+                    if (Engine.FindMethod(behaviour.GetType(), parts[1], 0) != null)
+                    {
+                        float delay = parts.Length > 2 ? float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture) : 0f;
+                        EngineLoop.Invokes.Add(new EngineLoop.PendingInvoke { Owner = behaviour, MethodName = parts[1], Due = Time.time + delay });
+                    }
+                }
+            }
+        }
+
+        public void ResetTrigger(string name) => this.m_Triggers.Remove(name);
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { m_Name = "Normal" };
 

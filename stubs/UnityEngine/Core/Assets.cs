@@ -1,5 +1,6 @@
 // Stands in for the Unity engine: textures, sprites, materials, shaders, fonts, text assets and audio clips (state only).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 
@@ -217,6 +218,9 @@ namespace UnityEngine
         }
 
         public static RenderTexture active { get; set; }
+
+        /// <summary>What cameras last drew into it: lines of text, each in its pixel rect from the upper left (see ScreenText.Render).</summary>
+        internal List<KeyValuePair<Rect, List<string>>> m_Drawn { get; } = new List<KeyValuePair<Rect, List<string>>>();
 
         public bool Create() => true;
 

@@ -7,7 +7,8 @@ namespace UnityEngine
 {
     /// <summary>
     /// Runs the engine's frames: Start, FixedUpdate, Update, coroutines and repeated invokes, LateUpdate,
-    /// end-of-frame waits, then due destroys. Each frame advances Time by the fixed FrameTime.
+    /// the cameras' renders into textures, end-of-frame waits, then due destroys. Each frame advances
+    /// Time by the fixed FrameTime.
     /// </summary>
     public static class EngineLoop
     {
@@ -43,6 +44,7 @@ namespace UnityEngine
             DestroyDue();
             SendToAll("LateUpdate");
             DestroyDue();
+            UI.ScreenText.Render();
             InEndOfFrame = true;
             RunCoroutines(true);
             InEndOfFrame = false;

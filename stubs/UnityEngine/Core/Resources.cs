@@ -175,7 +175,8 @@ namespace UnityEngine
     /// <c>component Full.Type.Name</c> adds a component to the current object,
     /// <c>child Name</c> opens a child whose lines are indented deeper,
     /// <c>inactive</c> makes the current object start inactive,
-    /// <c>set Type.member value</c> sets a field or property of that component: a child path (or ".") for a
+    /// <c>set Type.member value</c> sets a field or property of that component (or, for Type.field.member, of the
+    /// [Serializable] object in its field): a child path (or ".") for a
     /// reference, "@" and a resources path for a reference to another prefab, else a number, bool, enum or string value,
     /// <c>on Type.event path Type.Method</c> adds to that component's UnityEvent a persistent call of a public
     /// method without parameters of the component found at a path from the prefab's root ("." for the root). Then every serialized reference left unset
@@ -298,16 +299,32 @@ namespace UnityEngine
             int space = line.IndexOf(' ');
             string target = space < 0 ? line : line.Substring(0, space);
             string text = space < 0 ? string.Empty : line.Substring(space + 1);
-            int dot = target.LastIndexOf('.');
-            string typeName = target.Substring(0, dot);
-            string memberName = target.Substring(dot + 1);
-            Component component = FindComponent(go, typeName, file);
+            int dot = target.IndexOf('.');
+            while (dot >= 0 && !go.m_Components.Any(c => c.GetType().FullName == target.Substring(0, dot) || c.GetType().Name == target.Substring(0, dot)))
+            {
+                dot = target.IndexOf('.', dot + 1);
+            }
+
+            object component = FindComponent(go, dot < 0 ? target : target.Substring(0, dot), file);
+            string[] memberPath = target.Substring(dot + 1).Split('.');
             FieldInfo field = null;
             PropertyInfo property = null;
-            for (Type t = component.GetType(); t != null && field == null && property == null; t = t.BaseType)
+            for (int i = 0; i < memberPath.Length; i++)
             {
-                field = t.GetField(memberName, Members | BindingFlags.DeclaredOnly);
-                property = field == null ? t.GetProperty(memberName, Members | BindingFlags.DeclaredOnly) : null;
+                if (i > 0)
+                {
+                    object owner = component;
+                    component = field.GetValue(owner) ?? Activator.CreateInstance(field.FieldType, true);
+                    field.SetValue(owner, component);
+                }
+
+                field = null;
+                property = null;
+                for (Type t = component.GetType(); t != null && field == null && property == null; t = t.BaseType)
+                {
+                    field = t.GetField(memberPath[i], Members | BindingFlags.DeclaredOnly);
+                    property = field == null ? t.GetProperty(memberPath[i], Members | BindingFlags.DeclaredOnly) : null;
+                }
             }
 
             Type memberType = field?.FieldType ?? property?.PropertyType ?? throw new InvalidDataException(file + ": no member " + target);

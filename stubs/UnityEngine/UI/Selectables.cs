@@ -45,12 +45,22 @@ namespace UnityEngine.UI
 
     /// <summary>
     /// Keeps the interactable, pointer and selection state of a UI control and moves the selection
-    /// on move events. Explicit navigation goes to the set target; automatic navigation goes to the
+    /// on move events. With the Animation transition, each change of state sets the state's
+    /// trigger on the object's Animator (Normal, Highlighted, Pressed or Disabled; a selected
+    /// control shows Highlighted) after resetting the other three. Explicit navigation goes to the set target; automatic navigation goes to the
     /// nearest usable selectable among the siblings (the previous one for up/left, the next one
     /// for down/right), as long as the mode allows that axis.
     /// </summary>
     public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
+        public enum Transition
+        {
+            None,
+            ColorTint,
+            SpriteSwap,
+            Animation
+        }
+
         protected enum SelectionState
         {
             Normal,
@@ -65,6 +75,7 @@ namespace UnityEngine.UI
         [SerializeField] private SpriteState m_SpriteState;
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private Graphic m_TargetGraphic;
+        [SerializeField] private Transition m_Transition = Transition.ColorTint;
         [NonSerialized] private bool isPointerInside;
         [NonSerialized] private bool isPointerDown;
         [NonSerialized] private bool hasSelection;
@@ -73,6 +84,7 @@ namespace UnityEngine.UI
         public Navigation navigation { get => this.m_Navigation; set => this.m_Navigation = value; }
         public SpriteState spriteState { get => this.m_SpriteState; set => this.m_SpriteState = value; }
         public Graphic targetGraphic { get => this.m_TargetGraphic; set => this.m_TargetGraphic = value; }
+        public Transition transition { get => this.m_Transition; set => this.m_Transition = value; }
 
         /// <summary>
         /// Turning it off while selected clears the selection.
@@ -87,6 +99,8 @@ namespace UnityEngine.UI
                 {
                     EventSystem.current.SetSelectedGameObject(null);
                 }
+
+                this.DoStateTransition();
             }
         }
 
@@ -211,6 +225,7 @@ namespace UnityEngine.UI
             }
 
             this.isPointerDown = true;
+            this.DoStateTransition();
         }
 
         public virtual void OnPointerUp(PointerEventData eventData)
@@ -218,27 +233,32 @@ namespace UnityEngine.UI
             if (eventData.button == PointerEventData.InputButton.Left)
             {
                 this.isPointerDown = false;
+                this.DoStateTransition();
             }
         }
 
         public virtual void OnPointerEnter(PointerEventData eventData)
         {
             this.isPointerInside = true;
+            this.DoStateTransition();
         }
 
         public virtual void OnPointerExit(PointerEventData eventData)
         {
             this.isPointerInside = false;
+            this.DoStateTransition();
         }
 
         public virtual void OnSelect(BaseEventData eventData)
         {
             this.hasSelection = true;
+            this.DoStateTransition();
         }
 
         public virtual void OnDeselect(BaseEventData eventData)
         {
             this.hasSelection = false;
+            this.DoStateTransition();
         }
 
         protected override void Awake()
@@ -255,6 +275,7 @@ namespace UnityEngine.UI
             base.OnEnable();
             s_Selectables.Add(this);
             this.hasSelection = EventSystem.current != null && EventSystem.current.currentSelectedGameObject == this.gameObject;
+            this.DoStateTransition();
         }
 
         protected override void OnDisable()
@@ -264,6 +285,24 @@ namespace UnityEngine.UI
             this.isPointerDown = false;
             this.hasSelection = false;
             base.OnDisable();
+        }
+
+        private void DoStateTransition()
+        {
+            Animator animator = this.animator;
+            if (this.m_Transition != Transition.Animation || animator == null)
+            {
+                return;
+            }
+
+            SelectionState state = this.currentSelectionState;
+            string trigger = state == SelectionState.Selected ? "Highlighted" : state.ToString();
+            foreach (string other in new[] { "Normal", "Highlighted", "Pressed", "Disabled" })
+            {
+                animator.ResetTrigger(other);
+            }
+
+            animator.SetTrigger(trigger);
         }
 
         private Selectable FindSelectable(Selectable explicitTarget, Navigation.Mode axis, int step)
