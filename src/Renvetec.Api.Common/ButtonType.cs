@@ -1,7 +1,9 @@
 namespace Renvetec.Api.Common
 {
     /// <summary>
-    /// What a menu button stands for, and so what selecting it opens.
+    /// What a menu button stands for, and so what selecting it opens. A movie's button opens its
+    /// page and a show's its seasons (the callers' MovieShortcut, TvShowEpisodeShortcut and
+    /// TvShowCollection are Movie, Episode and TvShow: no switch tells them apart).
     /// </summary>
     public enum ButtonType
     {
@@ -42,7 +44,6 @@ namespace Renvetec.Api.Common
         MovieGroup,
         GroupContent,
         MovieCollection,
-        TvShowCollection,
         MusicVideoCollection,
         CompositeLocalMediaGroup,
         FirstLetter,
@@ -60,8 +61,6 @@ namespace Renvetec.Api.Common
         Play,
         HiddenMedia,
         HiddenMediaFromPlayBack,
-        MovieShortcut,
-        TvShowEpisodeShortcut,
         ContinueWatching,
         Showcase,
         ModuleMenu,

@@ -498,7 +498,7 @@ namespace Assets.Scripts.Controllers.Applications
             switch (button.Type)
             {
                 case ButtonType.MovieCollection:
-                case ButtonType.TvShowCollection:
+                case ButtonType.TvShow:
                 case ButtonType.MusicVideoCollection:
                 case ButtonType.CompositeLocalMediaGroup:
                     doSomething = LoadMenuById(button.Id, MenuType.Collection);
@@ -517,8 +517,8 @@ namespace Assets.Scripts.Controllers.Applications
                     break;
 
                 case ButtonType.Media:
-                case ButtonType.MovieShortcut:
-                case ButtonType.TvShowEpisodeShortcut:
+                case ButtonType.Movie:
+                case ButtonType.Episode:
                     doSomething = LoadMedia(button.Id, button, animationDirection);
                     break;
 
