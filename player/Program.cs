@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Diagnostics.Tracing;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -25,10 +26,16 @@ namespace Player
         /// <summary>Frames after a line before the screen is printed and the next line is taken.</summary>
         private const int SettleFrames = 30;
 
-        /// <summary>Frames the screen must stay unchanged before it is printed, unless MaxWaitFrames have passed.</summary>
+        /// <summary>
+        /// Frames the screen must stay unchanged, with no web call under way and no coroutine that
+        /// the last line started waiting out a delay, before it is printed, unless MaxWaitFrames
+        /// have passed.
+        /// </summary>
         private const int StableFrames = 10;
 
         private const int MaxWaitFrames = 300;
+
+        private static readonly WebCalls Calls = new WebCalls();
 
         private static int Main()
         {
@@ -39,13 +46,15 @@ namespace Player
             string header = "start";
             string last = null;
             int sinceLine = 0;
+            int lineFrame = int.MaxValue;
             int stable = 0;
             Stopwatch clock = Stopwatch.StartNew();
             while (!EngineLoop.QuitRequested)
             {
                 EngineLoop.Frame();
                 string screen = Visible(ScreenText.Dump());
-                stable = screen == last ? stable + 1 : 0;
+                bool waiting = Calls.Pending > 0 || EngineLoop.WaitsOnTime(lineFrame);
+                stable = screen == last && !waiting ? stable + 1 : 0;
                 last = screen;
                 sinceLine++;
                 if (header != null && sinceLine >= SettleFrames && (stable >= StableFrames || sinceLine >= MaxWaitFrames))
@@ -63,6 +72,7 @@ namespace Player
                         ConsoleInput.Apply(line);
                         header = line;
                         sinceLine = 0;
+                        lineFrame = Time.frameCount;
                     }
                     else if (ConsoleInput.Ended)
                     {
@@ -149,6 +159,34 @@ namespace Player
             prefabs.AnimatedBackground = Resources.Load<GameObject>("Prefabs/AnimatedBackground");
 
             root.SetActive(true);
+        }
+
+        /// <summary>Counts the HTTP requests under way in this process (HttpClient's own events).</summary>
+        private sealed class WebCalls : EventListener
+        {
+            private int pending;
+
+            public int Pending => Volatile.Read(ref this.pending);
+
+            protected override void OnEventSourceCreated(EventSource eventSource)
+            {
+                if (eventSource.Name == "System.Net.Http")
+                {
+                    this.EnableEvents(eventSource, EventLevel.Informational);
+                }
+            }
+
+            protected override void OnEventWritten(EventWrittenEventArgs eventData)
+            {
+                if (eventData.EventName == "RequestStart")
+                {
+                    Interlocked.Increment(ref this.pending);
+                }
+                else if (eventData.EventName == "RequestStop")
+                {
+                    Interlocked.Decrement(ref this.pending);
+                }
+            }
         }
 
         /// <summary>The dump without the lines of empty texts (the selection mark alone included).</summary>

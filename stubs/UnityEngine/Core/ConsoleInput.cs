@@ -8,8 +8,9 @@ namespace UnityEngine
     /// <summary>
     /// Reads standard input on a background thread, one line at a time. A line names a button or key
     /// that Input.Press takes (Submit, Cancel, Options, Up, Down, Left, Right, Play, Return, Escape, ...),
-    /// or is "type &lt;text&gt;", whose characters are typed in one frame (Input.inputString). A blank line
-    /// presses nothing.
+    /// or is "type &lt;text&gt;", whose characters are typed in one frame (Input.inputString); "Backspace"
+    /// also types the backspace character, which deletes the last one of the focused field. A blank
+    /// line presses nothing.
     /// </summary>
     public static class ConsoleInput
     {
@@ -40,6 +41,11 @@ namespace UnityEngine
                 {
                     Input.Press(c.ToString());
                 }
+            }
+            else if (line.Trim() == "Backspace")
+            {
+                Input.Press("Backspace");
+                Input.Press("\b");
             }
             else if (line.Trim().Length > 0)
             {

@@ -72,6 +72,12 @@ namespace UnityEngine
             Coroutines.RemoveAll(c => c.m_Done);
         }
 
+        /// <summary>
+        /// Stand-in only (not a Unity API): whether a coroutine started in or after the given frame
+        /// is waiting out a WaitForSeconds, as a discovery waits for the servers' answers.
+        /// </summary>
+        public static bool WaitsOnTime(int sinceFrame) => Coroutines.Any(c => !c.m_Done && c.m_StartFrame >= sinceFrame && c.m_Wait is WaitForSeconds);
+
         internal static void AddRoot(GameObject go)
         {
             if (!SceneRoots.Contains(go))

@@ -8,6 +8,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
+        Backspace = 8,
         Return = 13,
         Escape = 27,
         Space = 32,

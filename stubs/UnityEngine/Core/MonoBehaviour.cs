@@ -72,6 +72,7 @@ namespace UnityEngine
         internal int m_WaitFrame;
         internal float m_WaitUntil;
         internal bool m_WaitInEndOfFrame;
+        internal readonly int m_StartFrame = Time.frameCount;
         private readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
