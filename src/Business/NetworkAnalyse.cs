@@ -156,9 +156,18 @@ namespace Assets.Scripts.Business
             }
 			finally
 			{
-				// Rearms after any other error too, so one bad packet does not end discovery.
+				// Rearms after any other error too, so one bad packet does not end discovery. A close
+				// requested meanwhile ends it as above.
 				if (!closed)
-					_udpClient.BeginReceive(ServerLookup, null);
+				{
+					try
+					{
+						_udpClient.BeginReceive(ServerLookup, null);
+					}
+					catch (ObjectDisposedException)
+					{
+					}
+				}
 			}
 		}
 	}
