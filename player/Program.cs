@@ -27,9 +27,9 @@ namespace Player
         private const int SettleFrames = 30;
 
         /// <summary>
-        /// Frames the screen must stay unchanged, with no web call under way and no coroutine that
-        /// the last line started waiting out a delay, before it is printed, unless MaxWaitFrames
-        /// have passed.
+        /// Frames the screen must stay unchanged, with no web call under way, no coroutine that
+        /// the last line started waiting out a delay and no loading shown (LoadingItem), before it
+        /// is printed, unless MaxWaitFrames have passed.
         /// </summary>
         private const int StableFrames = 10;
 
@@ -53,7 +53,7 @@ namespace Player
             {
                 EngineLoop.Frame();
                 string screen = Visible(ScreenText.Dump());
-                bool waiting = Calls.Pending > 0 || EngineLoop.WaitsOnTime(lineFrame);
+                bool waiting = Calls.Pending > 0 || EngineLoop.WaitsOnTime(lineFrame) || LoadingItem.Compteur > 0;
                 stable = screen == last && !waiting ? stable + 1 : 0;
                 last = screen;
                 sinceLine++;
@@ -123,7 +123,8 @@ namespace Player
             GameObject noInternetMessage = Child(noInternetContent, "Message", typeof(RectTransform), typeof(Text));
             noInternetContent.SetActive(false);
 
-            // Internal to the project: found by name.
+            // Internal to the project: found by name. The local API that other apps call (port 8990).
+            Child(root, "ZappitiService", typeof(RootController).Assembly.GetType("Assets.Scripts.Components.Service.ZappitiService"));
             Type notificationZone = typeof(RootController).Assembly.GetType("Assets.Scripts.Components.NotificationZoneComponent");
             Component zone = notifierContainer.AddComponent(notificationZone);
             var placeholders = new List<RectTransform>();

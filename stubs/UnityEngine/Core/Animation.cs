@@ -33,6 +33,11 @@ namespace UnityEngine
         private readonly Keyframe[] m_Keys;
         private bool m_Eased;
 
+        /// <summary>An empty curve (every time gives 0), as a serialized curve field starts.</summary>
+        public AnimationCurve() : this(new Keyframe[0])
+        {
+        }
+
         public AnimationCurve(params Keyframe[] keys)
         {
             this.m_Keys = keys.OrderBy(k => k.time).ToArray();

@@ -1,6 +1,7 @@
 // Stands in for the Unity engine: the player's keyboard, read as lines of standard input (not a Unity API).
 using System;
 using System.Collections.Concurrent;
+using System.Linq;
 using System.Threading;
 
 namespace UnityEngine
@@ -9,12 +10,14 @@ namespace UnityEngine
     /// Reads standard input on a background thread, one line at a time. A line names a button or key
     /// that Input.Press takes (Submit, Cancel, Options, Up, Down, Left, Right, Play, Return, Escape, ...),
     /// or is "type &lt;text&gt;", whose characters are typed in one frame (Input.inputString); "Backspace"
-    /// also types the backspace character, which deletes the last one of the focused field. A blank
-    /// line presses nothing.
+    /// also types the backspace character, which deletes the last one of the focused field; "click
+    /// &lt;name&gt;" clicks the object of that name with the pointer (for buttons that show no text). A
+    /// blank line presses nothing.
     /// </summary>
     public static class ConsoleInput
     {
         private const string TypePrefix = "type ";
+        private const string ClickPrefix = "click ";
         private static readonly BlockingCollection<string> Lines = new BlockingCollection<string>();
         private static Thread reader;
 
@@ -42,6 +45,10 @@ namespace UnityEngine
                     Input.Press(c.ToString());
                 }
             }
+            else if (line.StartsWith(ClickPrefix, StringComparison.Ordinal))
+            {
+                Click(line.Substring(ClickPrefix.Length).Trim());
+            }
             else if (line.Trim() == "Backspace")
             {
                 Input.Press("Backspace");
@@ -51,6 +58,26 @@ namespace UnityEngine
             {
                 Input.Press(line.Trim());
             }
+        }
+
+        /// <summary>
+        /// What a left click does on the first active object of that name: the pointer enters,
+        /// goes down, up, and clicks, each event to the first object up from it that handles it.
+        /// </summary>
+        private static void Click(string name)
+        {
+            GameObject target = EngineLoop.SceneRoots.SelectMany(root => root.GetComponentsInChildren<Transform>())
+                .Select(transform => transform.gameObject).FirstOrDefault(go => go.name == name);
+            if (target == null || EventSystems.EventSystem.current == null)
+            {
+                return;
+            }
+
+            var pointer = new EventSystems.PointerEventData(EventSystems.EventSystem.current) { button = EventSystems.PointerEventData.InputButton.Left };
+            EventSystems.ExecuteEvents.ExecuteHierarchy(target, pointer, EventSystems.ExecuteEvents.pointerEnterHandler);
+            EventSystems.ExecuteEvents.ExecuteHierarchy(target, pointer, EventSystems.ExecuteEvents.pointerDownHandler);
+            EventSystems.ExecuteEvents.ExecuteHierarchy(target, pointer, EventSystems.ExecuteEvents.pointerUpHandler);
+            EventSystems.ExecuteEvents.ExecuteHierarchy(target, pointer, EventSystems.ExecuteEvents.pointerClickHandler);
         }
 
         private static void Read()

@@ -176,13 +176,14 @@ namespace UnityEngine
     /// <c>child Name</c> opens a child whose lines are indented deeper,
     /// <c>inactive</c> makes the current object start inactive,
     /// <c>set Type.member value</c> sets a field or property of that component (or, for Type.field.member, of the
-    /// [Serializable] object in its field): a child path (or ".") for a
-    /// reference, "@" and a resources path for a reference to another prefab, else a number, bool, enum or string value,
+    /// [Serializable] object in its field): None for a reference left empty, a child path (or ".") for a
+    /// reference, "@" and a resources path for a reference to another prefab or an asset (a sprite, a missing one blank), else a number, bool, enum or string value,
     /// <c>on Type.event path Type.Method</c> adds to that component's UnityEvent a persistent call of a public
     /// method without parameters of the component found at a path from the prefab's root ("." for the root). Then every serialized reference left unset
-    /// (a public or [SerializeField] field of a component or GameObject type) gets a child named after the
+    /// (a public or [SerializeField] field of a component or GameObject type, of a script: the engine's own components
+    /// get theirs from set lines) gets a child named after the
     /// field carrying that type (an existing child of that name is used); the components that wiring adds
-    /// are wired in turn, two levels deep. Null serialized arrays, lists and [Serializable] objects are made. Blank lines and lines starting with # are skipped.
+    /// are wired in turn, two levels deep. Null serialized arrays, lists, events and [Serializable] objects are made, before the on lines' calls are added. Blank lines and lines starting with # are skipped.
     /// </summary>
     internal static class PrefabReader
     {
@@ -241,14 +242,14 @@ namespace UnityEngine
                 Set(set.Item1, set.Item2, file);
             }
 
-            foreach (Tuple<GameObject, string> call in calls)
-            {
-                AddCall(root, call.Item1, call.Item2, file);
-            }
-
             foreach (Component component in root.GetComponentsInChildren<Component>(true).ToList())
             {
                 Wire(component, 0);
+            }
+
+            foreach (Tuple<GameObject, string> call in calls)
+            {
+                AddCall(root, call.Item1, call.Item2, file);
             }
 
             return root;
@@ -268,6 +269,9 @@ namespace UnityEngine
         }
 
         private static readonly Dictionary<string, Type> Types = new Dictionary<string, Type>();
+
+        /// <summary>The references that a set line left empty ("None"), which wiring does not fill.</summary>
+        private static readonly HashSet<Tuple<object, string>> LeftEmpty = new HashSet<Tuple<object, string>>();
 
         internal static Type FindType(string name)
         {
@@ -329,12 +333,21 @@ namespace UnityEngine
 
             Type memberType = field?.FieldType ?? property?.PropertyType ?? throw new InvalidDataException(file + ": no member " + target);
             object value;
-            if (memberType == typeof(GameObject) || typeof(Component).IsAssignableFrom(memberType))
+            if ((memberType == typeof(GameObject) || typeof(Component).IsAssignableFrom(memberType)) && text == "None")
+            {
+                value = null;
+                LeftEmpty.Add(Tuple.Create((object)component, field?.Name));
+            }
+            else if (memberType == typeof(GameObject) || typeof(Component).IsAssignableFrom(memberType))
             {
                 GameObject found = text.StartsWith("@")
                     ? Resources.Load<GameObject>(text.Substring(1)) ?? throw new InvalidDataException(file + ": no prefab " + text)
                     : (text == "." ? go.transform : go.transform.Find(text))?.gameObject ?? throw new InvalidDataException(file + ": no child " + text + " under " + go.name);
                 value = memberType == typeof(GameObject) ? found : (object)found.GetComponent(memberType);
+            }
+            else if (typeof(Object).IsAssignableFrom(memberType) && text.StartsWith("@"))
+            {
+                value = Resources.Load(text.Substring(1), memberType);
             }
             else if (memberType.IsEnum)
             {
@@ -390,7 +403,7 @@ namespace UnityEngine
                 return;
             }
 
-            for (Type t = component.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+            for (Type t = component.GetType(); t != null && t.Assembly != typeof(Component).Assembly; t = t.BaseType)
             {
                 foreach (FieldInfo field in t.GetFields(Members | BindingFlags.DeclaredOnly))
                 {
@@ -413,7 +426,7 @@ namespace UnityEngine
                         continue;
                     }
 
-                    if (!reference || (value is Object existing && existing))
+                    if (!reference || (value is Object existing && existing) || LeftEmpty.Contains(Tuple.Create((object)component, field.Name)))
                     {
                         continue;
                     }

@@ -15,7 +15,7 @@ namespace UnityEngine.UI
         /// <summary>
         /// One line per enabled Text, InputField and TextMeshProUGUI on an active object under an
         /// enabled Canvas, in tree order. A field shows "[field] " and its text, or its placeholder
-        /// text in parentheses when empty. A RawImage that shows a part of a RenderTexture shows
+        /// text in parentheses when empty, a toggle "[x]" when on and "[ ]" when off. A RawImage that shows a part of a RenderTexture shows
         /// the lines that a camera rendered into that part (see Render). Lines on the selected
         /// object or below it start with "> ", the others with two spaces. A canvas that a camera
         /// renders into a texture, or whose camera is off, is not on screen.
@@ -112,6 +112,11 @@ namespace UnityEngine.UI
                     fieldParts.Add(field.placeholder);
                     string placeholder = field.placeholder is Text text ? text.text : field.placeholder is TMP_Text proText ? proText.text : string.Empty;
                     builder.Append(prefix).Append("[field] ").AppendLine(string.IsNullOrEmpty(field.text) ? "(" + placeholder + ")" : field.text);
+                }
+
+                foreach (Toggle toggle in current.GetComponents<Toggle>().Where(t => t.enabled))
+                {
+                    builder.Append(prefix).AppendLine(toggle.isOn ? "[x]" : "[ ]");
                 }
 
                 foreach (Text text in current.GetComponents<Text>())
