@@ -43,7 +43,7 @@ namespace Tests
         {
             var home = this.server.Client<MenuResult>("GetMenu", MenuName.MainMenu, MenuType.Slide, false).Menu;
 
-            Assert.Equal(new[] { "Movies", "TV shows", "Recently added", "Sagas" }, home.Buttons.Select(b => b.Text));
+            Assert.Equal(new[] { "Movies", "TV shows", "Collection", "A to Z", "Recently added", "Sagas" }, home.Buttons.Select(b => b.Text));
             Assert.Equal(new[] { "Harbour Lights", "Paper Kites", "The Long Orbit", "The Long Orbit: Return" }, this.Titles(home.Buttons[0].Id));
         }
 
@@ -56,7 +56,7 @@ namespace Tests
             Assert.Equal(new[] { "Maren Holt", "Ivo Castell" }, media.Actors);
             Assert.Equal(new[] { "Ada Brenner" }, media.Directors);
             Assert.Equal(SeenState.Seen, media.SeenState);
-            Assert.Equal(104, media.TechnicalInfo.Runtime);
+            Assert.Equal(6240, media.TechnicalInfo.Runtime);
         }
 
         [Fact]

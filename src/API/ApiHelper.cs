@@ -262,7 +262,7 @@ namespace Assets.Scripts.API
 				case Renvetec.Api.Common.ButtonType.Category:
 					return ButtonType.Category;
 
-				case Renvetec.Api.Common.ButtonType.FirstLetter:
+				case Renvetec.Api.Common.ButtonType.FilterByLetter:
 					return ButtonType.FirstLetterMenu;
 
 				default:

@@ -790,8 +790,11 @@ namespace Assets.Scripts.Controllers
 
     public void ShowContextualPopup()
     {
-      // Any existing context menu is removed first, so only one can be open at a time.
+      // Any existing context menu is removed first, so only one can be open at a time. The
+      // focused button it forgets is still the one the new menu is opened on.
+      var lastFocused = ActorButtonComponent.LastFocused;
       HideContextualPopup();
+      ActorButtonComponent.LastFocused = lastFocused;
       this.StartCoroutine(this.ShowContextualPopupCoroutine());
     }
 

@@ -2,8 +2,9 @@ namespace Renvetec.Api.Common
 {
     /// <summary>
     /// What a menu button stands for, and so what selecting it opens. A movie's button opens its
-    /// page and a show's its seasons (the callers' MovieShortcut, TvShowEpisodeShortcut and
-    /// TvShowCollection are Movie, Episode and TvShow: no switch tells them apart).
+    /// page and a show's its seasons: the callers' MovieShortcut, TvShowEpisodeShortcut and
+    /// TvShowCollection are Movie, Episode and TvShow, their FirstLetter is FilterByLetter, and the
+    /// search's Search and PersonSearch are MENU_CHILD and PERSONS (no switch tells them apart).
     /// </summary>
     public enum ButtonType
     {
@@ -46,7 +47,6 @@ namespace Renvetec.Api.Common
         MovieCollection,
         MusicVideoCollection,
         CompositeLocalMediaGroup,
-        FirstLetter,
         FilterByLetter,
         Favorite,
 
@@ -72,9 +72,7 @@ namespace Renvetec.Api.Common
         RestoreScreenVisibleZoneOffsetFromSetting,
 
         // Search results.
-        Search,
         SearchMenu,
-        PersonSearch,
         MENU_CHILD,
         PERSONS,
         ALBUM_ARTIST,

@@ -103,6 +103,10 @@ namespace MediaServer
                 case "Groups":
                     buttons = collection.Groups.Select(group => this.ToButton(collection, group));
                     break;
+                case "Letters":
+                    buttons = collection.Media.Select(media => FirstLetter(media.Title)).Distinct().OrderBy(letter => letter)
+                        .Select(letter => new Button { Id = LetterMenuId(letter), Type = ButtonType.FilterByLetter, Text = letter, IsAllowedForChildren = true });
+                    break;
                 default:
                     buttons = this.Content(collection, data.Content).Select(this.ToButton);
                     break;

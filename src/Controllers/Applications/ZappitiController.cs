@@ -522,11 +522,11 @@ namespace Assets.Scripts.Controllers.Applications
                     doSomething = LoadMedia(button.Id, button, animationDirection);
                     break;
 
-                case ButtonType.Search:
+                case ButtonType.MENU_CHILD:
                     doSomething = LoadCurrentSearchResults(button.Id, button.Type);
                     break;
 
-                case ButtonType.PersonSearch:
+                case ButtonType.PERSONS:
                     doSomething = LoadCurrentSearchResults(button.Id, button.Type);
                     break;
 
