@@ -1,43 +1,45 @@
+using System;
+using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Text.Json;
-using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
+    /// <summary>The program started as the README does and signed in, for the rules of its local API.</summary>
+    public sealed class SignedInProgram : IDisposable
+    {
+        internal readonly PlayerSession Session = PlayerSession.SignedIn();
+
+        public void Dispose()
+        {
+            this.Session.Dispose();
+        }
+    }
+
     /// <summary>
     /// The local HTTP API on port 8990: the path names the request type, the JSON body becomes
-    /// the request, and failures come back as HTTP status codes.
+    /// the request, failures come back as HTTP status codes, and the cloud decides which keys
+    /// are served.
     /// </summary>
-    [Collection("Engine")]
-    public class LocalApiRulesTests
+    [Collection("Player")]
+    public class LocalApiRulesTests : IClassFixture<SignedInProgram>
     {
-        private static GameObject _service;
+        private readonly PlayerSession session;
+
+        public LocalApiRulesTests(SignedInProgram program)
+        {
+            this.session = program.Session;
+        }
 
         private static HttpResponseMessage Post(string path, string body)
         {
-            if (_service == null)
-            {
-                _service = new GameObject("LocalService");
-                _service.AddComponent(RulesTestEnvironment.Internal("Assets.Scripts.Components.Service.ZappitiService"));
-            }
-
             using (var client = new HttpClient())
             {
-                for (int attempt = 0; ; attempt++)
-                {
-                    EngineLoop.Frame();
-                    try
-                    {
-                        return client.PostAsync("http://127.0.0.1:8990" + path, new StringContent(body, Encoding.UTF8, "application/json")).Result;
-                    }
-                    catch (System.AggregateException) when (attempt < 50)
-                    {
-                        System.Threading.Thread.Sleep(100);
-                    }
-                }
+                return client.PostAsync("http://127.0.0.1:8990" + path, new StringContent(body, Encoding.UTF8, "application/json")).Result;
             }
         }
 
@@ -67,6 +69,45 @@ namespace Tests
             Assert.Equal(expected, response.StatusCode);
             if (expected == HttpStatusCode.NotFound)
                 Assert.Equal("API call not found", response.ReasonPhrase);
+        }
+
+        /// <summary>The cloud stand-in's list refuses the first key and does not know the second.</summary>
+        [Theory]
+        [InlineData("b7e4d2c8-6f1a-4a3b-8c5d-0e9f1a2b3c4d")]
+        [InlineData("0f3a5c7e-9b1d-4f2a-8c6e-1a3b5d7f9e20")]
+        public void AKeyThatTheCloudDoesNotAllowGetsBadApiKey(string key)
+        {
+            var answer = LocalApiTests.Call("/Media", key, ",\"Id\":\"" + LocalApiTests.HarbourLights + "\"");
+
+            Assert.Equal("BadApiKey", answer.GetProperty("ErrorCode").GetString());
+            Assert.Equal(JsonValueKind.Null, answer.GetProperty("Media").ValueKind);
+        }
+
+        /// <summary>
+        /// A cached poster's hash, asked with a path, from another type's folder, or for a type
+        /// other than posters and backgrounds.
+        /// </summary>
+        [Theory]
+        [InlineData("../Default-Poster/{0}", "Poster")]
+        [InlineData("{0}", "Background")]
+        [InlineData("{0}", "Logo")]
+        public void APictureIsServedOnlyFromTheCacheFolderOfItsType(string hash, string type)
+        {
+            string poster = Path.GetFileName(Directory.GetFiles(Path.Combine(this.session.Folder, "data", "Default-Poster")).First()).Split('_')[0];
+
+            var answer = LocalApiTests.Call("/Picture", LocalApiTests.Key, ",\"Hash\":\"" + string.Format(hash, poster) + "\",\"Type\":\"" + type + "\"");
+
+            Assert.Equal(JsonValueKind.Null, answer.GetProperty("Data").ValueKind);
+        }
+
+        /// <summary>No player device answers on port 8080 here: the code reads that as playing.</summary>
+        [Fact]
+        public void IsPlayingIsTrueWhenThePlayerDeviceGivesNoAnswer()
+        {
+            var answer = LocalApiTests.Call("/IsPlaying", LocalApiTests.Key, "");
+
+            Assert.Equal("None", answer.GetProperty("ErrorCode").GetString());
+            Assert.True(answer.GetProperty("IsPlaying").GetBoolean());
         }
     }
 }

@@ -8,10 +8,11 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The tests that start the program as the README does share its fixed ports (8777, 8778):
-    /// they run one after another.
+    /// The tests that start the program as the README does share its fixed ports (8777, 8778 and
+    /// its local API's 8990): they run one after another, apart from the other tests, so that
+    /// they may also run this process's engine.
     /// </summary>
-    [CollectionDefinition("Player")]
+    [CollectionDefinition("Player", DisableParallelization = true)]
     public class PlayerCollection
     {
     }
@@ -35,7 +36,8 @@ namespace Tests
         private readonly StringBuilder log = new StringBuilder();
         private int headers;
 
-        private PlayerSession()
+        /// <summary>A first start, on the language choice.</summary>
+        internal PlayerSession()
         {
             this.Folder = Directory.CreateTempSubdirectory().FullName;
             this.server = Start("MediaServer.dll", this.Folder, null, "8777");
@@ -166,6 +168,7 @@ namespace Tests
             };
             start.Environment["UNITY_PERSISTENT_DATA_PATH"] = data;
             start.Environment["TMPDIR"] = data;
+            start.Environment["PATH"] = Path.Combine(root, "stubs", "bin") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH");
             if (authority != null)
             {
                 start.Environment["HTTP_PROXY"] = "http://127.0.0.1:8778";

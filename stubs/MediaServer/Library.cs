@@ -20,6 +20,12 @@ namespace MediaServer
         public ServerData Server { get; set; }
         public CollectionDefaults Defaults { get; set; }
         public List<Account> Accounts { get; set; } = new List<Account>();
+
+        /// <summary>
+        /// The apps that the cloud service knows, allowed to call the program's local API or not.
+        /// </summary>
+        public List<ThirdParty> ThirdParties { get; set; } = new List<ThirdParty>();
+
         public List<CollectionData> Collections { get; set; } = new List<CollectionData>();
 
         [JsonIgnore]
