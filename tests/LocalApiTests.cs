@@ -69,8 +69,8 @@ namespace Tests
         /// <summary>
         /// AbstractPlayerHelper.PlayRemote has no caller in the code: run here as a caller would, on
         /// this process's engine, with the program's own API (127.0.0.1) as the device. The device
-        /// accepts the program's key, fetches the media from its server and cannot reach the file:
-        /// the library's path is on no folder that this machine mounts.
+        /// accepts the program's key, fetches the media from its server, mounts the library's share
+        /// and hands the file to the open stand-in.
         /// </summary>
         [Fact]
         public void PlayRemoteAsksTheDeviceAtThatAddressToStartTheVideo()
@@ -83,7 +83,7 @@ namespace Tests
             var host = new GameObject("Caller");
             try
             {
-                var folder = new Folder { Path = "/media/movies", StorageId = new Guid("5714d24a-f34a-4ec0-be19-b0bc89958f1c") };
+                var folder = new Folder { Path = @"\\127.0.0.1\movies", Host = "127.0.0.1" };
                 settings.SetValue(business, new Settings { Folders = new[] { folder } });
                 var root = host.AddComponent<RootController>();
                 root.enabled = false;
@@ -92,15 +92,16 @@ namespace Tests
 
                 Assets.Scripts.API.StartVideoExResult result = null;
                 bool ended = false;
-                var play = PlayerHelperFactory.Create().PlayRemote(new Guid(HarbourLights), "<" + folder.StorageId + ">Harbour Lights (2011).mkv", "127.0.0.1", r => result = r);
+                var play = PlayerHelperFactory.Create().PlayRemote(new Guid(HarbourLights), folder.Path + @"\Harbour Lights (2011).mkv", "127.0.0.1", r => result = r);
                 root.StartCoroutine(Then(play, () => ended = true));
                 for (var clock = System.Diagnostics.Stopwatch.StartNew(); !ended && clock.Elapsed < TimeSpan.FromSeconds(30);)
                 {
                     EngineLoop.Frame();
                 }
 
-                Assert.Equal(Assets.Scripts.API.ErrorCode.Failed, result.ErrorCode);
+                Assert.Equal(Assets.Scripts.API.ErrorCode.None, result.ErrorCode);
                 Assert.Equal(mediaCalls + 1, session.ServerOutput.Split("/api/1.2/Media\n").Length);
+                Assert.Contains("/movies/Harbour Lights (2011).mkv'", session.Log);
             }
             finally
             {

@@ -149,7 +149,8 @@ namespace Tests
 
         /// <summary>
         /// Runs a program of the output folder from the repository root with its data folder, and
-        /// through the media server stand-in's proxy and certificate authority when one is given.
+        /// through the media server stand-in's proxy, certificate authority and shares when an
+        /// authority is given.
         /// </summary>
         internal static Process Start(string program, string data, string authority, string arguments = "")
         {
@@ -175,6 +176,7 @@ namespace Tests
                 start.Environment["HTTPS_PROXY"] = "http://127.0.0.1:8778";
                 start.Environment["NO_PROXY"] = "127.0.0.1,localhost";
                 start.Environment["SSL_CERT_FILE"] = authority;
+                start.Environment["MEDIA_SERVER_SHARES"] = Path.Combine(Path.GetDirectoryName(authority), "media-server-stand-in-shares");
             }
 
             Process process = Process.Start(start);

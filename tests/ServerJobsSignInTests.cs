@@ -37,7 +37,7 @@ namespace Tests
             Assert.Equal("4.27.280", context.IsAliveInformation.ServerVersion);
             Assert.Equal(MediaServerFixture.Key, MediaServerFixture.Configuration.AuthKey);
             var settings = MediaServerFixture.Settings;
-            Assert.Equal(new[] { "/media/movies", "/media/tvshows" }, Array.ConvertAll(settings.Folders, f => f.Path));
+            Assert.Equal(new[] { @"\\127.0.0.1\movies", @"\\127.0.0.1\tvshows" }, Array.ConvertAll(settings.Folders, f => f.Path));
         }
 
         [Fact]

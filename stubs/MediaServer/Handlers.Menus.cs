@@ -189,10 +189,10 @@ namespace MediaServer
             {
                 return new PathMediaResult { ErrorCode = ErrorCode.Failed };
             }
-            string folder = item.Path ?? System.IO.Path.GetDirectoryName(files[0]);
-            while (item.Path == null && folder != null && !files.All(file => file.StartsWith(folder + "/")))
+            string folder = item.Path ?? files[0].Substring(0, files[0].LastIndexOf('\\'));
+            while (item.Path == null && !files.All(file => file.StartsWith(folder + "\\")))
             {
-                folder = System.IO.Path.GetDirectoryName(folder);
+                folder = folder.Substring(0, folder.LastIndexOf('\\'));
             }
             return new PathMediaResult { Path = folder };
         }

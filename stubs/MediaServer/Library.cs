@@ -43,6 +43,21 @@ namespace MediaServer
         [JsonIgnore]
         public string Folder { get; private set; }
 
+        /// <summary>
+        /// Where the stand-in's shares are, a folder each: a temporary folder unless set before.
+        /// </summary>
+        public static string SharesFolder { get; set; } = Path.Combine(Path.GetTempPath(), "media-server-stand-in-shares");
+
+        /// <summary>
+        /// The file of this machine that a path of a share (\\host\share\rest) names, or null for
+        /// another path.
+        /// </summary>
+        public static string LocalPath(string path)
+        {
+            string[] parts = (path ?? string.Empty).Split('\\', StringSplitOptions.RemoveEmptyEntries);
+            return path != null && path.StartsWith(@"\\") && parts.Length > 1 ? Path.Combine(new[] { SharesFolder }.Concat(parts.Skip(1)).ToArray()) : null;
+        }
+
         public static Library Load(string file)
         {
             var library = JsonConvert.DeserializeObject<Library>(File.ReadAllText(file), Program.JsonSettings);

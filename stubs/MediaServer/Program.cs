@@ -47,8 +47,10 @@ namespace MediaServer
             int port = args.Length > 0 ? int.Parse(args[0]) : 8777;
             string file = args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "library", "library.json");
             var library = Library.Load(file);
+            ShareMedia(library);
             Listen(port, library);
             Console.WriteLine("Media server stand-in on http://127.0.0.1:{0}{1} ({2} functions), library {3}", port, ApiPath, Functions.Count, file);
+            Console.WriteLine("Shares \\\\127.0.0.1\\<share> of the folders in {0}", Library.SharesFolder);
             Console.WriteLine("Web and cloud stand-in proxy on http://127.0.0.1:{0}, certificate authority {1}", port + 1, CertificateAuthorityFile);
             AnswerDiscovery(library, port);
             return 0;
@@ -59,6 +61,26 @@ namespace MediaServer
         /// at the first start of the process: a temporary file unless set before.
         /// </summary>
         public static string CertificateAuthorityFile { get; set; } = Path.Combine(Path.GetTempPath(), "media-server-stand-in-ca.pem");
+
+        /// <summary>
+        /// The library's media folder (a folder a share) copied afresh to the shares folder, whose
+        /// files the library's paths (\\127.0.0.1\share\...) name, so that a run acts on its own copy.
+        /// </summary>
+        private static void ShareMedia(Library library)
+        {
+            if (Directory.Exists(Library.SharesFolder))
+            {
+                Directory.Delete(Library.SharesFolder, true);
+            }
+
+            string media = Path.Combine(library.Folder, "media");
+            foreach (string file in Directory.GetFiles(media, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(Library.SharesFolder, Path.GetRelativePath(media, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+        }
 
         /// <summary>
         /// Serves the library file's functions on loopback, and the web and cloud stand-in proxy on
