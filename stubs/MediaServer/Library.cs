@@ -26,6 +26,11 @@ namespace MediaServer
         /// </summary>
         public List<ThirdParty> ThirdParties { get; set; } = new List<ThirdParty>();
 
+        /// <summary>
+        /// The video site's videos, a few for each title: its search looks through them.
+        /// </summary>
+        public List<Video> Videos { get; set; } = new List<Video>();
+
         public List<CollectionData> Collections { get; set; } = new List<CollectionData>();
 
         [JsonIgnore]

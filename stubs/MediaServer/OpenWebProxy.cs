@@ -2,6 +2,7 @@
 // through the machine's proxy settings. Every web site is up and has no pages; every HTTPS site is
 // the cloud service, answered by the media server stand-in's functions under a certificate of the
 // stand-in's own certificate authority, which the machine's trust settings point at.
+// The video site's search API (an HTTPS site too) is answered from the library's videos.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -19,7 +20,7 @@ namespace MediaServer
     /// <summary>
     /// A plain request in absolute form (HEAD http://host/ HTTP/1.1) is answered 200 with no body
     /// for "/" and 404 for any other path. CONNECT host:port opens a TLS tunnel whose HTTP/1.1
-    /// requests go to the media server's answer (POST /api/1.2/Function).
+    /// requests go to the media server's answer (POST /api/1.2/Function, GET /youtube/v3/search?q=...).
     /// </summary>
     internal sealed class OpenWebProxy : IDisposable
     {
@@ -36,7 +37,7 @@ namespace MediaServer
         private readonly ConcurrentDictionary<string, X509Certificate2> certificates = new ConcurrentDictionary<string, X509Certificate2>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>
-        /// Listens on 127.0.0.1:port; a tunnel's request (method, path, body) is answered by answer.
+        /// Listens on 127.0.0.1:port; a tunnel's request (method, path and query, body) is answered by answer.
         /// </summary>
         public OpenWebProxy(int port, Func<string, string, Stream, (HttpStatusCode Status, string ContentType, byte[] Data)> answer)
         {
@@ -198,7 +199,7 @@ namespace MediaServer
                 Request request;
                 while ((request = Request.Read(tls)) != null)
                 {
-                    var result = this.answer(request.Method, request.Target.Split('?')[0], new MemoryStream(request.Body));
+                    var result = this.answer(request.Method, request.Target, new MemoryStream(request.Body));
                     if (!Respond(tls, request, result.Status, result.ContentType, result.Data))
                     {
                         return;

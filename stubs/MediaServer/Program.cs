@@ -139,12 +139,18 @@ namespace MediaServer
 
         /// <summary>
         /// POST /api/1.2/Function with the JSON request; the answer is the JSON result, or raw bytes
-        /// for a picture. An unknown function is 404. A 404 or 500 has no content type and no data.
+        /// for a picture; GET of the video site's search answers it. An unknown function is 404. A 404 or 500 has no content type and no data.
         /// </summary>
         internal static (HttpStatusCode Status, string ContentType, byte[] Data) Answer(string httpMethod, string path, Stream input, Handlers handlers, Library library)
         {
             try
             {
+                if (httpMethod == "GET" && path.StartsWith(Handlers.VideoSearchPath))
+                {
+                    Console.WriteLine("200 {0}", path);
+                    return (HttpStatusCode.OK, "application/json", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(handlers.SearchVideos(path))));
+                }
+
                 MethodInfo method;
                 if (httpMethod != "POST" || !path.StartsWith(ApiPath) ||
                     !Functions.TryGetValue(path.Substring(ApiPath.Length), out method))
