@@ -83,7 +83,6 @@ namespace Renvetec.Api.Common
         Seasons,
         YoutubeVideo,
         YoutubeBonus,
-        ZappitiBonus,
 
         // Picture layouts of the blind test game.
         PosterCoverUrlFoldable,

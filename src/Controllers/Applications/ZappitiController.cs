@@ -534,7 +534,7 @@ namespace Assets.Scripts.Controllers.Applications
                     doSomething = PlayerHelperFactory.Create().PlayYoutubeVideo(button.YoutubeVideoId);
                     break;
 
-                case ButtonType.ZappitiBonus:
+                case ButtonType.YoutubeBonus:
                     if (SearchBonusComponent != null)
                     {
                         doSomething = SearchBonusComponent.GoToCategoryResults(button);
