@@ -28,14 +28,17 @@ namespace Player
 
         /// <summary>
         /// Frames the screen must stay unchanged, with no web call under way, no coroutine that
-        /// the last line started waiting out a delay and no loading shown (LoadingItem), before it
-        /// is printed, unless MaxWaitFrames have passed.
+        /// the last line started waiting out a delay, no loading shown (LoadingItem) and no input
+        /// that the navigation ignores after a change of focus, before it is printed, unless
+        /// MaxWaitFrames have passed.
         /// </summary>
         private const int StableFrames = 10;
 
         private const int MaxWaitFrames = 300;
 
         private static readonly WebCalls Calls = new WebCalls();
+
+        private static readonly FieldInfo NavigationWait = typeof(NavigationController).GetField("_waitSomeFrame", BindingFlags.Instance | BindingFlags.NonPublic);
 
         private static int Main()
         {
@@ -53,7 +56,8 @@ namespace Player
             {
                 EngineLoop.Frame();
                 string screen = Visible(ScreenText.Dump());
-                bool waiting = Calls.Pending > 0 || EngineLoop.WaitsOnTime(lineFrame) || LoadingItem.Compteur > 0;
+                bool waiting = Calls.Pending > 0 || EngineLoop.WaitsOnTime(lineFrame) || LoadingItem.Compteur > 0
+                    || (NavigationController.Instance != null && (int)NavigationWait.GetValue(NavigationController.Instance) > 0);
                 stable = screen == last && !waiting ? stable + 1 : 0;
                 last = screen;
                 sinceLine++;

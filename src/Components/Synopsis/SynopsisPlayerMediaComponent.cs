@@ -26,9 +26,15 @@ namespace Assets.Scripts.Components.Synopsis
         {
             yield return new WaitUntil(() => Media != null);
 
-            using (var mountResult = new MountResult())
+            using (var mountResult = new MountResult { MountErrorCode = MountErrorCode.Mounted, MountedPath = Media.Path })
             {
-                yield return StartCoroutine(PathHelperFactory.Create().GetContextualMediaPathCoroutine(Media.Path, true, cmp => mountResult.CopyFrom(cmp)));
+                // A path below a library folder is mounted; any other (a link, a local file) is
+                // played as it is.
+                var pathHelper = PathHelperFactory.Create();
+                if (pathHelper.GetFolderFromDatabasePath(Media.Path) != null)
+                {
+                    yield return StartCoroutine(pathHelper.GetContextualMediaPathCoroutine(Media.Path, true, cmp => mountResult.CopyFrom(cmp)));
+                }
 
                 if (mountResult.MountErrorCode != MountErrorCode.Mounted)
                 {
@@ -40,7 +46,7 @@ namespace Assets.Scripts.Components.Synopsis
                 LastVideoPlayedInfo.Set(mountResult.MountedPath, null, Media);
 
                 PlayNatifResult playResult = null;
-                yield return StartCoroutine(PlayerHelperFactory.Create().PlayNatif(mountResult.MountedPath, Media.Path, r => playResult = r, Media.Id));
+                yield return StartCoroutine(PlayerHelperFactory.Create().PlayNatif(mountResult.MountedPath, AbstractPathHelper.GetUiPath(Media.Path), r => playResult = r, Media.Id));
 
                 if (playResult == null || !playResult.IsVideoStarted)
                 {
