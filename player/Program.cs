@@ -12,6 +12,7 @@ using Assets.Scripts.Components;
 using Assets.Scripts.Components.ScreenSaver;
 using Assets.Scripts.Components.UI;
 using Assets.Scripts.Controllers;
+using Assets.Scripts.Framework.PluginIOS;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -126,6 +127,9 @@ namespace Player
             GameObject noInternetContent = Child(noInternetWarner, "Content", typeof(RectTransform));
             GameObject noInternetMessage = Child(noInternetContent, "Message", typeof(RectTransform), typeof(Text));
             noInternetContent.SetActive(false);
+
+            // The native host's messages (UnitySendMessage) reach the root, which holds the play overlay.
+            root.AddComponent<IOSMessageReceiverComponent>();
 
             // Internal to the project: found by name. The local API that other apps call (port 8990).
             Child(root, "ZappitiService", typeof(RootController).Assembly.GetType("Assets.Scripts.Components.Service.ZappitiService"));

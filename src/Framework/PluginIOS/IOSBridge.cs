@@ -33,8 +33,8 @@ namespace Assets.Scripts.Framework.PluginIOS
             Assets.Scripts.Components.Synopsis.SynopsisComponent currentSynopsis = null;
 
             // A synopsis counts as current only when its object is the last entry in Menus;
-            // otherwise it stays null and survives the reopen below.
-            if (Assets.Scripts.Controllers.Applications.ZappitiController.Instance.CurrentSynopsis.gameObject == System.Linq.Enumerable.LastOrDefault(Assets.Scripts.Controllers.Applications.ZappitiController.Instance.Menus))
+            // otherwise (a menu on top) it stays null and survives the reopen below.
+            if (Assets.Scripts.Controllers.Applications.ZappitiController.Instance.CurrentSynopsis != null && Assets.Scripts.Controllers.Applications.ZappitiController.Instance.CurrentSynopsis.gameObject == System.Linq.Enumerable.LastOrDefault(Assets.Scripts.Controllers.Applications.ZappitiController.Instance.Menus).gameObject)
             {
                 currentSynopsis = Assets.Scripts.Controllers.Applications.ZappitiController.Instance.CurrentSynopsis;
             }

@@ -11,13 +11,15 @@ namespace UnityEngine
     /// that Input.Press takes (Submit, Cancel, Options, Up, Down, Left, Right, Play, Return, Escape, ...),
     /// or is "type &lt;text&gt;", whose characters are typed in one frame (Input.inputString); "Backspace"
     /// also types the backspace character, which deletes the last one of the focused field; "click
-    /// &lt;name&gt;" clicks the object of that name with the pointer (for buttons that show no text). A
+    /// &lt;name&gt;" clicks the object of that name with the pointer (for buttons that show no text);
+    /// "send &lt;object&gt; &lt;method&gt; &lt;argument&gt;" sends a message as the host's UnitySendMessage does. A
     /// blank line presses nothing.
     /// </summary>
     public static class ConsoleInput
     {
         private const string TypePrefix = "type ";
         private const string ClickPrefix = "click ";
+        private const string SendPrefix = "send ";
         private static readonly BlockingCollection<string> Lines = new BlockingCollection<string>();
         private static Thread reader;
 
@@ -49,6 +51,10 @@ namespace UnityEngine
             {
                 Click(line.Substring(ClickPrefix.Length).Trim());
             }
+            else if (line.StartsWith(SendPrefix, StringComparison.Ordinal))
+            {
+                Send(line.Substring(SendPrefix.Length).Trim().Split(' ', 3));
+            }
             else if (line.Trim() == "Backspace")
             {
                 Input.Press("Backspace");
@@ -66,8 +72,7 @@ namespace UnityEngine
         /// </summary>
         private static void Click(string name)
         {
-            GameObject target = EngineLoop.SceneRoots.SelectMany(root => root.GetComponentsInChildren<Transform>())
-                .Select(transform => transform.gameObject).FirstOrDefault(go => go.name == name);
+            GameObject target = Find(name);
             if (target == null || EventSystems.EventSystem.current == null)
             {
                 return;
@@ -78,6 +83,30 @@ namespace UnityEngine
             EventSystems.ExecuteEvents.ExecuteHierarchy(target, pointer, EventSystems.ExecuteEvents.pointerDownHandler);
             EventSystems.ExecuteEvents.ExecuteHierarchy(target, pointer, EventSystems.ExecuteEvents.pointerUpHandler);
             EventSystems.ExecuteEvents.ExecuteHierarchy(target, pointer, EventSystems.ExecuteEvents.pointerClickHandler);
+        }
+
+        /// <summary>
+        /// What the host's UnitySendMessage(object, method, argument) does: each script of the first
+        /// active object of that name that has the method gets it, with the argument (empty if none).
+        /// </summary>
+        private static void Send(string[] words)
+        {
+            GameObject target = Find(words[0]);
+            if (target == null || words.Length < 2)
+            {
+                return;
+            }
+
+            foreach (MonoBehaviour script in target.GetComponents<MonoBehaviour>())
+            {
+                Engine.Call(script, words[1], words.Length > 2 ? words[2] : string.Empty);
+            }
+        }
+
+        private static GameObject Find(string name)
+        {
+            return EngineLoop.SceneRoots.SelectMany(root => root.GetComponentsInChildren<Transform>())
+                .Select(transform => transform.gameObject).FirstOrDefault(go => go.name == name);
         }
 
         private static void Read()
