@@ -100,6 +100,50 @@ namespace Tests
             Assert.Equal(JsonValueKind.Null, answer.GetProperty("Data").ValueKind);
         }
 
+        /// <summary>
+        /// A media that the server does not know, a StartVideoEx that gives no folder to mount,
+        /// and no request at all.
+        /// </summary>
+        [Theory]
+        [InlineData("/StartVideo", ",\"MediaId\":\"00000000-0000-0000-0000-000000000001\"")]
+        [InlineData("/StartVideoEx", ",\"MediaId\":\"" + LocalApiTests.HarbourLights + "\",\"DatabasePath\":\"\\\\\\\\127.0.0.1\\\\movies\\\\Harbour Lights (2011).mkv\"")]
+        [InlineData("/StartVideoEx", null)]
+        public void AVideoThatCannotBeFoundOrMountedIsNotStarted(string path, string fields)
+        {
+            var answer = fields == null ? LocalApiTests.Call(path, "null") : LocalApiTests.Call(path, LocalApiTests.Key, fields);
+
+            Assert.Equal("Failed", answer.GetProperty("ErrorCode").GetString());
+        }
+
+        /// <summary>
+        /// The start is handed to the player, which finds no file: the caller is told it started,
+        /// and the player's screen tells that the file is missing.
+        /// </summary>
+        [Fact]
+        public void StartVideoOfAMissingFileAnswersNoneAndThePlayerTellsItIsMissing()
+        {
+            var answer = LocalApiTests.Call("/StartVideo", LocalApiTests.Key, ",\"MediaId\":\"ad7f3001-6a67-4788-9764-c387c45d50e3\"");
+
+            Assert.Equal("None", answer.GetProperty("ErrorCode").GetString());
+            Assert.Contains(@"The file \\127.0.0.1\movies\The Long Orbit Return (202", this.session.Send(""));
+            Assert.DoesNotContain("Return (2021).mkv'", this.session.Log);
+        }
+
+        /// <summary>
+        /// Launching another app and the calls about the service app on a player device are not
+        /// done on this machine (ZappitiBusiness.LaunchApp and the service's coroutines do nothing).
+        /// </summary>
+        [Theory]
+        [InlineData("/LaunchApp", ",\"ApplicationName\":\"YouTube\"")]
+        [InlineData("/LaunchApp", ",\"ApplicationName\":\"Kodi\"")]
+        [InlineData("/CheckRenvetecService", "")]
+        [InlineData("/InstallRenvetecService", "")]
+        [InlineData("/StartRenvetecService", "")]
+        public void LaunchAppAndTheServiceAppCallsAnswerFailed(string path, string fields)
+        {
+            Assert.Equal("Failed", LocalApiTests.Call(path, LocalApiTests.Key, fields).GetProperty("ErrorCode").GetString());
+        }
+
         /// <summary>No player device answers on port 8080 here: the code reads that as playing.</summary>
         [Fact]
         public void IsPlayingIsTrueWhenThePlayerDeviceGivesNoAnswer()

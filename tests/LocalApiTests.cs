@@ -67,6 +67,26 @@ namespace Tests
         }
 
         /// <summary>
+        /// StartVideoEx names the server, account and collection (here Bob's, shared with Alice)
+        /// and the media's share: the program fetches the media there, mounts the share and hands
+        /// the file to the open stand-in; LastMedia then tells that media.
+        /// </summary>
+        [Fact]
+        public void StartVideoExPlaysAMediaOfTheCollectionItNamesAndLastMediaTellsIt()
+        {
+            using var session = PlayerSession.SignedIn();
+            string authKey = Call("/ConnectionDetails", Key, "").GetProperty("AuthKey").GetString();
+
+            var answer = Call("/StartVideoEx", Key, ",\"AuthKey\":\"" + authKey + "\",\"Collection\":\"3be73376-c020-4e04-8750-949475c878d6\",\"Ip\":\"127.0.0.1\",\"Port\":8777,"
+                + "\"MediaId\":\"8d9a12b4-987e-4330-96fa-38aa8982b904\",\"DatabasePath\":\"\\\\\\\\127.0.0.1\\\\movies\\\\Quiet Valley (2009).mkv\",\"Folder\":{\"Path\":\"\\\\\\\\127.0.0.1\\\\movies\",\"Host\":\"127.0.0.1\"}");
+
+            Assert.Equal("None", answer.GetProperty("ErrorCode").GetString());
+            session.Send();
+            Assert.Contains("/movies/Quiet Valley (2009).mkv'", session.Log);
+            Assert.Equal("Quiet Valley", Call("/LastMedia", Key, "").GetProperty("Media").GetProperty("Title").GetString());
+        }
+
+        /// <summary>
         /// AbstractPlayerHelper.PlayRemote has no caller in the code: run here as a caller would, on
         /// this process's engine, with the program's own API (127.0.0.1) as the device. The device
         /// accepts the program's key, fetches the media from its server, mounts the library's share
@@ -101,6 +121,7 @@ namespace Tests
 
                 Assert.Equal(Assets.Scripts.API.ErrorCode.None, result.ErrorCode);
                 Assert.Equal(mediaCalls + 1, session.ServerOutput.Split("/api/1.2/Media\n").Length);
+                session.Send();
                 Assert.Contains("/movies/Harbour Lights (2011).mkv'", session.Log);
             }
             finally
