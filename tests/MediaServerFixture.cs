@@ -165,7 +165,7 @@ namespace Tests
         /// <summary>
         /// Starts the routine on the auth view and runs frames until done, or 30 s have passed.
         /// </summary>
-        private void Run(IEnumerator routine)
+        internal void Run(IEnumerator routine)
         {
             bool ended = false;
             AuthSequence.Instance.StartCoroutine(Then(routine, () => ended = true));

@@ -87,7 +87,8 @@ namespace UnityEngine
 
         /// <summary>
         /// What the host's UnitySendMessage(object, method, argument) does: each script of the first
-        /// active object of that name that has the method gets it, with the argument (empty if none).
+        /// active object of that name whose method of that name takes a string gets it, with the argument
+        /// (empty if none).
         /// </summary>
         private static void Send(string[] words)
         {
@@ -99,7 +100,10 @@ namespace UnityEngine
 
             foreach (MonoBehaviour script in target.GetComponents<MonoBehaviour>())
             {
-                Engine.Call(script, words[1], words.Length > 2 ? words[2] : string.Empty);
+                if (Engine.FindMethod(script.GetType(), words[1], 1)?.GetParameters()[0].ParameterType == typeof(string))
+                {
+                    Engine.Call(script, words[1], words.Length > 2 ? words[2] : string.Empty);
+                }
             }
         }
 
