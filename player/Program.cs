@@ -12,6 +12,7 @@ using Assets.Scripts.Components;
 using Assets.Scripts.Components.ScreenSaver;
 using Assets.Scripts.Components.UI;
 using Assets.Scripts.Controllers;
+using Assets.Scripts.Framework.PluginIOS;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -28,14 +29,17 @@ namespace Player
 
         /// <summary>
         /// Frames the screen must stay unchanged, with no web call under way, no coroutine that
-        /// the last line started waiting out a delay and no loading shown (LoadingItem), before it
-        /// is printed, unless MaxWaitFrames have passed.
+        /// the last line started waiting out a delay, no loading shown (LoadingItem) and no input
+        /// that the navigation ignores after a change of focus, before it is printed, unless
+        /// MaxWaitFrames have passed.
         /// </summary>
         private const int StableFrames = 10;
 
         private const int MaxWaitFrames = 300;
 
         private static readonly WebCalls Calls = new WebCalls();
+
+        private static readonly FieldInfo NavigationWait = typeof(NavigationController).GetField("_waitSomeFrame", BindingFlags.Instance | BindingFlags.NonPublic);
 
         private static int Main()
         {
@@ -53,7 +57,8 @@ namespace Player
             {
                 EngineLoop.Frame();
                 string screen = Visible(ScreenText.Dump());
-                bool waiting = Calls.Pending > 0 || EngineLoop.WaitsOnTime(lineFrame) || LoadingItem.Compteur > 0;
+                bool waiting = Calls.Pending > 0 || EngineLoop.WaitsOnTime(lineFrame) || LoadingItem.Compteur > 0
+                    || (NavigationController.Instance != null && (int)NavigationWait.GetValue(NavigationController.Instance) > 0);
                 stable = screen == last && !waiting ? stable + 1 : 0;
                 last = screen;
                 sinceLine++;
@@ -122,6 +127,9 @@ namespace Player
             GameObject noInternetContent = Child(noInternetWarner, "Content", typeof(RectTransform));
             GameObject noInternetMessage = Child(noInternetContent, "Message", typeof(RectTransform), typeof(Text));
             noInternetContent.SetActive(false);
+
+            // The native host's messages (UnitySendMessage) reach the root, which holds the play overlay.
+            root.AddComponent<IOSMessageReceiverComponent>();
 
             // Internal to the project: found by name. The local API that other apps call (port 8990).
             Child(root, "ZappitiService", typeof(RootController).Assembly.GetType("Assets.Scripts.Components.Service.ZappitiService"));

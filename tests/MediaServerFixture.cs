@@ -96,13 +96,30 @@ namespace Tests
             get { return (Configuration)Business.GetType().GetProperty("Configuration").GetValue(Business); }
         }
 
+        /// <summary>A free loopback port whose next port, the proxy's, is free too.</summary>
         public static int FreePort()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
+            while (true)
+            {
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                var next = (TcpListener)null;
+                probe.Start();
+                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                try
+                {
+                    next = new TcpListener(IPAddress.Loopback, port + 1);
+                    next.Start();
+                    return port;
+                }
+                catch (SocketException)
+                {
+                }
+                finally
+                {
+                    next?.Stop();
+                    probe.Stop();
+                }
+            }
         }
 
         /// <summary>ZappitiBusiness.Instance (internal to the program).</summary>
@@ -165,7 +182,7 @@ namespace Tests
         /// <summary>
         /// Starts the routine on the auth view and runs frames until done, or 30 s have passed.
         /// </summary>
-        private void Run(IEnumerator routine)
+        internal void Run(IEnumerator routine)
         {
             bool ended = false;
             AuthSequence.Instance.StartCoroutine(Then(routine, () => ended = true));
