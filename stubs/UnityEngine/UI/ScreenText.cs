@@ -14,7 +14,7 @@ namespace UnityEngine.UI
     {
         /// <summary>
         /// One line per enabled Text, InputField and TextMeshProUGUI on an active object under an
-        /// enabled Canvas, in tree order. A field shows "[field] " and its text, or its placeholder
+        /// enabled Canvas, in tree order, but under a canvas group made transparent (alpha 0). A field shows "[field] " and its text, or its placeholder
         /// text in parentheses when empty, a toggle "[x]" when on and "[ ]" when off. A RawImage that shows a part of a RenderTexture shows
         /// the lines that a camera rendered into that part (see Render). Lines on the selected
         /// object or below it start with "> ", the others with two spaces. A canvas that a camera
@@ -84,7 +84,7 @@ namespace UnityEngine.UI
 
         private static void DumpObject(StringBuilder builder, Transform current, GameObject selected, bool inCanvas, bool marked, HashSet<Graphic> fieldParts)
         {
-            if (!current.gameObject.activeInHierarchy)
+            if (!current.gameObject.activeInHierarchy || current.GetComponents<CanvasGroup>().Any(g => g.enabled && g.alpha <= 0f))
             {
                 return;
             }
