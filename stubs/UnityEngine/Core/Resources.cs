@@ -178,8 +178,9 @@ namespace UnityEngine
     /// <c>set Type.member value</c> sets a field or property of that component (or, for Type.field.member, of the
     /// [Serializable] object in its field): None for a reference left empty, a child path (or ".") for a
     /// reference, "@" and a resources path for a reference to another prefab or an asset (a sprite, a missing one blank), else a number, bool, enum or string value,
-    /// <c>on Type.event path Type.Method</c> adds to that component's UnityEvent a persistent call of a public
-    /// method without parameters of the component found at a path from the prefab's root ("." for the root). Then every serialized reference left unset
+    /// <c>on Type.event path Type.Method [path Type]</c> adds to that component's UnityEvent a persistent call of a public
+    /// method of the component found at a path from the prefab's root ("." for the root), without parameters or with the
+    /// component of that type found at the second path as its argument. Then every serialized reference left unset
     /// (a public or [SerializeField] field of a component or GameObject type, of a script: the engine's own components
     /// get theirs from set lines) gets a child named after the
     /// field carrying that type (an existing child of that name is used); the components that wiring adds
@@ -371,9 +372,9 @@ namespace UnityEngine
         private static void AddCall(GameObject root, GameObject go, string line, string file)
         {
             string[] words = line.Split(' ');
-            if (words.Length != 3)
+            if (words.Length != 3 && words.Length != 5)
             {
-                throw new InvalidDataException(file + ": on Type.event path Type.Method: " + line);
+                throw new InvalidDataException(file + ": on Type.event path Type.Method [path Type]: " + line);
             }
 
             Transform targetObject = words[1] == "." ? root.transform : root.transform.Find(words[1]);
@@ -386,7 +387,8 @@ namespace UnityEngine
                 throw new InvalidDataException(file + ": no event " + words[0]);
             }
 
-            events.AddPersistentCall(target, words[2].Substring(words[2].LastIndexOf('.') + 1));
+            Transform argument = words.Length == 3 ? null : words[3] == "." ? root.transform : root.transform.Find(words[3]);
+            events.AddPersistentCall(target, words[2].Substring(words[2].LastIndexOf('.') + 1), words.Length == 3 ? null : FindComponent(argument?.gameObject ?? throw new InvalidDataException(file + ": no child " + words[3]), words[4], file));
         }
 
         private static Component FindComponent(GameObject go, string typeName, string file)

@@ -9,13 +9,15 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
 
     /// <summary>
-    /// A call set in the editor: a method without parameters of a target object.
+    /// A call set in the editor: a method of a target object, without parameters or with an object
+    /// argument.
     /// </summary>
     [Serializable]
     internal class PersistentCall
     {
         internal Object target;
         internal string methodName;
+        internal Object argument;
     }
 
     /// <summary>
@@ -31,16 +33,20 @@ namespace UnityEngine.Events
         [NonSerialized] private List<Delegate> listeners;
         [SerializeField] private List<PersistentCall> persistentCalls = new List<PersistentCall>();
 
-        internal void AddPersistentCall(Object target, string methodName)
+        internal void AddPersistentCall(Object target, string methodName, Object argument = null)
         {
-            this.persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+            this.persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
 
         protected void InvokePersistentCalls()
         {
             foreach (PersistentCall call in this.persistentCalls.ToArray())
             {
-                if (call.target)
+                if (call.target && call.argument)
+                {
+                    call.target.GetType().GetMethod(call.methodName, new[] { call.argument.GetType() })?.Invoke(call.target, new object[] { call.argument });
+                }
+                else if (call.target)
                 {
                     call.target.GetType().GetMethod(call.methodName, Type.EmptyTypes)?.Invoke(call.target, null);
                 }
