@@ -1926,7 +1926,7 @@ namespace Assets.Scripts.Business
         public void ShowZappitiNasStats()
         {
             var path = string.Format("http://{0}:{1}/SignIn?email={2}&authkey={3}&returnUrl={4}", CloudServerUrl, 80, Uri.EscapeDataString(Configuration.Email), Uri.EscapeDataString(AuthKey.ToString()), Uri.EscapeDataString("/StatisticNas"));
-            new Process { StartInfo = { FileName = path } }.Start();
+            new Process { StartInfo = { FileName = path, UseShellExecute = true } }.Start();
         }
 
         /// <summary>
