@@ -217,11 +217,6 @@ namespace MediaServer
             return new GetAnimatedBackgroundInfoResult { ErrorCode = collection.FindItem(request.ButtonGuid) == null ? ErrorCode.Failed : ErrorCode.Success };
         }
 
-        public GetStatisticsCollectionResult On(GetStatisticsCollectionRequest request, CollectionData collection)
-        {
-            return new GetStatisticsCollectionResult();
-        }
-
         #endregion
 
         #region Pictures

@@ -34,8 +34,15 @@ namespace Renvetec.Api.Common.Results
     {
     }
 
+    /// <summary>
+    /// The collection's movies, shows and episodes, and the size of their files in bytes.
+    /// </summary>
     public class GetStatisticsCollectionResult : ErrorCodeResult
     {
+        public int Movies { get; set; }
+        public int TvShows { get; set; }
+        public int Episodes { get; set; }
+        public long Size { get; set; }
     }
 
     public class ShareWithResult : ErrorCodeResult
