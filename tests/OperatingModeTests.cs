@@ -5,7 +5,7 @@ namespace Tests
     /// <summary>
     /// The hidden key codes, entered as the user does on the remote: the operating mode view's
     /// Integrator code and the About view's Administrator code switch the mode, which shows or
-    /// hides the Options menu's items; a wrong code changes nothing.
+    /// hides the Options menu's items and the top bar's buttons; a wrong code changes nothing.
     /// </summary>
     [Collection("Player")]
     public class OperatingModeTests
@@ -17,6 +17,10 @@ namespace Tests
             Assert.Contains("Operating mode", SupportTests.Option(session, "Operating mode"));
             Assert.DoesNotContain("Mode updated", session.Send("Up", "key_6", "key_2", "key_1", "key_8"));
             Assert.Contains("Mode updated: Integrator", session.Send("Up", "key_6", "key_2", "key_1", "key_9"));
+            session.Send("Cancel");
+
+            // The top bar shows the mode's buttons once revealed, as it is while its search field is typed in.
+            Assert.DoesNotContain("Living room server", session.Send("click SearchInput", "type o", "click DisconnectButton"));
             session.Send("Cancel");
 
             string options = SupportTests.Option(session, "About");
