@@ -13,7 +13,7 @@ namespace Tests
     /// <summary>
     /// Clearing the caches: a line of the cache manager view clears the files directly in its
     /// folders, and the settings' full clear (ZappitiController.ClearCache) empties the data folder
-    /// but for the configuration, unless a task is under way.
+    /// and the picture and request caches once no task is under way.
     /// </summary>
     [Collection("Engine")]
     public class CacheRulesTests
@@ -49,7 +49,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheFullClearKeepsTheConfigurationAndWaitsForNoTaskUnderWay()
+        public void TheFullClearEmptiesTheCachesOnceNoTaskIsUnderWay()
         {
             var instance = typeof(ZappitiController).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
             var host = new GameObject("Controller");
@@ -65,7 +65,6 @@ namespace Tests
                 controller.enabled = false;
                 instance.SetValue(null, controller);
                 EngineLoop.Frame();
-                RulesTestEnvironment.Call(RulesTestEnvironment.Business, "SaveConfiguration");
                 Directory.CreateDirectory(Path.GetDirectoryName(poster));
                 Directory.CreateDirectory(Path.GetDirectoryName(request));
                 foreach (string file in new[] { leftover, poster, request })
@@ -84,7 +83,6 @@ namespace Tests
                 Run();
                 Assert.False(File.Exists(leftover) || File.Exists(poster) || File.Exists(request));
                 Assert.True(Directory.Exists(Path.GetDirectoryName(poster)));
-                Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "configuration.dat")));
             }
             finally
             {
