@@ -209,7 +209,7 @@ namespace Assets.Scripts.Components
             {
                 return false;
             }
-            return ShowcaseModuleReference.Name == MenuName.Modules;
+            return ShowcaseModuleReference.Name == MenuName.NextMenu;
         }
 
         public bool IsCurrentModuleSelectedShowcasable()

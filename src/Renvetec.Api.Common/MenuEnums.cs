@@ -58,7 +58,6 @@ namespace Renvetec.Api.Common
         NotSet,
         MainMenu,
         NextMenu,
-        Modules,
         Collection,
         Movies,
         TVShows,
@@ -98,12 +97,9 @@ namespace Renvetec.Api.Common
     /// </summary>
     public enum MainMenuVariation
     {
-        MainMenuOldStyle,
         New,
-        Next,
         Showcase,
         Slider,
-        Box,
         List
     }
 

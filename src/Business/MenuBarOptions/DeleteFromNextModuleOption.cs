@@ -9,7 +9,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
 {
     /// <summary>
     /// Menu entry that removes the focused item from the Next main menu; offered only online,
-    /// outside ReadOnly mode, with the Next menu variation active.
+    /// outside ReadOnly mode, with the showcase menu variation active.
     /// </summary>
     class DeleteFromNextModuleOption : IMenuBarOption
     {
@@ -36,7 +36,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
                 if (behaviourMode == RenvetecBehaviourModeEnum.ReadOnly)
                     return false;
 
-                if (ZappitiBusiness.Instance.Configuration.IsOffline || ZappitiBusiness.Instance.Settings.MainMenuVariation != MainMenuVariation.Next.ToString())
+                if (ZappitiBusiness.Instance.Configuration.IsOffline || ZappitiBusiness.Instance.Settings.MainMenuVariation != MainMenuVariation.Showcase.ToString())
                     return false;
 
                 // A Next menu as the last menu is enough; otherwise the showcase must both hold a

@@ -8,7 +8,7 @@ using Renvetec.Api.Common;
 namespace Assets.Scripts.Business.MenuBarOptions
 {
     /// <summary>
-    /// Menu entry that disables the focused module in the Next main menu.
+    /// Menu entry that disables the focused module in the showcase main menu.
     /// </summary>
     class DisableModuleOption : IMenuBarOption
     {
@@ -39,7 +39,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
 
                 // The setting is compared as text against the enum name, so a stored value with
                 // different spelling or case hides the entry.
-                if (ZappitiBusiness.Instance.Settings.MainMenuVariation != MainMenuVariation.Next.ToString())
+                if (ZappitiBusiness.Instance.Settings.MainMenuVariation != MainMenuVariation.Showcase.ToString())
                     return false;
 
                 // Requires a selected module that is not legacy and focus on the module itself.

@@ -42,7 +42,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
 					return false;
 				}
 				// Compared as a string because the setting stores the enum name.
-				if (ZappitiBusiness.Instance.Settings.MainMenuVariation != MainMenuVariation.MainMenuOldStyle.ToString())
+				if (ZappitiBusiness.Instance.Settings.MainMenuVariation != MainMenuVariation.Showcase.ToString())
 				{
 					return false;
 				}

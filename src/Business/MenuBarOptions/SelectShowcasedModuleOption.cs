@@ -36,7 +36,7 @@ namespace Assets.Scripts.Business.MenuBarOptions
 				{
 					return false;
 				}
-				if (ZappitiBusiness.Instance.Settings.MainMenuVariation != MainMenuVariation.MainMenuOldStyle.ToString())
+				if (ZappitiBusiness.Instance.Settings.MainMenuVariation != MainMenuVariation.Showcase.ToString())
 				{
 					return false;
 				}

@@ -652,7 +652,7 @@ namespace Assets.Scripts.Components.Settings
         public static Dictionary<string, object> GetAvailableMenus()
         {
             var returns = new Dictionary<string, object>();
-            returns.Add(MainMenuVariation.MainMenuOldStyle.ToString(), LocalizationComponent.TranslateText("Menu.Old"));
+            returns.Add(MainMenuVariation.Showcase.ToString(), LocalizationComponent.TranslateText("Menu.Old"));
             returns.Add(MainMenuVariation.New.ToString(), LocalizationComponent.TranslateText("Menu.New"));
             return returns;
         }

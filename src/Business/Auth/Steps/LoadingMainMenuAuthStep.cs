@@ -12,13 +12,13 @@ namespace Assets.Scripts.Business.Auth.Steps
     {
         public IEnumerator DoWork(AuthSequenceContext context)
         {
-            // Compared by enum name; a value that matches neither Slider nor Box loads no menu,
+            // Compared by enum name; a value that matches neither Slider nor Showcase loads no menu,
             // but the sequence still ends.
             if (ZappitiBusiness.Instance.Settings.MainMenuVariation == MainMenuVariation.Slider.ToString())
             {
                 yield return AuthSequence.Instance.StartCoroutine(ZappitiController.Instance.LoadMenuByName(MenuName.MainMenu, MenuType.Slide));
             }
-            else if (ZappitiBusiness.Instance.Settings.MainMenuVariation == MainMenuVariation.Box.ToString())
+            else if (ZappitiBusiness.Instance.Settings.MainMenuVariation == MainMenuVariation.Showcase.ToString())
             {
                 ZappitiController.Instance.LoadMainMenu();
             }
