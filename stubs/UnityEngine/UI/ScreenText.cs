@@ -18,7 +18,8 @@ namespace UnityEngine.UI
         /// text in parentheses when empty, a toggle "[x]" when on and "[ ]" when off. A RawImage that shows a part of a RenderTexture shows
         /// the lines that a camera rendered into that part (see Render). Lines on the selected
         /// object or below it start with "> ", the others with two spaces. A canvas that a camera
-        /// renders into a texture, or whose camera is off, is not on screen.
+        /// renders into a texture, or whose camera is off, is not on screen. Then a "[sound] " line
+        /// for each audio source playing a clip: the clip's name and the volume.
         /// </summary>
         public static string Dump()
         {
@@ -27,6 +28,11 @@ namespace UnityEngine.UI
             foreach (GameObject root in EngineLoop.SceneRoots)
             {
                 DumpObject(builder, root.transform, selected, false, false, new HashSet<Graphic>());
+            }
+
+            foreach (AudioSource source in EngineLoop.SceneRoots.SelectMany(r => r.GetComponentsInChildren<AudioSource>()).Where(s => s.isPlaying && s.clip != null))
+            {
+                builder.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "  [sound] {0}, volume {1}", source.clip.name, source.volume));
             }
 
             return builder.ToString();
