@@ -446,9 +446,10 @@ namespace Assets.Scripts.Components.Menu
             MenuComponent lastMenuComponent = ZappitiController.Instance.LastMenuComponent;
             SynopsisComponent syno = ZappitiController.Instance.CurrentSynopsis;
 
-            // These menus may stay open while empty, so GoBackIfEmpty never leaves them for
-            // emptiness alone.
-            return lastMenuComponent.Menu.Code != MenuCode.Favorites
+            // These menus, and the showcase home (whose menu holds no buttons), may stay open while
+            // empty, so GoBackIfEmpty never leaves them for emptiness alone.
+            return lastMenuComponent != ShowcaseMenuComponent.Instance
+                && lastMenuComponent.Menu.Code != MenuCode.Favorites
                 && lastMenuComponent.Menu.Code != MenuCode.Search
                 && lastMenuComponent.Menu.Code != MenuCode.NextMenu
                 && lastMenuComponent.Menu.Code != MenuCode.NewTvShowEpisodes
