@@ -384,6 +384,10 @@ namespace MediaServer
                 : new GetSoundtrackResult { ErrorCode = ErrorCode.Failed };
         }
 
+        /// <summary>
+        /// Looks up the title's theme music (a show's for its seasons and episodes): its buttons
+        /// now carry it and the time of the check.
+        /// </summary>
         public GetUpdatedSoundtrackResult On(GetUpdatedSoundtrackRequest request, CollectionData collection)
         {
             var item = collection.FindItem(request.ButtonGuid);
@@ -391,9 +395,10 @@ namespace MediaServer
             {
                 return new GetUpdatedSoundtrackResult { ErrorCode = ErrorCode.Failed };
             }
+            item.SoundtrackChecked = DateTime.Now.Ticks;
             return new GetUpdatedSoundtrackResult
             {
-                SoundtrackId = item.PersonalSoundtrackId,
+                SoundtrackId = Inherited(item, i => i.Soundtrack),
                 ButtonsToRefresh = this.Refresh(collection, new[] { item }, request.CurrentActiveMenus)
             };
         }

@@ -376,6 +376,8 @@ namespace MediaServer
                 VideoDefinition = info?.VideoDefinition,
                 IsAllowedForChildren = item.IsAllowedForChildren,
                 PersonalSoundtrackId = item.PersonalSoundtrackId,
+                DefaultSoundtrackId = item.SoundtrackChecked == null ? null : Inherited(item, i => i.Soundtrack),
+                LastTimeDefaultSoundtrackChecked = item.SoundtrackChecked,
                 IsAnimatedBackgroundEnabled = item.IsAnimatedBackgroundEnabled
             };
         }

@@ -77,6 +77,8 @@ namespace MediaServer
             item.Parent = parent;
             item.Poster = this.LoadPicture(item.Poster);
             item.Background = this.LoadPicture(item.Background);
+            item.Soundtrack = this.LoadSoundtrack(item.Soundtrack);
+            item.PersonalSoundtrackId = this.LoadSoundtrack(item.PersonalSoundtrackId);
             if (item.Path != null && item.Hash == null)
             {
                 item.Hash = Hash(System.Text.Encoding.UTF8.GetBytes(item.Path));
@@ -101,6 +103,25 @@ namespace MediaServer
             }
             string path = Path.Combine(this.Folder, file);
             return File.Exists(path) ? this.AddPicture(File.ReadAllBytes(path)) : null;
+        }
+
+        /// <summary>
+        /// A soundtrack file beside the library file, kept under its name without extension.
+        /// </summary>
+        private string LoadSoundtrack(string file)
+        {
+            if (file == null || this.Soundtracks.ContainsKey(file))
+            {
+                return file;
+            }
+            string path = Path.Combine(this.Folder, file);
+            if (!File.Exists(path))
+            {
+                return null;
+            }
+            string id = Path.GetFileNameWithoutExtension(path);
+            this.Soundtracks[id] = File.ReadAllBytes(path);
+            return id;
         }
 
         public string AddPicture(byte[] data)
@@ -278,6 +299,14 @@ namespace MediaServer
         public bool? AllowedForChildren { get; set; }
         public AdditionalItemType AdditionalItem { get; set; }
         public string PersonalSoundtrackId { get; set; }
+
+        /// <summary>
+        /// The title's theme music (a file in the library file, its id once loaded), which the
+        /// server finds when asked for an updated soundtrack (SoundtrackChecked, ticks).
+        /// </summary>
+        public string Soundtrack { get; set; }
+        [JsonIgnore]
+        public long? SoundtrackChecked { get; set; }
         public bool IsAnimatedBackgroundEnabled { get; set; }
         public bool HiddenFromNext { get; set; }
         public string Poster { get; set; }
