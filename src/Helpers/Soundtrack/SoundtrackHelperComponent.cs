@@ -373,6 +373,9 @@ namespace Assets.Scripts.Helpers.Soundtrack
 	        if (!string.IsNullOrEmpty(_soundtrackRunning) && _soundtrackRunning == soundtrackToLauch.SoundtrackId)
 	        {
 	            //Already the good soundtrack is running
+	            // Waits a frame first: finishing before the first yield would happen before Update
+	            // stores this coroutine, which would then read as running for good.
+	            yield return null;
                 FinishLoadAndLaunchSoundtrack();
 	            yield break;
 	        }
