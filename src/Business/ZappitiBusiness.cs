@@ -570,6 +570,7 @@ namespace Assets.Scripts.Business
             {
                 case PictureTypeEnum.Logo:
                 case PictureTypeEnum.DownloadedPicture:
+                case PictureTypeEnum.Splash:
                     folder = BusinessPath.GetContextualPath(type.ToString());
                     break;
                 default:
@@ -596,6 +597,7 @@ namespace Assets.Scripts.Business
             {
                 case PictureTypeEnum.Logo:
                 case PictureTypeEnum.DownloadedPicture:
+                case PictureTypeEnum.Splash:
                     folder = BusinessPath.GetContextualPath(type.ToString());
                     break;
                 default:
