@@ -34,16 +34,14 @@ namespace MediaServer
         }
 
         /// <summary>
-        /// CanUpgrade when the channel's latest server version is newer than this one.
+        /// CanUpgrade, and Failed, when the channel's latest server version is newer than this one.
         /// </summary>
         public CheckVersionResult On(CheckVersionRequest request)
         {
             string latest;
-            return new CheckVersionResult
-            {
-                CanUpgrade = this.library.Server.LatestVersions.TryGetValue(request.Channel, out latest) &&
-                             new Version(latest) > new Version(this.library.Server.Version)
-            };
+            bool canUpgrade = this.library.Server.LatestVersions.TryGetValue(request.Channel, out latest) &&
+                              new Version(latest) > new Version(this.library.Server.Version);
+            return new CheckVersionResult { CanUpgrade = canUpgrade, ErrorCode = canUpgrade ? ErrorCode.Failed : ErrorCode.Success };
         }
 
         /// <summary>
@@ -287,19 +285,19 @@ namespace MediaServer
         #region State and tasks
 
         /// <summary>
-        /// Counts, and the notifications raised after From. The stand-in does all its work within
-        /// the call, so no task is ever running.
+        /// Counts, the running tasks, and the notifications raised after From.
         /// </summary>
         public StateResult On(StateRequest request, CollectionData collection)
         {
             var items = collection.AllItems().ToList();
+            int running = this.RunningTasks(collection).Length;
             return new StateResult
             {
                 Date = DateTime.UtcNow.Ticks,
                 Movie = items.Count(item => item.Type == ItemKind.Movie),
                 TvShow = items.Count(item => item.Type == ItemKind.TvShow),
                 TvShowEpisode = items.Count(item => item.Type == ItemKind.Episode),
-                TaskCount = 0,
+                TaskCount = running,
                 Notifications = collection.Notifications.Where(entry => entry.Key > request.From).Select(entry => entry.Value).ToArray(),
                 LastMediasScasErrorUpdate = collection.ScasErrorsUpdated
             };
@@ -307,7 +305,7 @@ namespace MediaServer
 
         public TaskListResult On(TaskListRequest request, CollectionData collection)
         {
-            return new TaskListResult { TaskArrays = new TaskInfo[0] };
+            return new TaskListResult { TaskArrays = this.RunningTasks(collection) };
         }
 
         public CancelScasTaskResult On(CancelScasTaskRequest request, CollectionData collection)

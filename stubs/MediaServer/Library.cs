@@ -28,6 +28,13 @@ namespace MediaServer
 
         public List<CollectionData> Collections { get; set; } = new List<CollectionData>();
 
+        /// <summary>
+        /// The collections that the cloud service keeps, which a server can import.
+        /// </summary>
+        public List<CollectionData> CloudCollections { get; set; } = new List<CollectionData>();
+
+        public WebData Web { get; set; } = new WebData();
+
         [JsonIgnore]
         public Dictionary<string, byte[]> Pictures { get; } = new Dictionary<string, byte[]>();
 
@@ -171,6 +178,11 @@ namespace MediaServer
         public string Password { get; set; }
         public Guid Key { get; set; }
         public string[] Products { get; set; }
+
+        /// <summary>
+        /// The update channel that the cloud service keeps for the account.
+        /// </summary>
+        public VersionChannel Channel { get; set; }
     }
 
     internal class CollectionData

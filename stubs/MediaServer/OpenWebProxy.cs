@@ -1,6 +1,6 @@
 // Stands in for the open web and the cloud sign-in service: an HTTP proxy on loopback, reached
-// through the machine's proxy settings. Every web site is up and has no pages; every HTTPS site is
-// the cloud service, answered by the media server stand-in's functions under a certificate of the
+// through the machine's proxy settings. Every web site is up and has no pages but those that the
+// stand-in's data gives (Handlers.Site); every other HTTPS request goes to the cloud service, answered by the media server stand-in's functions under a certificate of the
 // stand-in's own certificate authority, which the machine's trust settings point at.
 using System;
 using System.Collections.Concurrent;
@@ -33,14 +33,17 @@ namespace MediaServer
 
         private readonly TcpListener listener;
         private readonly Func<string, string, Stream, (HttpStatusCode Status, string ContentType, byte[] Data)> answer;
+        private readonly Func<Uri, (HttpStatusCode Status, string ContentType, byte[] Data)?> site;
         private readonly ConcurrentDictionary<string, X509Certificate2> certificates = new ConcurrentDictionary<string, X509Certificate2>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>
-        /// Listens on 127.0.0.1:port; a tunnel's request (method, path, body) is answered by answer.
+        /// Listens on 127.0.0.1:port; a GET of a page that site gives is answered with it, any other
+        /// request of a tunnel (method, path, body) by answer.
         /// </summary>
-        public OpenWebProxy(int port, Func<string, string, Stream, (HttpStatusCode Status, string ContentType, byte[] Data)> answer)
+        public OpenWebProxy(int port, Func<string, string, Stream, (HttpStatusCode Status, string ContentType, byte[] Data)> answer, Func<Uri, (HttpStatusCode Status, string ContentType, byte[] Data)?> site)
         {
             this.answer = answer;
+            this.site = site;
             this.listener = new TcpListener(IPAddress.Loopback, port);
             this.listener.Start();
             try
@@ -162,9 +165,10 @@ namespace MediaServer
                         }
 
                         Uri uri;
-                        var status = Uri.TryCreate(request.Target, UriKind.Absolute, out uri) && uri.AbsolutePath == "/" ? HttpStatusCode.OK : HttpStatusCode.NotFound;
+                        var page = Uri.TryCreate(request.Target, UriKind.Absolute, out uri) ? this.Page(request, uri) : null;
+                        var status = page?.Status ?? (uri != null && uri.AbsolutePath == "/" ? HttpStatusCode.OK : HttpStatusCode.NotFound);
                         Console.WriteLine("{0} {1} {2}", (int)status, request.Method, request.Target);
-                        if (!Respond(stream, request, status, null, new byte[0]))
+                        if (!Respond(stream, request, status, page?.ContentType, page?.Data ?? new byte[0]))
                         {
                             return;
                         }
@@ -198,13 +202,26 @@ namespace MediaServer
                 Request request;
                 while ((request = Request.Read(tls)) != null)
                 {
-                    var result = this.answer(request.Method, request.Target.Split('?')[0], new MemoryStream(request.Body));
+                    var page = this.Page(request, new Uri("https://" + host + request.Target));
+                    if (page != null)
+                    {
+                        Console.WriteLine("200 {0} https://{1}{2}", request.Method, host, request.Target);
+                    }
+                    var result = page ?? this.answer(request.Method, request.Target.Split('?')[0], new MemoryStream(request.Body));
                     if (!Respond(tls, request, result.Status, result.ContentType, result.Data))
                     {
                         return;
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// The page of a GET (or HEAD) that the stand-in's data gives, or null.
+        /// </summary>
+        private (HttpStatusCode Status, string ContentType, byte[] Data)? Page(Request request, Uri uri)
+        {
+            return request.Method == "GET" || request.Method == "HEAD" ? this.site(uri) : null;
         }
 
         /// <summary>

@@ -75,7 +75,7 @@ namespace MediaServer
             var api = ListenApi(port, handlers, library);
             try
             {
-                return new Servers(api, new OpenWebProxy(port + 1, (method, path, body) => Answer(method, path, body, handlers, library)));
+                return new Servers(api, new OpenWebProxy(port + 1, (method, path, body) => Answer(method, path, body, handlers, library), uri => { lock (library) { return handlers.Site(uri); } }));
             }
             catch
             {
