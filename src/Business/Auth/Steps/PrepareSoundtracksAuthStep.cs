@@ -14,7 +14,7 @@ namespace Assets.Scripts.Business.Auth.Steps
         {
             // This is skipped offline or when the check produced no list. An exception from
             // File.Delete here ends the step.
-            if (!context.Configuration.IsOffline && context.CheckDatabaseResult.ListSoundtrackToDelete != null)
+            if (!context.Configuration.IsOffline && context.CheckDatabaseResult?.ListSoundtrackToDelete != null)
             {
                 foreach (var element in context.CheckDatabaseResult.ListSoundtrackToDelete)
                 {
