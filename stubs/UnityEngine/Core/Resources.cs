@@ -177,7 +177,8 @@ namespace UnityEngine
     /// <c>inactive</c> makes the current object start inactive,
     /// <c>set Type.member value</c> sets a field or property of that component (or, for Type.field.member, of the
     /// [Serializable] object in its field): None for a reference left empty, a child path (or ".") for a
-    /// reference, "@" and a resources path for a reference to another prefab or an asset (a sprite, a missing one blank), else a number, bool, enum or string value,
+    /// reference, "@" and a resources path for a reference to another prefab or an asset (a sprite, a missing one blank), child paths separated by spaces
+    /// for a list or array of references, else a number, bool, enum or string value,
     /// <c>on Type.event path Type.Method</c> adds to that component's UnityEvent a persistent call of a public
     /// method without parameters of the component found at a path from the prefab's root ("." for the root). Then every serialized reference left unset
     /// (a public or [SerializeField] field of a component or GameObject type, of a script: the engine's own components
@@ -348,6 +349,20 @@ namespace UnityEngine
             else if (typeof(Object).IsAssignableFrom(memberType) && text.StartsWith("@"))
             {
                 value = Resources.Load(text.Substring(1), memberType);
+            }
+            else if (memberType.IsArray || (memberType.IsGenericType && memberType.GetGenericTypeDefinition() == typeof(List<>)))
+            {
+                Type itemType = memberType.IsArray ? memberType.GetElementType() : memberType.GetGenericArguments()[0];
+                IList items = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));
+                foreach (string path in text.Split(' '))
+                {
+                    GameObject found = go.transform.Find(path)?.gameObject ?? throw new InvalidDataException(file + ": no child " + path + " under " + go.name);
+                    items.Add(itemType == typeof(GameObject) ? found : (object)found.GetComponent(itemType));
+                }
+
+                Array array = Array.CreateInstance(itemType, items.Count);
+                items.CopyTo(array, 0);
+                value = memberType.IsArray ? array : items;
             }
             else if (memberType.IsEnum)
             {
