@@ -98,6 +98,17 @@ namespace Assets.Scripts.Controllers.Applications
                 // The showcase and main-menu modules are not children of the collection tree, so
                 // they are cached separately, and only from the root.
                 yield return StartCoroutine(PutInCacheShowCaseMenu());
+
+                // The slider main menu's entries, which open their menus by id.
+                MenuResult mainMenu = null;
+                yield return StartCoroutine(ZappitiClient.GetMenu(MenuName.MainMenu, MenuType.Slide, false, (result) => { mainMenu = result; }, false));
+                foreach (Button b in mainMenu?.Menu?.Buttons ?? new Button[0])
+                {
+                    if (_scannedGuid.Add(b.Id))
+                    {
+                        yield return StartCoroutine(LoadNode(b));
+                    }
+                }
             }
             else
             {
@@ -126,6 +137,19 @@ namespace Assets.Scripts.Controllers.Applications
                             yield return StartCoroutine(ZappitiClient.GetMenu(button.Text, MenuType.GroupContent, true, null, false));
                         }
                         break;
+                    case ButtonType.MovieCollection:
+                    case ButtonType.TvShow:
+                    case ButtonType.MusicVideoCollection:
+                    case ButtonType.CompositeLocalMediaGroup:
+                    case ButtonType.TvSeason:
+                        // The menus that ShowMediaCoroutine opens by id, asked with the same menu type.
+                        MenuType menuType = ButtonType.TvSeason.Equals(button.Type) ? MenuType.Season : MenuType.Collection;
+                        yield return StartCoroutine(ZappitiClient.GetMenu(button.Id, menuType, false, (result) => { menuResult = result; }));
+                        if (ZappitiBusiness.Instance.IsParentalControlConfigured)
+                        {
+                            yield return StartCoroutine(ZappitiClient.GetMenu(button.Id, menuType, true));
+                        }
+                        break;
                     case ButtonType.SearchMenu:
                         yield return StartCoroutine(ZappitiClient.GetMenu(button.Id, MenuType.SearchMenu, false, (result) => { menuResult = result; }));
                         if (ZappitiBusiness.Instance.IsParentalControlConfigured)
@@ -149,6 +173,8 @@ namespace Assets.Scripts.Controllers.Applications
                     case ButtonType.HiddenMedia:
                     case ButtonType.HiddenMediaFromPlayBack:
                     case ButtonType.Media:
+                    case ButtonType.Movie:
+                    case ButtonType.Episode:
                     case ButtonType.Folderview:
                         yield return StartCoroutine(ZappitiClient.GetMedia(button.Id, (result) => { media = result; }));
                         yield return StartCoroutine(SoundtrackHelper.UpdateAndLoadSoundtrackForButton(button));
