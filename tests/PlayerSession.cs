@@ -36,28 +36,17 @@ namespace Tests
         private readonly StringBuilder log = new StringBuilder();
         private int headers;
 
-        /// <summary>A first start, on the language choice.</summary>
-        internal PlayerSession()
+        /// <summary>A first start, on the language choice; the stand-in loads the library file given, else its own.</summary>
+        internal PlayerSession(string library = null)
         {
             this.Folder = Directory.CreateTempSubdirectory().FullName;
-            this.server = Start("MediaServer.dll", this.Folder, null, "8777");
+            this.server = Start("MediaServer.dll", this.Folder, null, "8777" + (library == null ? string.Empty : " " + library));
             this.server.OutputDataReceived += (sender, e) => { lock (this.serverOutput) { this.serverOutput.AppendLine(e.Data); } };
             this.server.BeginOutputReadLine();
             try
             {
                 this.WaitFor(() => this.ServerOutput.Contains("proxy"), "the media server stand-in");
-                this.Player = Start("player.dll", Path.Combine(this.Folder, "data"), Path.Combine(this.Folder, "media-server-stand-in-ca.pem"));
-                this.Player.OutputDataReceived += (sender, e) =>
-                {
-                    lock (this.output)
-                    {
-                        this.output.AppendLine(e.Data);
-                        this.headers += e.Data != null && e.Data.StartsWith("--- ", StringComparison.Ordinal) ? 1 : 0;
-                    }
-                };
-                this.Player.ErrorDataReceived += (sender, e) => { lock (this.log) { this.log.AppendLine(e.Data); } };
-                this.Player.BeginOutputReadLine();
-                this.WaitFor(() => this.headers > 0, "the start screen");
+                this.StartPlayer();
             }
             catch
             {
@@ -70,7 +59,7 @@ namespace Tests
         /// <summary>The folder of this run: the stand-in's files and the player's data folder ("data").</summary>
         public string Folder { get; }
 
-        public Process Player { get; }
+        public Process Player { get; private set; }
 
         /// <summary>Everything the player printed so far.</summary>
         public string Output
@@ -91,9 +80,9 @@ namespace Tests
         }
 
         /// <summary>A first start signed in as Alice, on the home menu.</summary>
-        public static PlayerSession SignedIn()
+        public static PlayerSession SignedIn(string library = null)
         {
-            var session = new PlayerSession();
+            var session = new PlayerSession(library);
             try
             {
                 Assert.Contains("Sagas", session.Send(SignIn));
@@ -132,6 +121,25 @@ namespace Tests
             return printed.Substring(0, printed.LastIndexOf("--- ", StringComparison.Ordinal));
         }
 
+        /// <summary>
+        /// Ends the input, which ends the program, stops the stand-in when asked, and starts the
+        /// program again on the same data folder; returns what the new start printed.
+        /// </summary>
+        public string Restart(bool stopServer = false)
+        {
+            this.Player.StandardInput.Close();
+            Assert.True(this.Player.WaitForExit(60000));
+            if (stopServer)
+            {
+                this.server.Kill();
+                this.server.WaitForExit();
+            }
+
+            int start = this.Output.Length;
+            this.StartPlayer();
+            return this.Output.Substring(start);
+        }
+
         /// <summary>Ends the input, which ends the program, and stops the stand-in.</summary>
         public void Dispose()
         {
@@ -145,6 +153,24 @@ namespace Tests
                 this.Player.Kill();
                 this.server.Kill();
             }
+        }
+
+        private void StartPlayer()
+        {
+            int started = this.headers;
+            var player = Start("player.dll", Path.Combine(this.Folder, "data"), Path.Combine(this.Folder, "media-server-stand-in-ca.pem"));
+            player.OutputDataReceived += (sender, e) =>
+            {
+                lock (this.output)
+                {
+                    this.output.AppendLine(e.Data);
+                    this.headers += e.Data != null && e.Data.StartsWith("--- ", StringComparison.Ordinal) ? 1 : 0;
+                }
+            };
+            player.ErrorDataReceived += (sender, e) => { lock (this.log) { this.log.AppendLine(e.Data); } };
+            player.BeginOutputReadLine();
+            this.Player = player;
+            this.WaitFor(() => this.headers > started, "the start screen");
         }
 
         /// <summary>

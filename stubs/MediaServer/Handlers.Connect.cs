@@ -41,7 +41,7 @@ namespace MediaServer
 
         /// <summary>
         /// Copies the cloud collection onto the server and imports its items as the task
-        /// MigrationCloud, two seconds an item; a notification tells when it is done.
+        /// MigrationCloud, three seconds an item; a notification tells when it is done.
         /// </summary>
         public ErrorCodeResult On(StartCollectionFromCloudRequest request)
         {
@@ -63,7 +63,7 @@ namespace MediaServer
                 Collection = collection,
                 Started = DateTime.UtcNow,
                 Steps = items,
-                StepSeconds = 2,
+                StepSeconds = 3,
                 OnDone = () => collection.Notify("MigrationCloud", "green", collection.Alias, items.ToString())
             });
             return new ErrorCodeResult();
