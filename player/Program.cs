@@ -157,6 +157,7 @@ namespace Player
 
             prefabs.ZappitiMediaCenterController = Resources.Load<GameObject>("Prefabs/ZappitiMediaCenterController");
             prefabs.PopupValue = Resources.Load<GameObject>("Prefabs/PopupValue");
+            prefabs.PopupHeader = Resources.Load<GameObject>("Prefabs/PopupHeader");
             prefabs.AnimatedBackground = Resources.Load<GameObject>("Prefabs/AnimatedBackground");
 
             root.SetActive(true);
