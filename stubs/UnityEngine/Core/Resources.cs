@@ -177,7 +177,8 @@ namespace UnityEngine
     /// <c>inactive</c> makes the current object start inactive,
     /// <c>set Type.member value</c> sets a field or property of that component (or, for Type.field.member, of the
     /// [Serializable] object in its field): None for a reference left empty, a child path (or ".", or after "/" a path from the prefab's root) for a
-    /// reference, "@" and a resources path for a reference to another prefab or an asset (a sprite, a missing one blank), else a number, bool, enum or string value,
+    /// reference, "@" and a resources path for a reference to another prefab or an asset (a sprite, a missing one blank), child paths separated by spaces
+    /// for a list or array of references, else a number, bool, enum or string value,
     /// <c>on Type.event path Type.Method [path Type]</c> adds to that component's UnityEvent a persistent call of a public
     /// method of the component found at a path from the prefab's root ("." for the root), without parameters or with the
     /// component of that type found at the second path as its argument. Then every serialized reference left unset
@@ -349,6 +350,20 @@ namespace UnityEngine
             else if (typeof(Object).IsAssignableFrom(memberType) && text.StartsWith("@"))
             {
                 value = Resources.Load(text.Substring(1), memberType);
+            }
+            else if (memberType.IsArray || (memberType.IsGenericType && memberType.GetGenericTypeDefinition() == typeof(List<>)))
+            {
+                Type itemType = memberType.IsArray ? memberType.GetElementType() : memberType.GetGenericArguments()[0];
+                IList items = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));
+                foreach (string path in text.Split(' '))
+                {
+                    GameObject found = go.transform.Find(path)?.gameObject ?? throw new InvalidDataException(file + ": no child " + path + " under " + go.name);
+                    items.Add(itemType == typeof(GameObject) ? found : (object)found.GetComponent(itemType));
+                }
+
+                Array array = Array.CreateInstance(itemType, items.Count);
+                items.CopyTo(array, 0);
+                value = memberType.IsArray ? array : items;
             }
             else if (memberType.IsEnum)
             {
