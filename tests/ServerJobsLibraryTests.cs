@@ -84,8 +84,8 @@ namespace Tests
             Assert.Equal(new[] { "Paper Kites", "Harbour Lights" }, this.Titles(created.GroupId));
 
             this.server.Client<PutGroupResult>("RemoveFromGroup", created.GroupId, PaperKites);
-            Assert.Empty(this.server.Client<AllGroupResult>("GetAllActivatedGroups", PaperKites).ListGroup);
-            Assert.Equal(new[] { "Kites and lights" }, this.server.Client<AllGroupResult>("GetAllActivatedGroups", HarbourLights).ListGroup.Select(g => g.Title));
+            Assert.Equal(new[] { "The Long Orbit", "Kites and lights" }, this.server.Client<AllGroupResult>("GetAllActivatedGroups", PaperKites).ListGroup.Select(g => g.Title));
+            Assert.Equal(new[] { "The Long Orbit" }, this.server.Client<AllGroupResult>("GetAllActivatedGroups", HarbourLights).ListGroup.Select(g => g.Title));
         }
 
         [Fact]

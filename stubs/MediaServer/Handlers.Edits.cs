@@ -77,14 +77,14 @@ namespace MediaServer
 
         /// <summary>
         /// Removes the item from the library (not its file), from its groups and categories, and
-        /// a season or show left empty.
+        /// a season or show left empty; or removes a group (see DeleteGroup).
         /// </summary>
         public DeleteItemResult On(DeleteItemRequest request, CollectionData collection)
         {
             var item = collection.FindItem(request.Id);
             if (item == null)
             {
-                return new DeleteItemResult { ErrorCode = ErrorCode.Failed };
+                return this.DeleteGroup(request, collection);
             }
             var parents = Ancestors(item).ToList();
             Remove(collection, item);
@@ -120,12 +120,17 @@ namespace MediaServer
         }
 
         /// <summary>
-        /// A picture sent as bytes; the stand-in fetches no URL.
+        /// A picture sent as bytes; the stand-in fetches no URL. A group's is one that SearchPicture
+        /// offered (see ChangeGroupPicture).
         /// </summary>
         public ChangePictureResult On(ChangePictureRequest request, CollectionData collection)
         {
             var item = collection.FindItem(request.ItemId);
-            if (item == null || string.IsNullOrEmpty(request.BytesInBase64))
+            if (item == null)
+            {
+                return this.ChangeGroupPicture(request, collection);
+            }
+            if (string.IsNullOrEmpty(request.BytesInBase64))
             {
                 return new ChangePictureResult { ErrorCode = ErrorCode.Failed };
             }
@@ -181,11 +186,11 @@ namespace MediaServer
         }
 
         /// <summary>
-        /// The groups that hold the item.
+        /// The groups that the item may join: those that do not hold it yet.
         /// </summary>
         public AllGroupResult On(AllActivatedGroupRequest request, CollectionData collection)
         {
-            return new AllGroupResult { ListGroup = collection.Groups.Where(group => group.Items.Contains(request.Id)).Select(ToGroup).ToArray() };
+            return new AllGroupResult { ListGroup = collection.Groups.Where(group => !group.Items.Contains(request.Id)).Select(ToGroup).ToArray() };
         }
 
         private static Group ToGroup(GroupData group)
@@ -242,20 +247,18 @@ namespace MediaServer
         }
 
         /// <summary>
-        /// Makes the group the saga of the item, which joins it.
+        /// Links the group to the saga of the item (the saga group that holds it), whose pictures
+        /// the group is then offered; an item in no saga has none.
         /// </summary>
         public ErrorCodeResult On(SetGroupSagaRequest request, CollectionData collection)
         {
             var group = collection.Groups.FirstOrDefault(g => g.Id == request.GroupId);
-            if (group == null || collection.FindItem(request.ItemId) == null)
+            var saga = collection.Groups.FirstOrDefault(g => g.IsSaga && g.Items.Contains(request.ItemId));
+            if (group == null || saga == null)
             {
                 return new ErrorCodeResult { ErrorCode = ErrorCode.Failed };
             }
-            group.IsSaga = true;
-            if (!group.Items.Contains(request.ItemId))
-            {
-                group.Items.Add(request.ItemId);
-            }
+            group.Saga = saga.Id;
             return new ErrorCodeResult();
         }
 
@@ -312,15 +315,26 @@ namespace MediaServer
             return new ResetCategoryResult();
         }
 
+        /// <summary>
+        /// Positions are places in the home menu, where the categories follow its own entries: the
+        /// categories take the order of their places, those not moved keeping theirs.
+        /// </summary>
         public MoveCategoryResult On(MoveCategoryRequest request, CollectionData collection)
         {
+            int first = collection.Menus.Where(m => m.Content == "Menus").Select(m => m.Submenus.Length).FirstOrDefault();
+            var places = collection.Categories.OrderBy(c => c.Position).Select((c, rank) => new { c, rank }).ToDictionary(e => e.c, e => first + e.rank);
             foreach (var move in request.ListCategoryMoved ?? new MoveCategory[0])
             {
                 var category = collection.Categories.FirstOrDefault(c => c.Id == move.Id);
                 if (category != null)
                 {
-                    category.Position = move.Position;
+                    places[category] = move.Position;
                 }
+            }
+            int position = 0;
+            foreach (var category in places.OrderBy(p => p.Value).Select(p => p.Key).ToList())
+            {
+                category.Position = position++;
             }
             return new MoveCategoryResult();
         }

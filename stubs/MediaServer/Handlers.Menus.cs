@@ -98,7 +98,7 @@ namespace MediaServer
                         Text = m.Text,
                         Icon = this.BuildMenu(collection, m, parental).Buttons.Select(b => b.Icon).FirstOrDefault(icon => icon != null),
                         IsAllowedForChildren = true
-                    });
+                    }).Concat(CategoryButtons(collection));
                     break;
                 case "Groups":
                     buttons = collection.Groups.Select(group => this.ToButton(collection, group));

@@ -341,6 +341,11 @@ namespace MediaServer
         public Guid Id { get; set; }
         public string Title { get; set; }
         public bool IsSaga { get; set; }
+
+        /// <summary>
+        /// The saga whose pictures the group is offered (SetGroupSaga).
+        /// </summary>
+        public Guid? Saga { get; set; }
         public Guid? Picture { get; set; }
         public List<Guid> Items { get; set; } = new List<Guid>();
     }
