@@ -177,7 +177,7 @@ namespace UnityEngine
     /// <c>inactive</c> makes the current object start inactive,
     /// <c>set Type.member value</c> sets a field or property of that component (or, for Type.field.member, of the
     /// [Serializable] object in its field): None for a reference left empty, a child path (or ".") for a
-    /// reference, "@" and a resources path for a reference to another prefab or an asset (a sprite, a missing one blank), else a number, bool, enum or string value,
+    /// reference (a path from the prefab's root when it starts with "/"), "@" and a resources path for a reference to another prefab or an asset (a sprite, a missing one blank), two numbers for a Vector2 ("600 140"), else a number, bool, enum or string value,
     /// <c>on Type.event path Type.Method</c> adds to that component's UnityEvent a persistent call of a public
     /// method without parameters of the component found at a path from the prefab's root ("." for the root). Then every serialized reference left unset
     /// (a public or [SerializeField] field of a component or GameObject type, of a script: the engine's own components
@@ -342,7 +342,7 @@ namespace UnityEngine
             {
                 GameObject found = text.StartsWith("@")
                     ? Resources.Load<GameObject>(text.Substring(1)) ?? throw new InvalidDataException(file + ": no prefab " + text)
-                    : (text == "." ? go.transform : go.transform.Find(text))?.gameObject ?? throw new InvalidDataException(file + ": no child " + text + " under " + go.name);
+                    : (text == "." ? go.transform : text == "/" ? go.transform.root : text.StartsWith("/") ? go.transform.root.Find(text.Substring(1)) : go.transform.Find(text))?.gameObject ?? throw new InvalidDataException(file + ": no child " + text + " under " + go.name);
                 value = memberType == typeof(GameObject) ? found : (object)found.GetComponent(memberType);
             }
             else if (typeof(Object).IsAssignableFrom(memberType) && text.StartsWith("@"))
@@ -352,6 +352,11 @@ namespace UnityEngine
             else if (memberType.IsEnum)
             {
                 value = Enum.Parse(memberType, text);
+            }
+            else if (memberType == typeof(Vector2))
+            {
+                float[] xy = text.Split(' ').Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                value = new Vector2(xy[0], xy[1]);
             }
             else
             {
