@@ -40,6 +40,7 @@ namespace Assets.Scripts.Controllers.Applications
                     case ButtonType.TvShow:
                     case ButtonType.Music:
                     case ButtonType.Photo:
+                    case ButtonType.MovieGroup:
                         deleteType = DeleteType.Media;
                         break;
                     case ButtonType.VideoFolder:

@@ -501,6 +501,8 @@ namespace Assets.Scripts.Controllers.Applications
                 case ButtonType.TvShow:
                 case ButtonType.MusicVideoCollection:
                 case ButtonType.CompositeLocalMediaGroup:
+                case ButtonType.MovieGroup:
+                case ButtonType.Category:
                     doSomething = LoadMenuById(button.Id, MenuType.Collection);
                     break;
 
