@@ -12,7 +12,17 @@ namespace MediaServer
     internal partial class Handlers
     {
         /// <summary>
-        /// A group deleted as an item is: its items stay in the library.
+        /// The address under which SearchPicture offers a picture of the library, by its hash.
+        /// </summary>
+        private const string PictureAddress = "http://pictures.media-server.example/";
+
+        /// <summary>
+        /// The entry that the program offers to create a category on (a custom button).
+        /// </summary>
+        private static readonly Guid NewCategoryId = new Guid("5f0c2d7e-8b1a-4c3e-9a6f-2e4d8c1b7a90");
+
+        /// <summary>
+        /// Deletes the group asked for as an item: its items stay in the library.
         /// </summary>
         private DeleteItemResult DeleteGroup(DeleteItemRequest request, CollectionData collection)
         {
@@ -24,11 +34,6 @@ namespace MediaServer
             collection.Groups.Remove(group);
             return new DeleteItemResult { ButtonsToRefresh = this.Refresh(collection, new[] { this.ToButton(collection, group) }, request.CurrentActiveMenus) };
         }
-
-        /// <summary>
-        /// The address under which SearchPicture offers a picture of the library, by its hash.
-        /// </summary>
-        private const string PictureAddress = "http://pictures.media-server.example/";
 
         /// <summary>
         /// The stand-in scrapes nothing: only a group is offered pictures, those of that kind of its
@@ -75,11 +80,6 @@ namespace MediaServer
         {
             return type == PictureType.Poster ? Inherited(item, i => i.Poster) : Inherited(item, i => i.Background);
         }
-
-        /// <summary>
-        /// The entry that the program offers to create a category on (a custom button).
-        /// </summary>
-        private static readonly Guid NewCategoryId = new Guid("5f0c2d7e-8b1a-4c3e-9a6f-2e4d8c1b7a90");
 
         /// <summary>
         /// What the home menu shows after its own entries: the custom categories in their order,
