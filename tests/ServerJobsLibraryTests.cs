@@ -43,7 +43,7 @@ namespace Tests
         {
             var home = this.server.Client<MenuResult>("GetMenu", MenuName.MainMenu, MenuType.Slide, false).Menu;
 
-            Assert.Equal(new[] { "Movies", "TV shows", "Collection", "A to Z", "Recently added", "Sagas" }, home.Buttons.Select(b => b.Text));
+            Assert.Equal(new[] { "Movies", "TV shows", "Collection", "A to Z", "Recently added", "Sagas", "Favourites", "Family night", "New category" }, home.Buttons.Select(b => b.Text));
             Assert.Equal(new[] { "Harbour Lights", "Paper Kites", "The Long Orbit", "The Long Orbit: Return" }, this.Titles(home.Buttons[0].Id));
         }
 
