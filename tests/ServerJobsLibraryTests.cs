@@ -43,7 +43,7 @@ namespace Tests
         {
             var home = this.server.Client<MenuResult>("GetMenu", MenuName.MainMenu, MenuType.Slide, false).Menu;
 
-            Assert.Equal(new[] { "Movies", "TV shows", "Collection", "A to Z", "Recently added", "Sagas" }, home.Buttons.Select(b => b.Text));
+            Assert.Equal(new[] { "Movies", "TV shows", "Collection", "A to Z", "Recently added", "Sagas", "Favourites", "Family night", "New category" }, home.Buttons.Select(b => b.Text));
             Assert.Equal(new[] { "Harbour Lights", "Paper Kites", "The Long Orbit", "The Long Orbit: Return" }, this.Titles(home.Buttons[0].Id));
         }
 
@@ -84,8 +84,8 @@ namespace Tests
             Assert.Equal(new[] { "Paper Kites", "Harbour Lights" }, this.Titles(created.GroupId));
 
             this.server.Client<PutGroupResult>("RemoveFromGroup", created.GroupId, PaperKites);
-            Assert.Empty(this.server.Client<AllGroupResult>("GetAllActivatedGroups", PaperKites).ListGroup);
-            Assert.Equal(new[] { "Kites and lights" }, this.server.Client<AllGroupResult>("GetAllActivatedGroups", HarbourLights).ListGroup.Select(g => g.Title));
+            Assert.Equal(new[] { "The Long Orbit", "Kites and lights" }, this.server.Client<AllGroupResult>("GetAllActivatedGroups", PaperKites).ListGroup.Select(g => g.Title));
+            Assert.Equal(new[] { "The Long Orbit" }, this.server.Client<AllGroupResult>("GetAllActivatedGroups", HarbourLights).ListGroup.Select(g => g.Title));
         }
 
         [Fact]
