@@ -14,6 +14,8 @@ namespace MediaServer
 
         /// <summary>
         /// A show's or season's state follows its episodes, so it is always set on all of them.
+        /// For an episode, Recursive is the program's "the previous episodes too": those of its
+        /// show before it.
         /// </summary>
         public SetSeenStateResult On(SetSeenStateRequest request, CollectionData collection)
         {
@@ -22,7 +24,8 @@ namespace MediaServer
             {
                 return new SetSeenStateResult { ErrorCode = ErrorCode.Failed };
             }
-            var changed = request.Recursive || item.Children.Any() ? item.SelfAndDescendants().ToList() : new List<MediaData> { item };
+            var episodes = item.Root.SelfAndDescendants().Where(i => i.Type == ItemKind.Episode).ToList();
+            var changed = request.Recursive && item.Type == ItemKind.Episode ? episodes.Take(episodes.IndexOf(item) + 1).ToList() : item.SelfAndDescendants().ToList();
             changed.ForEach(i => i.SeenState = request.State);
             item.Root.HiddenFromNext = false;
             return new SetSeenStateResult { ButtonsToRefresh = this.Refresh(collection, changed.Concat(Ancestors(item)), request.CurrentActiveMenus) };

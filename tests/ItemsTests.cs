@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// What the Options menu does to a selected poster or a media's page, as a user does it,
+    /// against the media server stand-in: the seen state, editing, the picture, deleting and the
+    /// animated background.
+    /// </summary>
+    [Collection("Player")]
+    public class ItemsTests
+    {
+        /// <summary>
+        /// Seen on an episode after an unseen one asks whether to mark the previous episodes too;
+        /// Yes marks them, and the previous episode's page shows it seen.
+        /// </summary>
+        [Fact]
+        public void SeenOnAnEpisodeAsksAboutThePreviousOnesAndYesMarksThem()
+        {
+            using PlayerSession session = PlayerSession.SignedIn();
+            Assert.Contains("> 2x03 : Dawn", Screen(session.Send("Right", "Submit", "Submit", "Right", "Submit", "Right", "Right")));
+
+            string question = Option(session, "Seen");
+            Assert.Contains("  Previous episodes\n  Mark the previous episodes too?\n> Yes\n  No\n  Always\n  Never", question);
+
+            Assert.Contains("  2 : The Storm Log\n  2020\n  0:49\n  0\n  Seen\n", Screen(session.Send("Submit", "Left", "Submit")));
+        }
+
+        /// <summary>
+        /// Deleting a movie with its file asks twice; the file goes from the share, then the movie
+        /// from the library and its menu.
+        /// </summary>
+        [Fact]
+        public void DeleteWithTheFileRemovesTheFileThenTheMovie()
+        {
+            using PlayerSession session = PlayerSession.SignedIn();
+            string file = Path.Combine(session.Folder, "media-server-stand-in-shares", "movies", "Paper Kites (2015).mp4");
+            Assert.True(File.Exists(file));
+            session.Send("Submit", "Right");
+
+            Assert.Contains("  Delete\n  Remove only the item from the library, or its file too?\n> The item only\n  The item and its file", Option(session, "Delete"));
+            Assert.Contains("  Are you sure?\n  The file will be deleted from the disk.\n  Delete the file\n> Cancel", Screen(session.Send("Right", "Submit")));
+
+            Assert.Contains("  Deleted\n> Harbour Lights\n  The Long Orbit\n", Screen(session.Send("Left", "Submit")));
+            Assert.False(File.Exists(file));
+        }
+
+        /// <summary>
+        /// Opens the Options menu and runs its first item of that label (a toggle's label follows
+        /// its box): one Down for each item above it. Returns the screen after.
+        /// </summary>
+        internal static string Option(PlayerSession session, string label)
+        {
+            string[] lines = Screen(session.Send("Options")).Split('\n').Skip(1).ToArray();
+            int index = Array.FindIndex(lines, line => line.Substring(2) == label);
+            Assert.True(index >= 0, label + " not in the Options menu:\n" + string.Join("\n", lines));
+            index -= index > 0 && lines[index - 1].EndsWith("]", StringComparison.Ordinal) ? 1 : 0;
+            int downs = Enumerable.Range(0, index).Count(i => i == 0 || !lines[i - 1].EndsWith("]", StringComparison.Ordinal));
+            return Screen(session.Send(Enumerable.Repeat("Down", downs).Append("Submit").ToArray()));
+        }
+
+        /// <summary>The last screen of these screens.</summary>
+        internal static string Screen(string screens)
+        {
+            screens = screens.Replace("\r", string.Empty);
+            return screens.Substring(screens.LastIndexOf("--- ", StringComparison.Ordinal));
+        }
+    }
+}
