@@ -49,6 +49,26 @@ namespace Tests
         }
 
         /// <summary>
+        /// Switching on a movie page's animated background asks the server for it and keeps its
+        /// video; the page opened again shows the option on.
+        /// </summary>
+        [Fact]
+        public void AnimatedBackgroundSwitchedOnOnAPageFetchesItsVideoAndStaysOn()
+        {
+            using PlayerSession session = PlayerSession.SignedIn();
+            Assert.Contains("  HARBOUR LIGHTS\n", Screen(session.Send("Submit", "Submit")));
+            Assert.Contains("  [ ]\n  Animated background\n", Screen(session.Send("Options")));
+            session.Send("Cancel");
+
+            Option(session, "Animated background");
+            string video = Assert.Single(Directory.GetFiles(Path.Combine(session.Folder, "data", "AnimatedBackgrounds")));
+            Assert.Equal("Placeholder video: the harbour at night, looping.\n", File.ReadAllText(video));
+            Assert.Contains("200 /api/1.2/GetAnimatedBackgroundInfo", session.ServerOutput);
+
+            Assert.Contains("  [x]\n  Animated background\n", Screen(session.Send("Cancel", "Submit", "Options")));
+        }
+
+        /// <summary>
         /// Opens the Options menu and runs its first item of that label (a toggle's label follows
         /// its box): one Down for each item above it. Returns the screen after.
         /// </summary>

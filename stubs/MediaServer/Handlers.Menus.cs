@@ -209,14 +209,6 @@ namespace MediaServer
             return new TitleByItemIdResult { ErrorCode = item == null ? ErrorCode.Failed : ErrorCode.Success, Title = item?.Root.Title };
         }
 
-        /// <summary>
-        /// The library holds no animated background: a known item answers with none.
-        /// </summary>
-        public GetAnimatedBackgroundInfoResult On(GetAnimatedBackgroundInfoRequest request, CollectionData collection)
-        {
-            return new GetAnimatedBackgroundInfoResult { ErrorCode = collection.FindItem(request.ButtonGuid) == null ? ErrorCode.Failed : ErrorCode.Success };
-        }
-
         public GetStatisticsCollectionResult On(GetStatisticsCollectionRequest request, CollectionData collection)
         {
             return new GetStatisticsCollectionResult();

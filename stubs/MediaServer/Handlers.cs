@@ -376,7 +376,8 @@ namespace MediaServer
                 VideoDefinition = info?.VideoDefinition,
                 IsAllowedForChildren = item.IsAllowedForChildren,
                 PersonalSoundtrackId = item.PersonalSoundtrackId,
-                IsAnimatedBackgroundEnabled = item.IsAnimatedBackgroundEnabled
+                IsAnimatedBackgroundEnabled = item.IsAnimatedBackgroundEnabled,
+                LastTimeAnimatedBackgroundChecked = item.AnimatedBackgroundChecked
             };
         }
 

@@ -295,6 +295,13 @@ namespace MediaServer
         public string PersonalSoundtrackId { get; set; }
         public bool IsAnimatedBackgroundEnabled { get; set; }
         public bool HiddenFromNext { get; set; }
+
+        /// <summary>
+        /// A video file of the library's folder, and when the program last asked for it (ticks).
+        /// </summary>
+        public string AnimatedBackground { get; set; }
+        [JsonIgnore]
+        public long AnimatedBackgroundChecked { get; set; }
         public string Poster { get; set; }
         public string Background { get; set; }
         public string Path { get; set; }

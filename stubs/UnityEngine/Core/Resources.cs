@@ -16,8 +16,8 @@ namespace UnityEngine
     /// <summary>
     /// Loads from UNITY_RESOURCES_PATH, else the first src/Resources found upward from the current directory.
     /// A path names a file without its extension: .prefab (a GameObject template, see PrefabReader),
-    /// .png/.jpg/.jpeg (a Texture2D or Sprite), any other file (a TextAsset). A missing sprite or texture
-    /// is a blank placeholder. Loaded assets are cached, as the engine does.
+    /// .png/.jpg/.jpeg (a Texture2D or Sprite), any other file (a TextAsset). A missing sprite, texture or render
+    /// texture is a blank placeholder. Loaded assets are cached, as the engine does.
     /// </summary>
     public static class Resources
     {
@@ -164,6 +164,11 @@ namespace UnityEngine
             if (type == typeof(Sprite))
             {
                 return Sprite.Create(new Texture2D(4, 4) { name = name }, new Rect(0f, 0f, 4f, 4f), new Vector2(0.5f, 0.5f));
+            }
+
+            if (type == typeof(RenderTexture))
+            {
+                return new RenderTexture(4, 4, 0) { name = name };
             }
 
             return type == typeof(Texture2D) || type == typeof(Texture) ? new Texture2D(4, 4) { name = name } : null;
