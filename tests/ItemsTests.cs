@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
+using System.Security.Cryptography;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
@@ -13,6 +16,8 @@ namespace Tests
     [Collection("Player")]
     public class ItemsTests
     {
+        internal const string PaperKites = "e4f43109-6522-43e6-86e6-f77572ded3dc";
+
         /// <summary>
         /// Seen on an episode after an unseen one asks whether to mark the previous episodes too;
         /// Yes marks them, and the previous episode's page shows it seen.
@@ -49,6 +54,25 @@ namespace Tests
         }
 
         /// <summary>
+        /// The picture chooser offers the server's posters and backgrounds; the poster chosen
+        /// becomes the movie's, and nothing is sent when the file browser chooses no file.
+        /// </summary>
+        [Fact]
+        public void ChangeThePictureGivesTheMovieThePosterChosen()
+        {
+            using PlayerSession session = PlayerSession.SignedIn();
+            session.Send("Submit", "Right");
+            Assert.Contains("  Change the picture\n  Poster\n  From a file\n  Background\n  From a file\n", Option(session, "Change the picture"));
+            Assert.Contains("> Paper Kites", Screen(session.Send("Right", "Submit")));
+            byte[] chosen = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "library", "pictures", "lighthouse-keepers-poster.png"));
+            Assert.Equal(Convert.ToHexString(SHA1.HashData(chosen)).ToLowerInvariant(), (string)Ask("Media", new JObject { ["Id"] = PaperKites })["MediaInfo"]["Poster"]);
+
+            Option(session, "Change the picture");
+            Assert.Contains("  Change the picture\n  Poster\n> From a file\n", Screen(session.Send("click FromDiskButton")));
+            Assert.Single(session.ServerOutput.Split('\n'), line => line.Contains("ChangePicture"));
+        }
+
+        /// <summary>
         /// Switching on a movie page's animated background asks the server for it and keeps its
         /// video; the page opened again shows the option on.
         /// </summary>
@@ -80,6 +104,16 @@ namespace Tests
             index -= index > 0 && lines[index - 1].EndsWith("]", StringComparison.Ordinal) ? 1 : 0;
             int downs = Enumerable.Range(0, index).Count(i => i == 0 || !lines[i - 1].EndsWith("]", StringComparison.Ordinal));
             return Screen(session.Send(Enumerable.Repeat("Down", downs).Append("Submit").ToArray()));
+        }
+
+        /// <summary>The media server stand-in's answer to a function of Alice's collection.</summary>
+        internal static JObject Ask(string function, JObject request)
+        {
+            request["AuthKey"] = MediaServerFixture.Key;
+            request["Collection"] = MediaServerFixture.HomeCollection;
+            using var client = new HttpClient();
+            HttpResponseMessage answer = client.PostAsync("http://127.0.0.1:8777/api/1.2/" + function, new StringContent(request.ToString())).Result;
+            return JObject.Parse(answer.Content.ReadAsStringAsync().Result);
         }
 
         /// <summary>The last screen of these screens.</summary>

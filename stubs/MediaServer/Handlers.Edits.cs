@@ -123,16 +123,17 @@ namespace MediaServer
         }
 
         /// <summary>
-        /// A picture sent as bytes; the stand-in fetches no URL.
+        /// A picture sent as bytes, or the address of one that SearchPicture offers.
         /// </summary>
         public ChangePictureResult On(ChangePictureRequest request, CollectionData collection)
         {
             var item = collection.FindItem(request.ItemId);
-            if (item == null || string.IsNullOrEmpty(request.BytesInBase64))
+            byte[] data = string.IsNullOrEmpty(request.BytesInBase64) ? this.OfferedPicture(request.Url, request.PictureType) : Convert.FromBase64String(request.BytesInBase64);
+            if (item == null || data == null)
             {
                 return new ChangePictureResult { ErrorCode = ErrorCode.Failed };
             }
-            string hash = this.library.AddPicture(Convert.FromBase64String(request.BytesInBase64));
+            string hash = this.library.AddPicture(data);
             var changed = request.ApplyToChildren ? item.SelfAndDescendants().ToList() : new List<MediaData> { item };
             foreach (var target in changed)
             {

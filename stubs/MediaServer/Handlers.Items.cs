@@ -1,6 +1,8 @@
 // Stands in for the media server's API: an item's animated background and pictures.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Renvetec.Api.Common;
 using Renvetec.Api.Common.Requests;
 using Renvetec.Api.Common.Results;
@@ -9,6 +11,41 @@ namespace MediaServer
 {
     internal partial class Handlers
     {
+        /// <summary>
+        /// The picture site where the stand-in's scrapers find pictures: the library's picture files.
+        /// </summary>
+        private const string PictureSite = "https://pictures.example/";
+
+        /// <summary>
+        /// The pictures of the kind asked (the library's -poster or -background files), by their
+        /// address on the picture site, in English.
+        /// </summary>
+        public SearchPictureResult On(SearchPictureRequest request, CollectionData collection)
+        {
+            if (collection.FindItem(request.ItemId) == null)
+            {
+                return new SearchPictureResult { ErrorCode = ErrorCode.Failed };
+            }
+            return new SearchPictureResult
+            {
+                SearchEntities = this.PictureFiles(request.PictureType).Select(file => new PictureResult { Uri = PictureSite + Path.GetFileName(file), CulturesName = new[] { "en" } }).ToArray()
+            };
+        }
+
+        private IEnumerable<string> PictureFiles(PictureType type)
+        {
+            return Directory.GetFiles(Path.Combine(this.library.Folder, "pictures"), type == PictureType.Poster ? "*-poster.png" : "*-background.png").OrderBy(file => file, StringComparer.Ordinal);
+        }
+
+        /// <summary>
+        /// The picture of the kind at that address of the picture site, or null.
+        /// </summary>
+        private byte[] OfferedPicture(string url, PictureType type)
+        {
+            string file = this.PictureFiles(type).FirstOrDefault(f => PictureSite + Path.GetFileName(f) == url);
+            return file == null ? null : File.ReadAllBytes(file);
+        }
+
         /// <summary>
         /// The item's animated background, if it has one, and when its file last changed; the
         /// call is the program's check of the item.

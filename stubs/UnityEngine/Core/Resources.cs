@@ -182,7 +182,7 @@ namespace UnityEngine
     /// <c>inactive</c> makes the current object start inactive,
     /// <c>set Type.member value</c> sets a field or property of that component (or, for Type.field.member, of the
     /// [Serializable] object in its field): None for a reference left empty, a child path (or ".") for a
-    /// reference, "@" and a resources path for a reference to another prefab or an asset (a sprite, a missing one blank), else a number, bool, enum or string value,
+    /// reference, "@" and a resources path for a reference to another prefab or an asset (a sprite, a missing one blank), else a number, bool, enum, vector ("x y") or string value,
     /// <c>on Type.event path Type.Method</c> adds to that component's UnityEvent a persistent call of a public
     /// method without parameters of the component found at a path from the prefab's root ("." for the root). Then every serialized reference left unset
     /// (a public or [SerializeField] field of a component or GameObject type, of a script: the engine's own components
@@ -357,6 +357,11 @@ namespace UnityEngine
             else if (memberType.IsEnum)
             {
                 value = Enum.Parse(memberType, text);
+            }
+            else if (memberType == typeof(Vector2))
+            {
+                float[] xy = text.Split(' ').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                value = new Vector2(xy[0], xy[1]);
             }
             else
             {
