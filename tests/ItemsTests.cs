@@ -16,6 +16,7 @@ namespace Tests
     [Collection("Player")]
     public class ItemsTests
     {
+        internal const string HarbourLights = "43863188-8728-4f58-b086-4d7366b5400f";
         internal const string PaperKites = "e4f43109-6522-43e6-86e6-f77572ded3dc";
 
         /// <summary>
@@ -51,6 +52,24 @@ namespace Tests
 
             Assert.Contains("  Deleted\n> Harbour Lights\n  The Long Orbit\n", Screen(session.Send("Left", "Submit")));
             Assert.False(File.Exists(file));
+        }
+
+        /// <summary>
+        /// The editor lists the movie's information; a title typed in its popup is saved when the
+        /// editor is left, and the movie's page shows it.
+        /// </summary>
+        [Fact]
+        public void EditTheTitleSavesItWhenLeavingAndThePageShowsIt()
+        {
+            using PlayerSession session = PlayerSession.SignedIn();
+            session.Send("Submit");
+            string editor = Option(session, "Edit");
+            Assert.Contains("  \\\\127.0.0.1\\movies\\Harbour Lights (2011).mkv\n> <b>Title</b> : Harbour Lights\n  <b>Duration</b> : 1:44\n  <b>Release date</b> : 9/14/2011\n  <b>Rating</b> : 78%\n", editor);
+            Assert.Contains("  Title\n> [field] Harbour Lights\n  OK\n", Screen(session.Send("Submit")));
+
+            Assert.Contains("> <b>Title</b> : Harbour Lights at Dawn\n", Screen(session.Send("type  at Dawn", "Return", "Down", "Submit")));
+            Assert.Contains("  HARBOUR LIGHTS AT DAWN\n  2011\n", Screen(session.Send("Cancel", "Submit")));
+            Assert.Equal("Harbour Lights at Dawn", (string)Ask("Media", new JObject { ["Id"] = HarbourLights })["MediaInfo"]["Title"]);
         }
 
         /// <summary>

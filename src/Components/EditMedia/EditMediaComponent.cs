@@ -156,6 +156,7 @@ namespace Assets.Scripts.Components.EditMedia
             SetActiveGroup(false, _technicalOptions.Values.ToArray());
             _generalTab.color = _tabSelected;
             _technicalTab.color = _tabUnselected;
+            SelectOption();
         }
 
         public void ShowTechnicalContent()
@@ -165,6 +166,7 @@ namespace Assets.Scripts.Components.EditMedia
             SetActiveGroup(true, _technicalOptions.Values.ToArray());
             _generalTab.color = _tabUnselected;
             _technicalTab.color = _tabSelected;
+            SelectOption();
         }
 
         private void DisplayFilePath()

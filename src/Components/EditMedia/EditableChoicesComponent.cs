@@ -51,7 +51,7 @@ namespace Assets.Scripts.Components.EditMedia
 
         public void Prepare(string title, string[] dataEntries, bool trimWhiteSpace = false)
         {
-            _titleText.text = title;
+            _titleText.text = LocalizationComponent.TranslateText(title);
             _textInfo.text = string.Empty;
             // This handler is added on every Prepare call, so calling Prepare twice on one
             // instance clears the info text twice per selection.

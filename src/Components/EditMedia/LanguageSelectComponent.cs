@@ -277,7 +277,7 @@ namespace Assets.Scripts.Components.EditMedia
             var last = _headerMenuElements.Last().GetComponent<Selectable>();
             first.navigation = new Navigation
             {
-                mode = Navigation.Mode.None,
+                mode = Navigation.Mode.Explicit,
                 selectOnUp = null,
                 selectOnDown =  first.navigation.selectOnDown,
                 selectOnLeft = last,
@@ -286,7 +286,7 @@ namespace Assets.Scripts.Components.EditMedia
 
             last.navigation = new Navigation()
             {
-                mode = Navigation.Mode.None,
+                mode = Navigation.Mode.Explicit,
                 selectOnUp = null,
                 selectOnDown = last.navigation.selectOnDown,
                 selectOnLeft = last.navigation.selectOnLeft,

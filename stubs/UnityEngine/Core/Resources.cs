@@ -16,7 +16,7 @@ namespace UnityEngine
     /// <summary>
     /// Loads from UNITY_RESOURCES_PATH, else the first src/Resources found upward from the current directory.
     /// A path names a file without its extension: .prefab (a GameObject template, see PrefabReader),
-    /// .png/.jpg/.jpeg (a Texture2D or Sprite), any other file (a TextAsset). A missing sprite, texture or render
+    /// .png/.jpg/.jpeg (a Texture2D or Sprite), .json (a ScriptableObject's fields, for one), any other file (a TextAsset). A missing sprite, texture or render
     /// texture is a blank placeholder. Loaded assets are cached, as the engine does.
     /// </summary>
     public static class Resources
@@ -108,6 +108,11 @@ namespace UnityEngine
                 return IsImage(file);
             }
 
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                return Path.GetExtension(file).ToLowerInvariant() == ".json";
+            }
+
             return type == typeof(TextAsset) && !IsPrefab(file) && !IsImage(file);
         }
 
@@ -153,6 +158,13 @@ namespace UnityEngine
                 Texture2D texture = new Texture2D(4, 4) { name = name };
                 texture.LoadImage(File.ReadAllBytes(file));
                 return type == typeof(Sprite) ? Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f)) : texture;
+            }
+
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                var asset = (Object)System.Text.Json.JsonSerializer.Deserialize(File.ReadAllText(file), type, new System.Text.Json.JsonSerializerOptions { IncludeFields = true });
+                asset.name = name;
+                return asset;
             }
 
             return new TextAsset(File.ReadAllText(file)) { name = name };
