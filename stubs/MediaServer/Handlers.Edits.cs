@@ -14,6 +14,8 @@ namespace MediaServer
 
         /// <summary>
         /// A show's or season's state follows its episodes, so it is always set on all of them.
+        /// For an episode, Recursive is the program's "the previous episodes too": those of its
+        /// show before it.
         /// </summary>
         public SetSeenStateResult On(SetSeenStateRequest request, CollectionData collection)
         {
@@ -22,7 +24,8 @@ namespace MediaServer
             {
                 return new SetSeenStateResult { ErrorCode = ErrorCode.Failed };
             }
-            var changed = request.Recursive || item.Children.Any() ? item.SelfAndDescendants().ToList() : new List<MediaData> { item };
+            var episodes = item.Root.SelfAndDescendants().Where(i => i.Type == ItemKind.Episode).ToList();
+            var changed = request.Recursive && item.Type == ItemKind.Episode ? episodes.Take(episodes.IndexOf(item) + 1).ToList() : item.SelfAndDescendants().ToList();
             changed.ForEach(i => i.SeenState = request.State);
             item.Root.HiddenFromNext = false;
             return new SetSeenStateResult { ButtonsToRefresh = this.Refresh(collection, changed.Concat(Ancestors(item)), request.CurrentActiveMenus) };
@@ -120,8 +123,8 @@ namespace MediaServer
         }
 
         /// <summary>
-        /// A picture sent as bytes; the stand-in fetches no URL. A group's is one that SearchPicture
-        /// offered (see ChangeGroupPicture).
+        /// A picture sent as bytes, or the address of one that SearchPicture offers. A group's is one
+        /// that SearchPicture offered (see ChangeGroupPicture).
         /// </summary>
         public ChangePictureResult On(ChangePictureRequest request, CollectionData collection)
         {
@@ -130,11 +133,12 @@ namespace MediaServer
             {
                 return this.ChangeGroupPicture(request, collection);
             }
-            if (string.IsNullOrEmpty(request.BytesInBase64))
+            byte[] data = string.IsNullOrEmpty(request.BytesInBase64) ? this.OfferedPicture(request.Url, request.PictureType) : Convert.FromBase64String(request.BytesInBase64);
+            if (data == null)
             {
                 return new ChangePictureResult { ErrorCode = ErrorCode.Failed };
             }
-            string hash = this.library.AddPicture(Convert.FromBase64String(request.BytesInBase64));
+            string hash = this.library.AddPicture(data);
             var changed = request.ApplyToChildren ? item.SelfAndDescendants().ToList() : new List<MediaData> { item };
             foreach (var target in changed)
             {

@@ -36,10 +36,9 @@ namespace MediaServer
         }
 
         /// <summary>
-        /// The stand-in scrapes nothing: only a group is offered pictures, those of that kind of its
-        /// items and of its saga's.
+        /// A group is offered the pictures of that kind of its items and of its saga's.
         /// </summary>
-        public SearchPictureResult On(SearchPictureRequest request, CollectionData collection)
+        private SearchPictureResult SearchGroupPictures(SearchPictureRequest request, CollectionData collection)
         {
             var group = collection.Groups.FirstOrDefault(g => g.Id == request.ItemId);
             if (group == null)

@@ -376,7 +376,8 @@ namespace MediaServer
                 PersonalSoundtrackId = item.PersonalSoundtrackId,
                 DefaultSoundtrackId = item.SoundtrackChecked == null ? null : Inherited(item, i => i.Soundtrack),
                 LastTimeDefaultSoundtrackChecked = item.SoundtrackChecked,
-                IsAnimatedBackgroundEnabled = item.IsAnimatedBackgroundEnabled
+                IsAnimatedBackgroundEnabled = item.IsAnimatedBackgroundEnabled,
+                LastTimeAnimatedBackgroundChecked = item.AnimatedBackgroundChecked
             };
         }
 
