@@ -194,6 +194,35 @@ namespace UnityEngine.UI
 
         public AspectMode aspectMode { get => this.m_AspectMode; set => this.m_AspectMode = value; }
         public float aspectRatio { get => this.m_AspectRatio; set => this.m_AspectRatio = value; }
+
+        /// <summary>
+        /// When enabled, fits (or envelops) the rectangle in its parent at the ratio, as the engine
+        /// does; the other modes change nothing.
+        /// </summary>
+        protected override void OnEnable()
+        {
+            RectTransform rect = this.transform as RectTransform;
+            if (rect == null || (this.m_AspectMode != AspectMode.FitInParent && this.m_AspectMode != AspectMode.EnvelopeParent))
+            {
+                return;
+            }
+
+            Vector2 parent = rect.parent is RectTransform p ? p.rect.size : new Vector2(Screen.width, Screen.height);
+            Vector2 size = Vector2.zero;
+            if ((parent.y * this.m_AspectRatio < parent.x) ^ (this.m_AspectMode == AspectMode.FitInParent))
+            {
+                size.y = parent.x / this.m_AspectRatio - parent.y;
+            }
+            else
+            {
+                size.x = parent.y * this.m_AspectRatio - parent.x;
+            }
+
+            rect.anchorMin = Vector2.zero;
+            rect.anchorMax = Vector2.one;
+            rect.anchoredPosition = Vector2.zero;
+            rect.sizeDelta = size;
+        }
     }
 
     /// <summary>
