@@ -158,6 +158,7 @@ namespace Player
             prefabs.ZappitiMediaCenterController = Resources.Load<GameObject>("Prefabs/ZappitiMediaCenterController");
             prefabs.PopupValue = Resources.Load<GameObject>("Prefabs/PopupValue");
             prefabs.AnimatedBackground = Resources.Load<GameObject>("Prefabs/AnimatedBackground");
+            prefabs.ShareWith = Resources.Load<GameObject>("Prefabs/ShareWith");
 
             root.SetActive(true);
         }

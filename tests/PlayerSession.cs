@@ -46,18 +46,7 @@ namespace Tests
             try
             {
                 this.WaitFor(() => this.ServerOutput.Contains("proxy"), "the media server stand-in");
-                this.Player = Start("player.dll", Path.Combine(this.Folder, "data"), Path.Combine(this.Folder, "media-server-stand-in-ca.pem"));
-                this.Player.OutputDataReceived += (sender, e) =>
-                {
-                    lock (this.output)
-                    {
-                        this.output.AppendLine(e.Data);
-                        this.headers += e.Data != null && e.Data.StartsWith("--- ", StringComparison.Ordinal) ? 1 : 0;
-                    }
-                };
-                this.Player.ErrorDataReceived += (sender, e) => { lock (this.log) { this.log.AppendLine(e.Data); } };
-                this.Player.BeginOutputReadLine();
-                this.WaitFor(() => this.headers > 0, "the start screen");
+                this.StartPlayer();
             }
             catch
             {
@@ -70,7 +59,7 @@ namespace Tests
         /// <summary>The folder of this run: the stand-in's files and the player's data folder ("data").</summary>
         public string Folder { get; }
 
-        public Process Player { get; }
+        public Process Player { get; private set; }
 
         /// <summary>Everything the player printed so far.</summary>
         public string Output
@@ -132,6 +121,17 @@ namespace Tests
             return printed.Substring(0, printed.LastIndexOf("--- ", StringComparison.Ordinal));
         }
 
+        /// <summary>
+        /// A next start: ends the program and starts it again on the same data folder, against the
+        /// same stand-in, until its start screen is printed.
+        /// </summary>
+        public void Restart()
+        {
+            this.Player.StandardInput.Close();
+            this.Player.WaitForExit(60000);
+            this.StartPlayer();
+        }
+
         /// <summary>Ends the input, which ends the program, and stops the stand-in.</summary>
         public void Dispose()
         {
@@ -180,6 +180,23 @@ namespace Tests
             Process process = Process.Start(start);
             process.BeginErrorReadLine();
             return process;
+        }
+
+        private void StartPlayer()
+        {
+            int started = this.headers;
+            this.Player = Start("player.dll", Path.Combine(this.Folder, "data"), Path.Combine(this.Folder, "media-server-stand-in-ca.pem"));
+            this.Player.OutputDataReceived += (sender, e) =>
+            {
+                lock (this.output)
+                {
+                    this.output.AppendLine(e.Data);
+                    this.headers += e.Data != null && e.Data.StartsWith("--- ", StringComparison.Ordinal) ? 1 : 0;
+                }
+            };
+            this.Player.ErrorDataReceived += (sender, e) => { lock (this.log) { this.log.AppendLine(e.Data); } };
+            this.Player.BeginOutputReadLine();
+            this.WaitFor(() => this.headers > started, "the start screen");
         }
 
         private void WaitFor(Func<bool> done, string what)

@@ -60,11 +60,12 @@ namespace Assets.Scripts.Components.Settings
 
         private void ReInitElements()
         {
-            _uiElements = OptionViewContent.GetOptionViewContent().Where(element =>
+            // Hidden elements have no row, as in InstanciateElements, so each row gets its own.
+            _uiElements = OptionViewContent.GetOptionViewContent().Where(element => element.IsVisible() && (
                 element.Type == UiElementTypes.Button ||
                 element.Type == UiElementTypes.Dropdown ||
                 element.Type == UiElementTypes.Toggle ||
-                element.Type == UiElementTypes.Slider).ToList();
+                element.Type == UiElementTypes.Slider)).ToList();
 
             int i = 0;
             foreach (var com in _selectableElemList)

@@ -1,0 +1,56 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The settings screen from the Options menu, as a user runs it against the media server
+    /// stand-in: its options saved on the server and read back at the next start, the sharing of
+    /// the collection, parental control and the screen calibration of a theme variation.
+    /// </summary>
+    [Collection("Player")]
+    public class SettingsTests
+    {
+        /// <summary>
+        /// The interface language (and, on the question that follows, the metadata language), the
+        /// main menu, the next episode and the scan at start are saved through SetSettings; the
+        /// next start reads them back in French.
+        /// </summary>
+        [Fact]
+        public void OptionsAreSavedOnTheServerAndReadBackAtTheNextStart()
+        {
+            using PlayerSession session = PlayerSession.SignedIn();
+            string screens = Screens(session.Send("Options", "Submit", "Down", "Right", "Submit", "Down", "Submit"));
+            Assert.Contains("Langue de l'interface\n  français (France)", screens);
+            Assert.Contains("Utiliser aussi cette langue pour les métadonnées ?", screens);
+
+            session.Send("Left", "Submit", "Down", "Down", "Down", "Down", "Down", "Submit", "Down", "Submit");
+            session.Send(Keys("Down", 6).Append("Submit").Concat(Keys("Down", 7)).Append("Submit").ToArray());
+            screens = Screens(session.Send(string.Empty));
+            Assert.Contains("  New\n", screens);
+            Assert.Contains("[ ]\n  Proposer l'épisode suivant", screens);
+            Assert.Contains("[x]\n> Analyser au démarrage", screens);
+            session.Send("Cancel");
+            Assert.Contains("\"MainMenuVariation\":\"New\"", session.Log);
+
+            session.Restart();
+            screens = Screens(session.Send("click SettingsButton", "Down"));
+            Assert.Contains("Langue de l'interface\n  français (France)", screens);
+            Assert.Contains("  Nouveau\n", screens);
+            Assert.Contains("[ ]\n  Proposer l'épisode suivant", screens);
+            Assert.Contains("[x]\n  Analyser au démarrage", screens);
+            Assert.Contains("Langue des métadonnées\n> français (France)", Screens(session.Send("Down", "Right")));
+        }
+
+        private static string[] Keys(string key, int count)
+        {
+            return Enumerable.Repeat(key, count).ToArray();
+        }
+
+        private static string Screens(string printed)
+        {
+            return printed.Replace("\r", string.Empty);
+        }
+    }
+}
