@@ -43,6 +43,22 @@ namespace Tests
             Assert.Contains("Langue des métadonnées\n> français (France)", Screens(session.Send("Down", "Right")));
         }
 
+        /// <summary>
+        /// The share tab invites another account's e-mail through ShareWith and lists the share
+        /// with its state; an empty or malformed address is refused and the list stays as it was.
+        /// </summary>
+        [Fact]
+        public void TheShareTabSharesWithAnAccountAndRefusesOtherAddresses()
+        {
+            using PlayerSession session = PlayerSession.SignedIn();
+            Assert.Contains("[field] (E-mail to share with)\n> Share\n  Save", Screens(session.Send("Options", "Submit", "Down", "Down", "Down", "Down", "Right", "Submit")));
+            string screens = Screens(session.Send("click ShareWithInput", "type bob@example.org", "Return", "Down", "Submit"));
+            Assert.Contains("[field] (E-mail to share with)\n> Share\n  bob@example.org\n  Shared\n  Stop sharing\n  Save", screens);
+            screens = Screens(session.Send("click ShareWithInput", "type bob", "Return", "Down", "Submit"));
+            Assert.Contains("[field] bob\n> Share\n  bob@example.org\n  Shared\n  Stop sharing\n  Save", screens.Substring(screens.LastIndexOf("---", StringComparison.Ordinal)));
+            Assert.Equal(3, session.ServerOutput.Split("200 /api/1.2/ShareWith").Length - 1);
+        }
+
         private static string[] Keys(string key, int count)
         {
             return Enumerable.Repeat(key, count).ToArray();
