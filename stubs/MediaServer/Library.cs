@@ -171,6 +171,7 @@ namespace MediaServer
         public string Password { get; set; }
         public Guid Key { get; set; }
         public string[] Products { get; set; }
+        public List<Renvetec.Api.Common.Results.TokenInfo> Tokens { get; set; } = new List<Renvetec.Api.Common.Results.TokenInfo>();
     }
 
     internal class CollectionData
