@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -57,6 +58,30 @@ namespace Tests
             screens = Screens(session.Send("click ShareWithInput", "type bob", "Return", "Down", "Submit"));
             Assert.Contains("[field] bob\n> Share\n  bob@example.org\n  Shared\n  Stop sharing\n  Save", screens.Substring(screens.LastIndexOf("---", StringComparison.Ordinal)));
             Assert.Equal(3, session.ServerOutput.Split("200 /api/1.2/ShareWith").Length - 1);
+        }
+
+        /// <summary>
+        /// The settings offer no 2.35 variation, but a device may hold one from an earlier choice.
+        /// Saved with it (after a change of the main menu), the settings apply its 2.35 ratio with
+        /// the calibration view and keep the margins in the device's configuration; choosing
+        /// another variation resets them.
+        /// </summary>
+        [Fact]
+        public void AVariationAskingForTheWideRatioAppliesItAndAnotherResetsIt()
+        {
+            using PlayerSession session = PlayerSession.SignedIn();
+            session.Player.StandardInput.Close();
+            session.Player.WaitForExit(60000);
+            string configuration = Path.Combine(session.Folder, "data", "configuration.dat");
+            File.WriteAllText(configuration, File.ReadAllText(configuration).Replace("\"ThemeVariation\":\"Default_2x6\"", "\"ThemeVariation\":\"Default_2x8_2-35\""));
+            session.Restart();
+
+            session.Send(new[] { "click SettingsButton", "Down", "Right" }.Concat(Keys("Down", 5)).Concat(new[] { "Submit", "Down", "Submit", "Cancel", string.Empty }).ToArray());
+            Assert.Contains("\"OverscanConfig\":{\"Top\":131,\"Left\":0,\"Right\":0,\"Bottom\":131}", File.ReadAllText(configuration));
+
+            session.Send(new[] { "click SettingsButton", "Down", "Right" }.Concat(Keys("Down", 4)).Concat(new[] { "Submit", "Submit", "Cancel", string.Empty }).ToArray());
+            Assert.Contains("\"ThemeVariation\":\"Default_2x6\"", File.ReadAllText(configuration));
+            Assert.Contains("\"OverscanConfig\":{\"Top\":0,\"Left\":0,\"Right\":0,\"Bottom\":0}", File.ReadAllText(configuration));
         }
 
         private static string[] Keys(string key, int count)
