@@ -79,14 +79,16 @@ namespace Tests
         }
 
         /// <summary>
-        /// A new e-mail gets a code; a wrong code asks again, the right one moves the account to
-        /// the new e-mail, which the program signs in with.
+        /// The account's own e-mail, in any case, is refused; a new e-mail gets a code; a wrong
+        /// code asks again, the right one moves the account to the new e-mail, which the program
+        /// signs in with.
         /// </summary>
         [Fact]
         public void TheEMailChangesWithTheCodeSentToTheNewAddress()
         {
             using PlayerSession session = PlayerSession.SignedIn();
-            string screens = Screens(session.Send("Options", "Submit", "Down", "Down", "Down", "Right", "Submit", "type alice@example.net", "Return", "Down", "Submit"));
+            Assert.Contains("Enter another e-mail", Screens(session.Send("Options", "Submit", "Down", "Down", "Down", "Right", "Submit", "type Alice@Example.org", "Return", "Down", "Submit")));
+            string screens = Screens(session.Send("Right", "Down", "Down", "Down", "Right", "Submit", "type alice@example.net", "Return", "Down", "Submit"));
             Assert.Contains("Validation code", screens);
             string code = Regex.Match(session.ServerOutput, "Validation code ([0-9]{4}) sent to alice@example.net").Groups[1].Value;
             string wrong = ((int.Parse(code) + 1) % 10000).ToString("0000");

@@ -48,9 +48,9 @@ namespace Tests
         }
 
         /// <summary>
-        /// The toggle of the Options menu first asks for a PIN when none is set, then allows a movie
-        /// for children through SetAllowedForChildren and shows the new state when the menu opens
-        /// again.
+        /// The toggle of the Options menu first asks for a PIN when none is set (a confirmation
+        /// that differs starts the choice over), then allows a movie for children through
+        /// SetAllowedForChildren and shows the new state when the menu opens again.
         /// </summary>
         [Fact]
         public void AnItemIsAllowedForChildrenFromTheOptionsMenu()
@@ -59,7 +59,11 @@ namespace Tests
             string options = Screens(session.Send("Left", "Submit", "Right", "Right", "Options"));
             Assert.Contains("[ ]\n  Allowed for children", options);
             Assert.Contains("Choose a parental PIN", Screens(session.Send(DownsTo(options, "Allowed for children"))));
+            string screens = Screens(session.Send("key_1", "key_2", "key_3", "key_4", "key_5", "key_6", "key_7", "key_8", string.Empty));
+            Assert.Contains("The two PINs differ", screens);
+            Assert.Contains("Choose a parental PIN", screens.Substring(screens.LastIndexOf("---", StringComparison.Ordinal)));
             Assert.Contains("Now allowed for children", Screens(session.Send("key_1", "key_2", "key_3", "key_4", "key_1", "key_2", "key_3", "key_4", string.Empty)));
+            Assert.Contains("\"ParentalControlCode\":\"1234\"", session.Log);
             Assert.Contains("\"AllowedForChildren\":true", session.Log);
             Assert.Contains("[x]\n  Allowed for children", Screens(session.Send("Options")));
         }
