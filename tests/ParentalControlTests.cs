@@ -25,7 +25,8 @@ namespace Tests
             Assert.Contains("Confirm the PIN", Screens(session.Send("key_1", "key_2", "key_3", "key_4")));
             string screens = Screens(session.Send("key_1", "key_2", "key_3", "key_4", string.Empty));
             Assert.Contains("Parental PIN saved", screens);
-            Assert.Contains("[x]\n  Parental control PIN", screens);
+            screens = screens.Substring(screens.LastIndexOf("---", StringComparison.Ordinal));
+            Assert.Contains("[x]\n> Parental control PIN", screens);
             Assert.Contains("Updates\n  Stable", screens);
             Assert.Contains("\"ParentalControlCode\":\"1234\"", session.Log);
 
