@@ -45,6 +45,20 @@ namespace Tests
         }
 
         /// <summary>
+        /// The articles that titles are sorted without open with the collection's own; the reset
+        /// button puts the server's DefaultExcludeArticle in, and OK saves them through SetSettings.
+        /// </summary>
+        [Fact]
+        public void TheExcludedTitleArticlesResetToTheServersDefault()
+        {
+            using PlayerSession session = PlayerSession.SignedIn();
+            Assert.Contains("> [field] the,a,an\n  Default articles", Screens(session.Send("Options", "Submit", "Down", "Right", "Up", "Up", "Up", "Up", "Submit")));
+            Assert.Contains("[field] the,a,an,le,la,les,l'\n> Default articles", Screens(session.Send("Return", "Down", "Submit")));
+            session.Send("Down", "Submit");
+            Assert.Contains("\"ArticlesFilters\":\"the,a,an,le,la,les,l'\"", session.Log);
+        }
+
+        /// <summary>
         /// The share tab invites another account's e-mail through ShareWith and lists the share
         /// with its state; an empty or malformed address is refused and the list stays as it was.
         /// </summary>
