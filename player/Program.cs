@@ -168,6 +168,7 @@ namespace Player
             prefabs.PopupHeader = Resources.Load<GameObject>("Prefabs/PopupHeader");
             prefabs.AnimatedBackground = Resources.Load<GameObject>("Prefabs/AnimatedBackground");
             prefabs.ScreenSaver = Resources.Load<GameObject>("Prefabs/ScreenSaver");
+            prefabs.ShareWith = Resources.Load<GameObject>("Prefabs/ShareWith");
 
             root.SetActive(true);
         }

@@ -224,6 +224,7 @@ namespace MediaServer
         /// The update channel that the cloud service keeps for the account.
         /// </summary>
         public VersionChannel Channel { get; set; }
+        public List<Renvetec.Api.Common.Results.TokenInfo> Tokens { get; set; } = new List<Renvetec.Api.Common.Results.TokenInfo>();
     }
 
     internal class CollectionData
