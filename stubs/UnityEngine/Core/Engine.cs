@@ -437,7 +437,8 @@ namespace UnityEngine
                 return false;
             }
 
-            if (value == null || value is string || value.GetType().IsValueType)
+            // A struct that holds references (a selectable's navigation) is copied field by field, so that they are mapped too.
+            if (value == null || value is string || (value.GetType().IsValueType && !value.GetType().GetFields(Declared).Any(f => typeof(Object).IsAssignableFrom(f.FieldType))))
             {
                 return true;
             }

@@ -176,7 +176,7 @@ namespace UnityEngine
     /// <c>child Name</c> opens a child whose lines are indented deeper,
     /// <c>inactive</c> makes the current object start inactive,
     /// <c>set Type.member value</c> sets a field or property of that component (or, for Type.field.member, of the
-    /// [Serializable] object in its field): None for a reference left empty, a child path (or ".") for a
+    /// [Serializable] object or struct in its field): None for a reference left empty, a child path (or ".", or after "/" a path from the prefab's root) for a
     /// reference, "@" and a resources path for a reference to another prefab or an asset (a sprite, a missing one blank), else a number, bool, enum or string value,
     /// <c>on Type.event path Type.Method</c> adds to that component's UnityEvent a persistent call of a public
     /// method without parameters of the component found at a path from the prefab's root ("." for the root). Then every serialized reference left unset
@@ -313,13 +313,14 @@ namespace UnityEngine
             string[] memberPath = target.Substring(dot + 1).Split('.');
             FieldInfo field = null;
             PropertyInfo property = null;
+            Stack<Tuple<object, FieldInfo, object>> owners = new Stack<Tuple<object, FieldInfo, object>>();
             for (int i = 0; i < memberPath.Length; i++)
             {
                 if (i > 0)
                 {
                     object owner = component;
                     component = field.GetValue(owner) ?? Activator.CreateInstance(field.FieldType, true);
-                    field.SetValue(owner, component);
+                    owners.Push(Tuple.Create(owner, field, component));
                 }
 
                 field = null;
@@ -342,7 +343,7 @@ namespace UnityEngine
             {
                 GameObject found = text.StartsWith("@")
                     ? Resources.Load<GameObject>(text.Substring(1)) ?? throw new InvalidDataException(file + ": no prefab " + text)
-                    : (text == "." ? go.transform : go.transform.Find(text))?.gameObject ?? throw new InvalidDataException(file + ": no child " + text + " under " + go.name);
+                    : (text == "." ? go.transform : (text.StartsWith("/") ? go.transform.root : go.transform).Find(text))?.gameObject ?? throw new InvalidDataException(file + ": no child " + text + " under " + go.name);
                 value = memberType == typeof(GameObject) ? found : (object)found.GetComponent(memberType);
             }
             else if (typeof(Object).IsAssignableFrom(memberType) && text.StartsWith("@"))
@@ -365,6 +366,12 @@ namespace UnityEngine
             else
             {
                 property.SetValue(component, value);
+            }
+
+            // Back up the path, so that a struct (a selectable's navigation) changed in its copy is kept.
+            foreach (Tuple<object, FieldInfo, object> link in owners)
+            {
+                link.Item2.SetValue(link.Item1, link.Item3);
             }
         }
 
