@@ -31,6 +31,16 @@ namespace MediaServer
         /// </summary>
         public List<Video> Videos { get; set; } = new List<Video>();
 
+        /// <summary>
+        /// The movies and shows that the scrapers know: a search or an identification looks through them.
+        /// </summary>
+        public List<ScraperTitle> Titles { get; set; } = new List<ScraperTitle>();
+
+        /// <summary>
+        /// The subtitles service's files.
+        /// </summary>
+        public List<SubtitleFile> Subtitles { get; set; } = new List<SubtitleFile>();
+
         public List<CollectionData> Collections { get; set; } = new List<CollectionData>();
 
         [JsonIgnore]

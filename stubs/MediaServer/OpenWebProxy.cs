@@ -2,7 +2,8 @@
 // through the machine's proxy settings. Every web site is up and has no pages; every HTTPS site is
 // the cloud service, answered by the media server stand-in's functions under a certificate of the
 // stand-in's own certificate authority, which the machine's trust settings point at.
-// The video site's search API (an HTTPS site too) is answered from the library's videos.
+// The video site's search API (an HTTPS site too) is answered from the library's videos, the
+// subtitles service's XML-RPC API (plain HTTP) from the library's subtitle files.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -19,7 +20,8 @@ namespace MediaServer
 {
     /// <summary>
     /// A plain request in absolute form (HEAD http://host/ HTTP/1.1) is answered 200 with no body
-    /// for "/" and 404 for any other path. CONNECT host:port opens a TLS tunnel whose HTTP/1.1
+    /// for "/" and 404 for any other path; a plain POST (http://host/path) goes to the media server's answer
+    /// (the subtitles service). CONNECT host:port opens a TLS tunnel whose HTTP/1.1
     /// requests go to the media server's answer (POST /api/1.2/Function, GET /youtube/v3/search?q=...).
     /// </summary>
     internal sealed class OpenWebProxy : IDisposable
@@ -160,6 +162,16 @@ namespace MediaServer
                         {
                             this.Tunnel(stream, request.Target);
                             return;
+                        }
+
+                        if (request.Method == "POST")
+                        {
+                            var result = this.answer(request.Method, request.Target, new MemoryStream(request.Body));
+                            if (!Respond(stream, request, result.Status, result.ContentType, result.Data))
+                            {
+                                return;
+                            }
+                            continue;
                         }
 
                         Uri uri;

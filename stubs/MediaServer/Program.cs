@@ -161,7 +161,7 @@ namespace MediaServer
 
         /// <summary>
         /// POST /api/1.2/Function with the JSON request; the answer is the JSON result, or raw bytes
-        /// for a picture; GET of the video site's search answers it. An unknown function is 404. A 404 or 500 has no content type and no data.
+        /// for a picture; GET of the video site's search and POST to the subtitles service answer them. An unknown function is 404. A 404 or 500 has no content type and no data.
         /// </summary>
         internal static (HttpStatusCode Status, string ContentType, byte[] Data) Answer(string httpMethod, string path, Stream input, Handlers handlers, Library library)
         {
@@ -171,6 +171,17 @@ namespace MediaServer
                 {
                     Console.WriteLine("200 {0}", path);
                     return (HttpStatusCode.OK, "application/json", Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(handlers.SearchVideos(path))));
+                }
+
+                if (httpMethod == "POST" && path.StartsWith(Handlers.SubtitlesService))
+                {
+                    string answer;
+                    lock (library)
+                    {
+                        answer = handlers.CallSubtitles(input);
+                    }
+                    Console.WriteLine("200 {0}", path);
+                    return (HttpStatusCode.OK, "text/xml", Encoding.UTF8.GetBytes(answer));
                 }
 
                 MethodInfo method;
