@@ -471,12 +471,16 @@ namespace MediaServer
                 : new CreateEmptyResult { ButtonToRefresh = this.Refresh(collection, new[] { item }, request.CurrentActiveMenus) };
         }
 
+        /// <summary>
+        /// The file's former item goes from the menus.
+        /// </summary>
         public RescrapToEmptyResult On(RescrapToEmptyRequest request, CollectionData collection)
         {
+            var former = collection.AllItems().Where(item => item.Path == request.Path).ToList();
             var item = this.AddUnidentified(collection, request.Path, request.Title, request.Hash, request.FileSize, null);
             return item == null
                 ? new RescrapToEmptyResult { ErrorCode = ErrorCode.Failed }
-                : new RescrapToEmptyResult { ButtonToRefresh = this.Refresh(collection, new[] { item }, request.CurrentActiveMenus) };
+                : new RescrapToEmptyResult { ButtonToRefresh = this.Refresh(collection, former.Concat(new[] { item }), request.CurrentActiveMenus) };
         }
 
         /// <summary>
