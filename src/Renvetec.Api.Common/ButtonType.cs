@@ -3,8 +3,9 @@ namespace Renvetec.Api.Common
     /// <summary>
     /// What a menu button stands for, and so what selecting it opens. A movie's button opens its
     /// page and a show's its seasons: the callers' MovieShortcut, TvShowEpisodeShortcut and
-    /// TvShowCollection are Movie, Episode and TvShow, their FirstLetter is FilterByLetter, and the
-    /// search's Search and PersonSearch are MENU_CHILD and PERSONS (no switch tells them apart).
+    /// TvShowCollection are Movie, Episode and TvShow, their FirstLetter is FilterByLetter, the
+    /// search's Search and PersonSearch are MENU_CHILD and PERSONS (no switch tells them apart), and
+    /// the re-identification's SPECIAL_API_BUTTON_TYPE_VIDEO is Movie.
     /// </summary>
     public enum ButtonType
     {
@@ -97,7 +98,6 @@ namespace Renvetec.Api.Common
         // Items to identify again.
         SPECIAL_API_BUTTON_TYPE_TV_SHOW,
         SPECIAL_API_BUTTON_TYPE_DVD,
-        SPECIAL_API_BUTTON_TYPE_VIDEO,
         SPECIAL_API_BUTTON_TYPE_BOXSET_VIDEO,
         SPECIAL_API_BUTTON_TYPE_GROUP
     }

@@ -258,7 +258,7 @@ namespace Assets.Scripts.Controllers.Applications
             {
                 case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_TV_SHOW: type = Renvetec.Api.Common.ItemType.TvShow; break;
                 case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_DVD: type = Renvetec.Api.Common.ItemType.DVD; break;
-                case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_VIDEO: type = Renvetec.Api.Common.ItemType.Movie; break;
+                case Renvetec.Api.Common.ButtonType.Movie: type = Renvetec.Api.Common.ItemType.Movie; break;
                 case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_BOXSET_VIDEO: type = Renvetec.Api.Common.ItemType.TV_SHOWS_COLLECTION; break;
                 default:
                     _isLoadingView = false;
@@ -430,7 +430,7 @@ namespace Assets.Scripts.Controllers.Applications
                     {
                         case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_TV_SHOW: type = Renvetec.Api.Common.ItemType.TvShow; break;
                         case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_DVD: type = Renvetec.Api.Common.ItemType.DVD; break;
-                        case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_VIDEO: type = Renvetec.Api.Common.ItemType.Movie; break;
+                        case Renvetec.Api.Common.ButtonType.Movie: type = Renvetec.Api.Common.ItemType.Movie; break;
                         case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_BOXSET_VIDEO: type = Renvetec.Api.Common.ItemType.TV_SHOWS_COLLECTION; break;
                         default:
                             _isLoadingView = false;
