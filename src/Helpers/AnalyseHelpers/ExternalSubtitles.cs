@@ -64,8 +64,8 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers
         #region Methods
 
         /// <summary>
-        /// Looks for .srt, .ttxt, .ssa, .ass and .sub files named after the video, in that order,
-        /// and returns each distinct two-letter code found. A file that fails to parse is logged
+        /// Looks for .srt (also with a language, "Film.en-US.srt"), .ttxt, .ssa, .ass and .sub files
+        /// named after the video, in that order, and returns each distinct two-letter code found. A file that fails to parse is logged
         /// and skipped, so the others are still scanned.
         /// </summary>
         public static IEnumerable<string> GetExternalSubtitles(string mediaName)
@@ -81,9 +81,9 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers
                 return subtitles;
             }
 
-            // == *.srt ==
-            var defaultSubPath = Path.Combine(mediaDirectory, mediaNameWithoutExtension + ".srt");
-            if (File.Exists(defaultSubPath))
+            // == *.srt ==, and *.<language>.srt as the subtitles download names its files
+            var srtPaths = Directory.Exists(mediaDirectory) ? Directory.GetFiles(mediaDirectory, mediaNameWithoutExtension + ".*srt") : new string[0];
+            foreach (var defaultSubPath in srtPaths)
             {
                 try
                 {
@@ -173,8 +173,7 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers
                 }
             }
 
-            // The result holds at most five codes, one per extension, and is empty when no file
-            // gives a guess.
+            // The result is empty when no file gives a guess.
             return subtitles.ToArray();
         }
 
