@@ -92,11 +92,17 @@ namespace Assets.Scripts.Components
         }
 
         /// <summary>
-        /// A sort item shows the current sort, as its label is empty.
+        /// A sort item shows the current sort, as its label is empty; the identification errors'
+        /// item shows their count when there are some, as the menu bar's element does.
         /// </summary>
         private void AddItem(MenuBarItem item)
         {
             var label = item.ItemType == MenuBarItemTypes.SortButton ? ZappitiController.Instance.SortComponent.Popup.SelectedValue as string : item.Label;
+            if (item.ItemType == MenuBarItemTypes.ScrapErrors && ZappitiController.Instance.MediaScasErrorCount > 0)
+            {
+                label = string.Format(LocalizationComponent.TranslateText("MainToScrap.Text"), ZappitiController.Instance.MediaScasErrorCount);
+            }
+
             if (item.ItemType == MenuBarItemTypes.Toggle)
             {
                 var toggle = GUIHelper.Instanciate(TogglePrefab, Content).GetComponent<Toggle>();
