@@ -602,7 +602,8 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
 
         public static string[] GetLocalDrivesPath()
         {
-            return Directory.GetDirectories(@"/Volumes");
+            // A system without the volumes folder has no local drive mounted there.
+            return Directory.Exists(@"/Volumes") ? Directory.GetDirectories(@"/Volumes") : new string[0];
         }
 
         #endregion

@@ -176,8 +176,8 @@ namespace UnityEngine
     /// <c>child Name</c> opens a child whose lines are indented deeper,
     /// <c>inactive</c> makes the current object start inactive,
     /// <c>set Type.member value</c> sets a field or property of that component (or, for Type.field.member, of the
-    /// [Serializable] object in its field): None for a reference left empty, a child path (or ".") for a
-    /// reference, "@" and a resources path for a reference to another prefab or an asset (a sprite, a missing one blank), else a number, bool, enum or string value,
+    /// [Serializable] object in its field): None for a reference left empty, a child path (or ".", or a path from the
+    /// prefab's root after "/") for a reference, child paths separated by spaces for an array of components, "@" and a resources path for a reference to another prefab or an asset (a sprite, a missing one blank), else a number, bool, enum or string value,
     /// <c>on Type.event path Type.Method</c> adds to that component's UnityEvent a persistent call of a public
     /// method without parameters of the component found at a path from the prefab's root ("." for the root). Then every serialized reference left unset
     /// (a public or [SerializeField] field of a component or GameObject type, of a script: the engine's own components
@@ -338,11 +338,22 @@ namespace UnityEngine
                 value = null;
                 LeftEmpty.Add(Tuple.Create((object)component, field?.Name));
             }
+            else if (memberType.IsArray && typeof(Component).IsAssignableFrom(memberType.GetElementType()))
+            {
+                string[] paths = text.Split(' ');
+                Array items = Array.CreateInstance(memberType.GetElementType(), paths.Length);
+                for (int i = 0; i < paths.Length; i++)
+                {
+                    items.SetValue(go.transform.Find(paths[i])?.GetComponent(memberType.GetElementType()) ?? throw new InvalidDataException(file + ": no child " + paths[i] + " under " + go.name), i);
+                }
+
+                value = items;
+            }
             else if (memberType == typeof(GameObject) || typeof(Component).IsAssignableFrom(memberType))
             {
                 GameObject found = text.StartsWith("@")
                     ? Resources.Load<GameObject>(text.Substring(1)) ?? throw new InvalidDataException(file + ": no prefab " + text)
-                    : (text == "." ? go.transform : go.transform.Find(text))?.gameObject ?? throw new InvalidDataException(file + ": no child " + text + " under " + go.name);
+                    : (text == "." ? go.transform : (text.StartsWith("/") ? go.transform.root : go.transform).Find(text))?.gameObject ?? throw new InvalidDataException(file + ": no child " + text + " under " + go.name);
                 value = memberType == typeof(GameObject) ? found : (object)found.GetComponent(memberType);
             }
             else if (typeof(Object).IsAssignableFrom(memberType) && text.StartsWith("@"))
