@@ -437,7 +437,10 @@ namespace UnityEngine
                 return false;
             }
 
-            if (value == null || value is string || value.GetType().IsValueType)
+            // The engine's own structs (a selectable's navigation) are copied field by field, so
+            // that the references they hold follow the copy; other values are copied as they are.
+            Type valueType = value?.GetType();
+            if (value == null || value is string || (valueType.IsValueType && (valueType.IsPrimitive || valueType.IsEnum || !IsEngineType(valueType) || depth >= 7)))
             {
                 return true;
             }

@@ -176,7 +176,7 @@ namespace UnityEngine
     /// <c>child Name</c> opens a child whose lines are indented deeper,
     /// <c>inactive</c> makes the current object start inactive,
     /// <c>set Type.member value</c> sets a field or property of that component (or, for Type.field.member, of the
-    /// [Serializable] object in its field): None for a reference left empty, a child path (or ".", or a path from the
+    /// [Serializable] object or struct in its field): None for a reference left empty, a child path (or ".", or a path from the
     /// prefab's root after "/") for a reference, child paths separated by spaces for an array of components, "@" and a resources path for a reference to another prefab or an asset (a sprite, a missing one blank), else a number, bool, enum or string value,
     /// <c>on Type.event path Type.Method</c> adds to that component's UnityEvent a persistent call of a public
     /// method without parameters of the component found at a path from the prefab's root ("." for the root). Then every serialized reference left unset
@@ -313,6 +313,7 @@ namespace UnityEngine
             string[] memberPath = target.Substring(dot + 1).Split('.');
             FieldInfo field = null;
             PropertyInfo property = null;
+            var owners = new Stack<Tuple<object, FieldInfo, object>>();
             for (int i = 0; i < memberPath.Length; i++)
             {
                 if (i > 0)
@@ -320,6 +321,7 @@ namespace UnityEngine
                     object owner = component;
                     component = field.GetValue(owner) ?? Activator.CreateInstance(field.FieldType, true);
                     field.SetValue(owner, component);
+                    owners.Push(Tuple.Create(owner, field, component));
                 }
 
                 field = null;
@@ -376,6 +378,12 @@ namespace UnityEngine
             else
             {
                 property.SetValue(component, value);
+            }
+
+            // A struct on the way (a selectable's navigation) was changed in a copy: it is put back.
+            foreach (var owner in owners)
+            {
+                owner.Item2.SetValue(owner.Item1, owner.Item3);
             }
         }
 
