@@ -429,28 +429,6 @@ namespace MediaServer
                 .Select(item => new MediaPathHash { Path = item.Path, Hash = item.Hash, mediaType = type }).ToArray();
         }
 
-        /// <summary>
-        /// The stand-in identifies nothing: every new file is listed as a media to identify, and
-        /// the end of the scan is notified.
-        /// </summary>
-        public ScanMediasResult On(ScanMediasRequest request, CollectionData collection)
-        {
-            var known = new HashSet<string>(collection.AllItems().Select(item => item.Path).Concat(collection.ScasErrors.Select(scas => scas.Path)).Where(path => path != null));
-            var added = (request.ScannedMedias ?? new NewMedia[0]).Where(media => media.Path != null && known.Add(media.Path)).Select(media => new MediaScas
-            {
-                Id = Guid.NewGuid(),
-                Type = media.Type == MediaType.TVEpisode ? ItemType.Episode : ItemType.Movie,
-                Title = System.IO.Path.GetFileNameWithoutExtension(media.Path),
-                Path = media.Path,
-                Hash = media.Hash,
-                Size = media.Size
-            }).ToList();
-            collection.ScasErrors.AddRange(added);
-            collection.ScasErrorsUpdated = DateTime.UtcNow.Ticks;
-            collection.Notify("SCAS", added.Count > 0 ? "red" : "green", added.Count.ToString());
-            return new ScanMediasResult();
-        }
-
         public RemoveMediasResult On(RemoveMediasRequest request, CollectionData collection)
         {
             var paths = request.PathArray ?? new string[0];

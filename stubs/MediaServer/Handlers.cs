@@ -222,73 +222,10 @@ namespace MediaServer
 
         #endregion
 
-        #region Storage
-
-        /// <summary>
-        /// The server's storage as the library knows it: the folders of the caller's collections
-        /// and of their media files. No path lists the top folders.
-        /// </summary>
-        public FoldersResult On(FoldersRequest request, Account account)
-        {
-            string parent = string.IsNullOrEmpty(request.Path) ? "/" : request.Path.TrimEnd('/') + "/";
-            var folders = this.StoragePaths(account)
-                .Where(path => path.StartsWith(parent) && path.Length > parent.Length)
-                .Select(path => parent + path.Substring(parent.Length).Split('/')[0])
-                .Where(path => this.StoragePaths(account).Any(other => other.StartsWith(path + "/")) || this.IsSettingsFolder(account, path))
-                .Distinct()
-                .Select(path => FolderInfo.Create(System.IO.Path.GetFileName(path), path, FolderInfoType.LocalFolder, BrowseStorageMethod.DefaultPath));
-            return new FoldersResult { Folders = folders.ToArray() };
-        }
-
-        public FilesResult On(FilesRequest request, Account account)
-        {
-            var extensions = request.Extentions ?? new string[0];
-            var files = this.StoragePaths(account)
-                .Where(path => System.IO.Path.GetDirectoryName(path) == request.Path?.TrimEnd('/') && !this.IsSettingsFolder(account, path))
-                .Where(path => extensions.Length == 0 || extensions.Any(extension => path.EndsWith(extension, StringComparison.OrdinalIgnoreCase)))
-                .ToArray();
-            return new FilesResult { Files = files.Select(System.IO.Path.GetFileName).ToArray(), FilesWithPath = files };
-        }
-
-        /// <summary>
-        /// The storage id of a collection folder at that path, or a new one when asked to create it.
-        /// </summary>
-        public FolderInfoResult On(FolderInfoRequest request, Account account)
-        {
-            var folder = this.SettingsFolders(account).FirstOrDefault(f => f.Path == request.Path);
-            if (folder == null && !request.CreateIfNotExist)
-            {
-                return new FolderInfoResult { ErrorCode = ErrorCode.INVALID_PATH };
-            }
-            return new FolderInfoResult { RenvetecInfo = new StorageInfo { StorageId = folder == null ? Guid.NewGuid() : folder.StorageId } };
-        }
-
-        private IEnumerable<Folder> SettingsFolders(Account account)
-        {
-            return this.library.Collections.Where(c => c.IsOpenTo(account.Email)).SelectMany(c => c.Settings.Folders ?? new Folder[0]);
-        }
-
-        private bool IsSettingsFolder(Account account, string path)
-        {
-            return this.SettingsFolders(account).Any(folder => folder.Path == path);
-        }
-
-        private IEnumerable<string> StoragePaths(Account account)
-        {
-            return this.library.Collections.Where(c => c.IsOpenTo(account.Email))
-                .SelectMany(c => c.AllItems().Select(item => item.Path))
-                .Concat(this.SettingsFolders(account).Select(folder => folder.Path))
-                .Where(path => path != null && path.StartsWith("/"))
-                .Distinct();
-        }
-
-        #endregion
-
         #region State and tasks
 
         /// <summary>
-        /// Counts, and the notifications raised after From. The stand-in does all its work within
-        /// the call, so no task is ever running.
+        /// Counts, the running tasks, and the notifications raised after From.
         /// </summary>
         public StateResult On(StateRequest request, CollectionData collection)
         {
@@ -299,7 +236,7 @@ namespace MediaServer
                 Movie = items.Count(item => item.Type == ItemKind.Movie),
                 TvShow = items.Count(item => item.Type == ItemKind.TvShow),
                 TvShowEpisode = items.Count(item => item.Type == ItemKind.Episode),
-                TaskCount = 0,
+                TaskCount = this.RunStepTasks(collection).Length,
                 Notifications = collection.Notifications.Where(entry => entry.Key > request.From).Select(entry => entry.Value).ToArray(),
                 LastMediasScasErrorUpdate = collection.ScasErrorsUpdated
             };
@@ -307,12 +244,7 @@ namespace MediaServer
 
         public TaskListResult On(TaskListRequest request, CollectionData collection)
         {
-            return new TaskListResult { TaskArrays = new TaskInfo[0] };
-        }
-
-        public CancelScasTaskResult On(CancelScasTaskRequest request, CollectionData collection)
-        {
-            return new CancelScasTaskResult();
+            return new TaskListResult { TaskArrays = this.RunStepTasks(collection) };
         }
 
         public CountMediaScasErrorResult On(CountMediaScasErrorRequest request, CollectionData collection)

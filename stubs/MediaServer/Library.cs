@@ -7,6 +7,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using Newtonsoft.Json;
 using Renvetec.Api.Common;
+using Renvetec.Api.Common.Results;
 using Renvetec.Api.Common.UdpMessage;
 
 namespace MediaServer
@@ -30,6 +31,11 @@ namespace MediaServer
         /// The video site's videos, a few for each title: its search looks through them.
         /// </summary>
         public List<Video> Videos { get; set; } = new List<Video>();
+
+        /// <summary>
+        /// The movies and shows that the scrapers know: a search or an identification looks through them.
+        /// </summary>
+        public List<ScraperTitle> Titles { get; set; } = new List<ScraperTitle>();
 
         public List<CollectionData> Collections { get; set; } = new List<CollectionData>();
 
@@ -354,6 +360,19 @@ namespace MediaServer
         {
             return new[] { this }.Concat(this.Children.SelectMany(child => child.SelfAndDescendants()));
         }
+    }
+
+    /// <summary>
+    /// A movie or show that the scrapers know, by its IMDb id; a show's episodes by season.
+    /// </summary>
+    internal class ScraperTitle
+    {
+        public string Id { get; set; }
+        public ItemKind Type { get; set; }
+        public string Title { get; set; }
+        public string Year { get; set; }
+        public string Synopsis { get; set; }
+        public List<EpisodeInfo> Episodes { get; set; } = new List<EpisodeInfo>();
     }
 
     internal class GroupData
