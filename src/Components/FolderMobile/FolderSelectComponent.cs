@@ -822,6 +822,16 @@ namespace Assets.Scripts.Components.FolderMobile
                 current.OnUp = null;
                 current.OnLeft = null;
                 current.OnRight = null;
+
+                // A device listed with no row above it (no local device) is linked to the add
+                // button below it too.
+                if (next != null)
+                {
+                    current.OnDown = next.GetComponent<Selectable>();
+                    next.OnUp = current.GetComponent<Selectable>();
+                    next.InitNavigation();
+                    current.InitNavigation();
+                }
             }
             else
             {

@@ -226,8 +226,8 @@ namespace Assets.Scripts.Components.Settings
             FolderMobileComponent = null;
             component.OnConfirm.AddListener(() =>
             {
-                // The type comes from the button pressed, so a custom folder is stored as
-                // FolderType.Unknown.
+                // The type comes from the button pressed; a custom folder is stored as
+                // FolderType.Video, the type its row offers and the scan knows.
                 component.Folder.Type = folderType;
                 CreateNewFolderWithParam(component.Folder, component.FolderShareType);               
             });
@@ -245,7 +245,7 @@ namespace Assets.Scripts.Components.Settings
 
         public void AddFolderCustom()
         {
-            AddFolder(FolderType.Unknown);
+            AddFolder(FolderType.Video);
         }
 
         private void CreateNewFolderWithParam(Folder folder, FolderShareType folderShareType)
