@@ -1,0 +1,46 @@
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The library folders from the start (job 14): the settings' folder tab and its folder browser.
+    /// </summary>
+    [Collection("Player")]
+    public class FolderTests
+    {
+        /// <summary>
+        /// The tab removes the movies folder, edits the TV-show folder to its show's folder, adds a
+        /// movie folder and a custom one, each chosen in the browser from the stand-in's shares, and
+        /// Save sends them with the settings.
+        /// </summary>
+        [Fact]
+        public void FolderTabRemovesEditsAndAddsFoldersThatAreSavedWithTheSettings()
+        {
+            using var session = PlayerSession.SignedIn();
+            string shares = Path.Combine(session.Folder, "media-server-stand-in-shares");
+            Directory.CreateDirectory(Path.Combine(shares, "cartoons"));
+            Directory.CreateDirectory(Path.Combine(shares, "videos"));
+
+            Assert.Contains("> TV shows\n  \\\\tvshows\\tvshows\n", Screen(session.Send("Options", "Submit", "Right", "click DeleteButton")));
+            Assert.Contains("  127.0.0.1\n> cartoons\n  movies\n  tvshows\n  videos", Screen(session.Send("click Edit", "Up", "Submit")));
+            Assert.Contains("> Add this folder: \\\\127.0.0.1\\tvshows\\The Lighthouse Keepers\n  Season 1\n  Season 2", Screen(session.Send("Down", "Down", "Submit", "Down", "Submit")));
+            Assert.Contains("  \\\\127.0.0.1\\t...thouse Keepers\n", Screen(session.Send("Submit")));
+            session.Send("Down", "Submit", "Up", "Submit", "Submit", "Submit");
+            string tab = Screen(session.Send("Down", "Down", "Submit", "Up", "Submit", "Down", "Down", "Down", "Submit", "Submit"));
+            Assert.Contains("  Movies\n  \\\\127.0.0.1\\cartoons\n  HOST : 127.0.0.1\n  Videos\n  \\\\127.0.0.1\\videos\n", tab);
+
+            session.Send("Down", "Submit");
+            string request = session.Log.Split('\n').SkipWhile(line => !line.EndsWith("/SetSettings")).ElementAt(1);
+            var folders = JObject.Parse(request)["Settings"]["Folders"].Select(folder => folder["Type"] + " " + folder["Path"]);
+            Assert.Equal(new[] { @"TvShows \\127.0.0.1\tvshows\The Lighthouse Keepers", @"Movies \\127.0.0.1\cartoons", @"Video \\127.0.0.1\videos" }, folders);
+        }
+
+        private static string Screen(string screens)
+        {
+            return screens.Replace("\r", string.Empty);
+        }
+    }
+}
