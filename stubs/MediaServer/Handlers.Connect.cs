@@ -18,11 +18,6 @@ namespace MediaServer
 {
     internal partial class Handlers
     {
-        /// <summary>
-        /// The tasks running on the server, done once their time has passed.
-        /// </summary>
-        private readonly List<ServerTask> tasks = new List<ServerTask>();
-
         #region Cloud collections
 
         /// <summary>
@@ -41,7 +36,7 @@ namespace MediaServer
 
         /// <summary>
         /// Copies the cloud collection onto the server and imports its items as the task
-        /// MigrationCloud, three seconds an item; a notification tells when it is done.
+        /// MigrationCloud, a step an item; a notification tells when it is done.
         /// </summary>
         public ErrorCodeResult On(StartCollectionFromCloudRequest request)
         {
@@ -57,32 +52,14 @@ namespace MediaServer
             this.library.Prepare(collection);
             this.library.Collections.Add(collection);
             int items = collection.AllItems().Count();
-            this.tasks.Add(new ServerTask
+            var task = new StepTask { Id = "MigrationCloud", Collection = collection, Started = DateTime.UtcNow };
+            task.OnDone = () => collection.Notify("MigrationCloud", "green", collection.Alias, items.ToString());
+            for (int i = 0; i < items; i++)
             {
-                Id = "MigrationCloud",
-                Collection = collection,
-                Started = DateTime.UtcNow,
-                Steps = items,
-                StepSeconds = 3,
-                OnDone = () => collection.Notify("MigrationCloud", "green", collection.Alias, items.ToString())
-            });
-            return new ErrorCodeResult();
-        }
-
-        /// <summary>
-        /// The collection's running tasks, with the steps done so far; the tasks whose time has
-        /// passed end first.
-        /// </summary>
-        private TaskInfo[] RunningTasks(CollectionData collection)
-        {
-            foreach (var done in this.tasks.Where(task => task.Elapsed >= task.Steps).ToList())
-            {
-                this.tasks.Remove(done);
-                done.OnDone();
+                task.Add(collection.Alias, () => { });
             }
-            return this.tasks.Where(task => task.Collection == collection)
-                .Select(task => new TaskInfo { Id = task.Id, Info = task.Collection.Alias, ValueActuel = task.Elapsed, ValueMax = task.Steps })
-                .ToArray();
+            this.stepTasks.Add(task);
+            return new ErrorCodeResult();
         }
 
         #endregion
@@ -161,21 +138,6 @@ namespace MediaServer
         }
 
         #endregion
-    }
-
-    /// <summary>
-    /// A task of the server: Steps steps of StepSeconds each from Started, then OnDone.
-    /// </summary>
-    internal class ServerTask
-    {
-        public string Id { get; set; }
-        public CollectionData Collection { get; set; }
-        public DateTime Started { get; set; }
-        public int Steps { get; set; }
-        public int StepSeconds { get; set; }
-        public Action OnDone { get; set; }
-
-        public int Elapsed => Math.Min(this.Steps, (int)((DateTime.UtcNow - this.Started).TotalSeconds / this.StepSeconds));
     }
 
     /// <summary>

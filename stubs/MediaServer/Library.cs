@@ -7,6 +7,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using Newtonsoft.Json;
 using Renvetec.Api.Common;
+using Renvetec.Api.Common.Results;
 using Renvetec.Api.Common.UdpMessage;
 
 namespace MediaServer
