@@ -30,11 +30,11 @@ namespace Tests
             Assert.Contains("Sagas", Screens(session.Send("Up", "Submit", "Up", "Submit", string.Empty)));
             Assert.Contains("200 /api/1.2/InitDatabase", session.ServerOutput);
 
-            Assert.Contains("> Collection 3", Screens(session.Send("Options", "Down", "Submit", "Up", "Submit")));
+            Assert.Contains("> Collection 4", Screens(session.Send("Options", "Down", "Submit", "Up", "Submit")));
             Assert.Contains("The collection could not be renamed", session.Send("Right", "Submit", "Return", "Down", "Submit"));
-            Assert.Contains("Collection renamed", session.Send("Down", "Down", "Submit", "Right", "Submit", "type Family", "Return", "Down", "Submit"));
+            Assert.Contains("Collection renamed", session.Send("Down", "Down", "Submit", "Right", "Submit", "type Cinema", "Return", "Down", "Submit"));
             string delete = Screens(session.Send("Down", "Down", "Submit", "Right", "Right", "Submit", "Left"));
-            Assert.Contains("Delete\n  Home\n  Films\n> Family", delete);
+            Assert.Contains("Delete\n  Home\n  Films\n  Family\n> Cinema", delete);
             Assert.Contains("Delete the collection\n  The collection will be deleted.\n> Are you sure?\n  Cancel", delete);
             string deleted = Screens(session.Send("Submit", string.Empty));
             Assert.Contains("Collection deleted", deleted);

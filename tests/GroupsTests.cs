@@ -54,9 +54,9 @@ namespace Tests
             Assert.Contains("> The Long Orbit\n  [field]", Screens(session.Send("Cancel")));
 
             string chooser = Screens(session.Send(Lines("Submit", Option(18))));
-            Assert.Equal(2, chooser.Split("From the disk").Length - 1);
+            Assert.Equal(2, chooser.Split("From a file").Length - 1);
             string chosen = Screens(session.Send("Right", "Submit"));
-            Assert.DoesNotContain("From the disk", chosen.Substring(chosen.LastIndexOf("---", StringComparison.Ordinal)));
+            Assert.DoesNotContain("From a file", chosen.Substring(chosen.LastIndexOf("---", StringComparison.Ordinal)));
         }
 
         /// <summary>

@@ -28,8 +28,8 @@ namespace Tests
 
         /// <summary>
         /// The list's episode file is identified as the episode that its name gives, ticked among
-        /// the show's; the show's folder as the show, with an episode for each of its files; and
-        /// the movie file is added as it is.
+        /// the show's; the show's folder as the show, with an episode for each of its files, after
+        /// which the next State poll scans and shows the task list; and the movie file is added as it is.
         /// </summary>
         [Fact]
         public void TheIdentificationErrorsAreIdentifiedAsAnEpisodeAShowOrAddedWithoutIdentifying()
@@ -45,9 +45,9 @@ namespace Tests
             Assert.Contains("The file is identified", list);
             Assert.Contains("  night.ferry.2016.mkv\n  Identify\n  Add without identifying\n  Play\n  Show folder\n  Tide Tables\n> Identify\n", list);
             Assert.Contains("> Tide Tables (2022)\n", Screen(session.Send("Submit", "Return")));
-            Assert.Contains("  Every file is identified\n", Screen(session.Send("Right", "Submit", "click ScrapEmpty")));
+            Assert.Contains("  Every file is identified\n  Tasks\n", Screen(session.Send("Right", "Submit", "click ScrapEmpty", string.Empty, string.Empty)));
 
-            Assert.Contains("> The Lighthouse Keepers\n  Tide Tables\n", Screen(session.Send("Cancel", "Right", "Submit")));
+            Assert.Contains("> The Lighthouse Keepers\n  Tide Tables\n", Screen(session.Send("Cancel", "Cancel", "Right", "Submit")));
             Assert.Contains("  2x03 : Dawn\n  2x04 : The Relief Boat\n", Screen(session.Send("Submit", "Right", "Submit")));
             Assert.Contains("  night.ferry.2016\n", Screen(session.Send("Cancel", "Cancel", "Cancel", "Left", "Submit")));
         }

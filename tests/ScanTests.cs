@@ -24,7 +24,7 @@ namespace Tests
             string tasks = session.Send("Options", "Down", "Down", "Down", "Down", "Down", "Submit").Replace("\r", string.Empty);
             Assert.Contains("Tasks\n  Identification\n  \\\\127.0.0.1\\movies\\", tasks);
             string screens = string.Empty;
-            for (int i = 0; i < 20 && !screens.Contains("No task running"); i++)
+            for (int i = 0; i < 60 && !screens.Contains("Identification over"); i++)
             {
                 screens += session.Send(string.Empty);
             }

@@ -37,10 +37,10 @@ namespace Assets.Scripts.Components
         {
             if (_hasToCompute)
             {
-                StartCoroutine(ComputeCall());
-                // The flag is cleared after starting the coroutine, so one request starts exactly
-                // one computation.
+                // The flag is cleared before starting the coroutine: a hash that is done at once
+                // lets the waiting thread ask for the next one before StartCoroutine returns.
                 _hasToCompute = false;
+                StartCoroutine(ComputeCall());
             }
         }
 
