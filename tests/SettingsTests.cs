@@ -35,7 +35,7 @@ namespace Tests
             session.Send("Cancel");
             Assert.Contains("\"MainMenuVariation\":\"New\"", session.Log);
 
-            session.Restart();
+            Restart(session);
             screens = Screens(session.Send("click SettingsButton", "Down"));
             Assert.Contains("Langue de l'interface\n  français (France)", screens);
             Assert.Contains("  Nouveau\n", screens);
@@ -88,7 +88,7 @@ namespace Tests
             session.Player.WaitForExit(60000);
             string configuration = Path.Combine(session.Folder, "data", "configuration.dat");
             File.WriteAllText(configuration, File.ReadAllText(configuration).Replace("\"ThemeVariation\":\"Default_2x6\"", "\"ThemeVariation\":\"Default_2x8_2-35\""));
-            session.Restart();
+            Restart(session);
 
             session.Send(new[] { "click SettingsButton", "Down", "Right" }.Concat(Keys("Down", 5)).Concat(new[] { "Submit", "Down", "Submit", "Cancel", string.Empty }).ToArray());
             Assert.Contains("\"OverscanConfig\":{\"Top\":131,\"Left\":0,\"Right\":0,\"Bottom\":131}", File.ReadAllText(configuration));
@@ -96,6 +96,19 @@ namespace Tests
             session.Send(new[] { "click SettingsButton", "Down", "Right" }.Concat(Keys("Down", 4)).Concat(new[] { "Submit", "Submit", "Cancel", string.Empty }).ToArray());
             Assert.Contains("\"ThemeVariation\":\"Default_2x6\"", File.ReadAllText(configuration));
             Assert.Contains("\"OverscanConfig\":{\"Top\":0,\"Left\":0,\"Right\":0,\"Bottom\":0}", File.ReadAllText(configuration));
+        }
+
+        /// <summary>
+        /// Starts the program again and waits for the end of its sign-in, whose last step would
+        /// take the focus from a view opened before it.
+        /// </summary>
+        private static void Restart(PlayerSession session)
+        {
+            string screens = session.Restart();
+            for (int i = 0; i < 20 && (!screens.Contains("Sagas") || screens.Contains("Starting background tasks")); i++)
+            {
+                screens = session.Send(string.Empty);
+            }
         }
 
         private static string[] Keys(string key, int count)
