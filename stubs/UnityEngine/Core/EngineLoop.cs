@@ -74,9 +74,10 @@ namespace UnityEngine
 
         /// <summary>
         /// Stand-in only (not a Unity API): whether a coroutine started in or after the given frame
-        /// is waiting out a WaitForSeconds, as a discovery waits for the servers' answers.
+        /// is waiting out a WaitForSeconds or WaitForSecondsRealtime, as a discovery waits for the
+        /// servers' answers and the sign-in view for its fade-out.
         /// </summary>
-        public static bool WaitsOnTime(int sinceFrame) => Coroutines.Any(c => !c.m_Done && c.m_StartFrame >= sinceFrame && c.m_Wait is WaitForSeconds);
+        public static bool WaitsOnTime(int sinceFrame) => Coroutines.Any(c => !c.m_Done && c.m_StartFrame >= sinceFrame && (c.m_Wait is WaitForSeconds || c.m_Wait is WaitForSecondsRealtime));
 
         internal static void AddRoot(GameObject go)
         {
