@@ -93,7 +93,8 @@ namespace Tests
             string code = Regex.Match(session.ServerOutput, "Validation code ([0-9]{4}) sent to alice@example.net").Groups[1].Value;
             string wrong = ((int.Parse(code) + 1) % 10000).ToString("0000");
             Assert.Contains("Enter the code sent to the new e-mail", Screens(session.Send(wrong.Select(digit => "key_" + digit).ToArray())));
-            Assert.Contains("E-mail changed", Screens(session.Send(code.Select(digit => "key_" + digit).ToArray())));
+            session.Send(code.Select(digit => "key_" + digit).ToArray());
+            Assert.Contains("200 /api/1.2/SetSettings", session.ServerOutput);
             session.Send(string.Empty, string.Empty, string.Empty);
             Assert.Contains("  alice@example.net\n  Living room server\n  Home", LastScreen(session.Send("Options", "Submit", "Down", "Down", "Down")));
         }
