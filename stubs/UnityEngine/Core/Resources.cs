@@ -358,17 +358,6 @@ namespace UnityEngine
                 value = null;
                 LeftEmpty.Add(Tuple.Create((object)component, field?.Name));
             }
-            else if (memberType.IsArray && typeof(Component).IsAssignableFrom(memberType.GetElementType()))
-            {
-                string[] paths = text.Split(' ');
-                Array items = Array.CreateInstance(memberType.GetElementType(), paths.Length);
-                for (int i = 0; i < paths.Length; i++)
-                {
-                    items.SetValue(go.transform.Find(paths[i])?.GetComponent(memberType.GetElementType()) ?? throw new InvalidDataException(file + ": no child " + paths[i] + " under " + go.name), i);
-                }
-
-                value = items;
-            }
             else if (memberType == typeof(GameObject) || typeof(Component).IsAssignableFrom(memberType))
             {
                 GameObject found = text.StartsWith("@")
