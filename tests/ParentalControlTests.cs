@@ -39,12 +39,14 @@ namespace Tests
             Assert.Contains("Wrong PIN", Screens(session.Send("key_4", "key_3", "key_2", "key_1")));
             Assert.Contains("Child mode off", Screens(session.Send("key_1", "key_2", "key_3", "key_4", string.Empty)));
 
+            int logBeforeRestart = session.Log.Length;
             session.Restart();
             screens = Screens(session.Send(string.Empty, string.Empty));
             Assert.Contains("Enter the parental PIN", screens);
             Assert.Contains("Connecting as a child in", screens);
             screens = Screens(session.Send(Keys(string.Empty, 12)));
-            Assert.Contains("Child mode on", screens);
+            Assert.DoesNotContain("Enter the parental PIN", screens.Substring(screens.LastIndexOf("---", StringComparison.Ordinal)));
+            Assert.Contains("\"IsParentalControlActive\":true", session.Log.Substring(logBeforeRestart));
             Assert.Contains("> Harbour Lights\n  Paper Kites\n  [field]", Screens(session.Send("Right", "Left", "Submit")));
         }
 

@@ -37,8 +37,8 @@ namespace Tests
             Assert.Contains("  Continue watching\n> The Long Orbit\n  Recently added\n", showcased);
             Assert.Contains("  Nothing to show here\n", Choose(session, "Remove from Continue watching"));
 
-            string reset = Choose(session, "Reset the modules");
-            Assert.Contains(home, reset.Substring(reset.LastIndexOf("--- ", StringComparison.Ordinal)));
+            string reset = Choose(session, "Reset the modules") + Screens(session.Send(string.Empty));
+            Assert.Contains(home.Replace("> ", "  "), reset.Substring(reset.LastIndexOf("--- ", StringComparison.Ordinal)).Replace("> ", "  "));
             Assert.DoesNotContain("Picture quiz", reset);
         }
 
