@@ -147,7 +147,8 @@ namespace Tests
 
         /// <summary>
         /// A server older than the application requires asks at sign-in whether to update it:
-        /// No stops the connection with its error, Yes connects.
+        /// No stops the connection with its error; Yes updates the server to its channel's latest
+        /// version and connects again, without the question.
         /// </summary>
         [Fact]
         public void ServerOlderThanRequiredAsksToUpdateItAtSignIn()
@@ -157,7 +158,11 @@ namespace Tests
             Assert.Contains("Update the server?\n  The server is too old for this application.\n> Yes\n  No", question);
             Assert.Contains("The server must be updated.", session.Send("Right", "Submit"));
             Assert.Contains("200 /api/1.2/CheckVersion", session.ServerOutput);
-            Assert.Contains("Sagas", session.Send("Submit", string.Empty, "Submit"));
+            Assert.Contains("Update the server?", session.Send("Submit", string.Empty));
+            string connected = Screens(session.Send("Submit"));
+            Assert.Contains("Server updated from 4.27.275 to 4.27.280", session.ServerOutput);
+            Assert.Contains("Sagas", connected);
+            Assert.DoesNotContain("Update the server?", connected);
         }
 
         /// <summary>Sends the lines, then blank lines until the screen shows the text (at most 20); the last screen.</summary>

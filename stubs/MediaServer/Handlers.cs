@@ -45,6 +45,23 @@ namespace MediaServer
         }
 
         /// <summary>
+        /// Updates this server to the channel's latest version, when that one is newer; the next
+        /// IsAlive, CheckVersion and discovery answer with it.
+        /// </summary>
+        public DownloadVersionResult On(DownloadVersionRequest request)
+        {
+            string latest;
+            if (this.library.Server.LatestVersions.TryGetValue(request.Channel, out latest) &&
+                new Version(latest) > new Version(this.library.Server.Version))
+            {
+                Console.WriteLine("Server updated from {0} to {1}", this.library.Server.Version, latest);
+                this.library.Server.Version = latest;
+            }
+
+            return new DownloadVersionResult { ErrorCode = ErrorCode.Success };
+        }
+
+        /// <summary>
         /// The password is the account's own or the key a previous sign-in returned.
         /// </summary>
         public AuthResult On(AuthRequest request)

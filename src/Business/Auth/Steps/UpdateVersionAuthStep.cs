@@ -249,11 +249,12 @@ namespace Assets.Scripts.Business.Auth.Steps
         }
 
         /// <summary>
-        /// The user's answer is written straight into the connect error. If the popup cannot load,
-        /// the error stays unchanged.
+        /// No is written straight into the connect error; Yes downloads the server update. If the
+        /// popup cannot load, the error stays unchanged.
         /// </summary>
         private IEnumerator AskServerUpdate()
         {
+            bool updateServer = false;
             SimpleFlexibleQuestionPopupComponent confirmPop = null;
             yield return
                 AuthSequence.Instance.StartCoroutine(
@@ -270,7 +271,7 @@ namespace Assets.Scripts.Business.Auth.Steps
                     AnswerValue = "Button.Yes",
                     DefaultSelected = true,
                     DestroyOnSelect = true,
-                    OnSelected = () => { _context.CurrentConnectError = ConnectErrorEnum.None; }
+                    OnSelected = () => { updateServer = true; }
                 },
                 new SimpleFlexibleAnswerModel
                 {
@@ -285,6 +286,9 @@ namespace Assets.Scripts.Business.Auth.Steps
 
             // This yields the enumerator directly instead of starting it, unlike AskChannelSwitch.
             yield return confirmPop.WaitForClose();
+
+            if (updateServer)
+                yield return AuthSequence.Instance.StartCoroutine(StartServerDownload());
         }
 
         /// <summary>
