@@ -45,14 +45,26 @@ namespace Tests
         }
 
         /// <summary>
-        /// The articles that titles are sorted without open with the collection's own; the reset
-        /// button puts the server's DefaultExcludeArticle in, and OK saves them through SetSettings.
+        /// The interface translation is downloaded from the cloud service into the languages folder
+        /// and removed from there; its portal opens in the browser. The articles that titles are
+        /// sorted without open with the collection's own; the reset button puts the server's
+        /// DefaultExcludeArticle in, and OK saves them through SetSettings.
         /// </summary>
         [Fact]
-        public void TheExcludedTitleArticlesResetToTheServersDefault()
+        public void TheTranslationDownloadsAndTheExcludedTitleArticlesResetToTheServersDefault()
         {
             using PlayerSession session = PlayerSession.SignedIn();
-            Assert.Contains("> [field] the,a,an\n  Default articles", Screens(session.Send("Options", "Submit", "Down", "Right", "Up", "Up", "Up", "Up", "Submit")));
+            Assert.Contains("  Translations\n> Download the translation\n  Translate online\n", Screens(session.Send("Options", "Submit", "Down", "Right", "Down", "Submit")));
+            Assert.Contains("The translation has been updated.", session.Send("Submit"));
+            string translation = Path.Combine(session.Folder, "data", "Languages", "en-US.xml");
+            Assert.Contains("<Value Id=\"Translate\" Good=\"The translation has been updated.\"", File.ReadAllText(translation));
+            session.Send("Submit", "Right", "Submit");
+            Assert.Contains("xdg-open: https://media-server-4-27.example/SignIn?email=alice%40example.org", session.Log);
+            Assert.Contains("> Remove the downloaded translation", session.Send("Submit", "Right", "Right"));
+            session.Send("Submit");
+            Assert.False(File.Exists(translation));
+
+            Assert.Contains("> [field] the,a,an\n  Default articles", Screens(session.Send("Up", "Up", "Up", "Up", "Up", "Submit")));
             Assert.Contains("[field] the,a,an,le,la,les,l'\n> Default articles", Screens(session.Send("Return", "Down", "Submit")));
             session.Send("Down", "Submit");
             Assert.Contains("\"ArticlesFilters\":\"the,a,an,le,la,les,l'\"", session.Log);

@@ -1,7 +1,9 @@
 // Stands in for the cloud service's accounts: creation, password reset, tokens and the change of an
-// account's e-mail with a validation code. The accounts of the run are kept in memory.
+// account's e-mail with a validation code. The accounts of the run are kept in memory. It also hands
+// out the interface translations of its portal.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Renvetec.Api.Common;
 using Renvetec.Api.Common.Requests;
@@ -107,6 +109,23 @@ namespace MediaServer
         public ErrorCodeResult On(CancelMailChangeRequest request)
         {
             return new ErrorCodeResult { ErrorCode = this.mailChanges.Remove(request.UserID) ? ErrorCode.Success : ErrorCode.Failed };
+        }
+
+        /// <summary>
+        /// The newest translation of the interface into the language asked, as the XML text of a
+        /// language file: the program's own file of that culture, read from the repository's
+        /// src/Resources/Languages. A culture without one fails.
+        /// </summary>
+        public byte[] On(DownloadTranslateRequest request, Account account)
+        {
+            string folder = AppContext.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(folder, "src", "Resources", "Languages")))
+            {
+                folder = Path.GetDirectoryName(folder);
+            }
+
+            Console.WriteLine("Translation {0} downloaded by {1}", request.Language, account.Email);
+            return File.ReadAllBytes(Path.Combine(folder, "src", "Resources", "Languages", Path.GetFileName(request.Language + ".xml")));
         }
 
         private Account FindByEmail(string email)

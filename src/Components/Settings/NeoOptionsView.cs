@@ -409,6 +409,7 @@ namespace Assets.Scripts.Components.Settings
             var url = string.Format("https://{0}/SignIn?email={2}&authkey={3}&returnUrl={4}", ZappitiBusiness.CloudServerUrl, 443, Uri.EscapeDataString(ZappitiBusiness.Instance.Configuration.Email), Uri.EscapeDataString(ZappitiBusiness.Instance.AuthKey.ToString()), Uri.EscapeDataString("/Traduction"));
             var process = new Process();
             process.StartInfo.FileName = url;
+            process.StartInfo.UseShellExecute = true;
             process.Start();
         }
 
