@@ -31,7 +31,9 @@ namespace Assets.Scripts.Components
         private bool             _countdownCanceled;
         private Renvetec.Api.Common.Button _nextMedia;
 
-        private void Start()
+        // Awake, when the view is made: Init starts at once, and with the poster in the cache it
+        // starts the countdown before Start would run and reset it.
+        private void Awake()
         {
             TimeLimit = ZappitiBusiness.Instance.Settings.TimeBetweenEpisodes;
             _countdownCanceled = false;

@@ -20,7 +20,16 @@ namespace Assets.Scripts.Framework.PluginIOS
 
         public void PlaybackOver(string message)
         {
-            GetComponentInChildren<Assets.Scripts.Components.Synopsis.SynopsisPlayerMediaComponent>().Cancel();
+            Assets.Scripts.Components.Synopsis.SynopsisPlayerMediaComponent playerMedia = GetComponentInChildren<Assets.Scripts.Components.Synopsis.SynopsisPlayerMediaComponent>();
+
+            // With the next-episode option on, the card of the played media's next episode comes
+            // up as the overlay closes.
+            if (Assets.Scripts.Business.ZappitiBusiness.Instance.Settings.NextEpisode)
+            {
+                Assets.Scripts.Controllers.Applications.ZappitiController.Instance.LaunchNextEpisode(playerMedia.Media.Id);
+            }
+
+            playerMedia.Cancel();
         }
 
         public void OnOpenUrl(string url)
