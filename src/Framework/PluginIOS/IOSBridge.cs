@@ -80,11 +80,13 @@ namespace Assets.Scripts.Framework.PluginIOS
                 yield break;
             }
 
-            // Only media-type buttons start playback; any other type ends the coroutine without
-            // playing.
+            // Only media-type buttons (a menu's movies and episodes among them) start playback;
+            // any other type ends the coroutine without playing.
             switch (buttonToOpen.Type)
             {
                 case Renvetec.Api.Common.ButtonType.Media:
+                case Renvetec.Api.Common.ButtonType.Movie:
+                case Renvetec.Api.Common.ButtonType.Episode:
                 case Renvetec.Api.Common.ButtonType.MediaSynopsis:
                 case Renvetec.Api.Common.ButtonType.MoviesPage:
                     {
