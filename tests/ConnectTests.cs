@@ -174,7 +174,7 @@ namespace Tests
         }
 
         /// <summary>A copy of the example library, changed, in a file of its own.</summary>
-        private static string Library(Action<JObject> change)
+        internal static string Library(Action<JObject> change)
         {
             var library = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "library", "library.json")));
             change(library);

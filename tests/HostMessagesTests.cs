@@ -13,6 +13,8 @@ namespace Tests
     {
         private const string PaperKites = "e4f43109-6522-43e6-86e6-f77572ded3dc";
 
+        private const string LighthouseKeepers = "80e86abd-f0e8-4ea6-b8a1-d8c5d194fafc";
+
         /// <summary>
         /// PlaybackOver closes the play overlay, so that the page plays again; PlayerDismissed
         /// with another media opens that media's page in place of the one on top.
@@ -32,19 +34,22 @@ namespace Tests
 
         /// <summary>
         /// From a menu, PlayerDismissed opens the media's page and leaves it alone when it is
-        /// already on top; PlayMedia plays only media-type buttons, and the library's movies are
-        /// Movie buttons; PlaybackOver with no overlay fails in its handler only.
+        /// already on top; PlayMedia plays a movie of the menu, as the Options menu's Play does,
+        /// and not a show; PlaybackOver with no overlay fails in its handler only.
         /// </summary>
         [Fact]
-        public void OnAMenuPlayerDismissedOpensThePageOnceAndPlayMediaLeavesAMovieButton()
+        public void OnAMenuPlayerDismissedOpensThePageOnceAndPlayMediaPlaysAMovieButNotAShow()
         {
             using PlayerSession session = PlayerSession.SignedIn();
-            session.Send("Submit", "send Root PlayMedia " + PaperKites, "send Root PlaybackOver done");
-            Assert.DoesNotContain("open: ", session.Log);
+            session.Send("Submit", "send Root PlayMedia " + PaperKites, "send Root PlaybackOver done", "send Root PlaybackOver done");
+            Assert.Single(Regex.Matches(session.Log, "open: '[^\n]*/movies/Paper Kites \\(2015\\).mp4'"));
             Assert.Contains("NullReferenceException", session.Log);
 
             Assert.Contains("PAPER KITES", Screen(session.Send("send Root PlayerDismissed " + PaperKites, "send Root PlayerDismissed " + PaperKites)));
             Assert.Contains("> Harbour Lights", Screen(session.Send("Cancel")));
+
+            Assert.Contains("> The Lighthouse Keepers", Screen(session.Send("Cancel", "Right", "Submit", "send Root PlayMedia " + LighthouseKeepers)));
+            Assert.Single(Regex.Matches(session.Log, "open: "));
         }
 
         private static string Screen(string screens)
