@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -7,7 +8,8 @@ namespace Tests
     /// <summary>
     /// Information and support from the Options menu and the top bar, with the program started as
     /// the README does: the collection statistics, the cache manager, the NAS statistics page, the
-    /// support request and the collection's CSV file.
+    /// support request, the collection's CSV file and the screen calibration (its arrows and key 4
+    /// move the corners: OK saves the margins into the device's configuration, Cancel leaves them).
     /// </summary>
     [Collection("Player")]
     public class SupportTests
@@ -46,6 +48,14 @@ namespace Tests
             Assert.Contains("The collection file has been sent to you by e-mail", session.Send("click CollectionCsvButton"));
             Assert.Contains("CSV mail 1 to alice@example.org: collection Home, 10 lines", session.ServerOutput);
             Assert.Contains("\"Episode\",\"Fog\",\"The Lighthouse Keepers\",\"1\",\"2\",\"2019-02-10\"", session.ServerOutput);
+
+            string configuration = Path.Combine(session.Folder, "data", "configuration.dat");
+            Assert.Contains("Top left corner", Option(session, "Screen calibration"));
+            Assert.Contains("Bottom right corner", session.Send("Down", "Right", "key_4", "Up", "Left", "Left"));
+            Assert.Contains("> Screen calibration", session.Send("Submit"));
+            Assert.Contains("\"OverscanConfig\":{\"Top\":1,\"Left\":1,\"Right\":2,\"Bottom\":1}", File.ReadAllText(configuration));
+            session.Send("Submit", "Down", "Cancel");
+            Assert.Contains("\"OverscanConfig\":{\"Top\":1,\"Left\":1,\"Right\":2,\"Bottom\":1}", File.ReadAllText(configuration));
         }
     }
 }
