@@ -8,8 +8,9 @@ namespace Tests
     /// <summary>
     /// Information and support from the Options menu and the top bar, with the program started as
     /// the README does: the collection statistics, the cache manager, the NAS statistics page, the
-    /// support request, the collection's CSV file and the screen calibration (its arrows and key 4
-    /// move the corners: OK saves the margins into the device's configuration, Cancel leaves them).
+    /// support request, the collection's CSV file, the remote control's help (a key a page) and the
+    /// screen calibration (its arrows and key 4 move the corners: OK saves the margins into the
+    /// device's configuration, Cancel leaves them).
     /// </summary>
     [Collection("Player")]
     public class SupportTests
@@ -49,13 +50,25 @@ namespace Tests
             Assert.Contains("CSV mail 1 to alice@example.org: collection Home, 10 lines", session.ServerOutput);
             Assert.Contains("\"Episode\",\"Fog\",\"The Lighthouse Keepers\",\"1\",\"2\",\"2019-02-10\"", session.ServerOutput);
 
+            Assert.Contains("\n  OK\n", Last(Option(session, "Remote control help")));
+            Assert.Contains("\n  OK\n", Last(session.Send("Right")));
+            Assert.DoesNotContain("\n  OK\n", Last(session.Send("Submit")));
+
             string configuration = Path.Combine(session.Folder, "data", "configuration.dat");
-            Assert.Contains("Top left corner", Option(session, "Screen calibration"));
+            Assert.Contains("Top left corner", session.Send("Down", "Down", "Submit"));
             Assert.Contains("Bottom right corner", session.Send("Down", "Right", "key_4", "Up", "Left", "Left"));
             Assert.Contains("> Screen calibration", session.Send("Submit"));
             Assert.Contains("\"OverscanConfig\":{\"Top\":1,\"Left\":1,\"Right\":2,\"Bottom\":1}", File.ReadAllText(configuration));
-            session.Send("Submit", "Down", "Cancel");
+            session.Send("Submit");
+            Assert.DoesNotContain("Top left corner", Last(session.Send("Down", "Cancel")));
             Assert.Contains("\"OverscanConfig\":{\"Top\":1,\"Left\":1,\"Right\":2,\"Bottom\":1}", File.ReadAllText(configuration));
+        }
+
+        /// <summary>The last screen of those printed.</summary>
+        private static string Last(string screens)
+        {
+            string screen = screens.Replace("\r", string.Empty);
+            return screen.Substring(screen.LastIndexOf("--- ", StringComparison.Ordinal));
         }
     }
 }

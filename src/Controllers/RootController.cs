@@ -550,9 +550,27 @@ namespace Assets.Scripts.Controllers
       yield return StartCoroutine(confirmPop.WaitForClose());
     }
 
+    /// <summary>
+    /// Shows the help pages of the remote that drives the player: the HDR remote's for
+    /// "RemoteHDR", else the 4K remote's, as the virtual remote falls back.
+    /// </summary>
     public IEnumerator ShowRemoteHelper()
     {
-      yield break;
+      WizardComponent wizard = null;
+      yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<WizardComponent>("ContextualViews/Helpers/Wizard", ZappitiController.Instance.CanvasScaler, (result) => wizard = result));
+      if (wizard == null)
+      {
+        yield break;
+      }
+
+      if (ZappitiRemoteControlClient.VirtualRemoteModel == "RemoteHDR")
+      {
+        yield return StartCoroutine(wizard.Show(WizardEnum.RemoteHDR1, WizardEnum.RemoteHDR2));
+      }
+      else
+      {
+        yield return StartCoroutine(wizard.Show(WizardEnum.Remote4k1, WizardEnum.Remote4k2));
+      }
     }
 
     private void StartLocalServer()
