@@ -48,6 +48,8 @@ namespace Tests
         /// <summary>
         /// Switch collection lists the account's collections and reloads the program on the one
         /// chosen, whose library the home menu shows; Disconnect goes back to the connect view.
+        /// There, signing in through the cloud server shows the token help page, then the token
+        /// entry, as no account owns the player; the token typed is refused.
         /// </summary>
         [Fact]
         public void SwitchCollectionReloadsOnTheChosenOneAndDisconnectGoesBackToTheConnectView()
@@ -58,6 +60,12 @@ namespace Tests
 
             string connect = Screens(session.Send("click HomeButton", "Options", "Down", "Submit"));
             Assert.Contains("Connection\n  Account\n  alice@example.org\n  Server\n  Living room server\n  Collection\n  Films\n> Connect", connect);
+
+            Assert.Contains("  Server\n  Renvetec Cloud\n", Screens(session.Send("Up", "Up", "Submit", "Up", "Submit")));
+            Assert.Contains("  OK\n  Login as alice@example.org\n", Screens(session.Send("Submit")));
+            Assert.Contains("Activating a token\n  Account: alice@example.org\n  The cloud needs a token of a player\n> [field] (Token)", Screens(session.Send("Right")));
+            Assert.Contains("Unknown token\n> [field] (Token)", Screens(session.Send("type ABCD-1234", "Return", "Down", "Submit")));
+            Assert.Contains("200 /api/1.2/ActivateToken", session.ServerOutput);
         }
 
         /// <summary>
