@@ -14,7 +14,8 @@ namespace Tests
         /// <summary>
         /// The tab removes the movies folder, edits the TV-show folder to its show's folder, adds a
         /// movie folder and a custom one, each chosen in the browser from the stand-in's shares, and
-        /// Save sends them with the settings.
+        /// Save sends them with the settings. With every folder removed, the next start shows the
+        /// folder help, and OK opens the settings on the folder tab.
         /// </summary>
         [Fact]
         public void FolderTabRemovesEditsAndAddsFoldersThatAreSavedWithTheSettings()
@@ -36,6 +37,16 @@ namespace Tests
             string request = session.Log.Split('\n').SkipWhile(line => !line.EndsWith("/SetSettings")).ElementAt(1);
             var folders = JObject.Parse(request)["Settings"]["Folders"].Select(folder => folder["Type"] + " " + folder["Path"]);
             Assert.Equal(new[] { @"TvShows \\127.0.0.1\tvshows\The Lighthouse Keepers", @"Movies \\127.0.0.1\cartoons", @"Video \\127.0.0.1\videos" }, folders);
+
+            session.Send("Options", "Submit", "Right", "click DeleteButton", "click DeleteButton", "click DeleteButton", "Down", "Down", "Down", "Submit");
+            string screens = session.Restart();
+            for (int i = 0; i < 20 && !screens.Contains("No library folder yet"); i++)
+            {
+                screens = session.Send(string.Empty);
+            }
+
+            Assert.Contains("No library folder yet: the settings open next", screens);
+            Assert.Contains("  Sharing\n> Add a movie folder\n  Add a TV show folder\n  Add a video folder\n  Save", Screen(session.Send("Submit")));
         }
 
         private static string Screen(string screens)
