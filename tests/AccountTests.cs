@@ -70,7 +70,7 @@ namespace Tests
         public void TheAccountTabReleasesATokenAndNoTokenActivates()
         {
             using PlayerSession session = PlayerSession.SignedIn();
-            string screens = Screens(session.Send("Options", "Submit", "Down", "Down", "Down"));
+            string screens = Screens(session.Send("Options", "Submit", "Submit", "Submit", "Down", "Down", "Down"));
             Assert.Contains("RMT-7Q2K-4XPD\n  Remote control\n  Release", screens);
             screens = Screens(session.Send("Right", "Down", "Down", "Submit", "type ABCD-1234", "Return", "Down", "Submit"));
             Assert.Contains("> Add a token\n  Unknown token\n  RMT-7Q2K-4XPD", screens);
@@ -87,7 +87,7 @@ namespace Tests
         public void TheEMailChangesWithTheCodeSentToTheNewAddress()
         {
             using PlayerSession session = PlayerSession.SignedIn();
-            Assert.Contains("Enter another e-mail", Screens(session.Send("Options", "Submit", "Down", "Down", "Down", "Right", "Submit", "type Alice@Example.org", "Return", "Down", "Submit")));
+            Assert.Contains("Enter another e-mail", Screens(session.Send("Options", "Submit", "Submit", "Submit", "Down", "Down", "Down", "Right", "Submit", "type Alice@Example.org", "Return", "Down", "Submit")));
             string screens = Screens(session.Send("Right", "Down", "Down", "Down", "Right", "Submit", "type alice@example.net", "Return", "Down", "Submit"));
             Assert.Contains("Validation code", screens);
             string code = Regex.Match(session.ServerOutput, "Validation code ([0-9]{4}) sent to alice@example.net").Groups[1].Value;

@@ -12,10 +12,12 @@ namespace Tests
     public class FolderTests
     {
         /// <summary>
-        /// The tab removes the movies folder, edits the TV-show folder to its show's folder, adds a
-        /// movie folder and a custom one, each chosen in the browser from the stand-in's shares, and
-        /// Save sends them with the settings. With every folder removed, the next start shows the
-        /// folder help, and OK opens the settings on the folder tab.
+        /// The first opening of the settings shows the tips of the folder tab, one after the other,
+        /// and the first folder added its last tip. The tab removes the movies folder, edits the
+        /// TV-show folder to its show's folder, adds a movie folder and a custom one, each chosen
+        /// in the browser from the stand-in's shares, and Save sends them with the settings. With
+        /// every folder removed, the next start shows the folder help, and OK opens the settings on
+        /// the folder tab.
         /// </summary>
         [Fact]
         public void FolderTabRemovesEditsAndAddsFoldersThatAreSavedWithTheSettings()
@@ -25,12 +27,14 @@ namespace Tests
             Directory.CreateDirectory(Path.Combine(shares, "cartoons"));
             Directory.CreateDirectory(Path.Combine(shares, "videos"));
 
-            Assert.Contains("> TV shows\n  \\\\tvshows\\tvshows\n", Screen(session.Send("Options", "Submit", "Right", "click DeleteButton")));
+            Assert.Contains("Add the folder of your movies here", Screen(session.Send("Options", "Submit")));
+            Assert.Contains("Then the folder of your TV shows", Screen(session.Send("Submit")));
+            Assert.Contains("> TV shows\n  \\\\tvshows\\tvshows\n", Screen(session.Send("Submit", "Right", "click DeleteButton")));
             Assert.Contains("  127.0.0.1\n> cartoons\n  movies\n  tvshows\n  videos", Screen(session.Send("click Edit", "Up", "Submit")));
             Assert.Contains("> Add this folder: \\\\127.0.0.1\\tvshows\\The Lighthouse Keepers\n  Season 1\n  Season 2", Screen(session.Send("Down", "Down", "Submit", "Down", "Submit")));
             Assert.Contains("  \\\\127.0.0.1\\t...thouse Keepers\n", Screen(session.Send("Submit")));
-            session.Send("Down", "Submit", "Up", "Submit", "Submit", "Submit");
-            string tab = Screen(session.Send("Down", "Down", "Submit", "Up", "Submit", "Down", "Down", "Down", "Submit", "Submit"));
+            Assert.Contains("Add another folder, or Back to save", Screen(session.Send("Down", "Submit", "Up", "Submit", "Submit", "Submit")));
+            string tab = Screen(session.Send("Submit", "Down", "Down", "Submit", "Up", "Submit", "Down", "Down", "Down", "Submit", "Submit"));
             Assert.Contains("  Movies\n  \\\\127.0.0.1\\cartoons\n  HOST : 127.0.0.1\n  Videos\n  \\\\127.0.0.1\\videos\n", tab);
 
             session.Send("Down", "Submit");

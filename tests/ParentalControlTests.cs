@@ -21,7 +21,7 @@ namespace Tests
         public void APinSetInTheSettingsGuardsChildModeAndTheNextStart()
         {
             using PlayerSession session = PlayerSession.SignedIn();
-            Assert.Contains("Choose a parental PIN", Screens(session.Send(new[] { "Options", "Submit", "Down", "Right" }.Concat(Keys("Down", 9)).Append("Submit").ToArray())));
+            Assert.Contains("Choose a parental PIN", Screens(session.Send(new[] { "Options", "Submit", "Submit", "Submit", "Down", "Right" }.Concat(Keys("Down", 9)).Append("Submit").ToArray())));
             Assert.Contains("Confirm the PIN", Screens(session.Send("key_1", "key_2", "key_3", "key_4")));
             string screens = Screens(session.Send("key_1", "key_2", "key_3", "key_4", string.Empty));
             Assert.Contains("Parental PIN saved", screens);

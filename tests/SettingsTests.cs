@@ -22,7 +22,7 @@ namespace Tests
         public void OptionsAreSavedOnTheServerAndReadBackAtTheNextStart()
         {
             using PlayerSession session = PlayerSession.SignedIn();
-            string screens = Screens(session.Send("Options", "Submit", "Down", "Right", "Submit", "Down", "Submit"));
+            string screens = Screens(session.Send("Options", "Submit", "Submit", "Submit", "Down", "Right", "Submit", "Down", "Submit"));
             Assert.Contains("Langue de l'interface\n  français (France)", screens);
             Assert.Contains("Utiliser aussi cette langue pour les métadonnées ?", screens);
 
@@ -52,7 +52,7 @@ namespace Tests
         public void TheExcludedTitleArticlesResetToTheServersDefault()
         {
             using PlayerSession session = PlayerSession.SignedIn();
-            Assert.Contains("> [field] the,a,an\n  Default articles", Screens(session.Send("Options", "Submit", "Down", "Right", "Up", "Up", "Up", "Up", "Submit")));
+            Assert.Contains("> [field] the,a,an\n  Default articles", Screens(session.Send("Options", "Submit", "Submit", "Submit", "Down", "Right", "Up", "Up", "Up", "Up", "Submit")));
             Assert.Contains("[field] the,a,an,le,la,les,l'\n> Default articles", Screens(session.Send("Return", "Down", "Submit")));
             session.Send("Down", "Submit");
             Assert.Contains("\"ArticlesFilters\":\"the,a,an,le,la,les,l'\"", session.Log);
@@ -66,7 +66,7 @@ namespace Tests
         public void TheShareTabSharesWithAnAccountAndRefusesOtherAddresses()
         {
             using PlayerSession session = PlayerSession.SignedIn();
-            Assert.Contains("[field] (E-mail to share with)\n> Share\n  Save", Screens(session.Send("Options", "Submit", "Down", "Down", "Down", "Down", "Right", "Submit")));
+            Assert.Contains("[field] (E-mail to share with)\n> Share\n  Save", Screens(session.Send("Options", "Submit", "Submit", "Submit", "Down", "Down", "Down", "Down", "Right", "Submit")));
             string screens = Screens(session.Send("click ShareWithInput", "type bob@example.org", "Return", "Down", "Submit"));
             Assert.Contains("[field] (E-mail to share with)\n> Share\n  bob@example.org\n  Shared\n  Stop sharing\n  Save", screens);
             screens = Screens(session.Send("click ShareWithInput", "type bob", "Return", "Down", "Submit"));
@@ -90,7 +90,8 @@ namespace Tests
             File.WriteAllText(configuration, File.ReadAllText(configuration).Replace("\"ThemeVariation\":\"Default_2x6\"", "\"ThemeVariation\":\"Default_2x8_2-35\""));
             Restart(session);
 
-            session.Send(new[] { "click SettingsButton", "Down", "Right" }.Concat(Keys("Down", 5)).Concat(new[] { "Submit", "Down", "Submit", "Cancel", string.Empty }).ToArray());
+            // The first opening shows the folder tab's two tips; after a click, they leave nothing selected.
+            session.Send(new[] { "click SettingsButton", "Submit", "Submit", "Down", "Down", "Right" }.Concat(Keys("Down", 5)).Concat(new[] { "Submit", "Down", "Submit", "Cancel", string.Empty }).ToArray());
             Assert.Contains("\"OverscanConfig\":{\"Top\":131,\"Left\":0,\"Right\":0,\"Bottom\":131}", File.ReadAllText(configuration));
 
             session.Send(new[] { "click SettingsButton", "Down", "Right" }.Concat(Keys("Down", 4)).Concat(new[] { "Submit", "Submit", "Cancel", string.Empty }).ToArray());
