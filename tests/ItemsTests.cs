@@ -21,7 +21,8 @@ namespace Tests
 
         /// <summary>
         /// Seen on an episode after an unseen one asks whether to mark the previous episodes too;
-        /// Yes marks them, and the previous episode's page shows it seen.
+        /// Yes marks them, and the previous episode's page shows it seen. A change keeps the
+        /// season's list in its order, and the question comes again for the next one.
         /// </summary>
         [Fact]
         public void SeenOnAnEpisodeAsksAboutThePreviousOnesAndYesMarksThem()
@@ -33,6 +34,12 @@ namespace Tests
             Assert.Contains("  Previous episodes\n  Mark the previous episodes too?\n> Yes\n  No\n  Always\n  Never", question);
 
             Assert.Contains("  2 : The Storm Log\n  2020\n  0:49\n  0\n  Seen\n", Screen(session.Send("Submit", "Left", "Submit")));
+
+            session.Send("Cancel", "Left");
+            Assert.Contains("> 2x01 : Spare Bulbs\n  2x02 : The Storm Log\n  2x03 : Dawn\n", Option(session, "Unseen"));
+            session.Send("Right", "Right");
+            Assert.Contains("  Mark the previous episodes too?\n> Yes\n", Option(session, "Seen"));
+            Assert.Contains("  1 : Spare Bulbs\n  2020\n  0:47\n  0\n  Seen\n", Screen(session.Send("Submit", "Left", "Left", "Submit")));
         }
 
         /// <summary>

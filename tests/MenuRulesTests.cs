@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Assets.Scripts.Components;
+using Assets.Scripts.Components.Menu;
 using Assets.Scripts.Controllers.Applications;
 using Renvetec.Api.Common;
 using UnityEngine;
@@ -12,7 +13,7 @@ namespace Tests
     /// <summary>
     /// The order and filter a menu shows its buttons in (MenuComponent.SortButtons): the server's
     /// order is taken as the name order, and the seen-state filter keeps a button unless its state
-    /// is switched off.
+    /// is switched off; and the place that a changed button comes back at.
     /// </summary>
     [Collection("Engine")]
     public class MenuRulesTests
@@ -54,6 +55,35 @@ namespace Tests
             {
                 Object.DestroyImmediate(host);
                 ControllerInstance.SetValue(null, before);
+            }
+        }
+
+        /// <summary>
+        /// A changed episode comes back (ZappitiController.UpdateButton) at the place of its
+        /// number, so a season's list keeps its episode order.
+        /// </summary>
+        [Fact]
+        public void AChangedEpisodeKeepsItsPlaceInTheSeason()
+        {
+            var host = new GameObject("EpisodeRules");
+            try
+            {
+                var controller = host.AddComponent<ZappitiController>();
+                controller.enabled = false;
+                var menu = host.AddComponent<PerspectiveMenuComponent>();
+                menu.enabled = false;
+                var episodes = new[] { "2x01", "2x02", "2x03" };
+                menu.Menu = new Menu { Code = MenuCode.Episodes, Buttons = episodes.Select(e => new Button { Id = System.Guid.NewGuid(), Episode = e }).ToArray() };
+
+                for (int number = 1; number <= episodes.Length; number++)
+                {
+                    controller.UpdateButton(new Button { Id = menu.Menu.Buttons.Single(b => b.Episode == episodes[number - 1]).Id, Episode = episodes[number - 1] }, menu, number);
+                    Assert.Equal(episodes, menu.Menu.Buttons.Select(b => b.Episode));
+                }
+            }
+            finally
+            {
+                Object.DestroyImmediate(host);
             }
         }
     }

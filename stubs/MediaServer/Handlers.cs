@@ -358,7 +358,8 @@ namespace MediaServer
 
         /// <summary>
         /// Where each changed button now stands in each of the program's open menus: a button no
-        /// longer in a menu is removed from it.
+        /// longer in a menu is removed from it. In a season's episodes the place is the episode's
+        /// number, which the program compares with the episodes' numbers.
         /// </summary>
         private ButtonRefresh[] Refresh(CollectionData collection, IEnumerable<Button> buttons, Guid[] activeMenus)
         {
@@ -369,6 +370,7 @@ namespace MediaServer
                 ActionsToPerform = menus.Select(menu =>
                 {
                     int position = Array.FindIndex(menu.Buttons, b => b.Id == button.Id);
+                    position = position >= 0 && menu.Code == MenuCode.Episodes && button.Episode != null ? int.Parse(button.Episode.Split('x')[1]) : position;
                     return new ButtonRefreshAction { TargetMenuId = menu.Id, IsInThisMenu = position >= 0, PositionInMenu = Math.Max(position, 0) };
                 }).ToArray()
             }).ToArray();

@@ -160,15 +160,14 @@ namespace Assets.Scripts.Controllers.Applications
                         // This sorts by the Episode string itself, not by its number, so "1x10"
                         // comes before "1x2"; it differs from the numeric order used in AddButton.
                         var orderedButton = buttons.OrderBy(x => x.Episode).ToList();
-                        // Subtracting 1 places the button just before the first episode numbered
-                        // at least indexInList; a match at position 0 gives -1 and falls through
-                        // to appending.
+                        // The button takes the place of the first episode numbered at least
+                        // indexInList; when there is none, it is appended.
                         int index = orderedButton.FindIndex(k =>
                         {
                             var episode = k.Episode.Split('x');
                             var episodeValue = -1;
                             return (episode.Length == 2 && Int32.TryParse(episode[1], out episodeValue) && episodeValue >= indexInList);
-                        }) - 1;
+                        });
 
                         if (index < 0)
                         {
