@@ -5,11 +5,16 @@ namespace Tests
 {
     /// <summary>
     /// Identifying files again (job 12) against the media server stand-in's titles: from the
-    /// Options menu of a movie, and from the list of the files that it could not identify.
+    /// Options menu of a movie or a show, and from the list of the files that it could not
+    /// identify.
     /// </summary>
     [Collection("Player")]
     public class IdentifyTests
     {
+        /// <summary>
+        /// A movie takes the title chosen among those of its file's name, and Add without
+        /// identifying gives it its file's name again; a show takes the show chosen.
+        /// </summary>
         [Fact]
         public void IdentifyAgainSavesTheTitleChosenAmongThoseOfTheFileNameAndAddWithoutIdentifyingUndoesIt()
         {
@@ -24,6 +29,11 @@ namespace Tests
             menu = Screen(session.Send(Options(8)));
             Assert.Contains("  Paper Kites (2015)\n  The Long Orbit\n", menu);
             Assert.DoesNotContain("The Paper Kites", menu);
+
+            Assert.Contains("  \\\\127.0.0.1\\tvshows\\The Lighthouse Keepers\n> [field] The Lighthouse Keepers\n", Screen(session.Send(Options(7, "Cancel", "Right", "Submit"))));
+            Assert.Contains("> Tide Tables (2022)\n", Screen(session.Send(Enumerable.Repeat("Backspace", 22).Concat(new[] { "type tide", "Return" }).ToArray())));
+            Assert.Contains("The file is identified", Screen(session.Send("Right", "Submit")));
+            Assert.Contains("> Tide Tables\n", Screen(session.Send("Submit")));
         }
 
         /// <summary>

@@ -5,7 +5,8 @@ namespace Renvetec.Api.Common
     /// page and a show's its seasons: the callers' MovieShortcut, TvShowEpisodeShortcut and
     /// TvShowCollection are Movie, Episode and TvShow, their FirstLetter is FilterByLetter, the
     /// search's Search and PersonSearch are MENU_CHILD and PERSONS (no switch tells them apart), and
-    /// the re-identification's SPECIAL_API_BUTTON_TYPE_VIDEO is Movie.
+    /// the re-identification's SPECIAL_API_BUTTON_TYPE_VIDEO and SPECIAL_API_BUTTON_TYPE_TV_SHOW are
+    /// Movie and TvShow.
     /// </summary>
     public enum ButtonType
     {
@@ -96,7 +97,6 @@ namespace Renvetec.Api.Common
         Disconnected,
 
         // Items to identify again.
-        SPECIAL_API_BUTTON_TYPE_TV_SHOW,
         SPECIAL_API_BUTTON_TYPE_DVD,
         SPECIAL_API_BUTTON_TYPE_BOXSET_VIDEO,
         SPECIAL_API_BUTTON_TYPE_GROUP

@@ -111,11 +111,18 @@ namespace MediaServer
         /// <summary>
         /// Identifies a folder that could not be identified (TvShowId, its error's id) as the show
         /// chosen (Id): its files named with a season and an episode ("S01E02") become those
-        /// episodes of the title's show in the collection, made when missing.
+        /// episodes of the title's show in the collection, made when missing. A show of the
+        /// collection (TvShowId, its id) takes the title's information.
         /// </summary>
         public RescrapTvShowResult On(RescrapTvShowRequest request, CollectionData collection)
         {
             var title = this.FindTitle(request.Id, ItemKind.TvShow);
+            var identified = collection.FindItem(request.TvShowId);
+            if (title != null && identified?.Type == ItemKind.TvShow)
+            {
+                return new RescrapTvShowResult { ButtonToRefresh = this.Refresh(collection, new[] { Identify(identified, title) }, request.CurrentActiveMenus) };
+            }
+
             var folder = collection.ScasErrors.FirstOrDefault(scas => scas.Id == request.TvShowId && scas.Type == ItemType.Folder);
             string local = folder == null ? null : Library.LocalPath(folder.Path);
             if (title == null || local == null || !Directory.Exists(local))

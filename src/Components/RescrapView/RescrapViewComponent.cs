@@ -420,6 +420,7 @@ namespace Assets.Scripts.Components.RescrapView
                                                                       ItemType.TvShowVersion,
                                                                       result => scrapResult = result));
                break;
+            case ItemType.TvShow:
             case ItemType.Folder:
                yield return StartCoroutine(RescrapTvShow(result => scrapResult = result));
                break;

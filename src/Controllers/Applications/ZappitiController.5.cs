@@ -256,7 +256,7 @@ namespace Assets.Scripts.Controllers.Applications
             // and stops.
             switch (selected.Type)
             {
-                case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_TV_SHOW: type = Renvetec.Api.Common.ItemType.TvShow; break;
+                case Renvetec.Api.Common.ButtonType.TvShow: type = Renvetec.Api.Common.ItemType.TvShow; break;
                 case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_DVD: type = Renvetec.Api.Common.ItemType.DVD; break;
                 case Renvetec.Api.Common.ButtonType.Movie: type = Renvetec.Api.Common.ItemType.Movie; break;
                 case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_BOXSET_VIDEO: type = Renvetec.Api.Common.ItemType.TV_SHOWS_COLLECTION; break;
@@ -428,7 +428,7 @@ namespace Assets.Scripts.Controllers.Applications
                     ItemType type;
                     switch (selected.Type)
                     {
-                        case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_TV_SHOW: type = Renvetec.Api.Common.ItemType.TvShow; break;
+                        case Renvetec.Api.Common.ButtonType.TvShow: type = Renvetec.Api.Common.ItemType.TvShow; break;
                         case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_DVD: type = Renvetec.Api.Common.ItemType.DVD; break;
                         case Renvetec.Api.Common.ButtonType.Movie: type = Renvetec.Api.Common.ItemType.Movie; break;
                         case Renvetec.Api.Common.ButtonType.SPECIAL_API_BUTTON_TYPE_BOXSET_VIDEO: type = Renvetec.Api.Common.ItemType.TV_SHOWS_COLLECTION; break;
