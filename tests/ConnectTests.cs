@@ -62,8 +62,9 @@ namespace Tests
 
         /// <summary>
         /// The offline backup crawls the library into the request cache; with the stand-in stopped,
-        /// the next start connects offline and the crawled menus and pages open, without the
-        /// options that need the server.
+        /// the next start connects offline and the crawled menus, pages, sagas and categories
+        /// open, without the options that need the server; the connect view shows the server
+        /// unreachable.
         /// </summary>
         [Fact]
         public void OfflineBackupLetsTheNextStartBrowseWithoutTheServer()
@@ -81,6 +82,10 @@ namespace Tests
             string options = Screens(session.Send("Cancel", "Cancel", "Options"));
             Assert.Contains("> Disconnect\n  Operating mode", options);
             Assert.DoesNotContain("Offline backup", options);
+
+            Assert.Contains("> The Long Orbit\n  The Long Orbit: Return\n", ItemsTests.Screen(session.Send("Cancel", "Right", "Right", "Right", "Right", "Right", "Submit", "Submit")));
+            Assert.Contains("> Harbour Lights\n  [field]", ItemsTests.Screen(session.Send("Cancel", "Cancel", "Right", "Submit")));
+            Assert.Contains("> Living room server ( unreachable )\n", ItemsTests.Screen(session.Send("Cancel", "Options", "Submit")));
         }
 
         /// <summary>
@@ -161,7 +166,7 @@ namespace Tests
         }
 
         /// <summary>Sends the lines, then blank lines until the screen shows the text (at most 20); the last screen.</summary>
-        private static string Until(PlayerSession session, string text, params string[] lines)
+        internal static string Until(PlayerSession session, string text, params string[] lines)
         {
             string screens = Screens(session.Send(lines.Length > 0 ? lines : new[] { string.Empty }));
             for (int i = 0; i < 20 && !screens.Contains(text); i++)

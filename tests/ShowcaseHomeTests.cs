@@ -6,7 +6,8 @@ namespace Tests
 {
     /// <summary>
     /// The showcase home of Alice's Family collection, customised from the Options menu of its
-    /// modules and showcase against the media server stand-in.
+    /// modules and showcase against the media server stand-in; after an offline backup, the next
+    /// start with the stand-in stopped shows the showcase and opens the module tiles.
     /// </summary>
     [Collection("Player")]
     public class ShowcaseHomeTests
@@ -40,6 +41,13 @@ namespace Tests
             string reset = Choose(session, "Reset the modules") + Screens(session.Send(string.Empty));
             Assert.Contains(home.Replace("> ", "  "), reset.Substring(reset.LastIndexOf("--- ", StringComparison.Ordinal)).Replace("> ", "  "));
             Assert.DoesNotContain("Picture quiz", reset);
+
+            Assert.Contains("Offline backup\n  The whole library", Choose(session, "Offline backup"));
+            ConnectTests.Until(session, "Switch to offline?", "Left", "Submit");
+            session.Send("Left", "Submit");
+            session.Restart(true);
+            Assert.Contains(home.Replace("> ", "  ").Replace("  Movies\n", "> Movies\n"), Screens(session.Send(string.Empty, "DownArrow")));
+            Assert.Contains("  No internet connection\n> Harbour Lights\n  Paper Kites\n  The Long Orbit\n", Screens(session.Send("Submit")));
         }
 
         /// <summary>Alice signed in to her Family collection, chosen in the connect view's list.</summary>

@@ -141,6 +141,8 @@ namespace Assets.Scripts.Controllers.Applications
                     case ButtonType.TvShow:
                     case ButtonType.MusicVideoCollection:
                     case ButtonType.CompositeLocalMediaGroup:
+                    case ButtonType.MovieGroup:
+                    case ButtonType.Category:
                     case ButtonType.TvSeason:
                         // The menus that ShowMediaCoroutine opens by id, asked with the same menu type.
                         MenuType menuType = ButtonType.TvSeason.Equals(button.Type) ? MenuType.Season : MenuType.Collection;
@@ -291,11 +293,11 @@ namespace Assets.Scripts.Controllers.Applications
             if (ModuleActionType.Menu.Equals(moduleShowcaseResult.ModuleShowcase.Action))
             {
                 // The menu variable is overwritten and never read. These calls only warm the
-                // cache.
-                yield return StartCoroutine(ZappitiClient.GetMenu(moduleShowcaseResult.ModuleShowcase.Id, MenuType.Default, false, result => menu = result));
+                // cache, with the menu type that ShowcaseModuleComponent asks a Menu module with.
+                yield return StartCoroutine(ZappitiClient.GetMenu(moduleShowcaseResult.ModuleShowcase.Id, MenuType.Menu, false, result => menu = result));
                 if (ZappitiBusiness.Instance.IsParentalControlConfigured)
                 {
-                    yield return StartCoroutine(ZappitiClient.GetMenu(moduleShowcaseResult.ModuleShowcase.Id, MenuType.Default, true, result => menu = result));
+                    yield return StartCoroutine(ZappitiClient.GetMenu(moduleShowcaseResult.ModuleShowcase.Id, MenuType.Menu, true, result => menu = result));
                 }
             }
 
@@ -305,10 +307,11 @@ namespace Assets.Scripts.Controllers.Applications
             {
                 if (ModuleActionType.Menu.Equals(module.Action))
                 {
-                    yield return StartCoroutine(ZappitiClient.GetMenu(module.Id, MenuType.Default, false, result => menu = result));
+                    // The menu type that a module's tile (ScrollListElementModules) asks with.
+                    yield return StartCoroutine(ZappitiClient.GetMenu(module.Id, MenuType.Public, false, result => menu = result));
                     if (ZappitiBusiness.Instance.IsParentalControlConfigured)
                     {
-                        yield return StartCoroutine(ZappitiClient.GetMenu(module.Id, MenuType.Default, true, result => menu = result));
+                        yield return StartCoroutine(ZappitiClient.GetMenu(module.Id, MenuType.Public, true, result => menu = result));
                     }
                 }
             }
