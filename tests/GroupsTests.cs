@@ -60,7 +60,8 @@ namespace Tests
         }
 
         /// <summary>
-        /// A group of the Sagas menu is renamed from its title, then deleted.
+        /// A group of the Sagas menu is renamed from its title (an empty name is refused), then
+        /// deleted.
         /// </summary>
         [Fact]
         public void AGroupIsRenamedAndDeleted()
@@ -68,7 +69,8 @@ namespace Tests
             using PlayerSession session = PlayerSession.SignedIn();
             string namer = Screens(session.Send(Lines(Rights(5), "Submit", Option(9))));
             Assert.Contains("Rename the group\n> [field] The Long Orbit\n", namer);
-            Assert.Contains("Group renamed\n> The Long Orbits\n", Screens(session.Send("type s", "Return", "Down", "Submit")));
+            Assert.Contains("The group could not be renamed\n> The Long Orbit\n", Screens(session.Send(Lines(Enumerable.Repeat("Backspace", 14).ToArray(), "Return", "Down", "Submit"))));
+            Assert.Contains("Group renamed\n> The Long Orbits\n", Screens(session.Send(Lines(Option(9), "type s", "Return", "Down", "Submit"))));
             string deleted = Screens(session.Send(Option(10)));
             Assert.DoesNotContain("The Long Orbits", deleted.Substring(deleted.LastIndexOf("---", StringComparison.Ordinal)));
         }

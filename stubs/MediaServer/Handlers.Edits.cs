@@ -204,12 +204,12 @@ namespace MediaServer
 
         /// <summary>
         /// No Id creates the group; otherwise renames it and adds or removes items. A group left
-        /// empty is removed.
+        /// empty is removed. An empty title is refused, on a rename as on a create.
         /// </summary>
         public PutGroupResult On(PutGroupRequest request, CollectionData collection)
         {
             var group = request.Id.HasValue ? collection.Groups.FirstOrDefault(g => g.Id == request.Id.Value) : null;
-            if (request.Id.HasValue ? group == null : string.IsNullOrEmpty(request.Title))
+            if (request.Id.HasValue ? group == null || request.Title == string.Empty : string.IsNullOrEmpty(request.Title))
             {
                 return new PutGroupResult { ErrorCode = ErrorCode.Failed };
             }
