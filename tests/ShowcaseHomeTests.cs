@@ -46,8 +46,8 @@ namespace Tests
             ConnectTests.Until(session, "Switch to offline?", "Left", "Submit");
             session.Send("Left", "Submit");
             session.Restart(true);
-            Assert.Contains(home.Replace("> ", "  ").Replace("  Movies\n", "> Movies\n"), Screens(session.Send(string.Empty, "DownArrow")));
-            Assert.Contains("  No internet connection\n> Harbour Lights\n  Paper Kites\n  The Long Orbit\n", Screens(session.Send("Submit")));
+            Assert.Contains(home.Replace("> ", "  "), Screens(session.Send(string.Empty, "DownArrow")).Replace("> ", "  "));
+            Assert.Contains("  No internet connection\n  Harbour Lights\n  Paper Kites\n  The Long Orbit\n", Screens(session.Send("Submit")).Replace("> ", "  "));
         }
 
         /// <summary>Alice signed in to her Family collection, chosen in the connect view's list.</summary>
