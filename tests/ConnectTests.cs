@@ -84,7 +84,11 @@ namespace Tests
             Assert.Contains("Sagas", session.Send("Left", "Submit"));
 
             session.Restart(true);
-            string offline = Screens(session.Send(string.Empty, "Right", "Submit", "Submit"));
+            for (int i = 0; i < 20 && Screens(session.Send(string.Empty)).Contains("Starting background tasks"); i++)
+            {
+            }
+
+            string offline = Screens(session.Send("Right", "Submit", "Submit"));
             Assert.Contains("No internet connection", offline);
             Assert.Contains("HARBOUR LIGHTS\n  2011", offline);
             string options = Screens(session.Send("Cancel", "Cancel", "Options"));

@@ -46,7 +46,8 @@ namespace Tests
             ConnectTests.Until(session, "Switch to offline?", "Left", "Submit");
             session.Send("Left", "Submit");
             session.Restart(true);
-            Assert.Contains(home.Replace("> ", "  "), Screens(session.Send(string.Empty, "DownArrow")).Replace("> ", "  "));
+            ConnectTests.Until(session, "\n> ");
+            Assert.Contains(home.Replace("> ", "  "), Screens(session.Send("DownArrow")).Replace("> ", "  "));
             Assert.Contains("  No internet connection\n  Harbour Lights\n  Paper Kites\n  The Long Orbit\n", Screens(session.Send("Submit")).Replace("> ", "  "));
         }
 
