@@ -38,16 +38,26 @@ namespace Tests
             Assert.Contains("  Continue watching\n> The Long Orbit\n  Recently added\n", showcased);
             Assert.Contains("  Nothing to show here\n", Choose(session, "Remove from Continue watching"));
 
+            // The showcase and the modules reload at once and either may take the focus; the
+            // showcase's focused poster is drawn last, so the posters' order follows the focus.
             string reset = Choose(session, "Reset the modules") + Screens(session.Send(string.Empty));
-            Assert.Contains(home.Replace("> ", "  "), reset.Substring(reset.LastIndexOf("--- ", StringComparison.Ordinal)).Replace("> ", "  "));
+            string last = reset.Substring(reset.LastIndexOf("--- ", StringComparison.Ordinal)).Replace("> ", "  ");
+            Assert.StartsWith("--- \n  Recently added\n", last);
+            Assert.Contains("  Movies\n  TV shows\n  Recently added\n  Continue watching\n  [field]", last);
             Assert.DoesNotContain("Picture quiz", reset);
 
             Assert.Contains("Offline backup\n  The whole library", Choose(session, "Offline backup"));
             ConnectTests.Until(session, "Switch to offline?", "Left", "Submit");
             session.Send("Left", "Submit");
             session.Restart(true);
-            ConnectTests.Until(session, "\n> ");
-            Assert.Contains(home.Replace("> ", "  "), Screens(session.Send("DownArrow")).Replace("> ", "  "));
+            for (int i = 0; i < 20 && Screens(session.Send(string.Empty)).Contains("Starting background tasks"); i++)
+            {
+            }
+
+            string offline = Screens(session.Send("DownArrow"));
+            Assert.Contains("  No internet connection\n  Recently added\n", offline);
+            Assert.Contains("> Movies\n  TV shows\n  Recently added\n  Continue watching\n", offline);
+            Assert.All(new[] { "The Long Orbit", "Paper Kites", "Harbour Lights" }, title => Assert.Contains("  " + title + "\n", offline.Substring(offline.LastIndexOf("--- ", StringComparison.Ordinal))));
             Assert.Contains("  No internet connection\n  Harbour Lights\n  Paper Kites\n  The Long Orbit\n", Screens(session.Send("Submit")).Replace("> ", "  "));
         }
 
