@@ -84,9 +84,7 @@ namespace Tests
             Assert.Contains("Sagas", session.Send("Left", "Submit"));
 
             session.Restart(true);
-            for (int i = 0; i < 20 && Screens(session.Send(string.Empty)).Contains("Starting background tasks"); i++)
-            {
-            }
+            UntilGone(session, "Starting background tasks");
 
             string offline = Screens(session.Send("Right", "Submit", "Submit"));
             Assert.Contains("No internet connection", offline);
@@ -193,6 +191,14 @@ namespace Tests
 
             Assert.Contains(text, screens);
             return screens;
+        }
+
+        /// <summary>Sends blank lines until the screen no longer shows the text (at most 20).</summary>
+        internal static void UntilGone(PlayerSession session, string text)
+        {
+            for (int i = 0; i < 20 && Screens(session.Send(string.Empty)).Contains(text); i++)
+            {
+            }
         }
 
         /// <summary>A copy of the example library, changed, in a file of its own.</summary>

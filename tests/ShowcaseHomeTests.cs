@@ -50,9 +50,7 @@ namespace Tests
             ConnectTests.Until(session, "Switch to offline?", "Left", "Submit");
             session.Send("Left", "Submit");
             session.Restart(true);
-            for (int i = 0; i < 20 && Screens(session.Send(string.Empty)).Contains("Starting background tasks"); i++)
-            {
-            }
+            ConnectTests.UntilGone(session, "Starting background tasks");
 
             string offline = Screens(session.Send("DownArrow"));
             Assert.Contains("  No internet connection\n  Recently added\n", offline);
