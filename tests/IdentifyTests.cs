@@ -48,7 +48,8 @@ namespace Tests
             Assert.Contains("  Movie\n  night.ferry.2016.mkv\n> Identify\n  Add without identifying\n  Play\n  Episode\n  lighthouse.keepers.s02e04.mkv\n  Identify\n  Play\n  Show folder\n  Tide Tables\n",
                 Screen(session.Send(Options(6))));
             Assert.Contains("> [field] lighthouse keepers\n", Screen(session.Send("Down", "Submit")));
-            Assert.Contains("> Season 1\n  Season 2\n  ✓\n  1. The New Keeper\n  2. Fog\n  Validate\n", Screen(session.Send("Return", "Right", "Submit")));
+            ConnectTests.Until(session, "  [field] lighthouse keepers\n> The Lighthouse Keepers (2019)\n", "Return");
+            ConnectTests.Until(session, "> Season 1\n  Season 2\n  ✓\n  1. The New Keeper\n  2. Fog\n  Validate\n", "Right", "Submit");
             Assert.Contains("> Season 2\n> ✓\n  1. Spare Bulbs\n  2. The Storm Log\n  3. Dawn\n  4. The Relief Boat\n  ✓\n", Screen(session.Send("Down")));
 
             string list = Screen(session.Send("Down", "Submit"));
