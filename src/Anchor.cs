@@ -52,7 +52,7 @@ public class Anchor : MonoBehaviour
         switch (AnchorType)
         {
             case AnchorType.Left :
-                // Left shifts by this rect's own width, while Right, Top and Bottom shift by
+                // Left and Top shift by this rect's own size, while Right and Bottom shift by
                 // Target's size. For example, a Target at y = -50 with height 30 puts Bottom at y
                 // = -80 plus Margin.y.
                 _rectTransform.anchoredPosition = Margin + new Vector2(Target.anchoredPosition.x - _rectTransform.sizeDelta.x, Target.anchoredPosition.y);
@@ -62,7 +62,7 @@ public class Anchor : MonoBehaviour
                 break;
 
             case AnchorType.Top:
-                _rectTransform.anchoredPosition = Margin + new Vector2(Target.anchoredPosition.x, Target.anchoredPosition.y + Target.sizeDelta.y);
+                _rectTransform.anchoredPosition = Margin + new Vector2(Target.anchoredPosition.x, Target.anchoredPosition.y + _rectTransform.sizeDelta.y);
                 break;
             case AnchorType.Bottom:
                 _rectTransform.anchoredPosition = Margin + new Vector2(Target.anchoredPosition.x, Target.anchoredPosition.y - Target.sizeDelta.y);

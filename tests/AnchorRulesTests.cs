@@ -14,7 +14,7 @@ namespace Tests
         [Theory]
         [InlineData(AnchorType.Left, 60f, -45f)]
         [InlineData(AnchorType.Right, 205f, -45f)]
-        [InlineData(AnchorType.Top, 105f, -15f)]
+        [InlineData(AnchorType.Top, 105f, -25f)]
         [InlineData(AnchorType.Bottom, 105f, -75f)]
         public void RectIsPlacedBesideItsTargetPlusMargin(AnchorType side, float x, float y)
         {
