@@ -58,10 +58,10 @@ namespace Assets.Scripts.Animations
         void WiggleTarget()
         {
             if (wiggleX)
-                _target = new Vector3(Random.Range(Mathf.RoundToInt(_init.x - wiggleDist), Mathf.RoundToInt(_init.x + wiggleDist)), _init.y, _init.z);
+                _target = new Vector3(Random.Range(_init.x - wiggleDist, _init.x + wiggleDist), _init.y, _init.z);
 
             if (wiggleY)
-                _target = new Vector3(_init.x, Mathf.Round(Random.Range(_init.y - wiggleDist, _init.y + wiggleDist)), _init.z);
+                _target = new Vector3(_init.x, Random.Range(_init.y - wiggleDist, _init.y + wiggleDist), _init.z);
 
             // Each enabled axis overwrites the previous target, so only the last enabled axis
             // wiggles.
