@@ -160,8 +160,8 @@ namespace Assets.Scripts.Business
             {
                 UnityEngine.Debug.Log(url + "\n" + serializedRequest);
                 byte[] result = null;
-                // Body bytes use Encoding.Default, while answers are decoded as UTF-8.
-                byte[] requestData = Encoding.Default.GetBytes(serializedRequest);
+                // Body bytes use UTF-8, the same encoding answers are decoded with.
+                byte[] requestData = Encoding.UTF8.GetBytes(serializedRequest);
                 Dictionary<HttpRequestHeader, string> headers = new Dictionary<HttpRequestHeader, string>();
                 headers.Add(HttpRequestHeader.ContentType, "application/json");
                 ThreadedMethod threadedMethod = new ThreadedMethod(() =>
