@@ -41,7 +41,11 @@ namespace Assets.Scripts.Business.EditMediaOptions
                     directorsAsString = directorsAsString.Substring(0, 60);
                     // Cutting at the last comma avoids showing a half name; a single name over 60
                     // characters has no comma here.
-                    directorsAsString = directorsAsString.Substring(0, directorsAsString.LastIndexOf(','));
+                    var lastComma = directorsAsString.LastIndexOf(',');
+                    if (lastComma >= 0)
+                    {
+                        directorsAsString = directorsAsString.Substring(0, lastComma);
+                    }
                     directorsAsString += " [...]";
                 }
 
