@@ -118,11 +118,23 @@ namespace Assets.Scripts.Business.NetworkAnalyses
                 _ipClientPoint = sender;
                 received = Encoding.ASCII.GetString(receiveBuffer);
             }
+            catch (ObjectDisposedException)
+            {
+                // Connection closed
+                return;
+            }
             finally
             {
-                // A new receive is queued in finally, so a failed or closed read still re-arms the
-                // loop. After Close this call throws, and the caller's catch does not cover it.
-                _udpClient.BeginReceive(ServerLookup, null);
+                // A new receive is queued in finally, so a failed read still re-arms the
+                // loop. After Close this call throws ObjectDisposedException, which ends the loop.
+                try
+                {
+                    _udpClient.BeginReceive(ServerLookup, null);
+                }
+                catch (ObjectDisposedException)
+                {
+                    // Connection closed
+                }
             }
 
             try
