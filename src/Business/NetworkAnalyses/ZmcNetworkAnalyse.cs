@@ -20,6 +20,7 @@ namespace Assets.Scripts.Business.NetworkAnalyses
         private readonly IPAddress _address;    
         private IPEndPoint _ipBroadcastPoint;    
         private IPEndPoint _ipClientPoint;
+        private bool _groupJoined;
         
         private readonly object _lock = new object();
         private readonly Dictionary<uint, Player4KInfoResult> _playerDiscovered = new Dictionary<uint, Player4KInfoResult>();
@@ -54,7 +55,11 @@ namespace Assets.Scripts.Business.NetworkAnalyses
 
                 _udpClient.MulticastLoopback = true;
                 _udpClient.EnableBroadcast = true;
-                _udpClient.JoinMulticastGroup(_address);
+                if (!_groupJoined)
+                {
+                    _udpClient.JoinMulticastGroup(_address);
+                    _groupJoined = true;
+                }
 
 				_ipBroadcastPoint = new IPEndPoint(IPAddress.Broadcast, Port);
 				_udpClient.BeginReceive(ServerLookup, null);
@@ -94,11 +99,32 @@ namespace Assets.Scripts.Business.NetworkAnalyses
                 byte[] receiveBuffer = _udpClient.EndReceive(ar, ref _ipClientPoint);
                 received = Encoding.ASCII.GetString(receiveBuffer);
             }
+            catch (ObjectDisposedException)
+            {
+                // Connection closed
+                return;
+            }
+            catch (Exception exc)
+            {
+                Debug.LogException(exc);
+                return;
+            }
             finally
             {
                 // Re-arming in finally keeps the receive loop alive even when a reply cannot be
                 // read.
-                _udpClient.BeginReceive(ServerLookup, null);
+                try
+                {
+                    _udpClient.BeginReceive(ServerLookup, null);
+                }
+                catch (ObjectDisposedException)
+                {
+                    // Connection closed
+                }
+                catch (Exception exc)
+                {
+                    Debug.LogException(exc);
+                }
             }
 
             try
