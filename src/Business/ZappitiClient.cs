@@ -1003,7 +1003,7 @@ namespace Assets.Scripts.Business
                 ApiKey = ApiKey,
                 AuthKey = ZappitiBusiness.AuthKey,
                 Email = email,
-                Collection = ZappitiBusiness.Collection
+                Collection = collection ?? ZappitiBusiness.Collection
             }, onShareWithRequestCompleted);
             return getter;
         }
