@@ -209,7 +209,7 @@ namespace Assets.Scripts.Components
         public bool IsAllowedForChildren()
         {
             var button = Context.Source as Button;
-            return button.IsAllowedForChildren;
+            return button != null && button.IsAllowedForChildren;
         }
 
 
@@ -224,7 +224,7 @@ namespace Assets.Scripts.Components
         public bool IsAnimatedBackgroundEnabled()
         {
             var button = Context.Source as Button;
-            return button.IsAnimatedBackgroundEnabled;
+            return button != null && button.IsAnimatedBackgroundEnabled;
         }
 
         /// <summary>
@@ -429,7 +429,7 @@ namespace Assets.Scripts.Components
         {
             Close();
             var button = Context.Source as Button;
-            ZappitiController.Instance.DeleteCategory(button.Id);
+            if (button != null) ZappitiController.Instance.DeleteCategory(button.Id);
         }
 
         public void ResetCategories()
