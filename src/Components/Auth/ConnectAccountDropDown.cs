@@ -320,9 +320,9 @@ namespace Assets.Scripts.Components.Auth
                 }
             }
 
-            // Add throws if the e-mail is already saved with a different key, because only entries
+            // An e-mail already saved with a different key has its key replaced, because only entries
             // matching the key were removed above.
-            ZappitiBusiness.Instance.Configuration.KnowedUsers.Add(email, authKey);
+            ZappitiBusiness.Instance.Configuration.KnowedUsers[email] = authKey;
             ZappitiBusiness.Instance.Configuration.AuthKey = auth.Key.ToString();
             ZappitiBusiness.Instance.SaveConfiguration();
             yield return this.StartCoroutine(this.Fill());
