@@ -356,7 +356,7 @@ namespace Assets.Scripts.Components.Auth
                     // collection's data.
                     string userPath = BusinessPath.GetUserPath(ZappitiBusiness.Instance.AuthKey);
 
-                    if (Directory.Exists(userPath))
+                    if (errorCode != null && errorCode.ErrorCode == ErrorCode.Success && Directory.Exists(userPath))
                     {
                         Directory.Delete(userPath, true);
                     }
