@@ -96,16 +96,16 @@ namespace Assets.Scripts.Components.Auth
             
             // Only the call that starts the broadcast waits 3 seconds for replies. Later calls
             // during the round list whatever has arrived so far.
-            if (!_broadcastStarted)
+            var startsBroadcast = !_broadcastStarted;
+            if (startsBroadcast)
             {
                 _broadcastStarted = true;
+                lock (_lock)
+                {
+                    _serverIpFound.Clear();   
+                }
                 StartCoroutine(BroadCast());
                 yield return new WaitForSeconds(3f);
-            }
-
-            lock (_lock)
-            {
-                _serverIpFound.Clear();   
             }
             
             var servers = new Dictionary<string, IpInfoResult>();
@@ -194,9 +194,10 @@ namespace Assets.Scripts.Components.Auth
             
             Popup.Fill(servers);
             
-            // Analysers are closed once the list is built; the next broadcast round opens new
-            // ones.
-            ClearNetworkAnalysers();
+            // Analysers are closed once the list is built by the call that started the round;
+            // the next broadcast round opens new ones.
+            if (startsBroadcast)
+                ClearNetworkAnalysers();
         }
 
         /// <summary>
