@@ -82,9 +82,11 @@ namespace Assets.Scripts.Components.Background
             var target = GetInactiveGraphicElement;
 
             // Slots are tagged with this object's name, not the name argument. While the active
-            // slot holds it, the call returns before Play.
+            // slot holds it, the video plays there without switching slots.
             if (this.name == active.Name)
             {
+                player.Play();
+                this.CurrentPlayingVideoPath = player.url;
                 return;
             }
 
