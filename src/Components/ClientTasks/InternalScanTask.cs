@@ -492,7 +492,7 @@ namespace Assets.Scripts.Components.ClientTasks
 
 		/// <summary>
 		/// Pages of 100 are fetched until the loaded count reaches the server count. An empty page
-		/// leaves loaded unchanged, and the loop repeats that same request.
+		/// ends the loop with what has been loaded so far.
 		/// </summary>
 		private IEnumerator GetAllMediaScasError(Action<List<MediaScas>> onResult)
 		{
@@ -514,6 +514,9 @@ namespace Assets.Scripts.Components.ClientTasks
 					Debug.LogError("Impossible de récupérer la liste des MediaScasError");
 					yield break;
 				}
+
+				if (listResult.MediaScasErrors == null || listResult.MediaScasErrors.Count == 0)
+					break;
 
 				if (listResult.MediaScasErrors != null)
 					errorList.MediaScasErrors.AddRange(listResult.MediaScasErrors);
