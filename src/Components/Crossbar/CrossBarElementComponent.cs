@@ -41,6 +41,7 @@ namespace Assets.Scripts.Components.Crossbar
         private MenuBarItemTypes _elementType;
         private float _timerUpdateCheck;
         private Popup _popup;
+        private bool _loadingMaterialsCopied;
 
         private bool _active;
         private bool _animateActive;
@@ -272,9 +273,13 @@ namespace Assets.Scripts.Components.Crossbar
             {
                 // Each image gets its own material copy, so setting _Run does not change the
                 // shared material used by other items.
-                image.material = Instantiate(image.material);
+                if (!_loadingMaterialsCopied)
+                {
+                    image.material = Instantiate(image.material);
+                }
                 image.material.SetFloat("_Run", value ? 1 : 0);
             }
+            _loadingMaterialsCopied = true;
         }
 
         private void UpdateAsScasErrorButton()
