@@ -49,7 +49,14 @@ namespace Assets.Scripts.Components.Elements
             // rewrites the field.
             Inputfield.onEndEdit.AddListener((string val) =>
             {
-                Slider.value = (float)(float)System.Convert.ToDecimal(val);
+                try
+                {
+                    Slider.value = (float)(float)System.Convert.ToDecimal(val);
+                }
+                catch (System.FormatException)
+                {
+                    Inputfield.text = Slider.value.ToString("F");
+                }
             });
 
             Slider.onValueChanged.AddListener((float val) =>
