@@ -318,7 +318,7 @@ namespace Assets.Scripts.Components.Game
             }
 
             // Do the minimum rounds to play
-            if (videos.Count < (_gameMode == GameModeEnum.Classic || _gameMode == GameModeEnum.Zen ? _roundsChoseByUser : videos.Count))
+            if (videos.Count < (_gameMode == GameModeEnum.Classic || _gameMode == GameModeEnum.Zen ? _roundsChoseByUser : GameLevels[_indexDifficulty].AnswersCount))
             {
                 // Go to main menuu
                 NotifierHelper.Show("BlindTestPicture.NotEnoughVideos", NotificationType.Error);
@@ -493,7 +493,6 @@ namespace Assets.Scripts.Components.Game
             _reponseArea.SetActive(false);
 
             var timer = new Stopwatch();
-            timer.Start();
 
             #region Display BackgroundImage
 
@@ -508,6 +507,7 @@ namespace Assets.Scripts.Components.Game
             // The survival clock only runs while a picture is on screen, so loading time and the
             // end-of-round pause don't count against the player.
             if (_gameMode == GameModeEnum.Survival) _timerSurvival.Start();
+            timer.Start();
 
             ZappitiController.Instance.BackgroundManager.SetQuizzMaterial(GetNextEffect());
             ZappitiController.Instance.BackgroundManager.SetImage(round.Hash, background);
@@ -537,12 +537,12 @@ namespace Assets.Scripts.Components.Game
             _timerSlider.gameObject.SetActive(true);
 
             // Animation
-            _answersGroup.GetComponent<RectTransform>().anchoredPosition = new Vector2(_destinationResponses.x, -1080);
 
             // Zen keeps the answers hidden and non-interactive; the player only sees the answer at
             // the end of the round.
             if (_gameMode != GameModeEnum.Zen)
             {
+                _answersGroup.GetComponent<RectTransform>().anchoredPosition = new Vector2(_destinationResponses.x, -1080);
                 Anim animOpacity = _answersGroup.gameObject.AddComponent<Anim>();
                 animOpacity.Duration = 0.5f;
                 animOpacity.OnProgress += p =>
