@@ -177,7 +177,7 @@ namespace Assets.Scripts.Components.Layout
                 {
                     // Position is counted in cells from the parent's origin, going right on X and
                     // down on Y.
-                    newPositionX = parent.x + (this.RelativePosition.x * this._cellSizeX);
+                    newPositionX = parent.x + (this.RelativePosition.x * this._cellSizeX * this.Parent.lossyScale.x);
                 }
 
                 float newPositionY;
@@ -188,7 +188,7 @@ namespace Assets.Scripts.Components.Layout
                 }
                 else
                 {
-                    newPositionY = parent.y - (this.RelativePosition.y * this._cellSizeY);
+                    newPositionY = parent.y - (this.RelativePosition.y * this._cellSizeY * this.Parent.lossyScale.y);
                 }
 
                 if (this.IsCorrect(newPositionX) && this.IsCorrect(newPositionY))
