@@ -85,7 +85,10 @@ namespace Assets.Scripts.Components.Layout
                 float heightAfter = LayoutUtility.GetPreferredHeight(this._text.rectTransform);
 
                 // A preferred size of zero before the change gives an infinite or NaN scale.
-                this._text.transform.localScale = new Vector3(widthAfter / widthBefore, heightAfter / heightBefore, 1f);
+                if (widthBefore > 0f && heightBefore > 0f)
+                {
+                    this._text.transform.localScale = new Vector3(widthAfter / widthBefore, heightAfter / heightBefore, 1f);
+                }
 
                 this._text.fontSize = fontBefore;
             }
