@@ -82,7 +82,7 @@ namespace Assets.Scripts.Components
             var intermediaryResult = ArabicFixer.Fix(source, false, false);
                     
             //ArabicSupport changes old RenvetecSmarterize format if it's surrounded by numbers, ex: 5{0}5 becomes 5}0{5. This will fix it.
-            var regex = @"[}][{]([0-9]+)";
+            var regex = @"[}]([0-9]+)[{]";
             // Example: "5}0{5" becomes "5{0}5", so string.Format placeholders still work after
             // reshaping.
             var finalResult = Regex.Replace(intermediaryResult, regex, "{$1}");
