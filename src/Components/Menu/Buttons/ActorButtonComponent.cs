@@ -343,7 +343,7 @@ namespace Assets.Scripts.Components.Menu.Buttons {
                 buttonBottom = select((position + colcount));
             }
             else {
-                buttonBottom = select(totalButtonsOnPages-1); 
+                buttonBottom = select(totalButtonsOnPages - 1 - (pageIndex * (rowCount * colcount))); 
             }
 
             // Left and up call select with position-1 and position-cols, which can be negative.
