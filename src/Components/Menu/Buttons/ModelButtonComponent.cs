@@ -129,7 +129,7 @@ namespace Assets.Scripts.Components.Menu.Buttons
 			{
 				if (_button.Type == ButtonType.Movie || _button.Type == ButtonType.Episode)
 				{
-					if (MenuSettings.MenuCode != MenuCode.TvShow)
+					if (MenuSettings == null || MenuSettings.MenuCode != MenuCode.TvShow)
 					{
 						// 3D takes its header from container and definition instead of the format
 						// table, so it is kept out of this branch.
