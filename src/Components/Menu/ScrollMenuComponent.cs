@@ -100,13 +100,14 @@ namespace Assets.Scripts.Components.Menu
                 // while it is still running, despite its name.
                 while (isEnded)
                 {
-                    if (!ScrollRectMoving())
+                    // A value the inner routine yields, such as a nested coroutine, is forwarded,
+                    // so the slot stays held until it completes.
+                    yield return methodToCoroutine.Current;
+                    while (ScrollRectMoving())
                     {
-                        isEnded = methodToCoroutine.MoveNext();
+                        yield return null;
                     }
-                    // A value the inner routine yields, such as a nested coroutine, is not
-                    // forwarded. Each yield simply takes one frame here.
-                    yield return null;
+                    isEnded = methodToCoroutine.MoveNext();
                 }
                 // This stays inside the using block, so the LoadingItem is disposed only after the
                 // slot count is released.
@@ -252,6 +253,8 @@ namespace Assets.Scripts.Components.Menu
         {
             SortButtons();
             GetMenuSettings();
+            if (_menuSettings == null)
+                yield break;
             yield return StartCoroutine(ScrollRectComponent.Init());
             StartCoroutine(ApplyBackgroundCoroutine());
             IsReady = true;
@@ -299,6 +302,7 @@ namespace Assets.Scripts.Components.Menu
             {
                 Debug.LogError("Unable to find ThemeSetting for Menu.Code = '" + Menu.Code + "'");
                 OnFadeIn();
+                return;
             }
 
             // Substitutes default scroll settings so ComputeLayout always receives a non-null
