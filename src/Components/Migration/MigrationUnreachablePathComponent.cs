@@ -104,8 +104,13 @@ namespace Assets.Scripts.Components.Migration
                 }
             }
 
-            // If Auth returns no result, the popup stays hidden and the loader keeps showing.
+            // If Auth returns no result, the popup is shown again with the previous list.
             if (auth != null) Reset(auth.DiskConnectMigrate);
+            else
+            {
+                Loader.SetActive(false);
+                Popup.SetActive(true);
+            }
 
         }
     }
