@@ -35,6 +35,8 @@ namespace Assets.Scripts.Components.MireVideo
             {
                 CancelDownload();
             }
+            _canceled = false;
+            _downloadTerminated = false;
 
             try
             {
@@ -73,6 +75,10 @@ namespace Assets.Scripts.Components.MireVideo
         {
             // Errors reported alongside a cancellation are not shown again, since cancelling
             // already cleaned up.
+            if (arguments.Cancelled || sender != _webClient)
+            {
+                return;
+            }
             if (arguments.Error != null && !arguments.Cancelled)
             {
                 CancelDownload();
@@ -80,7 +86,11 @@ namespace Assets.Scripts.Components.MireVideo
                 return;
             }
 
-            // File.Move throws if the destination already exists.
+            // File.Move throws if the destination already exists, so an existing file is replaced.
+            if (File.Exists(_currentPath))
+            {
+                File.Delete(_currentPath);
+            }
             File.Move(_currentPath + "tmp", _currentPath);
             _downloadTerminated = true;
         }
