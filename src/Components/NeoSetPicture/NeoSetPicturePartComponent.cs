@@ -286,8 +286,6 @@ namespace Assets.Scripts.Components.NeoSetPicture
             if (overlay == null)
                 yield break;
 
-            Loader = overlay.gameObject;
-
             //browse local file
             var path = StandaloneFileBrowser.OpenFilePanel("Choose Image", "", "jpg", false);
             var fileName = path.FirstOrDefault();
