@@ -52,8 +52,8 @@ namespace Assets.Scripts.Components
             float screenScale = 1;
             if (screenDensityCanvasScaler != null)
             {
-                // With a density scaler present, the size is divided by its zoom factor so margins
-                // stay in screen pixels; the position below is not divided.
+                // With a density scaler present, the size and position are divided by its zoom factor
+                // so margins stay in screen pixels.
                 screenScale = ScreenDensityCanvasScaler.CanvasZoomFactor;
             }
 
@@ -61,7 +61,7 @@ namespace Assets.Scripts.Components
             tr.anchorMax = Vector2.one;
             // Stretching to the parent and shifting by half the margin difference centers the rect
             // in the remaining area; for Left 20 and Right 10 the x offset is 5.
-            tr.anchoredPosition = new Vector2(0.5f * overscanConfig.Left - 0.5f * overscanConfig.Right,0.5f * overscanConfig.Bottom -0.5f * overscanConfig.Top);             
+            tr.anchoredPosition = new Vector2(0.5f * overscanConfig.Left - 0.5f * overscanConfig.Right,0.5f * overscanConfig.Bottom -0.5f * overscanConfig.Top) / (screenScale);
             // Negative size shrinks the stretched rect by the margin totals; Left 20 and Right 10
             // give a width 30 smaller.
             tr.sizeDelta = new Vector2(-overscanConfig.Right - overscanConfig.Left, -overscanConfig.Top - overscanConfig.Bottom) / (screenScale);
