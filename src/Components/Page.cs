@@ -432,6 +432,7 @@ namespace Assets.Scripts.Components
             TweenAnimRect.PosZCurve = curve;
             TweenAnimRect.OnCompleted = new UnityEvent();
             TweenAnimRect.OnCompleted.AddListener(DisableAfterAnimation);
+            TweenAnimScale.OnCompleted = new UnityEvent();
 
 
             TweenAnimScale.ScaleXCurve = curve;
@@ -457,6 +458,7 @@ namespace Assets.Scripts.Components
             TweenAnimRect.PosZCurve = curve;
             TweenAnimRect.OnCompleted = new UnityEvent();
             TweenAnimRect.OnCompleted.AddListener(DisableAfterAnimation);
+            TweenAnimScale.OnCompleted = new UnityEvent();
 
 
             TweenAnimScale.ScaleXCurve = curve;
