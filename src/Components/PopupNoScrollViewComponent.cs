@@ -46,10 +46,10 @@ namespace Assets.Scripts.Components
             _maxWidth = _resizeModel.rect.width;
             _maxHeight = _resizeModel.rect.height;
 
-            // The percentage fields are capped at 0.85, so the defaults of 83.3333 become 0.85: an
-            // 1000 px wide model gives 850 px.
-            var w = _maxWidth * Mathf.Min(WidthPercentage, 0.85f);
-            var h = _maxHeight * Mathf.Min(HeightPercentage, 0.85f);
+            // The percentage fields become fractions capped at 0.85, so the defaults of 83.3333 become
+            // about 0.833: an 1000 px wide model gives about 833 px.
+            var w = _maxWidth * Mathf.Min(WidthPercentage / 100f, 0.85f);
+            var h = _maxHeight * Mathf.Min(HeightPercentage / 100f, 0.85f);
             // sizeDelta is only written when the computed size changes.
             if (w != _width || h != _height)
             {
