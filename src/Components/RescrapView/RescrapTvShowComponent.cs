@@ -209,10 +209,9 @@ namespace Assets.Scripts.Components.RescrapView
 
             // SELECT SEASON ONE BUTTON
 
-            var firstSeasonNumber = _seasonsButtons.Where(k => k.GetSeasonNumber() != 0).OrderBy(k => k.GetSeasonNumber()).FirstOrDefault().GetSeasonNumber();
-            // This picks the lowest non-zero season. If only season 0 exists, FirstOrDefault
-            // returns null and the preceding GetSeasonNumber call throws before the null check is
-            // reached.
+            var firstSeasonNumber = (_seasonsButtons.Where(k => k.GetSeasonNumber() != 0).OrderBy(k => k.GetSeasonNumber()).FirstOrDefault() ?? _seasonsButtons.First()).GetSeasonNumber();
+            // This picks the lowest non-zero season. If only season 0 exists, the special season
+            // button is used instead.
             var firstSeasonButton = _seasonsButtons.Where(k => k.GetSeasonNumber() == firstSeasonNumber).First();
             if (firstSeasonButton != null)
             {
