@@ -273,7 +273,13 @@ namespace Assets.Scripts.Components.RescrapView
       public void OnSelectSearchResult(SearchEntity selectedEntity)
       {
          _currentSearchEntity = selectedEntity;
+         var previousSprite = Poster.sprite;
          Poster.sprite = DefaultSprite;
+         if (previousSprite != null && previousSprite != DefaultSprite)
+         {
+            Destroy(previousSprite.texture);
+            Destroy(previousSprite);
+         }
          // Stops any poster download for a previous selection so a late result cannot overwrite
          // the poster of the current one.
          if (_currCoroutine != null)
