@@ -39,6 +39,7 @@ namespace Tests
             Assert.Equal("night ferry 2016", clean(null, false, "night.ferry_2016"));
             Assert.Equal("night ferry 2016", clean("720p [x264]", false, "night.ferry-720p.2016.x264"));
             Assert.Equal("night ferry", clean("720p x264", true, "night.ferry.720p.2016.x264"));
+            Assert.Equal("night ferry 2016", clean("C++ H.264", false, "night.ferry.C++.H.264.2016"));
         }
     }
 }

@@ -30,9 +30,10 @@ namespace Assets.Scripts.Components.RescrapView
          foreach (var exclus in _exclusionDictionnary)
          {
             // Matches the word in brackets or parentheses, or preceded by whitespace and followed
-            // by whitespace or end of text; the word is inserted raw, so regex characters in it
-            // act as pattern syntax.
-            var regex = new Regex(@"(((\[)\s?\b)|(\(\s?\b))(" + exclus + @")((\s?\)|(\s?\])))|(\s" + exclus + @"(\s|$))",
+            // by whitespace or end of text; the word gets the title's separator replacement, then
+            // is escaped, so it is matched literally.
+            var escaped = Regex.Escape(exclus.Replace(".", " ").Replace("-", " ").Replace("_", " "));
+            var regex = new Regex(@"(((\[)\s?\b)|(\(\s?\b))(" + escaped + @")((\s?\)|(\s?\])))|(\s" + escaped + @"(\s|$))",
                          RegexOptions.IgnoreCase);
 
             if (regex.Match(movieTitle).Success)
