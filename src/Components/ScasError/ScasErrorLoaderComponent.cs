@@ -122,6 +122,7 @@ namespace Assets.Scripts.Components.ScasError
             if (_isShowingPage)
                 yield break;
  
+            EmptyDisclaimer.SetActive(false);
             ScasErrElemContainer.Init(ScasErrorElemPrefab, this);
             ScasErrElemContainer.OnSelectionChanged = OnSelectSearchResult;
             _isShowingPage = true;
@@ -151,6 +152,8 @@ namespace Assets.Scripts.Components.ScasError
                 }
 
                 ScasErrElemContainer.Add(errorList.MediaScasErrors.ToArray());
+                if (errorList.MediaScasErrors.Count == 0)
+                    break;
                 loaded += errorList.MediaScasErrors.Count;
             }
 
