@@ -247,8 +247,9 @@ namespace Assets.Scripts.Components.ScrollList
             if (SelectedItem == null)
             {
                 SeekIndex(0);
-                // Seek runs first so the target index has a bound view before the pool is searched
-                // for it.
+                CheckDisplayedElements();
+                // Seek and a rebind run first so the target index has a bound view before the pool
+                // is searched for it.
                 SelectedItem = _pool.FirstOrDefault(k => k.Index == 0);
                 SetCloserSelectable(SelectedItem, true);
             }
@@ -429,8 +430,8 @@ namespace Assets.Scripts.Components.ScrollList
 
         public void ForceRecalculatePositions()
         {
-            for (var i = 0; i < GetPoolSize(); ++i)
-                _pool[i].SetPosition(i);
+            for (var i = 0; i < _pool.Count; ++i)
+                _pool[i].SetPosition(_pool[i].Index);
         }
 
         public void FixedUpdate()
