@@ -241,7 +241,7 @@ namespace Assets.Scripts.Components
             var max = Mathf.Min(_scrollLayout.LineNumber, min + _scrollLayout.LinePerStage * 2);
 
             //Index disponibles.
-            index = Enumerable.Range((int)min, _scrollLayout.LinePerStage * 2).Except(ButtonLines.Select((ButtonLineComponent k) => k.LineIndex)).ToList();
+            index = Enumerable.Range((int)min, _scrollLayout.LinePerStage * 2).Where((int k) => k < max).Except(ButtonLines.Select((ButtonLineComponent k) => k.LineIndex)).ToList();
 
             int i = 0;
             foreach (var line in ButtonLines.Where((ButtonLineComponent k) => (k.LineIndex >= max) || ((k.LineIndex < min))))
@@ -261,8 +261,8 @@ namespace Assets.Scripts.Components
                     _countdown = _timeToWait;
                 }
 
-                // Indexes past max are skipped but still use up a slot.
-                if (index[i] <= max)
+                // Only indexes below max are assigned.
+                if (index[i] < max)
                 {
                     line.SetIndex(index[i]);
                 }
