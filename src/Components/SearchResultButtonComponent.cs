@@ -18,7 +18,7 @@ namespace Assets.Scripts.Components
     /// Sits on the tile root; its direct children are toggled as a group by SetActive, and the
     /// scale clips below need an Animation component on the same object.
     /// </summary>
-    [RequireComponent(typeof(Animator))]
+    [RequireComponent(typeof(Animator), typeof(Animation))]
     public class SearchResultButtonComponent : MonoBehaviour
     {
         public Renvetec.Api.Common.Button Button
