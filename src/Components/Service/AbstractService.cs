@@ -97,7 +97,7 @@ namespace Assets.Scripts.Components.Service
 			{
 				while (action.MoveNext())
 				{
-					yield return null;
+					yield return action.Current;
 				}
 			}
 			finally
