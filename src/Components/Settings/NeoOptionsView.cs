@@ -142,7 +142,8 @@ namespace Assets.Scripts.Components.Settings
                 savenav.selectOnDown = _selectableElemList.FirstOrDefault().MainSelectable;
                 savenav.selectOnLeft = OptionTab;
                 savenav.selectOnRight = lastSelectable.navigation.selectOnRight;
-                ((Selectable)saveButton).navigation = savenav;
+                if (saveButton != null)
+                    ((Selectable)saveButton).navigation = savenav;
             }
         }
 
