@@ -56,6 +56,8 @@ namespace Assets.Scripts.Components
 
         private ScrollListElementModules _moduleToMove;
 
+        private bool _movingModuleTouchMode;
+
         //Touch feature
         private int _lastInputTouches;
 
@@ -431,6 +433,7 @@ namespace Assets.Scripts.Components
         /// </summary>
         public void StartMovingCurrentModule()
         {
+            _movingModuleTouchMode = false;
             StartCoroutine(PrepareMovingModuleMode());
             _moduleToMove = _lastModuleElementFocused;
             SetActiveComponents(activate: false);
@@ -447,6 +450,7 @@ namespace Assets.Scripts.Components
         /// </summary>
         public void StartMovingModuleTouchMode()
         {
+            _movingModuleTouchMode = true;
             _movingModuleMode = true;
             SetActiveComponents(activate: false);
             if (OnMoveModule != null)
@@ -606,7 +610,10 @@ namespace Assets.Scripts.Components
         public void SelectThisModuleForMovement(ScrollListElementModules target)
         {
             _moduleToMove = target;
-            CreateGhost();
+            if (_moduleToMove != null)
+            {
+                CreateGhost();
+            }
             SetActivationStatusForModulesScrollRect(_moduleToMove == null);
         }
 
@@ -884,6 +891,11 @@ namespace Assets.Scripts.Components
 
         private void UpdateWhenMovingModule()
         {
+            if (_movingModuleTouchMode)
+            {
+                UpdateWhenMovingModulesTouch();
+                return;
+            }
             UpdateWhenMovingModuleNonTouchMode();
         }
 
