@@ -129,7 +129,7 @@ namespace Assets.Scripts.Components
       
         public IEnumerator RetrieveShowcaseModule()
         {
-            // On any early exit below, the state is not set back to Ready and stays LoadingMenu.
+            // On any early exit below, the state is set back to Ready before leaving.
             ZappitiController.Instance.ControllerState = ControllerState.LoadingMenu;
 
             ModuleShowcaseResult moduleShowcaseResult = null;
@@ -144,13 +144,14 @@ namespace Assets.Scripts.Components
             if (moduleShowcaseResult == null || moduleShowcaseResult.ErrorCode != ErrorCode.Success)
             {
                 Debug.LogError("Something went wrong when retrieving showcase module : " + (moduleShowcaseResult == null ? "null" : moduleShowcaseResult.ErrorCode.ToString()));
+                ZappitiController.Instance.ControllerState = ControllerState.Ready;
                 yield break;
             }
 
             MenuType menuType;
 
             // A missing ModuleShowcase yields null and falls to default, which stops the load
-            // without showing the empty state.
+            // and shows the empty state.
             switch (moduleShowcaseResult.ModuleShowcase?.Action)
             {
                 case ModuleActionType.Menu:
@@ -160,6 +161,8 @@ namespace Assets.Scripts.Components
                     menuType = MenuType.Movie;
                     break;
                 default:
+                    ShowContentIsEmpty();
+                    ZappitiController.Instance.ControllerState = ControllerState.Ready;
                     yield break;
             }
 
