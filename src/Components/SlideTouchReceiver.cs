@@ -139,7 +139,7 @@ namespace Assets.Scripts.Components
                 Reset();
             };
 
-            // Unlike end and finger-out, a cancel does not reset, and it reports any state,
+            // Unlike end and finger-out, a cancel reports any state,
             // including Pending.
             onTouchCancelled = (touch) =>
             {
@@ -147,6 +147,8 @@ namespace Assets.Scripts.Components
                 {
                     OnDragEnd(touch,_customDelta, CurrState);
                 }
+
+                Reset();
             };
 
             Reset();
