@@ -113,7 +113,7 @@ namespace Assets.Scripts.Components
             // graphics, matching the state ResetAudio restores.
             ToggleFadeOut();
 
-            ShowStarterView();
+            ShowLoadingView();
 
             // Ask FFmpeg and FFProbe executables to Renvetec
             CheckIfFFmpegToolsAreInstalled();
