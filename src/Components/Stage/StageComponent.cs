@@ -100,9 +100,9 @@ namespace Assets.Scripts.Components.Stage
         private void ApplyMenuSettings()
         {
             Vector2 itemSize = new Vector2(_menuSettings.ButtonWidth, _menuSettings.ButtonHeight);
-            // This divides the frame height by the cell width, which yields a different column
-            // count from the frame-width-based count in GetUVRectFromIndex.
-            int countByLine = Mathf.FloorToInt(StageDirectorComponent.FRAME_SIZE_HEIGHT / itemSize.x);
+            // This divides the frame width by the cell width plus the 1 px gap, matching the
+            // frame-width-based count in GetUVRectFromIndex.
+            int countByLine = Mathf.FloorToInt(StageDirectorComponent.FRAME_SIZE_WIDTH / (itemSize.x + 1));
 
             _gridLayout.cellSize = itemSize;
             // The 1 px spacing matches the +1 gap used when computing UV rects.
