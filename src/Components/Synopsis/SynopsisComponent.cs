@@ -131,9 +131,10 @@ namespace Assets.Scripts.Components.Synopsis
                 _viewComponent.OnPlay.AddListener(LaunchOverAction);
             }
 
-            // This runs on every Init, so each Refresh adds one more listener to the poster
-            // button. LaunchOverAction checks IsOverlayPlayerOn, so clicks after the first do
-            // nothing until it is reset.
+            // This runs on every Init, so the listener is removed first to keep a single one on
+            // the poster button. LaunchOverAction checks IsOverlayPlayerOn, so clicks after the
+            // first do nothing until it is reset.
+            PosterButton.onClick.RemoveListener(LaunchOverAction);
             PosterButton.onClick.AddListener(LaunchOverAction);
 
             // Stays null for any type other than the three listed. LoadPoster and LoadBackground
@@ -396,9 +397,9 @@ namespace Assets.Scripts.Components.Synopsis
             if (!isAnimatedBackgroundInButton)
             {
 
-                // LastTimeAnimatedBackgroundChecked is read with .Value, so a null value here
-                // throws.
-                if (!(IsDeadLineMet(Button.LastTimeAnimatedBackgroundChecked.Value, 1)))
+                // A null LastTimeAnimatedBackgroundChecked means it was never checked, so the
+                // check is needed.
+                if (Button.LastTimeAnimatedBackgroundChecked.HasValue && !(IsDeadLineMet(Button.LastTimeAnimatedBackgroundChecked.Value, 1)))
                 {
                     return false;
                 }
@@ -407,7 +408,7 @@ namespace Assets.Scripts.Components.Synopsis
             // regular case
             else if (isAnimatedBackgroundFileExists)
             {
-                return IsDeadLineMet(Button.LastTimeAnimatedBackgroundChecked.Value, 3);
+                return !Button.LastTimeAnimatedBackgroundChecked.HasValue || IsDeadLineMet(Button.LastTimeAnimatedBackgroundChecked.Value, 3);
             }
             return true;
         }
@@ -459,6 +460,8 @@ namespace Assets.Scripts.Components.Synopsis
                 animatedBackgroundFilename = animatedBackgroundInfo.AnimatedBackgroundId + ".mp4";
                 animatedBackgroundFilePath = Path.Combine(BusinessPath.AnimatedBackgroundPath, animatedBackgroundFilename);
             }
+
+            if (string.IsNullOrWhiteSpace(Button.AnimatedBackgroundId)) yield break;
 
             //Download the file
             if (!isAnimatedBackgroundFileExists)
