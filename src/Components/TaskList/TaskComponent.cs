@@ -87,8 +87,8 @@ namespace Assets.Scripts.Components.TaskList
             else
                 InfoText.text = itemModel.Info ?? String.Empty;
 
-            // The button is never hidden here, so a pooled row that once held a button keeps
-            // showing it.
+            // The button is hidden when the model has no button, so a pooled row that once held
+            // a button does not keep showing it.
             if (itemModel.UiElement?.Type == UiElementTypes.Button)
             {
                 TaskButton.gameObject.SetActive(true);
@@ -100,6 +100,8 @@ namespace Assets.Scripts.Components.TaskList
                     itemModel.UiElement.OnClickAction();
                 });
             }
+            else
+                TaskButton.gameObject.SetActive(false);
             
             if (itemModel.ValueMax > 0)
             {
