@@ -15,7 +15,8 @@ namespace Assets.Scripts.Components.UI
         public LoadingItem()
         {
             Compteur++;
-            LoadingSingleton.Instance.Refresh();
+            if (LoadingSingleton.Instance != null)
+                LoadingSingleton.Instance.Refresh();
         }
 
         public void Dispose()
@@ -26,7 +27,8 @@ namespace Assets.Scripts.Components.UI
                 if (_disposed) return;
                 _disposed = true;
                 Compteur--;
-                LoadingSingleton.Instance.Refresh();
+                if (LoadingSingleton.Instance != null)
+                    LoadingSingleton.Instance.Refresh();
             }
         }
 
