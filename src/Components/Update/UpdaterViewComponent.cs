@@ -57,6 +57,7 @@ namespace Assets.Scripts.Components.Update
         private UpdateHelper _updateHelper;
         private string _installerPath;
         private byte[] _downloadData;
+        private bool _installing;
 
         private void SetMainTitle()
         {
@@ -233,6 +234,11 @@ namespace Assets.Scripts.Components.Update
                 yield return null;
             }
 
+            if (_downloadData == null)
+            {
+                yield break;
+            }
+
             if (!Directory.Exists(Path.GetDirectoryName(_installerPath)))
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(_installerPath));
@@ -303,6 +309,8 @@ namespace Assets.Scripts.Components.Update
 
             File.WriteAllBytes(_installerPath, _downloadData);
 
+            _installing = true;
+
             _updateHelper.Install(_installerPath);
         }
 
@@ -364,9 +372,9 @@ namespace Assets.Scripts.Components.Update
 
         public void OnApplicationFocus(bool focus)
         {
-            if (focus && _done)
+            if (focus && _done && _installing)
             {
-                //Quit if already downloaded
+                //Quit if installer already launched
                 Application.Quit();
             }
         }
