@@ -163,7 +163,7 @@ namespace Assets.Scripts.Components.VirtualRemote
             SetSwitchButtonInteractable(true);
             // A player is auto-selected only when none is shown yet; a later search never replaces
             // the user's choice.
-            if (string.IsNullOrEmpty(SelectedPlayer.text))
+            if (string.IsNullOrEmpty(SelectedPlayer.text) || SelectedPlayer.text == LocalizationComponent.TranslateText("VirtualRemote.StartZappitiService"))
             {
                 if (_zappitiDevices.Any())
                 {
