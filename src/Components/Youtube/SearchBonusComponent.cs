@@ -419,10 +419,10 @@ namespace Assets.Scripts.Components.Youtube
             // The loop steps over surrogate pairs as a single code point, so emoji and other
             // astral symbols are checked and dropped as a whole. A lone surrogate is classed as
             // Surrogate and is also dropped.
-            for (var i = 0; i < text.Length; i += char.IsSurrogate(text, i) ? 2 : 1)
+            for (var i = 0; i < text.Length; i += char.IsSurrogatePair(text, i) ? 2 : 1)
             {
                 var unicodeCategory = char.GetUnicodeCategory(text, i);
-                var num = char.ConvertToUtf32(text, i);
+                var num = char.IsSurrogatePair(text, i) ? char.ConvertToUtf32(text, i) : text[i];
                 if (unicodeCategory != UnicodeCategory.OtherSymbol &&       // 28
                     unicodeCategory != UnicodeCategory.Surrogate &&         // 29
                     unicodeCategory != UnicodeCategory.PrivateUse)          // 16
