@@ -20,7 +20,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using Renvetec.Api.Common;
 using Renvetec.Api.Common.Requests;
@@ -505,6 +504,8 @@ namespace Assets.Scripts.Controllers.Applications
             }
         }
         
+        private bool _isGettingApplicationState;
+
         private IEnumerator GetApplicationStateCoroutine()
         {
             // Polling is skipped while the application sleeps.
@@ -513,12 +514,14 @@ namespace Assets.Scripts.Controllers.Applications
                 yield break;
             }
 
-            // If a previous poll still holds the monitor, this one is dropped rather than queued.
-            // Exit in the finally block releases the monitor when the coroutine finishes.
-            if (!Monitor.TryEnter(_getApplicationStateMonitor))
+            // If a previous poll is still running, this one is dropped rather than queued.
+            // The finally block clears the flag when the coroutine finishes.
+            if (_isGettingApplicationState)
             {
                 yield break;
             }
+
+            _isGettingApplicationState = true;
 
             try
             {
@@ -610,7 +613,7 @@ namespace Assets.Scripts.Controllers.Applications
             }
             finally
             {
-                Monitor.Exit(_getApplicationStateMonitor);
+                _isGettingApplicationState = false;
             }
         }
 

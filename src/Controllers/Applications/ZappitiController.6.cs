@@ -688,7 +688,6 @@ namespace Assets.Scripts.Controllers.Applications
 
         private static readonly object Lock = new object();
 
-        private readonly object _getApplicationStateMonitor = new object();
         private readonly AbstractPathHelper _pathHelper = PathHelperFactory.Create();
         private readonly object _lockBuffer = new object();
         private readonly object _lockBufferFile = new object();
