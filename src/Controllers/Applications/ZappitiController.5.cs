@@ -199,7 +199,8 @@ namespace Assets.Scripts.Controllers.Applications
                         }));
             if (compnt == null)
             {
-                // This exit leaves _isLoadingView set to true.
+                // This exit clears _isLoadingView before leaving.
+                _isLoadingView = false;
                 yield break;
             }
 
@@ -537,7 +538,8 @@ namespace Assets.Scripts.Controllers.Applications
             yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<LoadingOverlayComponent>("ContextualViews/PopupWindows/LoadingOverlay", Canvas, (r) => loadingOverlayComponent = r));
             if (loadingOverlayComponent == null)
             {
-                // This exit leaves _isLoadingView set to true.
+                // This exit clears _isLoadingView before leaving.
+                _isLoadingView = false;
                 yield break;
             }
 
@@ -567,7 +569,8 @@ namespace Assets.Scripts.Controllers.Applications
                         (r) => { setPictureComponenet = r; }));
             if (setPictureComponenet == null)
             {
-                // This exit leaves _isLoadingView set to true.
+                // This exit clears _isLoadingView before leaving.
+                _isLoadingView = false;
                 yield break;
             }
 
