@@ -351,7 +351,8 @@ namespace Assets.Scripts.Controllers
 
       GlobalAlertComponent warninComp = null;
       yield return StartCoroutine(Prefabs.Instance.InstanciateAssetBundleView<GlobalAlertComponent>("ContextualViews/PopupWindows/GlobalAlertView", CanvasGrid.gameObject, (result) => warninComp = result));
-      // warninComp is used without a null check, unlike the other popups here.
+      // warninComp is checked for null, like the other popups here.
+      if (warninComp == null) yield break;
       warninComp.Prepare(raw, alert);
       yield return warninComp.WaitForClose();
     }
