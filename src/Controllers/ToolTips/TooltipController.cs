@@ -59,6 +59,14 @@ namespace Assets.Scripts.Controllers.ToolTips
 
             if (!IsTutorialDone(sequenceId))
             {
+                // On re-registration, the previous component's tooltips are cleared and the new
+                // component is tracked in its place.
+                if (_RunningTooltipSequences.ContainsKey(sequenceId))
+                {
+                    _RunningTooltipSequences[sequenceId].ClearSequence();
+                    _RunningTooltipSequences.Remove(sequenceId);
+                }
+
                 TooltipComponent previousSequenceLastTooltip = null;
 
                 if (_RunningTooltipSequences.Count > 0)
@@ -77,8 +85,6 @@ namespace Assets.Scripts.Controllers.ToolTips
                 //Add sequence to watched list
                 if (!_RunningTooltipSequences.ContainsKey(sequenceId))
                 {
-                    // On re-registration, the first component stays tracked. The new one gets its
-                    // id but is not added to the dictionary.
                     _RunningTooltipSequences.Add(sequenceId, sequence);
                 }
 
