@@ -17,7 +17,7 @@ namespace Assets.Scripts.Controllers
         private bool _stopRaycast;
 
         /// <summary>
-        /// Receivers touched on the previous physics step. They are compared with _currentTouchs to
+        /// Receivers touched on the previous frame. They are compared with _currentTouchs to
         /// detect when the finger leaves a receiver.
         /// </summary>
         private Dictionary<TouchReceiver, Touch> _previousTouchs;
@@ -56,10 +56,10 @@ namespace Assets.Scripts.Controllers
         private bool _shouldBreak;
 
         /// <summary>
-        /// Runs on the physics step, not every rendered frame. When no touch is present, nothing is
+        /// Runs once every rendered frame. When no touch is present, nothing is
         /// swapped, so OnFingerOut is not raised for receivers that were under the finger.
         /// </summary>
-        void FixedUpdate()
+        void Update()
         {
             if (Input.touchCount > 0)
             {
