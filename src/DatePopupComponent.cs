@@ -124,6 +124,7 @@ public class DatePopupComponent : MonoBehaviour
         {
             year = 1800;
         }
+        year = Math.Min(year, DateTime.MaxValue.Year);
         month = Math.Max(1, Math.Min(month, 12));
         // The day is clamped to the month's real length after the year and month are set; day 31
         // in February 2021 becomes 28.

@@ -37,6 +37,7 @@ namespace Tests
         [InlineData("31", "02", "2021", 2021, 2, 28)]
         [InlineData("0", "13", "1700", 1800, 12, 1)]
         [InlineData("14", "09", "2012", 2012, 9, 14)]
+        [InlineData("31", "12", "12345", 9999, 12, 31)]
         public void DateIsMadeValidFromYear1800(string day, string month, string year, int y, int m, int d)
         {
             long saved = Saved<DatePopupComponent, long>(p => p.Save(), (p, save) => p.OnSave += save, ("_leftInputField", day), ("_middleInputField", month), ("_rightInputField", year));
