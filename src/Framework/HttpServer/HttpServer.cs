@@ -55,7 +55,19 @@ namespace Assets.Scripts.Framework.HttpServer
         private void Receive(IAsyncResult asyncResult)
         {
             var listener = (HttpListener)asyncResult.AsyncState;
-            var context = listener.EndGetContext(asyncResult);
+            HttpListenerContext context;
+            try
+            {
+                context = listener.EndGetContext(asyncResult);
+            }
+            catch (ObjectDisposedException)
+            {
+                return;
+            }
+            catch (HttpListenerException)
+            {
+                return;
+            }
 
             // The next BeginGetContext is issued before this request is handled, so a slow handler
             // does not block later requests.
@@ -97,8 +109,14 @@ namespace Assets.Scripts.Framework.HttpServer
             finally
             {
                 // This runs after the catch blocks have already closed the response.
-                context.Response.OutputStream.Flush();
-                context.Response.Close();
+                try
+                {
+                    context.Response.OutputStream.Flush();
+                    context.Response.Close();
+                }
+                catch (ObjectDisposedException)
+                {
+                }
             }
         }
 
