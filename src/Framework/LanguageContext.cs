@@ -24,7 +24,7 @@ namespace Assets.Scripts.Framework
             set
             {
                 if (value == null)
-                    _cultureInfo = CultureInfo.CurrentUICulture;
+                    value = CultureInfo.CurrentUICulture;
 
                 if (Equals(value, _cultureInfo))
                     return;
