@@ -25,6 +25,7 @@ namespace Assets.Scripts.Framework
                 return default(T);
             }
 
+            XmlSerializer serializer;
             try
             {
                 lock (LockDict)
@@ -33,6 +34,7 @@ namespace Assets.Scripts.Framework
                     {
                         Dict.Add(typeof(T), new XmlSerializer(typeof(T)));
                     }
+                    serializer = Dict[typeof(T)];
                 }
             }
             catch (Exception exception)
@@ -42,7 +44,7 @@ namespace Assets.Scripts.Framework
                 Debug.LogException(exception);
                 return default(T);
             }
-            return (T)Dict[typeof(T)].Deserialize(reader);
+            return (T)serializer.Deserialize(reader);
         }
 
         public static T Deserialize<T>(string text)
@@ -134,6 +136,7 @@ namespace Assets.Scripts.Framework
                 return null;
             }
 
+            XmlSerializer serializer;
             lock (LockDict)
             {
                 // The cache is keyed by the runtime type, so an object of a derived class gets its
@@ -142,10 +145,11 @@ namespace Assets.Scripts.Framework
                 {
                     Dict.Add(obj.GetType(), new XmlSerializer(obj.GetType()));
                 }
+                serializer = Dict[obj.GetType()];
             }
             using (var stream = new MemoryStream())
             {
-                Dict[obj.GetType()].Serialize(stream, obj);
+                serializer.Serialize(stream, obj);
                 byte[] contents = stream.ToArray();
                 return Encoding.UTF8.GetString(contents, 0, contents.Length);
             }
