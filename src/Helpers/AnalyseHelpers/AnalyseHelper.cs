@@ -97,9 +97,9 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers
                 int colorDepth;
                 int.TryParse(video.ColorDepth, out colorDepth);
                 technicalInfo.VideoDefinition = GetDefinition(width, height, video.ScanType);
-                // HDR is inferred only from a "4k" definition plus a bit depth of at least 10. A
-                // color depth that fails to parse stays 0 and never sets it.
-                if (technicalInfo.VideoDefinition == "4k" && colorDepth >= 10)
+                // HDR is inferred only from a "4k" or "uhd" definition plus a bit depth of at least
+                // 10. A color depth that fails to parse stays 0 and never sets it.
+                if ((technicalInfo.VideoDefinition == "4k" || technicalInfo.VideoDefinition == "uhd") && colorDepth >= 10)
                     technicalInfo.HDR = "HDR";
 
                 technicalInfo.VideoAspectRatio = GetCinemaAspectRatio(width, height);
@@ -178,10 +178,10 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers
             // This assumes the IFO name holds an underscore, as in VTS_01_0. Without one,
             // lastIndexOf is -1 and Substring throws.
             int lastIndexOf = title.LastIndexOf("_", StringComparison.Ordinal);
-            // The directory part is cut off by the file-name call, so the existence check below
-            // resolves "_1.vob" against the working directory rather than the disc folder.
+            // The directory part is cut off by the file-name call, so it is joined back before
+            // the existence check below resolves "_1.vob" in the disc folder.
             title = title.Substring(0, lastIndexOf);
-            title = title + "_1.vob";
+            title = Path.Combine(Path.GetDirectoryName(file), title + "_1.vob");
             if (System.IO.File.Exists(title))
                 file = title;
             container = "DVD";
@@ -395,8 +395,8 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers
             if (width < 3840 || height == 1080 || height == 1088)
                 return "1080" + (scanType == "Interlaced" ? "i" : "p");
             // Widths from 3840 up to 4095 map to "uhd", 4096 to 7679 to "4k". So a 3840x2160 file
-            // is "uhd" and never reaches the HDR check in ConvertFileInfoToTechnicalInfo, which
-            // only tests for "4k".
+            // is "uhd", which the HDR check in ConvertFileInfoToTechnicalInfo accepts alongside
+            // "4k".
             if (width < 4096)
                 return "uhd";
             if (width < 7680)
