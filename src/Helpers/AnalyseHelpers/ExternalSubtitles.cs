@@ -304,9 +304,9 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers
                 Encoding encoding = FileEncoding.DetectFileEncoding(filepath, Encoding.UTF8);
                 string strTotalBuffer = File.ReadAllText(filepath, encoding);
 
-                // Non-greedy matching removes each <...> or {...} tag on its own, not the span
+                // Non-greedy matching removes each <...> or non-numeric {...} tag on its own, not the span
                 // from the first opener to the last closer.
-                string strBuffer = Regex.Replace(strTotalBuffer, @"(\<.*?\>)|(\{.*?\})", "", RegexOptions.Multiline);
+                string strBuffer = Regex.Replace(strTotalBuffer, @"(\<.*?\>)|(\{(?!\d*\}).*?\})", "", RegexOptions.Multiline);
                 // Everything between this exact cue timing and the next cue numbered 2 is dropped,
                 // leaving that cue empty.
                 string strRegexSearch = @"00:00:06,000 --> 00:00:12,074[\r\n]+(.*?[\r\n]*)*?(2[ ]*?[\r\n]+)";
