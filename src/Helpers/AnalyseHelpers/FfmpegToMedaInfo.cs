@@ -149,7 +149,7 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers
 
                 case "Vorbis":
                     {
-                        codecAudio = "Dolby Digital";
+                        codecAudio = "Vorbis";
                         break;
                     }
 
