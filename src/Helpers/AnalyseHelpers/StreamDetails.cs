@@ -89,7 +89,7 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers
                 Format = "MP3";
             }
 
-            if (Format == "Vorbis" || Format == "AC-3")
+            if (Format == "AC-3")
             {
                 Format = "Dolby Digital";
             }
