@@ -46,7 +46,7 @@ namespace Assets.Scripts.Helpers
             string[] files = new string[0];
             try
             {
-                files = Directory.GetFiles(folder);
+                files = Directory.GetFiles(folder, filter);
             }
             catch (Exception ex)
             {
