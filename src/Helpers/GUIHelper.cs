@@ -84,7 +84,7 @@ namespace Assets.Scripts.Helpers
             {
                 path = string.Format("Themes/{0}/ThemeSettings", Business.ZappitiBusiness.Instance.Settings.Theme);
                 var obj = Resources.LoadAll<TextAsset>(path);
-                if (obj == null)
+                if (obj == null || obj.Length == 0)
                 {
                     path = string.Format("Themes/{0}/ThemeSettings", Default);
                     obj = Resources.LoadAll<TextAsset>(path);
