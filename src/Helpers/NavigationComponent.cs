@@ -114,8 +114,9 @@ namespace Assets.Scripts.Helpers
                     }
                     else
                     {
+                        if (selectable.interactable)
+                            _wasInteractibles.Add(selectable);
                         selectable.interactable = false;
-                        _wasInteractibles.Add(selectable);
                     }
                 }
             }
