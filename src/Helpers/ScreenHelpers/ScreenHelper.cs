@@ -125,8 +125,9 @@ namespace Assets.Scripts.Helpers.ScreenHelpers
             }
             else
             {
-                // ScreenDpi is still 0 when the static constructor runs, so the division yields
-                // infinite dimensions unless it is set earlier.
+                // ScreenDpi is still 0 when the static constructor runs, so it is taken from the
+                // screen before the dimensions are computed.
+                ScreenDpi = Screen.dpi;
                 var dimension = GetCurrentScreenDimensionsInInches();
                 float diag = GetCurrentScreenDiagonalFromDimensionInInches(dimension.x, dimension.y);
 
