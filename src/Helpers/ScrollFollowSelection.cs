@@ -182,9 +182,8 @@ namespace Assets.Scripts.Helpers
                 selfSelectedComponentGameObject = part.gameObject;
             }
 
-            // Without a SelectablePartComponent this compares against null, so a null selection
-            // also returns here.
-            if (_selected == selfSelectedComponentGameObject)
+            // A null selection, or the view's own SelectablePartComponent, returns here.
+            if (_selected == null || _selected == selfSelectedComponentGameObject)
                 return;
 
             // Only Selectables under ScrollContent are matched. With global set, a selection
@@ -236,6 +235,7 @@ namespace Assets.Scripts.Helpers
                     if (!ManualAnimation || autoMove)
                     {
                         Move(_distToGo);
+                        _distToGo = 0;
                     }
 
                     _initDistToGo = _distToGo;
@@ -281,6 +281,8 @@ namespace Assets.Scripts.Helpers
                     if (!ManualAnimation || autoMove)
                     {
                         Move(_distToGo);
+                        _distToGo = 0;
+                        _moving = false;
                     }
                     else
                     {
@@ -295,7 +297,7 @@ namespace Assets.Scripts.Helpers
         }
         private bool MoveToBorder(Selectable current)
         {
-            if (current == null)
+            if (current == null || ScrollBar == null)
                 return false;
 
             if (current.navigation.selectOnUp == null)
