@@ -148,7 +148,8 @@ namespace Assets.Scripts.Helpers.Soundtrack
             //Nous nous situons sur le form principal.
         
             if (EventSystem.current.currentSelectedGameObject == null
-                && NavigationController.Instance.CurrentActiveView.GetComponent<SynopsisComponent>() == null)
+                && (NavigationController.Instance.CurrentActiveView == null
+                    || NavigationController.Instance.CurrentActiveView.GetComponent<SynopsisComponent>() == null))
             {
                 //L'objet selectionné est sur le form principal sans etre les info sur le bouton courant (pas de synopsis actif)
                 //Aucun choix par default
