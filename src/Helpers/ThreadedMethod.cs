@@ -70,8 +70,8 @@ namespace Assets.Scripts.Helpers
                                 Exception = exception;
                             }
                             // This is not reached after an abort, because the runtime rethrows
-                            // ThreadAbortException at the end of its catch block. TimeOut clears
-                            // the flag itself.
+                            // ThreadAbortException at the end of its catch block. TimeOut and
+                            // Abort clear the flag themselves.
                             _isThreadRunning = false;
                         });
                 _thread.Start();
@@ -123,7 +123,8 @@ namespace Assets.Scripts.Helpers
                 {
                     OnAbort();
                 }
-                _thread.Abort();
+                try { _thread.Abort(); } catch (PlatformNotSupportedException) { }
+                _isThreadRunning = false;
             }
             catch
             {
