@@ -45,6 +45,16 @@ namespace Assets.Scripts.Helpers
 				{
 					if (pair.Key == HttpRequestHeader.Accept)
 						_webRequest.Accept = pair.Value;
+					else
+					{
+						try
+						{
+							_webRequest.Headers[pair.Key] = pair.Value;
+						}
+						catch (ArgumentException)
+						{
+						}
+					}
 				}
 
 			_webRequest.Timeout = timeout;
