@@ -6,6 +6,7 @@ public class SlideMenuScrollBar : MonoBehaviour
     public CanvasGroup ScrollBarCanvasGroup;
     public Scrollbar ScrollBar;
     private float lastValue = 0;
+    private Coroutine fadeCoroutine;
 
     /// <summary>
     /// Polls the value each frame rather than subscribing to the scrollbar event; any change makes
@@ -22,8 +23,8 @@ public class SlideMenuScrollBar : MonoBehaviour
     public void onValueChanged() {
         Debug.LogError("ValueChanged");
         ScrollBarCanvasGroup.alpha = 1;
-        StopCoroutine(fadeOutScroll(2));
-        StartCoroutine(fadeOutScroll(2));
+        if (fadeCoroutine != null) StopCoroutine(fadeCoroutine);
+        fadeCoroutine = StartCoroutine(fadeOutScroll(2));
     }
 
     /// <summary>
