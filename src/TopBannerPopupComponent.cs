@@ -491,14 +491,15 @@ public class TopBannerPopupComponent : MonoBehaviour
     }
 
     /// <summary>
-    /// Reads the first Text child of the focused header, so it fails if no header has been focused
+    /// Reports the type name of the focused header, so it fails if no header has been focused
     /// yet.
     /// </summary>
     public void SelectBanner()
     {
-        var header = _selectedHeader.GetComponentsInChildren<Text>()[0];
+        int categoryIndex = _categoryElements.IndexOf(_selectedCategory);
+        int headerIndex = _headerElements.IndexOf(_selectedHeader);
 
-        OnSelect?.Invoke(header.text);
+        OnSelect?.Invoke(_headers[_categories[categoryIndex]][headerIndex].ToString());
 
        gameObject.GetComponent<ViewComponent>().FocusOut();
     }
