@@ -14,7 +14,7 @@ namespace Assets.Scripts.UI
 
         public int Value
         {
-            get { return (int) _value*100; }
+            get { return Mathf.RoundToInt(_value*100); }
             set
             {
                 // The value is in percent, rounded down to a tenth: 57 becomes 50, which gives a
