@@ -119,6 +119,7 @@ namespace Assets.Scripts.UI
                                 dir = 1;
                             }
                         }                            
+                        _currpos = Math.Min(_currpos, _initialValue.Length - SizeInChars);
                         _b.Append(_initialValue.Substring(_currpos, SizeInChars));                        
                         break;
                 }
