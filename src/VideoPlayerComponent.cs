@@ -22,6 +22,7 @@ public class VideoPlayerComponent : MonoBehaviour
     /////////////////////////////////////////////////////////////////////
 
     private string _url;
+    private RenderTexture _generatedTexture;
     public bool IsPlaying { get { return _videoPlayer?.isPlaying ?? false; } }
     public bool IsPrepared { get { return _videoPlayer?.isPrepared ?? false; } }
     /// <summary>
@@ -49,6 +50,21 @@ public class VideoPlayerComponent : MonoBehaviour
         if (IsPlaying && IsPrepared)
         { _videoRender.enabled = true; }
     }
+
+    private void OnDestroy()
+    {
+        ReleaseGeneratedTexture();
+    }
+
+    private void ReleaseGeneratedTexture()
+    {
+        if (_generatedTexture != null)
+        {
+            _generatedTexture.Release();
+            Destroy(_generatedTexture);
+            _generatedTexture = null;
+        }
+    }
     #endregion Unity Functions
 
     #region Video Management
@@ -70,8 +86,10 @@ public class VideoPlayerComponent : MonoBehaviour
 
         // The texture matches the screen size at the moment the video starts; it is not resized
         // later.
+        ReleaseGeneratedTexture();
         var tex = new RenderTexture(Screen.width, Screen.height, 24);
         tex.name = "GeneratedRenderTexture";
+        _generatedTexture = tex;
         _videoPlayer.targetTexture = tex;
 
         _videoRender.material.mainTexture = tex;
