@@ -45,7 +45,11 @@ namespace Assets.Scripts.Business.EditMediaOptions
                 if (displayedText.Length > 60)
                 {
                     displayedText = displayedText.Substring(0, 60);
-                    displayedText = displayedText.Substring(0, displayedText.LastIndexOf(','));
+                    var lastComma = displayedText.LastIndexOf(',');
+                    if (lastComma >= 0)
+                    {
+                        displayedText = displayedText.Substring(0, lastComma);
+                    }
                     displayedText += " [...]";
                 }
 
