@@ -1014,7 +1014,7 @@ namespace Assets.Scripts.Business
             {
                 ApiKey = ApiKey,
                 AuthKey = ZappitiBusiness.AuthKey,
-                Collection = ZappitiBusiness.Collection
+                Collection = collection ?? ZappitiBusiness.Collection
             }, onGetSharesRequestCompleted);
             return getter;
         }
