@@ -99,6 +99,8 @@ namespace Assets.Scripts.Components
             this.PageDisplayer.gameObject.SetActive(false);
 
             GetMenuSettings();
+            if (this._menuSettings == null)
+                yield break;
             StartCoroutine(ApplyBackgroundCoroutine());
 
             if (Menu.Buttons == null)
