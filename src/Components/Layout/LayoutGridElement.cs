@@ -102,7 +102,7 @@ namespace Assets.Scripts.Components.Layout
                 }
                 else
                 {
-                    newPositionX = parent.x + (this.RelativePosition.x * newWidth);
+                    newPositionX = parent.x + (this.RelativePosition.x * newWidth * gridRect.lossyScale.x);
                 }
 
                 float newPositionY;
@@ -113,7 +113,7 @@ namespace Assets.Scripts.Components.Layout
                 }
                 else
                 {
-                    newPositionY = parent.y - (this.RelativePosition.y * newHeight);
+                    newPositionY = parent.y - (this.RelativePosition.y * newHeight * gridRect.lossyScale.y);
                 }
 
                 if (this.IsCorrect(newPositionX) && this.IsCorrect(newPositionY))
