@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The library folders from the start (job 14): the settings' folder tab and its folder browser.
+    /// The library folders from the start: the settings' folder tab and its folder browser.
     /// </summary>
     [Collection("Player")]
     public class FolderTests

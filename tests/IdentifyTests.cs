@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Identifying files again (job 12) against the media server stand-in's titles: from the
+    /// Identifying files again against the media server stand-in's titles: from the
     /// Options menu of a movie or a show, and from the list of the files that it could not
     /// identify.
     /// </summary>

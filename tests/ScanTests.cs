@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The scan from the start (job 13): Identify in the Options menu walks the library folders.
+    /// The scan from the start: Identify in the Options menu walks the library folders.
     /// </summary>
     [Collection("Player")]
     public class ScanTests

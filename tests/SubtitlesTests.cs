@@ -5,7 +5,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Subtitles from a media's Options menu (job 25), from the subtitles service that the media
+    /// Subtitles from a media's Options menu, from the subtitles service that the media
     /// server stand-in's proxy answers: the file chosen is written beside the video.
     /// </summary>
     [Collection("Player")]
