@@ -51,7 +51,7 @@ namespace Assets.Scripts.Components.Elements
             {
                 try
                 {
-                    Slider.value = (float)(float)System.Convert.ToDecimal(val);
+                    Slider.value = (float)System.Convert.ToDecimal(val);
                 }
                 catch (System.FormatException)
                 {
