@@ -84,8 +84,8 @@ namespace Assets.Scripts.Components.Crossbar
 
                 if (contextualOnly)
                 {
-                    // This removes panels from the shared context that MenuBarContexts returned,
-                    // so later toggles of the same context type may also lack them.
+                    // MenuBarContexts.Get builds a new context on each call, so only this one
+                    // loses its non-contextual panels; a toggle without a holder reopens it as is.
                     Context.Panels.RemoveAll(p => !p.IsContextualPanel);
                 }
 
