@@ -147,12 +147,6 @@ namespace Assets.Scripts.Helpers.AnalyseHelpers
                         break;
                     }
 
-                case "Vorbis":
-                    {
-                        codecAudio = "Vorbis";
-                        break;
-                    }
-
                 case "DTS":
                     {
                         codecAudio = "DTS-HD MA";
