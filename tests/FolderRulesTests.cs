@@ -36,6 +36,17 @@ namespace Tests
         }
 
         /// <summary>
+        /// A share's password is kept encrypted and read back whole, though longer than one cipher
+        /// block.
+        /// </summary>
+        [Fact]
+        public void AnEncryptedPasswordIsReadBackWhole()
+        {
+            const string password = "a share password longer than one block";
+            Assert.Equal(password, Assets.Scripts.Helpers.CryptoHelper.Decrypt(Assets.Scripts.Helpers.CryptoHelper.Encrypt(password, "key"), "key"));
+        }
+
+        /// <summary>
         /// A device listed with no row above it, as when the server lists the devices and there is
         /// no local one, is linked both ways to the add-a-device row below it.
         /// </summary>
