@@ -15,8 +15,8 @@ namespace Assets.Scripts.Business.Auth.Steps
     {
         public IEnumerator DoWork(AuthSequenceContext context)
         {
-            yield return AuthSequence.Instance.StartCoroutine(MigrationTask(context));
             context.CurrentConnectError = ConnectErrorEnum.None;
+            yield return AuthSequence.Instance.StartCoroutine(MigrationTask(context));
         }
 
         public string GetMessage(AuthSequenceContext context)
