@@ -352,13 +352,13 @@ namespace Assets.Scripts.Components.Auth
 
                 try
                 {
-                    // Removes the whole local user folder for the current auth key, not only this
-                    // collection's data.
-                    string userPath = BusinessPath.GetUserPath(ZappitiBusiness.Instance.AuthKey);
+                    // Removes only this collection's local folder under the current auth key; the
+                    // other collections keep their data.
+                    string collectionPath = BusinessPath.GetCollectionPath(ZappitiBusiness.Instance.AuthKey, coll);
 
-                    if (errorCode != null && errorCode.ErrorCode == ErrorCode.Success && Directory.Exists(userPath))
+                    if (errorCode != null && errorCode.ErrorCode == ErrorCode.Success && Directory.Exists(collectionPath))
                     {
-                        Directory.Delete(userPath, true);
+                        Directory.Delete(collectionPath, true);
                     }
                 }
                 catch
