@@ -141,6 +141,8 @@ namespace Assets.Scripts.Components.Menu
         {
             RootController.Instance.OnRefreshOverscan += UpdateCameraPosition;
             UpdateCameraPosition();
+            // Added here, not in InitMenu, which a reload runs again.
+            View.OnPlay.AddListener(OnPlayPressedControl);
             StartCoroutine(InitMenu());
         }
 
@@ -163,7 +165,6 @@ namespace Assets.Scripts.Components.Menu
             IsReady = false;
             _currentDownloadsAsked = new Queue<IEnumerator>();
             _currentFanartsAsked = new Stack<Button>();
-            View.OnPlay.AddListener(OnPlayPressedControl);
 
             SetContextualInfo();
             GetMenuSettings();
@@ -618,7 +619,7 @@ namespace Assets.Scripts.Components.Menu
                 {
                     _canvasWrapper = _instanciatedObjects[i];
                     // The next abscissa of the wrapper is its current one plus the shared step.
-                    _nextPos = AnimationCurve.GetAbscissFromX(_canvasWrapper.transform.position.x) + _step;
+                    _nextPos = AnimationCurve.GetAbscissFromX(_canvasWrapper.transform.localPosition.x) + _step;
                     _buttonToProcess = _instanciatedObjects[i].WrappedUiElement.GetComponent<ActorButtonComponent>();
 
                     if (_forward)
@@ -714,7 +715,7 @@ namespace Assets.Scripts.Components.Menu
                         IncrementCurrentlySelected();
                     }
                 }
-                _nextPos = AnimationCurve.GetAbscissFromX(CurrentlySelected.transform.parent.transform.position.x) + _step;
+                _nextPos = AnimationCurve.GetAbscissFromX(CurrentlySelected.transform.parent.transform.localPosition.x) + _step;
                 if (_forward)
                 {
                     // For example, if the next position would be 0.53, the step is reduced by 0.03
@@ -1072,19 +1073,27 @@ namespace Assets.Scripts.Components.Menu
             }
         }
 
+        /// <summary>
+        /// The wrapper may be recycled to another item while the download runs: the poster is
+        /// buffered under the icon it was asked for, and shown only if the button still has it.
+        /// </summary>
         public IEnumerator LoadPoster(ModelButtonComponent buttonComponent)
         {
-            if (buttonComponent.Button.Icon != null)
+            string icon = buttonComponent.Button.Icon;
+            if (icon != null)
             {
-                yield return StartCoroutine(ZappitiBusiness.Instance.GetSprite(buttonComponent.Button.Icon, Business.Pictures.PictureTypeEnum.Poster, _menuSettings.TextureWidth,
+                yield return StartCoroutine(ZappitiBusiness.Instance.GetSprite(icon, Business.Pictures.PictureTypeEnum.Poster, _menuSettings.TextureWidth,
                     _menuSettings.TextureHeight,
                     (result) =>
                     {
                         if (result != null)
                         {
-                            ZappitiController.Instance.AddSpriteToBuffer(buttonComponent.Button.Icon, result, _menuSettings.TextureWidth, _menuSettings.TextureHeight);
-                            buttonComponent.SetTexture(result);
-                            buttonComponent.Refresh();
+                            ZappitiController.Instance.AddSpriteToBuffer(icon, result, _menuSettings.TextureWidth, _menuSettings.TextureHeight);
+                            if (buttonComponent.Button.Icon == icon)
+                            {
+                                buttonComponent.SetTexture(result);
+                                buttonComponent.Refresh();
+                            }
                             _nbChangesSinceLastResourceUnload++;
                         }
                     }, false));
