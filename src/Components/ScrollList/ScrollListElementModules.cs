@@ -1,3 +1,4 @@
+using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Models.MenuBar;
@@ -66,6 +67,8 @@ namespace Assets.Scripts.Components.ScrollList
 
         private void Start()
         {
+            _context = gameObject.AddComponent<MenuBarContextHolder>();
+            _context.ContextType = MenuBarContextsEnum.MainMenuModules;
             MovingModeArrows.gameObject.SetActive(false);
             if (ShaderUsed != null)
             {
