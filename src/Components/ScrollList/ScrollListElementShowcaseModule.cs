@@ -1,4 +1,5 @@
 using Assets.Scripts.Business;
+using Assets.Scripts.Business.CrossBarEnums;
 using Assets.Scripts.Business.Pictures;
 using Assets.Scripts.Components.Layout;
 using Assets.Scripts.Components.ScrollList;
@@ -50,6 +51,8 @@ namespace Assets.Scripts.Components.ScrollList
         /// </summary>
         private void Start()
         {
+            _context = gameObject.AddComponent<MenuBarContextHolder>();
+            _context.ContextType = MenuBarContextsEnum.MainMenuShowcaseModule;
             ShowcaseMenuComponent.Instance.OnFocusIn += FadeIn;
             ShowcaseMenuComponent.Instance.OnFocusOut += FadeOut;
         }
@@ -139,6 +142,13 @@ namespace Assets.Scripts.Components.ScrollList
 
         private void PrepareImage(ShowcaseModuleElement model)
         {
+            // Stops a load started for an earlier model so its callback cannot overwrite this
+            // model's art, buffered or not.
+            if (_coroutineImageLoader != null)
+            {
+                StopCoroutine(_coroutineImageLoader);
+            }
+
             // A buffered sprite is shown at once with no download.
             Sprite bufferImage = ZappitiController.Instance.GetSpriteFromBuffer(model.Image, imageWidth, imageHeight);
 
@@ -146,13 +156,6 @@ namespace Assets.Scripts.Components.ScrollList
             {
                 ShowArt(bufferImage);
                 return;
-            }
-
-            // Stops a load started for an earlier model so its callback cannot overwrite this
-            // model's art.
-            if (_coroutineImageLoader != null)
-            {
-                StopCoroutine(_coroutineImageLoader);
             }
 
             // With no image path the placeholder stays visible.
