@@ -67,6 +67,10 @@ namespace Tests
             string screens = Screens(session.Send("Submit", "Backspace", "type orbit", "Return"));
             Assert.Contains("> Movies (2)\n  TV shows (0)\n  Episodes (0)\n  Actors (0)\n  Directors (0)", screens);
             Assert.Contains("> The Long Orbit\n  The Long Orbit: Return", Screens(session.Send("Submit")));
+
+            // A kind with no results opens nothing.
+            Assert.Contains("> Directors (0)", Screens(session.Send("Cancel", "Down", "Submit")));
+            Assert.DoesNotContain("KeyNotFoundException", session.Log);
         }
 
         private static string Screens(string printed)

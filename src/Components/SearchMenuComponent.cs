@@ -34,13 +34,17 @@ namespace Assets.Scripts.Components
     private void Start()
     {
       // _menuSettings stays null when no theme settings are loaded, or when no entry has the
-      // SearchResult code. LoadSearchMenu reads it.
+      // SearchResult code. LoadSearchMenu then opens the scrolling menu.
       if (ZappitiBusiness.Instance.ThemeSettings != null)
         _menuSettings = ZappitiBusiness.Instance.ThemeSettings.MenuSettings.SingleOrDefault(k => k.MenuCode == MenuCode.SearchResult);
     }
 
     public void Reload()
     {
+      // A search still loading keeps its overlay and results, so no second one is started.
+      if (_isLoading)
+        return;
+
       // The coroutine runs synchronously up to its first yield, so any previous search menu is
       // already closed when the last menu fades out.
       StartCoroutine(ReloadCoroutine());
@@ -56,8 +60,7 @@ namespace Assets.Scripts.Components
     public IEnumerator LoadSearch()
     {
       CloseCurrentSearch();
-      // Results are cleared before the loading check. If a search is already running, the root
-      // menu is built from these empty dictionaries.
+      // Results are cleared before the loading check, so a new search starts from empty ones.
       _results = new Dictionary<Guid, SearchCategorieResult>();
       _keyToGuid = new Dictionary<string, Guid>();
 
@@ -221,10 +224,14 @@ namespace Assets.Scripts.Components
 
     /// <summary>
     /// Both button types open the buttons stored under the guid. A category guid gives its items,
-    /// and a person guid gives that person's titles.
+    /// and a person guid gives that person's titles. The placeholder of a category with no hits
+    /// (Guid.Empty) has no entry, so its tile opens nothing.
     /// </summary>
     public void LoadSearchResultChild(Guid guid, ButtonType type)
     {
+      if (!_results.ContainsKey(guid))
+        return;
+
       switch (type)
       {
         case ButtonType.MENU_CHILD:
@@ -243,9 +250,9 @@ namespace Assets.Scripts.Components
 
     private void LoadSearchMenu(Guid guid, Button[] buttons, MenuCode code)
     {
-      // The layout type "Page" selects the paged prefab. Any other value selects the scrolling
-      // one.
-      var newMenu = GUIHelper.Instanciate(GUIHelper.GetThemedPrefab(_menuSettings.MenuLayoutType == "Page" ? "Menu" : "ScrollMenu"), ZappitiController.Instance.MenusContainer).GetComponent<MenuComponent>();
+      // The layout type "Page" selects the paged prefab. Any other value, or no settings, selects
+      // the scrolling one, which reports missing settings itself.
+      var newMenu = GUIHelper.Instanciate(GUIHelper.GetThemedPrefab(_menuSettings?.MenuLayoutType == "Page" ? "Menu" : "ScrollMenu"), ZappitiController.Instance.MenusContainer).GetComponent<MenuComponent>();
       newMenu.gameObject.name = "SearchResults__" + Guid.NewGuid();
 
       _menu = new Renvetec.Api.Common.Menu
