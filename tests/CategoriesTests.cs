@@ -37,7 +37,7 @@ namespace Tests
 
         /// <summary>
         /// A category is renamed (keeping its icon), moved before the one ahead of it, and deleted;
-        /// a reset brings back the library's categories.
+        /// a reset brings back the library's categories, and with the server stopped says it failed.
         /// </summary>
         [Fact]
         public void ACategoryIsRenamedMovedAndDeletedAndAResetBringsBackTheDefaults()
@@ -57,6 +57,9 @@ namespace Tests
             string reset = Screens(session.Send(Lines(Rights(6), Option(11), "Up", "Submit")));
             Assert.Contains("Categories reset", reset);
             Assert.Contains("  Sagas\n  Favourites\n  Family night\n  New category\n", reset);
+
+            session.StopServer();
+            Assert.Contains("The categories could not be reset", session.Send(Lines(Rights(6), Option(11), "Up", "Submit")));
         }
 
         /// <summary>

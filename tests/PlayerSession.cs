@@ -131,13 +131,19 @@ namespace Tests
             Assert.True(this.Player.WaitForExit(60000));
             if (stopServer)
             {
-                this.server.Kill();
-                this.server.WaitForExit();
+                this.StopServer();
             }
 
             int start = this.Output.Length;
             this.StartPlayer();
             return this.Output.Substring(start);
+        }
+
+        /// <summary>Stops the media server stand-in while the program goes on.</summary>
+        public void StopServer()
+        {
+            this.server.Kill();
+            this.server.WaitForExit();
         }
 
         /// <summary>Ends the input, which ends the program, and stops the stand-in.</summary>

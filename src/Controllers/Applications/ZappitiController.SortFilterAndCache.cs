@@ -62,8 +62,8 @@ namespace Assets.Scripts.Controllers.Applications
             // Launch the process which reset the categories
             yield return StartCoroutine(ZappitiClient.ResetCategories(result => resetCategoriesResult = result));
 
-            // Check the result
-            if (resetCategoriesResult.ErrorCode == Renvetec.Api.Common.ErrorCode.Success)
+            // Check the result; a failed call gives none
+            if (resetCategoriesResult != null && resetCategoriesResult.ErrorCode == Renvetec.Api.Common.ErrorCode.Success)
             {
                 NotifierHelper.Show(LocalizationComponent.TranslateText("Category.ResetDone"), NotificationType.Information);
 
