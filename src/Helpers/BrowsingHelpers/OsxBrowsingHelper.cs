@@ -271,10 +271,9 @@ namespace Assets.Scripts.Helpers.BrowsingHelpers
 
             // Any folder under the mount target is shown by its network source instead of its
             // local mount path; local disks keep the mount path.
-            if (resultFolder != null)
+            if (resultFolder != null && resultFolder.Folders != null)
             {
                 string replacement = null;
-                // Throws if a branch produced a result whose Folders is null.
                 foreach (FolderInfo folder in resultFolder.Folders)
                 {
                     if (folder.Path.StartsWith(OSXSystemCallsHelper.MountTarget))
