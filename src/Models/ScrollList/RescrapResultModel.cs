@@ -13,6 +13,6 @@ namespace Assets.Scripts.Models.ScrollList
     {
         public string Title;
         public string ID;
-        public int URLPoster;
+        public string URLPoster;
     }
 }
