@@ -522,12 +522,11 @@ namespace Assets.Scripts.Components
         private void ShowFlexibleErrorScreen(ConnectErrorEnum errorHandler, RenvetecBehaviourModeEnum mode)
         {
             SimpleFlexibleAnswerModel[] possibleActions = null;
-            // Integrator gets only Retry; no mode offers a way back to manual setup except the key
-            // code below.
+            // ReadOnly and Integrator get only Retry: as in CheckError, the restricted modes reach
+            // manual setup only through the key code below.
             switch (mode)
             {
                 case RenvetecBehaviourModeEnum.Standard:
-                case RenvetecBehaviourModeEnum.ReadOnly:
                 case RenvetecBehaviourModeEnum.Administrator:
                     possibleActions = new[]
                     {
@@ -544,6 +543,7 @@ namespace Assets.Scripts.Components
                         }
                     };
                     break;
+                case RenvetecBehaviourModeEnum.ReadOnly:
                 case RenvetecBehaviourModeEnum.Integrator:
                     possibleActions = new[]
                     {
