@@ -59,6 +59,18 @@ namespace Tests
             }
         }
 
+        /// <summary>The document's strings are written as JSON strings, whatever they hold.</summary>
+        [Fact]
+        public void SwaggerStringsAreEscaped()
+        {
+            const string text = "a \"quoted\" C:\\path\nand a line";
+            string node = new Assets.Scripts.Components.Service.Swagger.JsonNode().SetProperty("description", text).ToString();
+            using (var document = JsonDocument.Parse(node))
+            {
+                Assert.Equal(text, document.RootElement.GetProperty("description").GetString());
+            }
+        }
+
         [Theory]
         [InlineData("/NoSuchCall", "{}", HttpStatusCode.NotFound)]
         [InlineData("/Swagger", "{not json", HttpStatusCode.InternalServerError)]

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using JsonFx.Json;
 
 namespace Assets.Scripts.Components.Service.Swagger
 {
@@ -22,7 +23,7 @@ namespace Assets.Scripts.Components.Service.Swagger
 		{
 			if (value is bool)
 				return (bool)value ? "true" : "false";
-			return value is string ? string.Format("\"{0}\"", value) : value.ToString();
+			return value is string ? JsonWriter.Serialize(value) : value.ToString();
 		}
 
 		public override string ToString()
