@@ -70,7 +70,7 @@ namespace Assets.Scripts.Components.Settings {
             }));
             if (resultRemoveTokens.ErrorCode != ErrorCode.Success)
             {
-                // Unmapped error codes show the ApiInternalError message, so that key must exist
+                // Unmapped error codes show the Failed message, so that key must exist
                 // in the dictionary.
                 State.text = parent.ReleaseTokenMsgDictionary.ContainsKey(resultRemoveTokens.ErrorCode) ? parent.ReleaseTokenMsgDictionary[resultRemoveTokens.ErrorCode] : parent.ReleaseTokenMsgDictionary[ErrorCode.Failed];
                 Debug.Log("Something gone wrong on RemoveTokenRequest.");
